@@ -1,0 +1,6 @@
+namespace DrabeVex.Files;
+
+public interface IWeight
+{
+    int Weight { get; }
+}

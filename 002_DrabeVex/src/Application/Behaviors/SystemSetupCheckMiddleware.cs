@@ -1,0 +1,51 @@
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
+
+namespace DrabeVex.Application.Behaviors;
+
+public class SystemSetupCheckMiddleware
+{
+    private readonly RequestDelegate _next;
+
+    public SystemSetupCheckMiddleware(RequestDelegate next)
+    {
+        _next = next;
+    }
+
+    /// <summary>
+    /// Page requests are routed according to setup state; API requests are never redirected.
+    /// </summary>
+    public async Task Invoke(HttpContext context)
+    {
+        var path = context.Request.Path.ToString().ToLower();
+
+        if (path.StartsWith("/api"))
+        {
+            await _next(context);
+            return;
+        }
+
+        if (SystemSetup.IsInvalid && path != "/setup-error")
+        {
+            context.Response.Redirect("/setup-error");
+            return;
+        }
+
+        // This branch does not return, so the pipeline still runs after Redirect has been set.
+        if (!SystemSetup.IsInvalid && !SystemSetup.IsSytemSetupCompleted && path != "/setup")
+        {
+            context.Response.Redirect("/setup");
+        }
+
+        if (SystemSetup.IsSytemSetupCompleted)
+        {
+            // Once setup is complete, the setup pages send users back to the home page.
+            if (path == "/setup" || path == "/setup-error")
+            {
+                context.Response.Redirect("/");
+            }
+        }
+
+        await _next(context);
+    }
+}

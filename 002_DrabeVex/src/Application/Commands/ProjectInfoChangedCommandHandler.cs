@@ -1,0 +1,69 @@
+using Dapper;
+
+using DrabeVex.Database;
+using DrabeVex.Events;
+
+namespace DrabeVex.Application.Commands;
+
+/// <summary>
+/// 项目发变化刷新项目索引表
+/// </summary>
+public class ProjectInfoChangedCommandHandler : IRequestHandler<ProjectInfoChangedCommand>, IRequestHandler<RefreshProjectIndexCommand>, IRequestHandler<RefreshProjectIndexByPuidCommand>
+{
+    private readonly IEventBus _bus;
+    private readonly IDbContext _db;
+
+    public ProjectInfoChangedCommandHandler(IEventBus bus, IDbContext db)
+    {
+        _bus = bus;
+        _db = db;
+    }
+
+    public async Task Handle(ProjectInfoChangedCommand request, CancellationToken cancellationToken)
+    {
+        await PublishAsync(request.ProjectId);
+    }
+
+    public async Task Handle(RefreshProjectIndexCommand request, CancellationToken cancellationToken)
+    {
+        await PublishAsync(request.ProjectId);
+    }
+
+    public async Task Handle(RefreshProjectIndexByPuidCommand request, CancellationToken cancellationToken)
+    {
+        // An empty or null puid list ends here without touching the database.
+        if (request.ProjectPuid == null || request.ProjectPuid.Length == 0)
+        {
+            return;
+        }
+
+        // The connection from GetConnection is not disposed here, unlike in
+        // NotifyProjectReceivedHandler.
+        var projectIds = await _db.GetConnection().QueryAsync<string>("select id from project where puid =ANY(@Ids)", new { Ids = request.ProjectPuid });
+
+        // Puids that match no project publish nothing.
+        if (projectIds.Any())
+        {
+           await PublishAsync(projectIds.ToArray());
+        }
+    }
+
+    /// <summary>
+    /// All three commands publish through here, so empty input never reaches the bus.
+    /// </summary>
+    private async Task PublishAsync(params string[] projectIds)
+    {
+        if (projectIds == null || projectIds.Length == 0)
+        {
+            return;
+        }
+
+        // Project ids are carried in the Puids field of the event.
+        await _bus.PublishAsync(new RefreshProjectIndexByPuidEvent
+                                {
+                                    Puids = projectIds
+                                });
+
+
+    }
+}

@@ -1,0 +1,13 @@
+using MediatR;
+using DrabeVex.Skylark.Dapper;
+using DrabeVex.Skylark.Dapper.Database;
+
+namespace DrabeVex.Application.Queries;
+
+/// <summary>
+/// Carries no parameters. The statistics are system-wide.
+/// </summary>
+public class GetSystemStatisticQuery : IRequest<SystemStatisticModel>
+{
+
+}

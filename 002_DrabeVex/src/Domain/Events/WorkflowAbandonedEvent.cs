@@ -1,0 +1,81 @@
+using NorvoRix.Actors;
+
+using DrabeVex.Data;
+using DrabeVex.Domain;
+using DrabeVex.Events;
+
+using Proto.Router;
+
+
+namespace DrabeVex.Domain.Events;
+
+
+
+/// <summary>
+/// 节点处理流程的终止事件，提交给所有审批人，发起者和审批抄送人。
+/// </summary>
+public class WorkflowAbandonedEvent : IntegrationEvent, IActorHash, IHashable
+{
+    /// <summary>
+    /// 审批，提供<see cref="AuditInfo.Id"/>，用于消息分发串号。
+    /// </summary>
+    public AuditInfo Workflow { get; set; } = null!;
+
+
+    /// <summary>
+    /// 数据产生时间。
+    /// </summary>
+    public DateTime CreatedOn { get; set; }
+
+
+    /// <summary>
+    /// 审核人 / 提交人 账号。 提阅人仅消息推送.
+    /// </summary>
+    public string UserId { get; set; } = null!;
+
+
+    /// <summary>
+    /// 节点名称 <see cref="WorkflowHandler.StepName"/> 或者 <see cref="WorkflowStepLog.StepName"/>.
+    /// </summary>
+    public string? StepName { get; set; }
+
+
+    /// <summary>
+    /// 节点 ID <see cref="WorkflowHandler.StepId"/> 或者 <see cref="WorkflowStepLog.StepId"/>..
+    /// </summary>
+    public string? StepId { get; set; }
+
+
+    /// <summary>
+    /// 审批意见 <see cref="WorkflowHandler.Remark"/>。
+    /// </summary>
+    public string? Remark { get; set; }
+
+
+    /// <summary>
+    /// 审批操作 <see cref="WorkflowHandler.Operation"/>。
+    /// </summary>
+    public string? Operation { get; set; }
+    /// <summary>
+    /// 当前处理人，即采用同意方式处理前的操作人。
+    /// </summary>
+    public string? CurrentProcessPersonId { get; set; }
+
+    /// <summary>
+    /// 是否来自移动端操作。
+    /// </summary>
+    public bool IsFromMobile { get; set; }
+
+
+
+    /// <summary>
+    /// 实现了<seealso cref="IActorHash"/>接口。避免Actor紅點通知串號。
+    /// </summary>
+    /// <returns><see cref="AuditInfo.Id"/>.</returns>
+    public string HashBy()
+    {
+        // Workflow is marked non-null with null! but not checked. It must be assigned before the
+        // event is routed, or this throws a null reference.
+        return Workflow.Id;
+    }
+}

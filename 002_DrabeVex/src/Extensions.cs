@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using DrabeVex.Domain;
+using DrabeVex.Models;
+using DrabeVex.Repositories;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
+
+
+
+namespace DrabeVex;
+
+public static class Extensions
+{
+    /// <summary>
+    /// Builds outline numbers such as "2.3": position among siblings, prefixed by the parent's
+    /// number. dic must already hold the parent's number, so parents have to be processed before
+    /// children.
+    /// </summary>
+    public static string GetSnAt(this IProjectUniquenessHash item, IEnumerable<IProjectUniquenessHash> list,
+        Dictionary<string, string> dic)
+    {
+        if (item == null || list.IsNullOrEmpty())
+        {
+            return null;
+        }
+        string s = null;
+        // A top-level item, or one whose parent has no number yet, is numbered from 1 without a
+        // prefix.
+        if (item.ParentPuid.IsNullOrEmpty() || !dic.ContainsKey(item.ParentPuid))
+        {
+            // IndexOf uses the item's equality; an item missing from list gets "0".
+            s = (list.Where(w => w.ParentPuid == item.ParentPuid).ToList().IndexOf(item) + 1).ToString();
+            dic[item.Puid] = s;
+        }
+        else
+        {
+            // Example: parent numbered "1.2" and the item third among its siblings gives "1.2.3".
+            s = dic[item.ParentPuid] + "." +
+                (list.Where(w => w.ParentPuid == item.ParentPuid).ToList().IndexOf(item) + 1);
+            dic[item.Puid] = s;
+        }
+
+        return s;
+    }
+
+    public static string GetProjectFlowStatus(this IProject project)
+    {
+        // Projects needing no receipt show only "not issued" or "receipt exempt"; every other
+        // status, including Cancel, maps to exempt.
+        if (!project.IsNeedReceipt)
+        {
+            return project.Status switch
+            {
+                ProjectStatus.SendDraft or
+                    ProjectStatus.Draft or
+                    ProjectStatus.Assess => "未下发",
+                _ => "免回执"
+            };
+        }
+
+        return project.Status switch
+        {
+            ProjectStatus.Cancel => "取消",
+            ProjectStatus.SendDraft or
+                ProjectStatus.Draft or
+                ProjectStatus.Assess => "未下发",
+            ProjectStatus.IssuedWaitRefused or
+                ProjectStatus.IssuedWaitImport or
+                ProjectStatus.PartiallyRejected or
+                ProjectStatus.RefusedRejectedWaitCompany => "未接收",
+
+
+            ProjectStatus.ImportedAndAssessedRefusedWaitSubmit or
+                ProjectStatus.AssessedRefusedWaitSubmit or
+                ProjectStatus.AssessedRefused => "未提交",
+            ProjectStatus.IssuedWaitPreAudit
+                or ProjectStatus.PreAuditSuccessWaitAbroadAudit
+                or ProjectStatus.AbroadAuditCountersigned
+                or ProjectStatus.IssuedWaitCompleted => "流程中",
+            ProjectStatus.Finished => "已完成",
+            _ => "--",
+        };
+    }
+
+
+    public static string GetChangeStatus(this IProjectCenterModel m)
+    {
+        // An ongoing change takes precedence over an earlier completed one.
+        if (m.IsChangeing)
+        {
+            return "变更中";
+        }
+
+        if (m.IsChanged)
+        {
+            return "已变更";
+        }
+        return "未变更";
+    }
+
+
+    private static readonly HashSet<ProjectStatus> _canChangeStatusDict =
+    [
+        ProjectStatus.ImportedAndAssessedRefusedWaitSubmit,
+        ProjectStatus.AssessedRefusedWaitSubmit,
+        ProjectStatus.IssuedWaitRefused,
+        ProjectStatus.Finished
+    ];
+
+    /// <summary>
+    /// IsCanAddStatus shares this set, so the two checks always agree.
+    /// </summary>
+    public static bool IsCanChangeStatus(this ProjectStatus status) => _canChangeStatusDict.Contains(status);
+    public static bool IsCanAddStatus(this ProjectStatus status) => _canChangeStatusDict.Contains(status);
+
+    public static bool IsCanChangeStatus(this IProjectCenterModel project)
+    {
+        if (project is null || project.IsDeleted)
+        {
+            return false;
+        }
+        if (!project.Status.IsCanChangeStatus())
+        {
+            return false;
+        }
+        if (project.IsChangeing)
+        {
+            return false;
+        }
+        // A finished project that needs a receipt cannot be changed; one without a receipt can.
+        if (project.Status == ProjectStatus.Finished && project.IsNeedReceipt)
+        {
+            return false;
+        }
+        return true;
+    }
+
+    private static readonly HashSet<ProjectStatus> _cannotScheduleStatusDict =
+    [
+        ProjectStatus.Cancel,
+        ProjectStatus.SendDraft,
+        ProjectStatus.Draft,
+        ProjectStatus.Assess
+    ];
+
+    public static bool IsCannotScheduleStatus(this ProjectStatus status) =>
+        _cannotScheduleStatusDict.Contains(status);
+
+    public static bool IsCanScheduleStaus(this IProjectCenterModel project)
+    {
+        if (project is null || project.IsDeleted)
+        {
+            return false;
+        }
+        if (project.Status.IsCannotScheduleStatus())
+        {
+            return false;
+        }
+        // Draft show statuses block scheduling even when Status itself allows it.
+        if (project.ShowStatus is ProjectShowStatus.DraftNoReceipt or ProjectShowStatus.DraftNeedReceipt)
+        {
+            return false;
+        }
+        if (project.IsChangeing)
+        {
+            return false;
+        }
+        return true;
+    }
+
+
+    private static readonly HashSet<ProjectStatus> _canTurnReceiptStatusDict =
+        [
+            ProjectStatus.ImportedAndAssessedRefusedWaitSubmit,
+            ProjectStatus.AssessedRefusedWaitSubmit,
+            ProjectStatus.IssuedWaitImport,
+            ProjectStatus.IssuedWaitRefused
+        ];
+
+    public static bool IsCanTurnReceiptStatus(this ProjectStatus status) =>
+        _canTurnReceiptStatusDict.Contains(status);
+    
+    public static bool IsCanTurnReceiptStatus(this IProjectCenterModel project)
+    {
+        if (project is null || project.IsDeleted)
+        {
+            return false;
+        }
+        // Only receipt-requiring projects can turn receipt status, and never during a change.
+        if (!project.IsNeedReceipt)
+        {
+            return false;
+        }
+        if (project.IsChangeing)
+        {
+            return false;
+        }
+        if (!project.Status.IsCanTurnReceiptStatus())
+        {
+            return false;
+        }
+        return true;
+    }
+
+    public static bool ShouldShowProjectFullTree(this IProject project, bool? shouldHide = default)
+    {
+        // Only an explicit true hides the tree; null behaves like false.
+        if (shouldHide is true)
+        {
+            return false;
+        }
+        var helperRepository = AppServicesHelper.Services.GetRequiredService<IHelperRepository>();
+        // Projects below the top level always show the full tree without touching the repository.
+        if (project.IdLevel > 1)
+        {
+            return true;
+        }
+        //检查是否有子节点
+        return (helperRepository.HasChildrenProjectsAsync(project.Puid).Result ||
+            helperRepository.HasScheduleAsync(project.Puid).Result);
+    }
+}

@@ -1,0 +1,16 @@
+using DrabeVex.Models;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.RazorPages;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+
+namespace DrabeVex.Pages
+{
+    public class ProjectListModel : BasePageModel
+    {
+        public void OnGet()
+        {
+        }
+    }
+}

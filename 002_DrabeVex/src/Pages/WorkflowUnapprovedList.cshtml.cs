@@ -1,0 +1,11 @@
+using DrabeVex.Models;
+
+namespace DrabeVex.Pages;
+
+/// <summary>
+/// Adds nothing, so the page's task list and paging come from WorkListModel.
+/// </summary>
+public class WorkflowUnapprovedListModel : WorkListModel
+{
+
+}

@@ -1,0 +1,73 @@
+using DrabeVex.Domain;
+using MediatR;
+
+namespace DrabeVex.Application.Commands
+{
+    /// <summary>
+    /// Resolves to the id of an existing user. The result is empty when both Email and Mobile are
+    /// blank, and null when no user matches.
+    /// </summary>
+    public class TryBindThridPartyUserCommand : IRequest<string>
+    {
+        public string Email { get; set; }
+        public string Mobile { get; set; }
+        public string Id { get; set; }
+    }
+
+    /// <summary>
+    /// Looks for an existing binding first. If none exists, it falls back to matching on id, mobile
+    /// or email.
+    /// </summary>
+    public class AutoBindThridPartyUserCommand : IRequest<UserBindResult>
+    {
+        public string Id { get; set; }
+        public string Email { get; set; }
+        public string Mobile { get; set; }
+        public string FromSource { get; set; }
+    }
+
+    /// <summary>
+    /// HasBind is true only when a third-party binding already existed. A UserId found by matching
+    /// alone comes back with HasBind false.
+    /// </summary>
+    public record UserBindResult(string UserId, bool HasBind = false);
+
+
+    public class NewUserIdCommand : IRequest<string>
+    {
+        public string Id { get; set; }
+        public string UserName { get; set; }
+        public string Email { get; set; }
+    }
+
+    public class SyncThridPartyOrgCommand : IRequest
+    {
+
+        public ThridPartyOrg Org { get; set; }
+    }
+
+    public class ThridPartyOrgSyncedNotification : INotification
+    {
+        public ThridPartyOrg Org { get; set; }
+    }
+
+
+    public class SyncThridPartyUserCommand : IRequest<ThridPartyUser>
+    {
+        public ThridPartyUser User { get; set; }
+    }
+
+    public class ThridPartyUserSyncedNotification : INotification
+    {
+        public ThridPartyUser User { get; set; }
+    }
+
+    public class RemoveThridPartyUserCommand : IRequest
+    {
+        public string UserId { get; set; }
+        public string FromSource { get; set; }
+    }
+
+
+
+}

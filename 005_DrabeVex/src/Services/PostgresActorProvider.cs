@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Immutable;
+using System.Linq;
+using System.Threading.Tasks;
+using Dapper.Smoothie;
+using NorvoRix.Actors;
+using DrabeVex.Application.Commands;
+using DrabeVex.Application.Interfaces;
+using DrabeVex.Data;
+using DrabeVex.Database;
+using DrabeVex.Domain;
+using MediatR;
+using Microsoft.Extensions.Logging;
+using Newtonsoft.Json;
+using Proto.Persistence;
+
+namespace DrabeVex.Services;
+
+/// <summary>
+/// Proto.Actor persistence store backed by the database: each actor's events are kept as rows keyed
+/// by actor name and event index, and read back in index range for replay.
+/// </summary>
+public class PostgresActorProvider : IActorProvider, IEventStore
+{
+    private readonly IDbContext _db;
+    private readonly IDateTime _time;
+    private readonly ISender _sender;
+    private readonly ILogger<PostgresActorProvider> _logger;
+
+    public PostgresActorProvider(IDbContext db,
+        IDateTime time,
+        ILogger<PostgresActorProvider> logger,
+        ISender sender)
+    {
+        _logger = logger;
+        _db = db;
+        _time = time;
+        _sender = sender;
+    }
+
+    public async Task DeleteEventsAsync(string actorName, long inclusiveToIndex)
+    {
+        // Both bounds are inclusive, so passing the index of the last snapshot removes that event
+        // too.
+        await _db.GetConnection().Where<ActorEvent>(e => e.ActorName == actorName && e.EventIndex <= inclusiveToIndex).DeleteAsync();
+    }
+
+    /// <summary>
+    /// Range is inclusive on both ends; returns -1 when nothing was read or the query failed, so a
+    /// failure looks the same as an empty history to the caller.
+    /// </summary>
+    public async Task<long> GetEventsAsync(string actorName, long indexStart, long indexEnd, Action<object> callback)
+    {
+        try
+        {
+            // Rows come back ordered by EventIndex descending, so the callback sees the newest
+            // event first and Last() is the lowest index in the range.
+            var events = await _db.GetConnection().Where<ActorEvent>(e => e.ActorName == actorName)
+                .And(e => e.EventIndex >= indexStart && e.EventIndex <= indexEnd).OrderByDescing(e => e.EventIndex)
+                .QueryAsync();
+            foreach (var evt in events)
+            {
+                // Each row is rebuilt from its stored JSON and stored type name, so renaming or
+                // moving an event class leaves older rows unresolvable.
+                var data = GetTypeData(evt.EventData, evt.EventType);
+                callback(data);
+            }
+
+            // With events 3..7 in range this returns 3, the smallest index, because of the
+            // descending order.
+            return events.Any() ? events.Last().EventIndex : -1;
+        }
+        catch (Exception ex)
+        {
+            _logger.LogError("恢复数据异常: {@ex}", ex);
+        }
+
+        return -1;
+    }
+
+    private static object GetTypeData(string data, string typeName)
+    {
+        // A blank type name yields a plain object instead of failing, so such rows still reach the
+        // callback.
+        if (typeName.IsNullOrWhiteSpace()) return new object();
+        // Type.GetType resolves only names it can find; a null type makes JsonConvert return a
+        // generic JSON token rather than the event class.
+        var type = Type.GetType(typeName);
+        return JsonConvert.DeserializeObject(data, type);
+    }
+
+    public async Task<long> PersistEventAsync(string actorName, long index, object @event)
+    {
+        // Timestamp comes from the injected clock so tests can control it.
+        var evt = new ActorEvent(actorName, index, @event, _time.Now);
+        try
+        {
+            await _db.GetConnection().InsertAsync(evt);
+        }
+        catch (Exception ex)
+        {
+            // Insert failures are only logged at information level; the caller still gets the
+            // index back as if the write succeeded.
+            _logger.LogInformation("actor 数据持久化异常: {@ex}", ex);
+        }
+
+        // Post-increment returns the value passed in, so the result equals the index that was
+        // written.
+        return index++;
+    }
+
+    /// <summary>
+    /// Records an actor failure both in the log and, through MediatR, as a system error row; any
+    /// failure while doing so is swallowed so error reporting never throws back into the actor.
+    /// </summary>
+    public async Task SaveErrorAsync(string actorId, object message, Exception ex)
+    {
+        try
+        {
+            _logger.LogInformation("记录 actor 异常: {actorId}, {@message}, {@ex}", actorId, message, ex);
+            await _sender.Send(new LogSystemErrorCommand(actorId, "actor", message, ex));
+        }
+        catch (Exception e)
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using DrabeVex.Events;
+using MediatR;
+
+namespace DrabeVex.Application.Commands;
+
+/// <summary>
+/// 绑定系统所有用户到飞书
+/// </summary>
+public class BindAllFeiShuUsersCommand : IRequest
+{
+
+}

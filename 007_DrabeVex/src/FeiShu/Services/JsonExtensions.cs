@@ -1,0 +1,44 @@
+using Newtonsoft.Json;
+
+namespace DrabeVex.FeiShu.Services;
+
+public static class JsonExtensions
+{
+    public static string ToJson(this object obj)
+    {
+        // Null input and serialization failures both return an empty string, never null or an
+        // exception.
+        if (obj == null)
+        {
+            return string.Empty;
+        }
+        try
+        {
+            return JsonConvert.SerializeObject(obj);
+        }
+        catch (Exception)
+        {
+            return string.Empty;
+        }
+    }
+
+    /// <summary>
+    /// Returns default for null, empty or unparsable JSON, so callers cannot tell bad input from a
+    /// null value.
+    /// </summary>
+    public static T? To<T>(this string json)
+    {
+        if (string.IsNullOrEmpty(json))
+        {
+            return default;
+        }
+        try
+        {
+            return JsonConvert.DeserializeObject<T>(json);
+        }
+        catch (Exception)
+        {
+            return default;
+        }
+    }
+}

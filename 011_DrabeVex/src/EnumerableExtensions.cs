@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace DrabeVex
+{
+    public static class EnumerableExtensions
+    {
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T>? list)
+        {
+            // Null or empty both give true; Any enumerates at most one element.
+            return list is null || !list.Any();
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using DrabeVex.Events;
+using MediatR;
+using System;
+
+namespace DrabeVex.Events
+{
+    /// <summary>
+    /// 基础事件
+    /// </summary>
+    public class IntegrationEvent : IIntegrationEvent
+    {
+        /// <summary>
+        /// Each instance gets a fresh id and a local-time creation stamp when it is constructed,
+        /// including on deserialization.
+        /// </summary>
+        public IntegrationEvent()
+        {
+            EventId = Guid.NewGuid();
+            EventCreationDate = DateTime.Now;
+        }
+
+        public Guid EventId { get; }
+
+        public DateTime EventCreationDate { get; }
+    }
+}
