@@ -1,0 +1,53 @@
+// A stand-in for the package Lib.AspNetCore.ServerSentEvents, which isn't served here,
+// with just the members the project calls.
+using System;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Options;
+
+namespace Lib.AspNetCore.ServerSentEvents;
+
+// Options of a service; TService only keeps the options of different services apart.
+public class ServerSentEventsServiceOptions<TService> where TService : ServerSentEventsService
+{
+    // Milliseconds a client waits before it reconnects, sent as "retry:" when it connects; null sends none.
+    public int? ReconnectInterval { get; set; }
+
+    public Action<IServerSentEventsService, ServerSentEventsClientEventArgs> OnClientConnected { get; set; }
+
+    public Action<IServerSentEventsService, ServerSentEventsClientEventArgs> OnClientDisconnected { get; set; }
+}
+
+public class ServerSentEventsClientEventArgs
+{
+    internal ServerSentEventsClientEventArgs(HttpRequest request, IServerSentEventsClient client)
+    {
+        Request = request;
+        Client = client;
+    }
+
+    public HttpRequest Request { get; }
+
+    public IServerSentEventsClient Client { get; }
+}
+
+public static class ServerSentEventsServiceOptionsExtensions
+{
+    // The options of a derived service, as the options the base ServerSentEventsService takes.
+    public static IOptions<ServerSentEventsServiceOptions<ServerSentEventsService>> ToBaseServerSentEventsServiceOptions<TService>(
+        this IOptions<ServerSentEventsServiceOptions<TService>> options)
+        where TService : ServerSentEventsService
+    {
+        if (options is IOptions<ServerSentEventsServiceOptions<ServerSentEventsService>> baseOptions)
+        {
+            return baseOptions;
+        }
+
+        var value = options.Value;
+        return Options.Create(new ServerSentEventsServiceOptions<ServerSentEventsService>
+        {
+            ReconnectInterval = value.ReconnectInterval,
+            OnClientConnected = value.OnClientConnected,
+            OnClientDisconnected = value.OnClientDisconnected,
+        });
+    }
+}
