@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,5 +11,9 @@ namespace DrabeVex
             // Null or empty both give true; Any enumerates at most one element.
             return list is null || !list.Any();
         }
+
+        public static SortedDictionary<TKey, TValue> ToSortedDictionary<TSource, TKey, TValue>(this IEnumerable<TSource> source,
+            Func<TSource, TKey> keySelector, Func<TSource, TValue> valueSelector)
+            => new SortedDictionary<TKey, TValue>(source.ToDictionary(keySelector, valueSelector));
     }
 }

@@ -8,7 +8,7 @@ using Microsoft.Extensions.Configuration;
 
 namespace DrabeVex
 {
-    public static class Extensions
+    public static partial class Extensions
     {
         public static TModel GetOptions<TModel>(this IConfiguration configuration, string section) where TModel : new()
         {

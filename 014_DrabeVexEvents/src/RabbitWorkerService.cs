@@ -42,7 +42,7 @@ namespace DrabeVex.Events
         {
             // The application's friendly name becomes the subscription id prefix, so two processes
             // with the same name share queues and split messages.
-            var subscriber = new AutoSubscriber(_bus, AppDomain.CurrentDomain.FriendlyName)
+            var subscriber = new AutoSubscriber(_bus, _provider, AppDomain.CurrentDomain.FriendlyName)
             {
                 GenerateSubscriptionId = c => AppDomain.CurrentDomain.FriendlyName + "-" + c.ConcreteType.Name
             };

@@ -13,7 +13,7 @@ using Dapper.NodaTime;
 
 namespace DrabeVex
 {
-    public static class DependencyInjection
+    public static partial class DependencyInjection
     {
         public static IServiceCollection AddInfrastructure(this IServiceCollection services)
         {

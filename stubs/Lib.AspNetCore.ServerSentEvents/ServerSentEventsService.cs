@@ -99,11 +99,6 @@ public class ServerSentEventsService : IServerSentEventsService
         var client = new ServerSentEventsClient(context.Response, context.User, closing.Token);
         var args = new ServerSentEventsClientEventArgs(context.Request, client);
 
-        if (_options.ReconnectInterval is int reconnectInterval)
-        {
-            await client.WriteAsync(Encoding.UTF8.GetBytes($"retry: {reconnectInterval}\n\n"));
-        }
-
         lock (_lock)
         {
             _clients.Add(client);
@@ -112,6 +107,12 @@ public class ServerSentEventsService : IServerSentEventsService
         try
         {
             _options.OnClientConnected?.Invoke(this, args);
+            // Written once the client is registered, so an event sent after it reaches the client.
+            if (_options.ReconnectInterval is int reconnectInterval)
+            {
+                await client.WriteAsync(Encoding.UTF8.GetBytes($"retry: {reconnectInterval}\n\n"));
+            }
+
             await Task.Delay(Timeout.Infinite, closing.Token);
         }
         catch (OperationCanceledException) when (closing.IsCancellationRequested)

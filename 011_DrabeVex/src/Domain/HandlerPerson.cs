@@ -32,6 +32,6 @@ namespace DrabeVex.Domain
         public bool DisableDelete { get; set; }
 
         [Description("是否已审批")]
-        public bool HasAudited() => Status is not WorkflowStepStatus.Wait;
+        public bool HasAudited() => Status is not WorkflowStepStatus.Pending;
     }
 }

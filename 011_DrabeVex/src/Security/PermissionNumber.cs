@@ -47,6 +47,12 @@ namespace DrabeVex.Security
             return permissions.Select(p => GetPermissionNumber(p)).Aggregate((p1, p2) => p1 | p2);
         }
 
+        /// <summary>
+        /// The listed permissions that the number grants (any of their bits set, as HasPermission checks).
+        /// </summary>
+        public static IEnumerable<T> GetPermissions(Int32 num)
+            => PermissionItems.Keys.Where(k => (k & num) != 0).Select(k => (T)Enum.ToObject(typeof(T), k)).ToArray();
+
         public static Boolean HasPermission(Int32 num, T permission)
         {
             var permissionNum = GetPermissionNumber(permission);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace DrabeVex.Security
 {
@@ -20,6 +21,26 @@ namespace DrabeVex.Security
             // Zero short-circuits to an empty sequence without touching the per-type cache.
             return permissionValue != 0 ? PermissionNumber<T>.GetPermissions(permissionValue) : Array.Empty<T>();
         }
+
+        /// <summary>
+        /// 用户拥有任意一个权限
+        /// </summary>
+        public static bool HaveAnyPermission<T>(this Int32 permissionValue, params T[] permissions)
+             where T : struct, IConvertible
+            => permissions.Any(p => PermissionNumber<T>.HasPermission(permissionValue, p));
+
+        /// <summary>
+        /// 用户不拥有任意一个权限
+        /// </summary>
+        public static bool NotHasAnyPermission<T>(this Int32 permissionValue, params T[] permissions)
+             where T : struct, IConvertible
+            => !permissionValue.HaveAnyPermission(permissions);
+
+        public static Int32 AddPermissions<T>(this Int32 permissionValue, params T[] permissions) where T : struct, IConvertible
+            => PermissionNumber<T>.AddPermissions(permissionValue, permissions);
+
+        public static Int32 RemovePermissions<T>(this Int32 permissionValue, params T[] permissions) where T : struct, IConvertible
+            => PermissionNumber<T>.RemovePermissions(permissionValue, permissions);
 
         /// 用户不拥有任意一个权限
         public static bool HaveNotAnyPermission(this Int32 permissionValue) => permissionValue is 0;

@@ -1,5 +1,6 @@
 using FluentValidation;
 using DrabeVex.Application.Exceptions;
+using ValidationException = DrabeVex.Application.Exceptions.ValidationException;
 using MediatR;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-using DrabeVex.Extensions;
+using static DrabeVex.Extensions;
 using MediatR;
 using Newtonsoft.Json;
 using System.Diagnostics;

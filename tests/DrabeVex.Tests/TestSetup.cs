@@ -1,0 +1,27 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Microsoft.Extensions.Configuration;
+
+namespace DrabeVex.Tests;
+
+/// <summary>
+/// The tests run the program's assembly as the program does: it is the entry assembly (the
+/// database scripts and the actors are looked up there).
+/// </summary>
+internal static class TestSetup
+{
+    [ModuleInitializer]
+    internal static void Init() => Assembly.SetEntryAssembly(typeof(DrabeVex.Database.DbSetup).Assembly);
+
+    /// <summary>
+    /// Local PostgreSQL; DRABEVEX_TEST_PG overrides the server part of the connection string.
+    /// </summary>
+    public static string ConnectionString(string database)
+        => $"{Environment.GetEnvironmentVariable("DRABEVEX_TEST_PG") ?? "Host=127.0.0.1;Port=5432;Username=postgres;Password=postgres"};Database={database}";
+
+    public static IConfiguration Configuration(string database, params (string Key, string Value)[] settings)
+        => new ConfigurationBuilder().AddInMemoryCollection(
+                new[] { new KeyValuePair<string, string>("ConnectionStrings:Default", ConnectionString(database)) }
+                    .Concat(settings.Select(s => new KeyValuePair<string, string>(s.Key, s.Value))))
+            .Build();
+}
