@@ -13,7 +13,7 @@ using Newtonsoft.Json;
 
 namespace DrabeVex;
 
-public static class Extensions
+public static partial class Extensions
 {
     /// <summary>
     /// Builds outline numbers such as "2.3": position among siblings, prefixed by the parent's
@@ -102,6 +102,13 @@ public static class Extensions
         return "未变更";
     }
 
+
+    /// <summary>
+    /// 未下发: created, sent or in examination, the statuses that the search index folds into
+    /// 'un-issued' (10, 20, 30).
+    /// </summary>
+    public static bool IsNotIssued(this ProjectStatus status) =>
+        status is ProjectStatus.Created or ProjectStatus.Sent or ProjectStatus.ProjectExamining;
 
     private static readonly HashSet<ProjectStatus> _canChangeStatusDict =
     [

@@ -3,7 +3,7 @@ using DrabeVex.Application.Queries;
 using DrabeVex.Domain;
 using DrabeVex.Models;
 using DrabeVex.Repositories;
-using NorvoRix.Mapster;
+using Mapster;
 using MediatR;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -21,7 +21,7 @@ public static partial class ProjectMappingConfigs
         services.AddSingleton(config); //必须是单例，替换全局TypeAdapterConfig.GlobalSettings
         // This mapper is scoped, so each request gets a mapper whose services (mediator,
         // repositories, current user) come from that request's scope.
-        services.AddScoped<NorvoRix.MapsterMapper.IMapper, NorvoRix.MapsterMapper.ServiceMapper>(); //注入自定义的可使用IoC服务的Mapper
+        services.AddScoped<MapsterMapper.IMapper, MapsterMapper.ServiceMapper>(); //注入自定义的可使用IoC服务的Mapper
 
         ConfigProjectModelMapping(config);
         ConfigProjectCenterModelMapping(config);

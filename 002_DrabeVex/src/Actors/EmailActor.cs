@@ -5,7 +5,6 @@ using System.Text;
 using Dapper.Smoothie;
 
 using NorvoRix.Actors;
-using NorvoRix.Util;
 
 using DrabeVex.Application.Commands;
 using DrabeVex.Application.Queries;

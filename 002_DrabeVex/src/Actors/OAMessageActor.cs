@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using Dapper.Smoothie;
 
 using NorvoRix.Actors;
-using NorvoRix.Database;
 
 using DrabeVex.Application.Commands;
 using DrabeVex.Application.Interfaces;

@@ -5,7 +5,6 @@ using NorvoRix.Actors;
 using NorvoRix.Cache;
 using DrabeVex.Actors.Messages;
 using DrabeVex.Application.Exceptions;
-using DrabeVex.Application.Extensions.Dapper;
 using DrabeVex.Application.Interfaces;
 using DrabeVex.Application.Mappings;
 using DrabeVex.Database;

@@ -1,8 +1,8 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
-using NorvoRix.Mapster;
-using NorvoRix.MapsterMapper;
+using Mapster;
+using MapsterMapper;
 using Dapper;
 using NSwag.Annotations;
 using DrabeVex.Application;

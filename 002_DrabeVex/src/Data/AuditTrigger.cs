@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using DrabeVex.Domain;
-using DrabeVex.Repositories.Helpers;
 
 namespace DrabeVex.Data;
 

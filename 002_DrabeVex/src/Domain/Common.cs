@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using DrabeVex.Attributes;
 
 namespace DrabeVex.Domain;
 

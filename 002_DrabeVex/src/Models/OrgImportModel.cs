@@ -33,7 +33,7 @@ public class OrgImportModel : ExcelImportModel
     /// Key is the header text that must match the sheet; Value only says whether the column is
     /// required.
     /// </summary>
-    public static IEnumerable<(string Key, string Value)> GetHeaders() => new List<(string, string)>()
+    public static IEnumerable<(string Name, string Header)> GetHeaders() => new List<(string, string)>()
     {
         ("序号", "必填"),
         ("部门编码", "必填"),

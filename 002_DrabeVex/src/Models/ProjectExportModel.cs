@@ -1,5 +1,6 @@
 using NodaTime;
 using System.ComponentModel;
+using DrabeVex.Domain;
 
 namespace DrabeVex.Models;
 

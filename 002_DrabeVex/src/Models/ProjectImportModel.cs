@@ -52,7 +52,7 @@ public class ProjectImportModel : ExcelImportModel
     /// Column order must match the sheet row checked by ValidateFileHeaders; sixteen columns,
     /// starting with the serial number.
     /// </summary>
-    public static IEnumerable<(string Key, string Value)> GetHeaders() => new List<(string, string)>()
+    public static IEnumerable<(string Field, string Name)> GetHeaders() => new List<(string, string)>()
         {
                 ("序号", "必填"),
                 ("项目名称", "必填"),

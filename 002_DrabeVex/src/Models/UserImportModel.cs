@@ -75,7 +75,7 @@ namespace DrabeVex.Models
         /// 表头
         /// </summary>
         /// <returns></returns>
-        public static IEnumerable<(string, string)> GetHeaders() => new List<(string, string)>
+        public static IEnumerable<(string Field, string Name)> GetHeaders() => new List<(string, string)>
         {
             ("序号", "必填"),
             ("账号", "必填"),

@@ -1,7 +1,6 @@
 using DrabeVex.Data;
 using DrabeVex.Domain;
 using DrabeVex.Models;
-using DrabeVex.Repositories.Internal;
 
 namespace DrabeVex.Repositories;
 

@@ -2,7 +2,6 @@ using DrabeVex.Application.Models;
 using DrabeVex.Data;
 using DrabeVex.Domain;
 using DrabeVex.Models;
-using DrabeVex.Repositories.Internal;
 using DrabeVex.Security;
 
 namespace DrabeVex.Repositories;

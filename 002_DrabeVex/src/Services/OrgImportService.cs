@@ -5,7 +5,7 @@ using DrabeVex.Models;
 using Microsoft.Extensions.Logging;
 using NPOI.XSSF.UserModel;
 using NorvoRix.Actors;
-using NorvoRix.Mapster;
+using Mapster;
 using NPOI.SS.UserModel;
 
 namespace DrabeVex.Services;
@@ -49,7 +49,7 @@ public class OrgImportService : IOrgImportService
             throw new PreconditionException("文档读取异常");
         }
         
-        sheet.ValidateFileHeaders(OrgImportModel.GetHeaders().Select(h=>h.excelHeader), OrgImportModel.HeaderTitle);
+        sheet.ValidateFileHeaders(OrgImportModel.GetHeaders().Select(h=>h.Name), OrgImportModel.HeaderTitle);
         
         _logger.LogInformation("sheet name: {name}", sheet.SheetName);
         

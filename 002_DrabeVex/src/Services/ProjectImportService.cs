@@ -1,5 +1,5 @@
 using Dapper.Smoothie;
-using NorvoRix.Mapster;
+using Mapster;
 using DrabeVex.Application.Exceptions;
 using DrabeVex.Data;
 using DrabeVex.Database;
@@ -95,7 +95,7 @@ public class ProjectImportService : IProjectImportService
             throw new PreconditionException("文档读取异常");
         }
 
-        sheet.ValidateFileHeaders(ProjectImportModel.GetHeaders().Select(h => h.Name), ProjectImportModel.HeaderTitle);
+        sheet.ValidateFileHeaders(ProjectImportModel.GetHeaders().Select(h => h.Field), ProjectImportModel.HeaderTitle);
 
         _logger.LogInformation("sheet name: {name}", sheet.SheetName);
         // Data starts at the fourth sheet row (index 3), after the header rows. No is the row
@@ -165,7 +165,7 @@ public class ProjectImportService : IProjectImportService
                     {
                         // DateCellValue throws on a non-date cell. The exception is swallowed so
                         // the marker date stays and the row fails validation later.
-                        projectModel.EndOn = LocalDate.FromDateTime(sheet.GetRow(i).GetCell(11).DateCellValue);
+                        projectModel.EndOn = LocalDate.FromDateTime(sheet.GetRow(i).GetCell(11).DateCellValue.Value);
                     }
                     catch
                     {

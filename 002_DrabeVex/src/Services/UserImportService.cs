@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using Dapper;
 using Dapper.Smoothie;
 using NorvoRix.Actors;
-using NorvoRix.Mapster;
+using Mapster;
 using DrabeVex;
 using DrabeVex.Application.Commands;
 using DrabeVex.Application.Exceptions;
@@ -63,7 +63,7 @@ public class UserImportService : IUserImportService
             throw new PreconditionException("文档读取异常");
         }
 
-        sheet.ValidateFileHeaders(UserImportModel.GetHeaders().Select(h => h.HeaderText), UserImportModel.HeaderTitle);
+        sheet.ValidateFileHeaders(UserImportModel.GetHeaders().Select(h => h.Field), UserImportModel.HeaderTitle);
 
         for (int i = 3; i <= sheet.LastRowNum; i++)
         {

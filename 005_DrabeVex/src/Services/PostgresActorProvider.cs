@@ -14,6 +14,7 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Proto.Persistence;
+using ActorEvent = DrabeVex.Domain.ActorEvent;
 
 namespace DrabeVex.Services;
 

@@ -1,7 +1,6 @@
 using MediatR;
 using DrabeVex.Actors;
 using DrabeVex.Data;
-using DrabeVex.Ioc;
 
 namespace DrabeVex.Application.Commands;
 

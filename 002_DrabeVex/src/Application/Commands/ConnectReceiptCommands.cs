@@ -3,7 +3,6 @@ using Dapper.Smoothie;
 using NodaTime;
 using MediatR;
 using DrabeVex.Database;
-using DrabeVex.Log;
 using DrabeVex.Data;
 using DrabeVex.Domain;
 using NodaTime.Text;

@@ -1,5 +1,3 @@
-using NorvoRix.Cache.InMemory;
-using DrabeVex.Ioc;
 using DrabeVex.Actors;
 using DrabeVex.Domain;
 using MediatR;

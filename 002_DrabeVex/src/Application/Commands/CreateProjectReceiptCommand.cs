@@ -1,7 +1,6 @@
 using MediatR;
 using NorvoRix.Actors;
 using Proto.Router;
-using DrabeVex.Ioc;
 
 namespace DrabeVex.Application.Commands;
 

@@ -2,7 +2,6 @@ using Proto;
 using Proto.Router;
 using NorvoRix.Actors;
 using DrabeVex.Actors;
-using DrabeVex.Triggers;
 using MediatR;
 using FluentScheduler;
 

@@ -1,4 +1,3 @@
-using NorvoRix.Utilities.Collections;
 using FluentValidation;
 using DrabeVex.Actors;
 using DrabeVex.Application.Exceptions;

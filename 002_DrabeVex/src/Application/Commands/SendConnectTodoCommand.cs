@@ -2,8 +2,6 @@ using DrabeVex.Actors;
 using DrabeVex.Data;
 using MediatR;
 using NodaTime;
-using DrabeVex.Ioc;
-using DrabeVex.Extendable;
 
 namespace DrabeVex.Application.Commands
 {

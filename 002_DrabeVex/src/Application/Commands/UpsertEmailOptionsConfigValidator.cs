@@ -3,7 +3,6 @@ using FluentValidation;
 using Dapper;
 using Dapper.Smoothie;
 
-using DrabeVex.Application.Configurations;
 
 namespace DrabeVex.Application.Commands
 {

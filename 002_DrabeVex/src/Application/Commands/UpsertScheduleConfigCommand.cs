@@ -2,7 +2,6 @@ using MediatR;
 using FluentValidation;
 
 using DrabeVex.Application.Interfaces;
-using DrabeVex.Application.Configurations;
 
 namespace DrabeVex.Application.Commands
 {

@@ -1,5 +1,4 @@
 using Dapper;
-using NorvoRix.Database;
 using DrabeVex.Database;
 
 namespace DrabeVex.Application.Commands;

@@ -1,9 +1,7 @@
 using Dapper;
 using DrabeVex;
 using DrabeVex.Database;
-using DrabeVex.Domain.Reporting;
 using DrabeVex.Events;
-using DrabeVex.Reporting;
 using MediatR;
 
 namespace DrabeVex.Application.DomainEventHandlers;

@@ -2,7 +2,6 @@ using DrabeVex.Actors;
 using EasyNetQ.AutoSubscribe;
 using Microsoft.Extensions.Logging;
 using DrabeVex.Events;
-using DrabeVex.Workflow.Args;
 using MediatR;
 using EasyNetQ;
 using DrabeVex.Application.Commands;

@@ -3,7 +3,6 @@ using DrabeVex.Application.Commands;
 using DrabeVex.Events;
 using Microsoft.Extensions.Logging;
 using NorvoRix.Actors;
-using NorvoRix.Actors.Messaging;
 
 namespace DrabeVex.Application.DomainEventHandlers;
 

@@ -3,7 +3,6 @@ using DrabeVex;
 using DrabeVex.Application.Commands;
 using DrabeVex.Database;
 using DrabeVex.Events;
-using DrabeVex.Options;
 using MediatR;
 using Microsoft.Extensions.Logging;
 

@@ -1,7 +1,6 @@
 using DrabeVex.Actors;
 using EasyNetQ.AutoSubscribe;
 using Microsoft.Extensions.Logging;
-using DrabeVex.Messaging.Caching;
 using DrabeVex.Events;
 using DrabeVex.Repositories;
 using DrabeVex.Application.Notifications;

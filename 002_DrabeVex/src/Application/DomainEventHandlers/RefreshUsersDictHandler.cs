@@ -1,7 +1,6 @@
 using MediatR;
 using Microsoft.Extensions.Logging;
 using DrabeVex.Events;
-using DrabeVex.Options;
 using Microsoft.Extensions.Options;
 using DrabeVex.Application.Commands;
 

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using Dapper.Smoothie;
 using NorvoRix;
+using P = DrabeVex.Data.Project;
 using DrabeVex.Domain;
 using NodaTime;
 

@@ -1,4 +1,3 @@
-using DrabeVex.Application.CommandHandlers;
 using DrabeVex.Application.Interfaces;
 using DrabeVex.Models;
 using NodaTime;

@@ -1,5 +1,5 @@
 using MediatR;
-using NorvoRix.Mapster;
+using Mapster;
 using DrabeVex.Application.Interfaces;
 using DrabeVex.Application.Mappings;
 using DrabeVex.Database;

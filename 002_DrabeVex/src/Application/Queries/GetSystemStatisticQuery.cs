@@ -1,6 +1,4 @@
 using MediatR;
-using DrabeVex.Skylark.Dapper;
-using DrabeVex.Skylark.Dapper.Database;
 
 namespace DrabeVex.Application.Queries;
 

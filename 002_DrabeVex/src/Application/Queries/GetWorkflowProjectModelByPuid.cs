@@ -1,5 +1,5 @@
-using NorvoRix.Mapster;
-using NorvoRix.MapsterMapper;
+using Mapster;
+using MapsterMapper;
 using MediatR;
 
 using DrabeVex.Domain;

@@ -1,10 +1,8 @@
 using Dapper;
-using NorvoRix.Diffs.Models;
 using DrabeVex.Database;
 using DrabeVex.Models;
 using DrabeVex.Security;
 using DrabeVex.Security.Permissions;
-using DrabeVex.TableTypes;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;

@@ -2,8 +2,6 @@ using Dapper;
 using FluentValidation;
 using DrabeVex.Application.Interfaces;
 using DrabeVex.Domain;
-using DrabeVex.Infrastructure.SystemEventBus;
-using DrabeVex.Infrastructure.SystemEvents;
 
 namespace DrabeVex.Application.Commands;
 

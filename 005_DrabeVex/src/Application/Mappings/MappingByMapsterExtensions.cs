@@ -8,7 +8,7 @@ public static class MappingByMapsterExtensions
     /// </summary>
     public static TDest FastMapTo<TSrc, TDest>(this TSrc src)
     {
-        return NorvoRix.Mapster.TypeAdapter.Adapt<TSrc, TDest>(src);
+        return Mapster.TypeAdapter.Adapt<TSrc, TDest>(src);
     }
 
     /// <summary>
@@ -20,7 +20,7 @@ public static class MappingByMapsterExtensions
     public static TDest MapTo<TDest>(this object src)
     {
         // Mapping is chosen from the runtime type of src.
-        return NorvoRix.Mapster.TypeAdapter.Adapt<TDest>(src);
+        return Mapster.TypeAdapter.Adapt<TDest>(src);
     }
 
     /// <summary>
@@ -34,6 +34,6 @@ public static class MappingByMapsterExtensions
     {
         // Copies into the existing dest instance instead of creating a new one, so dest must be a
         // reference type.
-        NorvoRix.Mapster.TypeAdapter.Adapt(src, dest);
+        Mapster.TypeAdapter.Adapt(src, dest);
     }
 }

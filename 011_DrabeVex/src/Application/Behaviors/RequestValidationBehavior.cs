@@ -1,6 +1,5 @@
 using FluentValidation;
 using DrabeVex.Application.Exceptions;
-using ValidationException = DrabeVex.Application.Exceptions.ValidationException;
 using MediatR;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using DrabeVex.Application.Mappings;
 using DrabeVex.Application.Interfaces;
 using DrabeVex.Data;
-using DrabeVex.QueryConditions;
 using DrabeVex.Repositories;
 using MediatR;
 

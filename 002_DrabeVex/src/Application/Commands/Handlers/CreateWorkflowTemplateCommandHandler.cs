@@ -4,7 +4,6 @@ using DrabeVex.Database;
 using MediatR;
 using Dapper;
 using Dapper.Smoothie;
-using DrabeVex.Application.Common;
 using DrabeVex.Application.Exceptions;
 using NorvoRix.Cache;
 using DrabeVex.Application.Mappings;

@@ -4,7 +4,6 @@ using DrabeVex.Application.Interfaces;
 using DrabeVex.Data;
 using DrabeVex.Database;
 using DrabeVex.Domain;
-using DrabeVex.Logging;
 using MediatR;
 using Microsoft.Extensions.Logging;
 

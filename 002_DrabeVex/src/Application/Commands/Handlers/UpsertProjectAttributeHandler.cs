@@ -1,5 +1,4 @@
 using DrabeVex.Application.Mappings;
-using DrabeVex.Application.Common;
 using DrabeVex.Data;
 using DrabeVex.Repositories;
 using MediatR;

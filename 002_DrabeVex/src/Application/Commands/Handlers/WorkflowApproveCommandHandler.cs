@@ -1,7 +1,6 @@
 using MediatR;
 using DrabeVex.Actors;
 using DrabeVex.Application.Interfaces;
-using DrabeVex.Application.Helpers;
 using DrabeVex.Domain.Events;
 using DrabeVex.Database;
 using Dapper.Smoothie;

@@ -1,17 +1,14 @@
 using Dapper;
 using Dapper.Smoothie;
 using MediatR;
-using DrabeVex.Application.Constants;
 using DrabeVex.Application.Exceptions;
 using DrabeVex.Application.Interfaces;
 using DrabeVex.Application.Mappings;
-using DrabeVex.Common.Extensions;
 using DrabeVex.Data;
 using DrabeVex.Domain;
 using DrabeVex.Domain.Events;
 using DrabeVex.Actors;
 using Microsoft.Extensions.Logging;
-using DrabeVex.Application.Commands.Conditions;
 using DrabeVex.Application.Queries;
 using DrabeVex.Database;
 

@@ -1,18 +1,14 @@
 using Dapper;
 using Dapper.Smoothie;
 using MediatR;
-using DrabeVex.Application.Commands.Conditions;
 using DrabeVex.Application.Exceptions;
-using DrabeVex.Application.Extensions;
 using DrabeVex.Application.Interfaces;
 using DrabeVex.Actors;
-using DrabeVex.Application.DTO;
 using DrabeVex.Application.Queries;
 using DrabeVex.Data;
 using DrabeVex.Database;
 using DrabeVex.Domain;
 using DrabeVex.Domain.Events;
-using DrabeVex.Common.Extensions;
 using Microsoft.Extensions.Caching.Memory;
 
 namespace DrabeVex.Application.Commands.Handlers

@@ -1,5 +1,5 @@
-using NorvoRix.MapsterMapper;
-using NorvoRix.Mapster;
+using MapsterMapper;
+using Mapster;
 using DrabeVex.Domain;
 using DrabeVex.Repositories;
 using MediatR;

@@ -1,5 +1,5 @@
-using NorvoRix.Mapster;
-using NorvoRix.MapsterMapper;
+using Mapster;
+using MapsterMapper;
 using DrabeVex.Domain;
 using DrabeVex.Repositories;
 using MediatR;

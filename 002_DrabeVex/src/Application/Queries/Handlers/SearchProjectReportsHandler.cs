@@ -62,7 +62,7 @@ public class SearchProjectReportsHandler : IRequestHandler<SearchProjectReportsQ
         // Blank input gives no keywords; segmenter output is stripped of stop words and blank
         // pieces.
         return q.IsNotNullAndWhiteSpace()
-           ? _segmenter.Cut(q, withSearchPart: false, removeStopWord: true).Where(w => w.IsNotNullAndWhiteSpace())
+           ? _segmenter.Cut(q, false, true).Where(w => w.IsNotNullAndWhiteSpace())
            : Enumerable.Empty<string>();
     }
 

@@ -71,7 +71,7 @@ public class SearchProjectsHandler : IRequestHandler<SearchProjectsQuery, IEnume
     IEnumerable<string> GetKeyWords(string q)
     {
         return q.IsNotNullAndWhiteSpace()
-           ? _segmenter.Cut(q, withSearchPart: false, removeStopWord: true).Where(w => w.IsNotNullAndWhiteSpace())
+           ? _segmenter.Cut(q, false, true).Where(w => w.IsNotNullAndWhiteSpace())
            : Enumerable.Empty<string>();
     }
 

@@ -1,9 +1,8 @@
 using Dapper;
 using Dapper.Smoothie;
-using Lorveto.AspNetCore.AuthLess;
+using AspNetCore.AuthLess;
 using NorvoRix.Cache;
 using NorvoRix.Diffs;
-using DrabeVex.Constants;
 using DrabeVex.Database;
 using DrabeVex.Domain;
 using MediatR;

@@ -1,5 +1,4 @@
 using FluentValidation;
-using DrabeVex.Application.Queries.v2;
 using DrabeVex.Repositories;
 using DrabeVex.Security;
 

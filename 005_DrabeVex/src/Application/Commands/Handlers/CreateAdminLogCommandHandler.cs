@@ -1,7 +1,5 @@
 using Dapper;
 using Dapper.Smoothie;
-using DrabeVex.Identity;
-using DrabeVex.Identity.SqlServer;
 using DrabeVex.Application.Interfaces;
 using DrabeVex.Database;
 using DrabeVex.Domain;

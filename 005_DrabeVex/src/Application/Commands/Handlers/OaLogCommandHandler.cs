@@ -1,7 +1,5 @@
 using Dapper;
-using DrabeVex.Application.Common;
 using DrabeVex.Application.Interfaces;
-using DrabeVex.Domain.Constants;
 using DrabeVex.Serialization;
 using MediatR;
 using Microsoft.Extensions.Logging;

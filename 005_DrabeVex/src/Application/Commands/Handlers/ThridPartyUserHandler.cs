@@ -1,6 +1,6 @@
 using Dapper;
 using Dapper.Smoothie;
-using NorvoRix.Mapster;
+using Mapster;
 using DrabeVex.Application.Interfaces;
 using DrabeVex.Application.Queries;
 using DrabeVex.Database;

@@ -10,8 +10,6 @@ using Dapper;
 using Newtonsoft.Json;
 using DrabeVex.Serialization;
 using Flurl.Http;
-using DrabeVex.Application.Helpers;
-using DrabeVex.Domain.Constants;
 using Polly;
 
 namespace DrabeVex.Application.Commands.Handlers
