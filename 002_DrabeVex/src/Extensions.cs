@@ -50,38 +50,38 @@ public static class Extensions
     public static string GetProjectFlowStatus(this IProject project)
     {
         // Projects needing no receipt show only "not issued" or "receipt exempt"; every other
-        // status, including Cancel, maps to exempt.
+        // status, including Canceled, maps to exempt.
         if (!project.IsNeedReceipt)
         {
             return project.Status switch
             {
-                ProjectStatus.SendDraft or
-                    ProjectStatus.Draft or
-                    ProjectStatus.Assess => "未下发",
+                ProjectStatus.Created or
+                    ProjectStatus.Sent or
+                    ProjectStatus.ProjectExamining => "未下发",
                 _ => "免回执"
             };
         }
 
         return project.Status switch
         {
-            ProjectStatus.Cancel => "取消",
-            ProjectStatus.SendDraft or
-                ProjectStatus.Draft or
-                ProjectStatus.Assess => "未下发",
-            ProjectStatus.IssuedWaitRefused or
-                ProjectStatus.IssuedWaitImport or
-                ProjectStatus.PartiallyRejected or
-                ProjectStatus.RefusedRejectedWaitCompany => "未接收",
+            ProjectStatus.Canceled => "取消",
+            ProjectStatus.Created or
+                ProjectStatus.Sent or
+                ProjectStatus.ProjectExamining => "未下发",
+            ProjectStatus.ProjectPassed or
+                ProjectStatus.TurnToDo or
+                ProjectStatus.Change or
+                ProjectStatus.Changed => "未接收",
 
 
-            ProjectStatus.ImportedAndAssessedRefusedWaitSubmit or
-                ProjectStatus.AssessedRefusedWaitSubmit or
-                ProjectStatus.AssessedRefused => "未提交",
-            ProjectStatus.IssuedWaitPreAudit
-                or ProjectStatus.PreAuditSuccessWaitAbroadAudit
-                or ProjectStatus.AbroadAuditCountersigned
-                or ProjectStatus.IssuedWaitCompleted => "流程中",
-            ProjectStatus.Finished => "已完成",
+            ProjectStatus.Received or
+                ProjectStatus.TurnToDoReceived or
+                ProjectStatus.Changing => "未提交",
+            ProjectStatus.DelayExaming
+                or ProjectStatus.CancelExaming
+                or ProjectStatus.Submitted
+                or ProjectStatus.ReceiptExamining => "流程中",
+            ProjectStatus.Completed => "已完成",
             _ => "--",
         };
     }
@@ -105,10 +105,10 @@ public static class Extensions
 
     private static readonly HashSet<ProjectStatus> _canChangeStatusDict =
     [
-        ProjectStatus.ImportedAndAssessedRefusedWaitSubmit,
-        ProjectStatus.AssessedRefusedWaitSubmit,
-        ProjectStatus.IssuedWaitRefused,
-        ProjectStatus.Finished
+        ProjectStatus.Received,
+        ProjectStatus.TurnToDoReceived,
+        ProjectStatus.ProjectPassed,
+        ProjectStatus.Completed
     ];
 
     /// <summary>
@@ -132,7 +132,7 @@ public static class Extensions
             return false;
         }
         // A finished project that needs a receipt cannot be changed; one without a receipt can.
-        if (project.Status == ProjectStatus.Finished && project.IsNeedReceipt)
+        if (project.Status == ProjectStatus.Completed && project.IsNeedReceipt)
         {
             return false;
         }
@@ -141,10 +141,10 @@ public static class Extensions
 
     private static readonly HashSet<ProjectStatus> _cannotScheduleStatusDict =
     [
-        ProjectStatus.Cancel,
-        ProjectStatus.SendDraft,
-        ProjectStatus.Draft,
-        ProjectStatus.Assess
+        ProjectStatus.Canceled,
+        ProjectStatus.Created,
+        ProjectStatus.Sent,
+        ProjectStatus.ProjectExamining
     ];
 
     public static bool IsCannotScheduleStatus(this ProjectStatus status) =>
@@ -160,8 +160,8 @@ public static class Extensions
         {
             return false;
         }
-        // Draft show statuses block scheduling even when Status itself allows it.
-        if (project.ShowStatus is ProjectShowStatus.DraftNoReceipt or ProjectShowStatus.DraftNeedReceipt)
+        // The green show statuses (Completed, DelayCompleted) block scheduling even when Status itself allows it.
+        if (project.ShowStatus is ProjectShowStatus.Completed or ProjectShowStatus.DelayCompleted)
         {
             return false;
         }
@@ -175,10 +175,10 @@ public static class Extensions
 
     private static readonly HashSet<ProjectStatus> _canTurnReceiptStatusDict =
         [
-            ProjectStatus.ImportedAndAssessedRefusedWaitSubmit,
-            ProjectStatus.AssessedRefusedWaitSubmit,
-            ProjectStatus.IssuedWaitImport,
-            ProjectStatus.IssuedWaitRefused
+            ProjectStatus.Received,
+            ProjectStatus.TurnToDoReceived,
+            ProjectStatus.TurnToDo,
+            ProjectStatus.ProjectPassed
         ];
 
     public static bool IsCanTurnReceiptStatus(this ProjectStatus status) =>

@@ -9,6 +9,12 @@ namespace DrabeVex
 	public enum AuditType
 	{
 		/// <summary>
+		/// 未设置（默认值，按已保存的流程读取类型）
+		/// </summary>
+		[Description("未设置")]
+		Unset = 0,
+
+		/// <summary>
 		/// 项目下发-审核（副总）
 		/// </summary>
 		[Description("项目下发")]

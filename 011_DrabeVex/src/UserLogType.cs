@@ -53,6 +53,9 @@ namespace DrabeVex
         [Description("创建登录账号")]
         AdminCreateAccount = 70,
 
+        [Description("启用/禁用账号")]
+        Disabled = 71,
+
         [Description("配置项新增")]
         ConfigAdd = 80,
 

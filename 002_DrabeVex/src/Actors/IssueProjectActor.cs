@@ -50,7 +50,7 @@ public class IssueProjectActor : PersistActor
         origin.DownTime = request.DownTime;
         origin.ModifiedOn = request.DownTime;
         origin.ModifiedBy = request.CurrentUserId;
-        origin.Status = ProjectStatus.Executing;
+        origin.Status = ProjectStatus.ProjectPassed;
         // The start date takes the calendar date of the issue time, with the time of day dropped.
         origin.StartOn = LocalDate.FromDateTime(request.DownTime);
         // Blank account entries are dropped before saving; a null or empty array is left as it is.
@@ -98,7 +98,7 @@ public class IssueProjectActor : PersistActor
         origin.ModifiedBy = request.CurrentUserId;
         origin.ChangedBy = request.CurrentUserId;
         origin.IsChanged = true;
-        origin.Status = ProjectStatus.Executing;
+        origin.Status = ProjectStatus.ProjectPassed;
         if (origin.OtherPersonLiableAccounts?.Any() == true)
             origin.OtherPersonLiableAccounts = origin.OtherPersonLiableAccounts
                 .Where(x => x.IsNotNullAndWhiteSpace()).ToArray();

@@ -88,7 +88,7 @@ public class NewProjectActor : PersistActor
         if (project.Code.IsNullOrWhiteSpace())
             project.Code = ObjectId.NewId();
 
-        project.ShowStatus = ProjectShowStatus.OnGoing;
+        project.ShowStatus = ProjectShowStatus.Normal;
         // The hash is computed after Code and the other fields are set, since it is derived from
         // the finished project.
         var key = project.GetUniquenessHash(true);

@@ -132,7 +132,7 @@ public class OAMessageActor : PersistActor
             }
 
             todo.IsDeleted = true;
-            todo.Status = TodoStatus.Abandoned;
+            todo.Status = TodoStatus.NoNeed;
             todo.ModifiedOn = _time.Now;
 
             await conn.UpdateAsync(todo);

@@ -43,7 +43,7 @@ public class OATodoCheckActor : PersistActor
         if (request.UserId.IsNullOrWhiteSpace())
         {
             data = await _db.GetConnection().Where<TodoInfo>(todo =>
-                    todo.Status == TodoStatus.Todo
+                    todo.Status == TodoStatus.ToDo
                     && todo.IsDeleted == false
                     && todo.HasDelivered == false
                     && todo.TargetEndTime < targetDate)
@@ -52,7 +52,7 @@ public class OATodoCheckActor : PersistActor
         else
         {
             data = await _db.GetConnection().Where<TodoInfo>(todo =>
-                    todo.Status == TodoStatus.Todo
+                    todo.Status == TodoStatus.ToDo
                     && todo.IsDeleted == false
                     && todo.HasDelivered == false
                     && todo.UserId == request.UserId)
@@ -76,7 +76,7 @@ public class OATodoCheckActor : PersistActor
         else
         {
             var latest = await _db.GetConnection().Where<TodoInfo>(item =>
-                    item.Status == TodoStatus.Todo
+                    item.Status == TodoStatus.ToDo
                     && item.IsDeleted == false
                     && item.Type == type
                     && item.DataKey == todo.DataKey

@@ -102,7 +102,7 @@ namespace DrabeVex.Actors
         private async Task SaveProjects(SaveProjectsEvent message)
         {
             #region 保存项目                    
-            _logger.LogInformation(message.AuditType == AuditType.Modify ? "收到项目变更提交事件: {@evt}" : "收到项目下发提交事件: {@evt}", message);
+            _logger.LogInformation(message.AuditType == AuditType.ProjectChange ? "收到项目变更提交事件: {@evt}" : "收到项目下发提交事件: {@evt}", message);
 
             // Changes are made to a clone, so the filled-in fields never change the event that was
             // received.
@@ -143,7 +143,7 @@ namespace DrabeVex.Actors
                     }
                     #endregion  
                     var request = project.MapTo<NewProjectRequest>();
-                    request.Status = ProjectStatus.Running;
+                    request.Status = ProjectStatus.Created;
                     // The call waits for NewProjectActor to reply, because the new id is needed
                     // before any child in the list can point to it.
                     var response = await _actorService.RequestAsync<NewProjectActor, NewProjectResponse>(request); //交由NewProjectActor处理

@@ -85,7 +85,7 @@ namespace DrabeVex.Actors
                     break;
                 case WorkflowRejectedEvent cmd:
                     // A full reject always appends the receipt explanation. A partial reject
-                    // passes false, so it appends only when the audit data is a DelayComplete
+                    // passes false, so it appends only when the audit data is a Delayed
                     // receipt.
                     await AppendSubmitMessage(cmd.Workflow, !cmd.IsPartialReject);
                     await Handle(cmd);
@@ -231,7 +231,7 @@ namespace DrabeVex.Actors
             {
                 var data = workflow.Data.ReceiptData;
                 var auditData = workflow.Data.AuditData;
-                if (isReject || (auditData is { ReceiptType: ReceiptCompleteType.DelayComplete }))
+                if (isReject || (auditData is { ReceiptType: ReceiptCompleteType.Delayed }))
                 {
                     message = data?.ReceiptExplain ?? String.Empty;
                 }
@@ -287,17 +287,17 @@ namespace DrabeVex.Actors
             var auditData = workflow.Data;
             switch (workflow.AuditType)
             {
-                case AuditType.DelayComplete:
-                    // FirstOrDefault with `!` assumes a DelayComplete workflow carries at least
+                case AuditType.ProjectReceipt:
+                    // FirstOrDefault with `!` assumes a ProjectReceipt workflow carries at least
                     // one project. With none, reading FinalEndOn throws.
                     var project = workflow.Data.Projects.FirstOrDefault()!;
                     var msg = GetReceiptMessage(auditData.ReceiptData!, project.FinalEndOn);
                     return msg;
-                case AuditType.Complete:
+                case AuditType.ProcessSchedule:
                     return "申请完成";
-                case AuditType.Create:
+                case AuditType.ProjectIssue:
                     return "申请下发";
-                case AuditType.Change:
+                case AuditType.ProjectChange:
                     return "申请变更";
                 default:
                     return String.Empty;
@@ -310,7 +310,7 @@ namespace DrabeVex.Actors
             {
                 switch (type)
                 {
-                    case ReceiptCompleteType.DelayComplete:
+                    case ReceiptCompleteType.Delayed:
                         var originDateStr = originDate.ToDateString();
                         var delayDateStr = data.DelayEndTime.ToDateString();
                         //提前
@@ -320,7 +320,7 @@ namespace DrabeVex.Actors
                         }
 
                         return $@"申请{"项目"}由 {originDateStr} 延期至 {delayDateStr}";
-                    case ReceiptCompleteType.CancelComplete:
+                    case ReceiptCompleteType.Cancelled:
                         return "申请项目取消";
                 }
             }
@@ -386,7 +386,7 @@ namespace DrabeVex.Actors
                 StepName = notification.StepName,
                 StepId = notification.StepId,
                 Operation = notification.Operation,
-                OperationType = notification.IsDirectEndFlow ? WorkflowActionType.EndFlow : WorkflowActionType.Approve,
+                OperationType = notification.IsDirectEndFlow ? WorkflowActionType.ApprovalEndFlow : WorkflowActionType.Approval,
                 Content = notification.Remark,
                 OperatedOn = notification.CreatedOn,
                 IsFromMobile = notification.IsFromMobile
@@ -477,7 +477,7 @@ namespace DrabeVex.Actors
                 UserName = "--",
                 StepName = "结束",
                 Operation = isDelay ? "延期" : "完成",
-                OperationType = isDelay ? WorkflowActionType.ApprovalDelay : WorkflowActionType.Approval,
+                OperationType = isDelay ? WorkflowActionType.Delay : WorkflowActionType.Approval,
                 Content = msg,
                 OperatedOn = notification.CreatedOn,
                 IsFromMobile = notification.IsFromMobile
@@ -494,7 +494,7 @@ namespace DrabeVex.Actors
             var data = workflow.Data;
             if (workflow.AuditType.IsReceiptType() && data is { })
             {
-                if (data.AuditData?.ReceiptType == ReceiptCompleteType.DelayComplete)
+                if (data.AuditData?.ReceiptType == ReceiptCompleteType.Delayed)
                 {
                     // When DelayEndTime is null, the date part of the message is left blank.
                     var delay = data?.AuditData?.DelayEndTime?.ToDateString();
@@ -514,7 +514,7 @@ namespace DrabeVex.Actors
             var transferToUserName = await _identityService.GetUserNameAsync(notification.Account);
 
             // The wording depends on whether the task was waiting for approval or for a receipt.
-            var originName = workflow.Status == AuditStatus.WaitForApprove ? "原审批人" : "原回执人";
+            var originName = workflow.Status == AuditStatus.Reviewing ? "原审批人" : "原回执人";
             // The original holder is named only when someone other than the holder made the
             // transfer.
             var transferMessage = !String.IsNullOrWhiteSpace(notification.CurrentProcessPersonId) && notification.CurrentProcessPersonId != notification.UserId
@@ -529,7 +529,7 @@ namespace DrabeVex.Actors
                 StepName = notification.StepName,
                 StepId = notification.StepId,
                 Operation = notification.Operation,
-                OperationType = workflow.Status.IsUnSubmitted() ? WorkflowActionType.TransferUnSubmit : WorkflowActionType.Transfer,
+                OperationType = workflow.Status.IsUnSubmitted() ? WorkflowActionType.WorkflowTransfer : WorkflowActionType.Transfer,
                 Remark = notification.Account,
                 Content = String.IsNullOrWhiteSpace(notification.Remark) ? transferMessage + $"接收人: {transferToUserName}" : $"{transferMessage}接收人: {transferToUserName}; {notification.Remark}",
                 OperatedOn = notification.CreatedOn,
@@ -568,7 +568,7 @@ namespace DrabeVex.Actors
                 StepName = isSender ? "沟通人" : "被沟通人",
                 StepId = stepId,
                 Operation = isSender ? "沟通" : "回复沟通",
-                OperationType = isSender ? WorkflowActionType.Chat : WorkflowActionType.ChatReply,
+                OperationType = isSender ? WorkflowActionType.Chat : WorkflowActionType.ReplyChat,
                 Content = content,
                 OperatedOn = notification.CreatedOn,
                 Remark = (isSender ? chat.Id : notification.WorkflowLogId.ToString()) +" "+ String.Join(",", persons.Select(p => p.UserId)),
@@ -596,7 +596,7 @@ namespace DrabeVex.Actors
                     StepName = "沟通人",
                     StepId = stepId,
                     Operation = "取消沟通",
-                    OperationType = WorkflowActionType.ChatCancel,
+                    OperationType = WorkflowActionType.CancelChat,
                     Content = string.Empty,
                     OperatedOn = notification.CreatedOn,
                     Remark = notification.CallApprovalId,

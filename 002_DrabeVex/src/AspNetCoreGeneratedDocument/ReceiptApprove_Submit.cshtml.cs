@@ -636,8 +636,8 @@ WriteAttributeValue("", 9331, "/audits/project-issue/" + Model.Project.WorkflowI
 #nullable restore
 #line 181 "/Areas/Audits/Views/WorkPages/ReceiptApprove_Submit.cshtml"
                  // The completion state and the receipt explanation appear only once the flow is
-                 // Approved or PassedApproved.
-                 if (Model.WorkflowInfo.Status == AuditStatus.Approved || Model.WorkflowInfo.Status == AuditStatus.PassedApproved)
+                 // Approved or Reviewing.
+                 if (Model.WorkflowInfo.Status == AuditStatus.Approved || Model.WorkflowInfo.Status == AuditStatus.Reviewing)
                 {
 
 #line default

@@ -421,7 +421,7 @@ WriteAttributeValue("", 3244, task.ConnectReceiptUrl, 3244, 25, false);
 #line 76 "E:\DotNetPrograms\drabeVex_v9.3.8.1\DrabeVex\Pages\Works\ProjectReceipts\ReceiptSent.cshtml"
                                                      switch (@task.ConnectType)
                                                     {
-                                                        case ConnectReceiptType.Parent:
+                                                        case ConnectReceiptType.Master:
 
 #line default
 #line hidden
@@ -430,7 +430,7 @@ WriteAttributeValue("", 3244, task.ConnectReceiptUrl, 3244, 25, false);
 #nullable restore
 #line 79 "E:\DotNetPrograms\drabeVex_v9.3.8.1\DrabeVex\Pages\Works\ProjectReceipts\ReceiptSent.cshtml"
                                                             break;
-                                                        case ConnectReceiptType.Child:
+                                                        case ConnectReceiptType.Slave:
 
 #line default
 #line hidden

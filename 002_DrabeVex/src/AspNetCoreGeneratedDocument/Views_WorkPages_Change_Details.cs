@@ -87,10 +87,10 @@ using DrabeVex;
             WriteLiteral("<div x-data=\"initRootAlpine()\" x-init=\"getAudit()\" x-show=\"!$store.isShowingModal\">\n    <div id=\"sticky-top\">\n        <div class=\"page_title_m\">\n            <div class=\"pull-right hidden-print\">\n                <button class=\"btn btn-outline-default m-r\" onclick=\"alpinePrint()\">\n                    打印\n                </button>\n");
 #nullable restore
 #line 17 "/DevTeam/NET/DrabeVex.Studio/WebApi/Views/WorkPages/Change_Details.cshtml"
-                 // The recall button is emitted only while the workflow status is Execute.
+                 // The recall button is emitted only while the workflow status is Reviewing.
                  // toRecallSend is still defined in the script, but nothing else in this page
                  // calls it.
-                 if (Model.WorkflowInfo.Status == AuditStatus.Execute)
+                 if (Model.WorkflowInfo.Status == AuditStatus.Reviewing)
                 {
 
 #line default

@@ -245,7 +245,7 @@ public class FilesController : ApiController
             _actor.Send(new CreateUserLogCommand()
             {
                 UserId = CurrentUserId,
-                Type = UserLogType.File,
+                Type = UserLogType.FileDownload,
                 DataKey = urlPath,
                 Desc = downloadName,
                 Remark = new

@@ -86,7 +86,7 @@ public class ProjectController(ProjectIdTree projectIdTree) : ApiController
 
         model.Types = (await Mediator.Send(new GetProjectAttributesQuery
         {
-            AttrType = ProjectAttributeType.Project
+            AttrType = ProjectAttributeType.Type
         })).Where(t => t.IsInUsing || !t.IsDisabled).Select(t => new SearchOptionModel(t.Code, t.Name, t.Remark));
 
         model.Groups = (await Mediator.Send(new GetProjectAttributesQuery
@@ -244,7 +244,7 @@ public class ProjectController(ProjectIdTree projectIdTree) : ApiController
                         ItemType = ProjectCenterItemType.ScheduleGroup,
                         Title = "过程调度",
                         HasChildren = true,
-                        ShowStatus = ProjectShowStatus.All,
+                        ShowStatus = ProjectShowStatus.Normal,
                         IdLevel = idLevel + 1
                     });
                 }
@@ -270,12 +270,12 @@ public class ProjectController(ProjectIdTree projectIdTree) : ApiController
                     item.ItemType = ProjectCenterItemType.Schedule;
                     item.FlowStatus = item.Status switch
                     {
-                        ProjectStatus.Cancle => "取消",
-                        ProjectStatus.UnSend or ProjectStatus.FlowLeaderModified or ProjectStatus.FlowAssistantModified => "未下发",
-                        ProjectStatus.UnReceive or ProjectStatus.FlowLeaderRejected or ProjectStatus.FlowAssistantEntered or ProjectStatus.FlowAssistantRejected => "未接收",
-                        ProjectStatus.UnCommit or ProjectStatus.FlowStratModified or ProjectStatus.FlowLeaderEntered => "未提交",
-                        ProjectStatus.FlowCheckPassed or ProjectStatus.FlowActivityRejected or ProjectStatus.FlowLeaderAccepted or ProjectStatus.FlowActiveAccepted => "流程中",
-                        ProjectStatus.Finish => "已完成",
+                        ProjectStatus.Canceled => "取消",
+                        ProjectStatus.Created or ProjectStatus.Sent or ProjectStatus.ProjectExamining => "未下发",
+                        ProjectStatus.ProjectPassed or ProjectStatus.TurnToDo or ProjectStatus.Change or ProjectStatus.Changed => "未接收",
+                        ProjectStatus.Received or ProjectStatus.TurnToDoReceived or ProjectStatus.Changing => "未提交",
+                        ProjectStatus.DelayExaming or ProjectStatus.CancelExaming or ProjectStatus.Submitted or ProjectStatus.ReceiptExamining => "流程中",
+                        ProjectStatus.Completed => "已完成",
                         _ => "--"
                     };
                 }

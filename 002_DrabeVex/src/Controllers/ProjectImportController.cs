@@ -73,7 +73,7 @@ public class ProjectImportController : ApiController
 
         var isChange = auditId.IsNotNullAndWhiteSpace() && await _db.GetConnection("Default").ExecuteScalarAsync<bool>(
             "select exists(select id from audit_info where id=@AuditId and audit_type=@ChangeType)",
-            new { AuditId = auditId, ChangeType = AuditType.LaunchProjectChange });
+            new { AuditId = auditId, ChangeType = AuditType.ProjectChange });
         var result = await _sender.Send(new CheckImportCommand()
         {
             Projects = importResult.Projects,

@@ -105,7 +105,7 @@ public class ProjectPagesController : ViewController
                     return View("403");
                 }
             }
-            else if (LeanApp.AppType != LeanAppType.设计)
+            else if (LeanApp.AppType != LeanAppType.Standard)
             {
                 var isPermit = await _repo.IsProjectStakeholder(project.Puid, CurrentUserId, true);
                 if (!isPermit)
@@ -165,7 +165,7 @@ public class ProjectPagesController : ViewController
         else
         {
             project = await Mediator.Send(new GetProjectModelByPuidQuery() { Puid = puid });
-            ViewBag.IsAdminCanTransfer = IsSystemAdmin && project?.Status == ProjectStatus.已立项 && !project.IsDeleted;
+            ViewBag.IsAdminCanTransfer = IsSystemAdmin && project?.Status == ProjectStatus.ProjectPassed && !project.IsDeleted;
 
             if (project?.IsNeedReceipt ?? false)
             {
@@ -194,7 +194,7 @@ public class ProjectPagesController : ViewController
                 workflowInfo = await Mediator.Send(new GetWorkflowInfoQuery { CurrentUserId = CurrentUserId, Id = project.ReceiptWorkflowId });
             }
 
-            ViewBag.IsAdminCanTransfer = IsSystemAdmin && project?.Status == ProjectStatus.已立项 && !project.IsDeleted;
+            ViewBag.IsAdminCanTransfer = IsSystemAdmin && project?.Status == ProjectStatus.ProjectPassed && !project.IsDeleted;
         }
 
         return (project, workflowInfo);
@@ -223,7 +223,7 @@ public class ProjectPagesController : ViewController
                     return View("403");
                 }
             }
-            else if (LeanApp.AppType != LeanAppType.设计)
+            else if (LeanApp.AppType != LeanAppType.Standard)
             {
                 var isPermit = await repo.IsProjectStakeholder(project.Puid, CurrentUserId);
                 if (!isPermit)

@@ -52,7 +52,7 @@ public class RabbitController : ApiController
             return Ok("流程不存在");
         }
 
-        if (audit.AuditType != AuditType.项目付款审批流程 && audit.AuditType != AuditType.项目回执单)
+        if (audit.AuditType != AuditType.ProjectIssue && audit.AuditType != AuditType.ProjectChange)
         {
             return Ok("流程类型不匹配");
         }
@@ -79,7 +79,7 @@ public class RabbitController : ApiController
             return Ok("流程不存在");
         }
 
-        if (audit.AuditType != AuditType.项目付款审批流程 && audit.AuditType != AuditType.项目回执单)
+        if (audit.AuditType != AuditType.ProjectIssue && audit.AuditType != AuditType.ProjectChange)
         {
             return Ok("流程类型不匹配");
         }
@@ -118,7 +118,7 @@ public class RabbitController : ApiController
         [FromServices] IActorService actor)
     {
         var audit = await db.GetConnection().GetAsync<Data.AuditInfo>(id);
-        if (audit is { Status: AuditStatus.进行中 })
+        if (audit is { Status: AuditStatus.Reviewing })
         {
             actor.Publish(new WorkflowStepToApproveEvent("drabevex", audit, audit.ModifiedOn!.Value, false));
         }

@@ -144,7 +144,7 @@ public class WorkPagesController : ViewController
             else
             {
                 // cloud dont check puid.
-                if (LeanApp.AppType != LeanAppType.Cloud)
+                if (LeanApp.AppType != LeanAppType.Standard)
                 {
                     if (!await _repo.IsProjectStakeholder(project.Puid, CurrentUserId, true))
                     {

@@ -67,11 +67,11 @@ namespace DrabeVex.Data
         {
             switch (AuditType)
             {
-                case AuditType.ProjectMilestoneCreate:
+                case AuditType.ProjectReceipt:
                     // FirstOrDefault on an empty project list returns null, and reading FinalEndOn
                     // from it throws.
                     return Data.Projects.FirstOrDefault().FinalEndOn;
-                case AuditType.ProjectPlanMilestone:
+                case AuditType.ProcessSchedule:
                     return Data.ScheduleInfo.TargetEndTime;
                 default:
                     return default;
@@ -82,8 +82,8 @@ namespace DrabeVex.Data
         {
             switch (AuditType)
             {
-                case AuditType.ProjectMilestoneCreate:
-                case AuditType.ProjectPlanMilestone:
+                case AuditType.ProjectReceipt:
+                case AuditType.ProcessSchedule:
                     // Falls back to the form's own Title when the data has no projects.
                     return Data.Projects?.FirstOrDefault()?.Title ?? Title;
                 default:
@@ -92,12 +92,12 @@ namespace DrabeVex.Data
         }
 
         /// <summary>
-        /// Only a form in Auditing can be chatting. Flow.Current indexes the current step. With no
+        /// Only a form in Reviewing can be chatting. Flow.Current indexes the current step. With no
         /// userId any person on that step counts; otherwise only that user counts.
         /// </summary>
         public bool IsChatting(string userId = default)
         {
-            if (Status == AuditStatus.Auditing)
+            if (Status == AuditStatus.Reviewing)
             {
                 var step = Flow.Steps.ElementAt(Flow.Current);
 
@@ -147,9 +147,9 @@ namespace DrabeVex.Data
         {
             switch (AuditType)
             {
-                case AuditType.ProjectPlanMilestone:
-                case AuditType.ProjectMilestoneCreate:
-                case AuditType.ProjectSchedule:
+                case AuditType.ProcessSchedule:
+                case AuditType.ProjectReceipt:
+                case AuditType.ProcessScheduleReceive:
                     return Data?.ProjectPuids?.FirstOrDefault() ?? string.Empty;
                 default:
                     return Id;
@@ -157,8 +157,8 @@ namespace DrabeVex.Data
         }
 
         /// <summary>
-        /// Receipt-type forms start in New and must be received before submission; other types
-        /// start directly in Submit.
+        /// Receipt-type forms start in UnReceived and must be received before submission; other types
+        /// start directly in UnSubmitted.
         /// </summary>
         public static AuditInfo Create(string id, string userId, DateTime now, AuditType auditType)
         {
@@ -166,7 +166,7 @@ namespace DrabeVex.Data
             {
                 Id = id,
                 AuditType = auditType,
-                Status = auditType.IsReceiptType() ? AuditStatus.New : AuditStatus.Submit,
+                Status = auditType.IsReceiptType() ? AuditStatus.UnReceived : AuditStatus.UnSubmitted,
                 CreatedOn = now,
                 CreatedBy = userId,
             };
@@ -178,7 +178,7 @@ namespace DrabeVex.Data
         /// </summary>
         public string[] GetAddedProjectPuids()
         {
-            if (AuditType == AuditType.ProjectCreate)
+            if (AuditType == AuditType.ProjectIssue)
             {
                 return Data?.Projects?.ConvertAll(p => p.Puid).ToArray() ?? Array.Empty<string>();
             }
@@ -211,25 +211,25 @@ namespace DrabeVex.Data
         }
 
         /// <summary>
-        /// Transitions: New goes to Submit or Abandon; Submit goes to Auditing, Abandon or back to
-        /// New; Auditing goes to Approved or Rejected; Rejected can be reset to New. Approved and
-        /// Abandon permit no further trigger.
+        /// Transitions: UnReceived goes to UnSubmitted or Abandoned; UnSubmitted goes to Reviewing, Abandoned or back to
+        /// UnReceived; Reviewing goes to Approved or Rejected; Rejected can be reset to UnReceived. Approved and
+        /// Abandoned permit no further trigger.
         /// </summary>
         private void ConfigureAuditFlow()
         {
-            sm.Configure(AuditStatus.New)
-                .Permit(AuditTrigger.Receive, AuditStatus.Submit)
-                .Permit(AuditTrigger.Abandon, AuditStatus.Abandon)
+            sm.Configure(AuditStatus.UnReceived)
+                .Permit(AuditTrigger.Receive, AuditStatus.UnSubmitted)
+                .Permit(AuditTrigger.Abandon, AuditStatus.Abandoned)
                 .Ignore(AuditTrigger.Reset)
                 .OnEntryFrom(_resetTrigger, OnReset)
                 ;
-            sm.Configure(AuditStatus.Submit)
-                .Permit(AuditTrigger.Submit, AuditStatus.Auditing)
-                .Permit(AuditTrigger.Abandon, AuditStatus.Abandon)
-                .Permit(AuditTrigger.Reset, AuditStatus.New)
+            sm.Configure(AuditStatus.UnSubmitted)
+                .Permit(AuditTrigger.Submit, AuditStatus.Reviewing)
+                .Permit(AuditTrigger.Abandon, AuditStatus.Abandoned)
+                .Permit(AuditTrigger.Reset, AuditStatus.UnReceived)
                 .OnEntryFrom(_receiveTrigger, OnReceive)
                 ;
-            sm.Configure(AuditStatus.Auditing)
+            sm.Configure(AuditStatus.Reviewing)
                 .Permit(AuditTrigger.Approve, AuditStatus.Approved)
                 .Permit(AuditTrigger.Reject, AuditStatus.Rejected)
                 .OnEntryFrom(_submitTrigger, OnSubmit)
@@ -238,10 +238,10 @@ namespace DrabeVex.Data
                 .OnEntryFrom(_approveTrigger, OnApprove)
                 ;
             sm.Configure(AuditStatus.Rejected)
-                .Permit(AuditTrigger.Reset, AuditStatus.New)
+                .Permit(AuditTrigger.Reset, AuditStatus.UnReceived)
                 .OnEntryFrom(_rejectTrigger, OnReject)
                 ;
-            sm.Configure(AuditStatus.Abandon)
+            sm.Configure(AuditStatus.Abandoned)
                 .OnEntryFrom(_abandonTrigger, OnAbandon)
                 ;
 
@@ -275,13 +275,13 @@ namespace DrabeVex.Data
         }
 
         /// <summary>
-        /// A New form is first moved to Submit by Receive and then to Auditing by Submit, so one
-        /// call covers both steps. Any state other than New or Submit rejects the Submit trigger
+        /// An UnReceived form is first moved to UnSubmitted by Receive and then to Reviewing by Submit, so one
+        /// call covers both steps. Any state other than UnReceived or UnSubmitted rejects the Submit trigger
         /// and throws.
         /// </summary>
         public void Submit(string account, DateTime date, bool isUpdate = false)
         {
-            if (Status == AuditStatus.New)
+            if (Status == AuditStatus.UnReceived)
                 sm.Fire(_receiveTrigger, account, date);
 
             // This passes three arguments to a trigger declared with two parameters (string,
@@ -310,11 +310,11 @@ namespace DrabeVex.Data
         }
 
         /// <summary>
-        /// Only a New form is moved; in any other state this returns without firing or throwing.
+        /// Only an UnReceived form is moved; in any other state this returns without firing or throwing.
         /// </summary>
         public void Receive(string account, DateTime date)
         {
-            if (Status == AuditStatus.New)
+            if (Status == AuditStatus.UnReceived)
                 sm.Fire(_receiveTrigger, account, date);
         }
 
@@ -325,7 +325,7 @@ namespace DrabeVex.Data
         }
         private void OnSubmit(string account, DateTime date)
         {
-            // Entering Auditing makes the submitting account the responsible person.
+            // Entering Reviewing makes the submitting account the responsible person.
             ResponsiblePerson = account;
             ModifiedBy = account;
             ModifiedOn = date;

@@ -53,9 +53,9 @@ namespace DrabeVex.Data
         public string ManageBy { get; set; }
 
         /// <summary>
-        /// New projects start in FollowUp and, by default, need a receipt.
+        /// New projects start in Created and, by default, need a receipt.
         /// </summary>
-        public ProjectStatus Status { get; set; } = ProjectStatus.FollowUp;
+        public ProjectStatus Status { get; set; } = ProjectStatus.Created;
 
         public bool IsDeleted { get; set; }
 
@@ -89,7 +89,7 @@ namespace DrabeVex.Data
 
         public string CompereId { get; set; }
 
-        public ProjectShowStatus ShowStatus { get; set; } = ProjectShowStatus.AllReport;
+        public ProjectShowStatus ShowStatus { get; set; } = ProjectShowStatus.Normal;
 
         public string Criteria { get; set; }
 

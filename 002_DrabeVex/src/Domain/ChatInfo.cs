@@ -134,7 +134,7 @@ public class ChatInfo : EntityBase
     {
         var result = new List<string>();
         // Outside the chatting status nothing is checked and an empty list is returned.
-        if (Status == ChatStatus.Chatting)
+        if (Status == ChatStatus.Started)
         {
             List<ChatMessage> chatMessages = Data.Messages;
             List<PersonItem> initiateAtPersons = new();

@@ -70,7 +70,7 @@ public static class SetupInfoExtensions
                 return new ScheduleOptions
                 {
                     Days = int.Parse(config.Content),
-                    DefaultRole = ProjectRole.Contributor,
+                    DefaultRole = ProjectRole.ProjectPersonliable,
                 };
             }
 
@@ -137,6 +137,6 @@ public record ScheduleOptions
     /// Five days with the contributor role is the fallback when no stored value supplies them.
     /// </summary>
     public int Days { get; set; } = 5;
-    public ProjectRole DefaultRole { get; set; } = ProjectRole.Contributor;
+    public ProjectRole DefaultRole { get; set; } = ProjectRole.ProjectPersonliable;
     public string DefaultRoleName => DefaultRole.GetDescription();
 }

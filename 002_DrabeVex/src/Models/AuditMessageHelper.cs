@@ -48,7 +48,7 @@ public static class AuditMessageHelper
         {
             var data = workflowData.AuditData ?? new WorkflowReceiptAuditData();
             var score = data.Score ?? defaultScore;
-            if (data.ReceiptType == ReceiptCompleteType.CanComplete)
+            if (data.ReceiptType == ReceiptCompleteType.Completed)
             {
                 // "Agree to complete" is added only when the receipt type and delay are unchanged
                 // from the origin, so it is not repeated in the audit message.
@@ -69,7 +69,7 @@ public static class AuditMessageHelper
 
         var setScore = workflowData.AuditData ?? new WorkflowReceiptAuditData();
         var score2 = setScore.Score ?? defaultScore;
-        if (setScore.ReceiptType == ReceiptCompleteType.CanComplete)
+        if (setScore.ReceiptType == ReceiptCompleteType.Completed)
         {
             return $"完成质量: {score2}分";
         }
@@ -94,9 +94,9 @@ public static class AuditMessageHelper
             // asked.
             return orgActive.ReceiptType switch
             {
-                ReceiptCompleteType.ModifyDelay => $"同意项目延期至{orgActive.DelayEndTime.ToDateString()}",
-                ReceiptCompleteType.CanCancel => "同意取消",
-                ReceiptCompleteType.CanComplete => "同意完成",
+                ReceiptCompleteType.Delayed => $"同意项目延期至{orgActive.DelayEndTime.ToDateString()}",
+                ReceiptCompleteType.Cancelled => "同意取消",
+                ReceiptCompleteType.Completed => "同意完成",
                 _ => string.Empty
             };
         }
@@ -105,25 +105,25 @@ public static class AuditMessageHelper
         // type.
         return setActive.ReceiptType switch
         {
-            ReceiptCompleteType.CanComplete =>
+            ReceiptCompleteType.Completed =>
                 orgActive.ReceiptType switch
                 {
-                    ReceiptCompleteType.ModifyDelay => "无需延期，项目直接关闭",
-                    ReceiptCompleteType.CanCancel => "无需取消，项目直接关闭",
+                    ReceiptCompleteType.Delayed => "无需延期，项目直接关闭",
+                    ReceiptCompleteType.Cancelled => "无需取消，项目直接关闭",
                     _ => string.Empty
                 },
-            ReceiptCompleteType.ModifyDelay => orgActive.ReceiptType switch
+            ReceiptCompleteType.Delayed => orgActive.ReceiptType switch
             {
-                ReceiptCompleteType.ModifyDelay when setActive.DelayEndTime < orgActive.DelayEndTime => $"时间太久，建议项目延期至{setActive.DelayEndTime.ToDateString()}",
-                ReceiptCompleteType.ModifyDelay when setActive.DelayEndTime > orgActive.DelayEndTime => $"时间太紧，建议项目延期至{setActive.DelayEndTime.ToDateString()}",
-                ReceiptCompleteType.ModifyDelay => $"同意项目延期至{setActive.DelayEndTime.ToDateString()}",
-                ReceiptCompleteType.CanComplete => $"不同意完成，建议项目由{data.Projects.FirstOrDefault()?.FinalEndOn.ToDateString()}延期至{setActive.DelayEndTime.ToDateString()}",
+                ReceiptCompleteType.Delayed when setActive.DelayEndTime < orgActive.DelayEndTime => $"时间太久，建议项目延期至{setActive.DelayEndTime.ToDateString()}",
+                ReceiptCompleteType.Delayed when setActive.DelayEndTime > orgActive.DelayEndTime => $"时间太紧，建议项目延期至{setActive.DelayEndTime.ToDateString()}",
+                ReceiptCompleteType.Delayed => $"同意项目延期至{setActive.DelayEndTime.ToDateString()}",
+                ReceiptCompleteType.Completed => $"不同意完成，建议项目由{data.Projects.FirstOrDefault()?.FinalEndOn.ToDateString()}延期至{setActive.DelayEndTime.ToDateString()}",
                 _ => $"不同意取消，建议项目延期至{setActive.DelayEndTime.ToDateString()}"
             },
-            ReceiptCompleteType.CanCancel => orgActive.ReceiptType switch
+            ReceiptCompleteType.Cancelled => orgActive.ReceiptType switch
             {
-                ReceiptCompleteType.CanComplete => "不同意完成，建议取消",
-                ReceiptCompleteType.ModifyDelay => "不同意延期，建议取消",
+                ReceiptCompleteType.Completed => "不同意完成，建议取消",
+                ReceiptCompleteType.Delayed => "不同意延期，建议取消",
                 _ => string.Empty
             },
             _ => string.Empty

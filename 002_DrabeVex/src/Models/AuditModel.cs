@@ -87,7 +87,7 @@ public class AuditModel : EntityBase
 
     public bool IsChatting(bool isCareCurrentUser, string userId = null)
     {
-        if (Status == AuditStatus.Execute)
+        if (Status == AuditStatus.Reviewing)
         {
             // Assumes Flow.Current is a valid index into the steps while the audit is executing.
             var currentStep = Flow.Steps.ElementAt(Flow.Current);
@@ -121,7 +121,7 @@ public class AuditModel : EntityBase
     public bool IsDetailPage(bool checkSubmit = false)
     {
         return !checkSubmit
-            ? Status != AuditStatus.Execute || Actions.IsDetail
+            ? Status != AuditStatus.Reviewing || Actions.IsDetail
             : !Status.IsUnSubmitted() || Actions.IsDetail;
     }
 

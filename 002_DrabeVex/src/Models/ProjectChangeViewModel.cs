@@ -42,8 +42,8 @@ public class ProjectChangeViewModel
         {
             return WorkflowInfo.Status switch
             {
-                AuditStatus.WAIT_CHECK => "/works/project-change-sending",
-                AuditStatus.PASS => "/works/project-change-sent",
+                AuditStatus.Reviewing => "/works/project-change-sending",
+                AuditStatus.Approved => "/works/project-change-sent",
                 _ => "/works/project-change-unsent"
             };
         }

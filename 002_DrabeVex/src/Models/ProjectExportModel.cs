@@ -540,20 +540,20 @@ public class ProjectReport
         switch (this.Status)
         {
             case ProjectStatus.Canceled: return "取消";
-            case ProjectStatus.Undelivered:
-            case ProjectStatus.Issued:
-            case ProjectStatus.Dispatched: return "未下发";
-            case ProjectStatus.UnApplyCompletion:
-            case ProjectStatus.WaitToReceipt:
-            case ProjectStatus.DelayUnApply:
+            case ProjectStatus.Created:
+            case ProjectStatus.Sent:
+            case ProjectStatus.ProjectExamining: return "未下发";
+            case ProjectStatus.ProjectPassed:
+            case ProjectStatus.TurnToDo:
+            case ProjectStatus.Change:
             case ProjectStatus.Received: return "未接收";
-            case ProjectStatus.ToBeApplyProcess:
-            case ProjectStatus.WaitToApplyDelay:
-            case ProjectStatus.DelayApplyReturned: return "未提交";
-            case ProjectStatus.DelayApplyCompleted:
-            case ProjectStatus.DelayApplyProcess:
-            case ProjectStatus.Processing:
-            case ProjectStatus.Completing: return "流程中";
+            case ProjectStatus.Changed:
+            case ProjectStatus.TurnToDoReceived:
+            case ProjectStatus.Changing: return "未提交";
+            case ProjectStatus.DelayExaming:
+            case ProjectStatus.CancelExaming:
+            case ProjectStatus.Submitted:
+            case ProjectStatus.ReceiptExamining: return "流程中";
             case ProjectStatus.Completed: return "已完成";
             default: return "--";
         }
@@ -574,13 +574,13 @@ public static class ProjectReportExtensitions
         // listed.
         switch (light)
         {
-            case ProjectShowStatus.RedLight:
+            case ProjectShowStatus.Completed:
                 return "font-color:green;";
-            case ProjectShowStatus.GreenLight:
+            case ProjectShowStatus.DelayCompleted:
                 return "font-color:green;";
-            case ProjectShowStatus.YellowLight:
+            case ProjectShowStatus.Delay:
                 return "font-color:gold;";
-            case ProjectShowStatus.RedBlick:
+            case ProjectShowStatus.UnCompleted:
                 return "font-color:red;";
             default:
                 return string.Empty;

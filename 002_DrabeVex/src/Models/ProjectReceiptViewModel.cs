@@ -36,9 +36,9 @@ public class ProjectReceiptViewModel
         {
             switch (this.WorkflowInfo.Data.ReceiptData?.CompleteType)
             {
-                case ReceiptCompleteType.Cancel:
+                case ReceiptCompleteType.Cancelled:
                     return "申请取消";
-                case ReceiptCompleteType.Postponed:
+                case ReceiptCompleteType.Delayed:
                     return "申请延期至 " + DateTimeExtension.ToDateString(this.WorkflowInfo.Data.ReceiptData.DelayEndTime, "yyyy-MM-dd");
                 case ReceiptCompleteType.Completed:
                     return "申请完成";
@@ -91,12 +91,12 @@ public class ProjectReceiptViewModel
 
     /// <summary>
     /// &amp;&amp; binds tighter than ||. The value is true when connected ids exist, or when the
-    /// record is connected and in Submitted or Approved status.
+    /// record is connected and in Reviewing or Approved status.
     /// </summary>
     public bool HasConnectedAudits => this.WorkflowInfo.ConnectedAuditIds != null
         && this.WorkflowInfo.ConnectedAuditIds.Length > 0
         || (this.WorkflowInfo.IsConnected
-        && (this.WorkflowInfo.Status == AuditStatus.Submitted
+        && (this.WorkflowInfo.Status == AuditStatus.Reviewing
         || this.WorkflowInfo.Status == AuditStatus.Approved));
 
     public bool HasApprovedReceipt => this.WorkflowInfo?.Data?.ReceiptData?.ApprovedReceipt.IsNotNullAndWhiteSpace() == true;

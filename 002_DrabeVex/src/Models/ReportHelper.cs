@@ -222,8 +222,8 @@ public static class ReportHelper
             // 标灯状态-颜色
             row.RenderWithCSS(0, p.Light.GetDescription(), p.Light.GetCSS() + ";border-type:thin");
             // Together with project on the next line, this decides whether a score is shown.
-            var unSubmitted = p.AuditStatus == AuditStatus.BeingDraft;
-            var project = !p.IsProcessScheule && p.Status == ProjectStatus.Executing;
+            var unSubmitted = p.AuditStatus == AuditStatus.UnSubmitted;
+            var project = !p.IsProcessScheule && p.Status == ProjectStatus.ProjectPassed;
             row.RenderWithCSS(1,
                 new
                 {

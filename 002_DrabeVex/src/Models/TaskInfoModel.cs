@@ -147,11 +147,11 @@ public class TaskInfoModel
     public string Url => GetTaskUrl(this.AuditType, AuditId);
 
     /// <summary>
-    /// Approval tasks link to the approval page; every other type links to the to-do page.
+    /// Flow tasks link to the approval page; every other type links to the to-do page.
     /// </summary>
     public string GetTaskUrl(AuditType auditType, string auditId)
     {
-        if (Type is TaskInfoType.Approval)
+        if (Type is TaskInfoType.Flow)
         {
             return PageUrl.GetTaskApprovalUrl(auditType, auditId);
         }

@@ -29,7 +29,7 @@ public class WorkflowActions
         }
         // Chat, approve, reject and recall are only worked out while approving and with at least
         // one step; Current indexes into Steps.
-        if (steps != null && steps.Steps.Any() && status is AuditStatus.Approving)
+        if (steps != null && steps.Steps.Any() && status is AuditStatus.Reviewing)
         {
             var step = steps.Steps.ElementAt(steps.Current);
             if (step.Persons != null)
@@ -40,16 +40,16 @@ public class WorkflowActions
                 IsCanChat = isChatRelatedUser && !isChatting;
                 IsCanCancelChat = isChatRelatedUser && isChatting;
 
-                var isHandler = step?.Persons.Any(p => p.UserId == currentUser && p.Status == WorkflowStepStatus.UnHandle) == true;
+                var isHandler = step?.Persons.Any(p => p.UserId == currentUser && p.Status == WorkflowStepStatus.Pending) == true;
                 // Reject is blocked while any person on the step is chatting.
                 var isBeProcess = step?.Persons.Any(p => p.IsChatting) == true;
-                IsCanReject = status is AuditStatus.Approving && isHandler && !isBeProcess;
+                IsCanReject = status is AuditStatus.Reviewing && isHandler && !isBeProcess;
                 // Approval also needs IsCanChat, so a handler who is already chatting cannot
                 // approve.
-                IsCanApproval = status is AuditStatus.Approving && isHandler && IsCanChat;
-                IsCanTransfer = (status is AuditStatus.Approving && isHandler ||
+                IsCanApproval = status is AuditStatus.Reviewing && isHandler && IsCanChat;
+                IsCanTransfer = (status is AuditStatus.Reviewing && isHandler ||
                     status.IsUnSubmitted() && currentUser == workflow.ResponsiblePerson) && IsCanChat;
-                IsCanRecall = status is AuditStatus.Approving && currentUser == workflow.ResponsiblePerson && !isChatting;
+                IsCanRecall = status is AuditStatus.Reviewing && currentUser == workflow.ResponsiblePerson && !isChatting;
                 IsDetail = IsDetailPage(workflow, currentUser);
             }
         }
@@ -91,7 +91,7 @@ public class WorkflowActions
         {
             return workflow.ResponsiblePerson != currentUser;
         }
-        if (workflow.Status is AuditStatus.Approving)
+        if (workflow.Status is AuditStatus.Reviewing)
         {
             var currentStep = workflow.Flow.Steps.ElementAt(workflow.Flow.Current);
             if (currentStep.IsApproved())

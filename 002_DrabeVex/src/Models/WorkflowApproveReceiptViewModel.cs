@@ -32,11 +32,11 @@ public class WorkflowApproveReceiptViewModel
         {
             switch (ReceiptData.CompleteType)
             {
-                case ReceiptCompleteType.Complete:
+                case ReceiptCompleteType.Completed:
                     return "申请完成";
-                case ReceiptCompleteType.Delay:
+                case ReceiptCompleteType.Delayed:
                     return "申请延期至 " + ReceiptData.DelayEndTime.ToDateString("yyyy-MM-dd");
-                case ReceiptCompleteType.Cancel:
+                case ReceiptCompleteType.Cancelled:
                     return "申请取消";
                 default:
                     return string.Empty;

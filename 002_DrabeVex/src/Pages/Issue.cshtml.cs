@@ -20,7 +20,7 @@ namespace DrabeVex.Pages
         {
             get
             {
-                if (IsSystemAdmin && WorkflowInfo?.Status == AuditStatus.CurrentAudit)
+                if (IsSystemAdmin && WorkflowInfo?.Status == AuditStatus.Reviewing)
                 {
                     return !WorkflowInfo.IsDeleted;
                 }

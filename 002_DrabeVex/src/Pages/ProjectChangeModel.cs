@@ -22,7 +22,7 @@ public class ProjectChangeModel : BasePageModel
             // deleted.
             if (IsSystemAdmin)
             {
-                if (WorkflowInfo?.Status == AuditStatus.Running)
+                if (WorkflowInfo?.Status == AuditStatus.Reviewing)
                     return !WorkflowInfo.IsDeleted;
             }
             return false;

@@ -38,9 +38,9 @@ namespace DrabeVex.Pages
             this.Tasks = await Mediator.Send(new GetTasksByTypeQuery
             {
                 UserId = CurrentUserId,
-                Type = TaskInfoType.ApplicationProjectChange,
+                Type = TaskInfoType.Change,
                 Status = TaskInfoStatus.Pending,
-                AuditStatus = AuditStatus.CurrentAudit,
+                AuditStatus = AuditStatus.Reviewing,
                 Page = PageNumber,
                 Limit = PageSize,
                 Q = KeyWord
@@ -49,8 +49,8 @@ namespace DrabeVex.Pages
             Total = await Mediator.Send(new GetTasksByTypeCountQuery
             {
                 UserId = CurrentUserId,
-                Type = TaskInfoType.ApplicationProjectChange,
-                AuditStatus = AuditStatus.CurrentAudit,
+                Type = TaskInfoType.Change,
+                AuditStatus = AuditStatus.Reviewing,
                 Status= TaskInfoStatus.Pending,
                 Q = KeyWord
             });

@@ -37,7 +37,7 @@ namespace DrabeVex.Pages
             this.Tasks = await Mediator.Send(new GetTasksByTypeQuery
             {
                 UserId = CurrentUserId,
-                Type = TaskInfoType.ApplicationProjectChange,
+                Type = TaskInfoType.Change,
                 Status = TaskInfoStatus.Pending,
                 AuditStatus = AuditStatus.Approved,
                 Page = PageNumber,
@@ -48,7 +48,7 @@ namespace DrabeVex.Pages
             this.Total = await Mediator.Send(new GetTasksByTypeCountQuery
             {
                 UserId = CurrentUserId,
-                Type = TaskInfoType.ApplicationProjectChange,
+                Type = TaskInfoType.Change,
                 AuditStatus = AuditStatus.Approved,
                 Status = TaskInfoStatus.Pending,
                 Q = KeyWord

@@ -17,7 +17,7 @@ public class ProjectChangeUnsentModel : BasePageModel
     public int PageSize { get; set; } = 15;
     [BindProperty(SupportsGet = true, Name = "q")]
     public string? KeyWord { get; set; }
-    public const TaskInfoStatus Status = TaskInfoStatus.Unsent;
+    public const TaskInfoStatus Status = TaskInfoStatus.Pending;
 
     public IEnumerable<TaskInfoModel?>? Tasks { get; set; }
     public int Total { get; set; }
@@ -36,8 +36,8 @@ public class ProjectChangeUnsentModel : BasePageModel
         Tasks = await Mediator.Send(new GetTasksByTypeQuery
         {
             UserId = CurrentUserId,
-            Type = TaskInfoType.ProjectChange,
-            Status = TaskInfoStatus.Unsent,
+            Type = TaskInfoType.Change,
+            Status = TaskInfoStatus.Pending,
             Page = PageNumber,
             Limit = PageSize,
             Q = KeyWord
@@ -48,8 +48,8 @@ public class ProjectChangeUnsentModel : BasePageModel
         Total = await Mediator.Send(new GetTasksByTypeCountQuery()
         {
             UserId = CurrentUserId,
-            Type = TaskInfoType.ProjectChange,
-            Status = TaskInfoStatus.Unsent,
+            Type = TaskInfoType.Change,
+            Status = TaskInfoStatus.Pending,
             Q = KeyWord
         });
     }

@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Mvc;
 namespace DrabeVex.Pages;
 
 /// <summary>
-/// Lists the user's sent project issues whose audit is still in progress (AuditStatus.Sending).
+/// Lists the user's sent project issues whose audit is still in progress (AuditStatus.Reviewing).
 /// </summary>
 public class ProjectIssueSendingModel : BasePageModel
 {
@@ -16,7 +16,7 @@ public class ProjectIssueSendingModel : BasePageModel
     public int PageSize { get; set; } = 15;
     [BindProperty(SupportsGet = true, Name = "q")]
     public string? KeyWord { get; set; }
-    public const TaskInfoStatus Status = TaskInfoStatus.Sent;
+    public const TaskInfoStatus Status = TaskInfoStatus.Processed;
 
     public IEnumerable<TaskInfoModel?>? Tasks { get; set; }
     public int Total { get; set; }
@@ -33,9 +33,9 @@ public class ProjectIssueSendingModel : BasePageModel
         Tasks = await Mediator.Send(new GetTasksByTypeQuery
         {
             UserId = CurrentUserId,
-            Type = TaskInfoType.ProjectIssue,
-            Status = TaskInfoStatus.Sent,
-            AuditStatus = AuditStatus.Sending,
+            Type = TaskInfoType.Issue,
+            Status = TaskInfoStatus.Processed,
+            AuditStatus = AuditStatus.Reviewing,
             Page = PageNumber,
             Limit = PageSize,
             Q = KeyWord
@@ -46,9 +46,9 @@ public class ProjectIssueSendingModel : BasePageModel
         Total = await Mediator.Send(new GetTasksByTypeCountQuery()
         {
             UserId = CurrentUserId,
-            Type = TaskInfoType.ProjectIssue,
-            AuditStatus = AuditStatus.Sending,
-            Status = TaskInfoStatus.Sent,
+            Type = TaskInfoType.Issue,
+            AuditStatus = AuditStatus.Reviewing,
+            Status = TaskInfoStatus.Processed,
             Q = KeyWord
         });
     }

@@ -16,7 +16,7 @@ public class ProjectIssueSentModel : BasePageModel
     public int PageSize { get; set; } = 15;
     [BindProperty(SupportsGet = true, Name = "q")]
     public string? KeyWord { get; set; }
-    public const TaskInfoStatus Status = TaskInfoStatus.Sent;
+    public const TaskInfoStatus Status = TaskInfoStatus.Processed;
 
     public IEnumerable<TaskInfoModel?>? Tasks { get; set; }
     public int Total { get; set; }
@@ -33,8 +33,8 @@ public class ProjectIssueSentModel : BasePageModel
         Tasks = await Mediator.Send(new GetTasksByTypeQuery
         {
             UserId = CurrentUserId,
-            Type = TaskInfoType.ProjectIssue,
-            Status = TaskInfoStatus.Sent,
+            Type = TaskInfoType.Issue,
+            Status = TaskInfoStatus.Processed,
             AuditStatus = AuditStatus.Approved,
             Page = PageNumber,
             Limit = PageSize,
@@ -45,9 +45,9 @@ public class ProjectIssueSentModel : BasePageModel
         Total = await Mediator.Send(new GetTasksByTypeCountQuery()
         {
             UserId = CurrentUserId,
-            Type = TaskInfoType.ProjectIssue,
+            Type = TaskInfoType.Issue,
             AuditStatus = AuditStatus.Approved,
-            Status = TaskInfoStatus.Sent,
+            Status = TaskInfoStatus.Processed,
             Q = KeyWord
         });
     }

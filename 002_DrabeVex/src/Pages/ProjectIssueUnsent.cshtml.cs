@@ -16,7 +16,7 @@ public class ProjectIssueUnsentModel : BasePageModel
     public int PageSize { get; set; } = 15;
     [BindProperty(SupportsGet = true, Name = "q")]
     public string? KeyWord { get; set; }
-    public const TaskInfoStatus Status = TaskInfoStatus.Unsent;
+    public const TaskInfoStatus Status = TaskInfoStatus.Pending;
 
     public IEnumerable<TaskInfoModel?>? Tasks { get; set; }
     public int Total { get; set; }
@@ -34,8 +34,8 @@ public class ProjectIssueUnsentModel : BasePageModel
         Tasks = await Mediator.Send(new GetTasksByTypeQuery
         {
             UserId = CurrentUserId,
-            Type = TaskInfoType.ProjectIssue,
-            Status = TaskInfoStatus.Unsent,
+            Type = TaskInfoType.Issue,
+            Status = TaskInfoStatus.Pending,
             Page = PageNumber,
             Limit = PageSize,
             Q = KeyWord
@@ -46,8 +46,8 @@ public class ProjectIssueUnsentModel : BasePageModel
         Total = await Mediator.Send(new GetTasksByTypeCountQuery()
         {
             UserId = CurrentUserId,
-            Type = TaskInfoType.ProjectIssue,
-            Status = TaskInfoStatus.Unsent,
+            Type = TaskInfoType.Issue,
+            Status = TaskInfoStatus.Pending,
             Q = KeyWord
         });
     }

@@ -55,29 +55,29 @@ public class ProjectNewScheduleModel : BasePageModel
     {
         switch (role)
         {
-            case ProjectRole.Manager:
+            case ProjectRole.ProjectManager:
                 ScheduleAccount = (Project as IProject).ManageBy;
                 ScheduleAccountName = Project.Manager;
                 break;
-            case ProjectRole.Assigner:
+            case ProjectRole.ProjectAssigner:
                 ScheduleAccount = (Project as IProject).AssignerId;
                 ScheduleAccountName = Project.Assigner;
                 break;
-            case ProjectRole.Creator:
+            case ProjectRole.ProjectCreator:
                 ScheduleAccount = (Project as IProject).CreatedBy;
                 ScheduleAccountName = Project.CreatedName;
                 break;
-            case ProjectRole.Accepter:
+            case ProjectRole.ProjectAccepter:
                 ScheduleAccount = (Project as IProject).AccepterId;
                 ScheduleAccountName = Project.Accepter;
                 break;
-            case ProjectRole.PersonLiable:
+            case ProjectRole.ProjectPersonliable:
                 ScheduleAccount = Project.PersonLiableId;
                 ScheduleAccountName = Project.PersonLiable;
                 break;
             // When a receipt is needed, the workflow's responsible person is used, which may be
             // null if the workflow query returns none; otherwise the person liable is used.
-            case ProjectRole.Receiptor:
+            case ProjectRole.WorkflowSubmitUser:
                 if ((Project as IProject)!.IsNeedReceipt)
                 {
                     var workflowModel = await Mediator.Send(new GetWorkflowInfoQuery()

@@ -16,7 +16,7 @@ public class ReceiptSentModel : BasePageModel
     public int PageSize { get; set; } = 15;
     [BindProperty(SupportsGet = true, Name = "q")]
     public string? KeyWord { get; set; }
-    public const TaskInfoStatus Status = TaskInfoStatus.Sent;
+    public const TaskInfoStatus Status = TaskInfoStatus.Processed;
 
     public IEnumerable<TaskInfoModel?>? Tasks { get; set; }
     public int Total { get; set; }
@@ -35,7 +35,7 @@ public class ReceiptSentModel : BasePageModel
         {
             UserId = CurrentUserId,
             Type = TaskInfoType.Receipt,
-            Status = TaskInfoStatus.Sent,
+            Status = TaskInfoStatus.Processed,
             Page = PageNumber,
             Limit = PageSize,
             Q = KeyWord
@@ -46,7 +46,7 @@ public class ReceiptSentModel : BasePageModel
         {
             UserId = CurrentUserId,
             Type = TaskInfoType.Receipt,
-            Status = TaskInfoStatus.Sent,
+            Status = TaskInfoStatus.Processed,
             Q = KeyWord
         });
     }

@@ -7,7 +7,7 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 namespace DrabeVex.Pages;
 
 /// <summary>
-/// Lists receipts in Flowline status, optionally filtered by audit status through the fs query
+/// Lists receipts in Transferred status, optionally filtered by audit status through the fs query
 /// value.
 /// </summary>
 public class ReceiptTransferredModel : BasePageModel
@@ -24,7 +24,7 @@ public class ReceiptTransferredModel : BasePageModel
     /// </summary>
     [BindProperty(SupportsGet = true, Name = "fs")]
     public AuditStatus? fs { get; set; }
-    public const TaskInfoStatus Status = TaskInfoStatus.Flowline;
+    public const TaskInfoStatus Status = TaskInfoStatus.Transferred;
 
     public IEnumerable<TaskInfoModel?>? Tasks { get; set; }
     /// <summary>
@@ -54,7 +54,7 @@ public class ReceiptTransferredModel : BasePageModel
             UserId = CurrentUserId,
             Type = TaskInfoType.Receipt,
             AuditStatus = fs,
-            Status = TaskInfoStatus.Flowline,
+            Status = TaskInfoStatus.Transferred,
             Page = PageNumber,
             Limit = PageSize,
             Q = KeyWord
@@ -66,7 +66,7 @@ public class ReceiptTransferredModel : BasePageModel
             UserId = CurrentUserId,
             AuditStatus = fs,
             Type = TaskInfoType.Receipt,
-            Status = TaskInfoStatus.Flowline,
+            Status = TaskInfoStatus.Transferred,
             Q = KeyWord
         });
     }

@@ -16,7 +16,7 @@ public class ReceiptUnsentModel : BasePageModel
     public int PageSize { get; set; } = 15;
     [BindProperty(SupportsGet = true, Name = "q")]
     public string? KeyWord { get; set; }
-    public const TaskInfoStatus Status = TaskInfoStatus.Unsent;
+    public const TaskInfoStatus Status = TaskInfoStatus.Pending;
 
     public IEnumerable<TaskInfoModel?>? Tasks { get; set; }
     public int Total { get; set; }
@@ -35,7 +35,7 @@ public class ReceiptUnsentModel : BasePageModel
         {
             UserId = CurrentUserId,
             Type = TaskInfoType.Receipt,
-            Status = TaskInfoStatus.Unsent,
+            Status = TaskInfoStatus.Pending,
             Page = PageNumber,
             Limit = PageSize,
             Q = KeyWord
@@ -46,7 +46,7 @@ public class ReceiptUnsentModel : BasePageModel
         {
             UserId = CurrentUserId,
             Type = TaskInfoType.Receipt,
-            Status = TaskInfoStatus.Unsent,
+            Status = TaskInfoStatus.Pending,
             Q = KeyWord
         });
     }

@@ -58,7 +58,7 @@ namespace DrabeVex.Pages
         {
             get
             {
-                if (IsSystemAdmin && WorkflowInfo?.Status == AuditStatus.CurrentAudit)
+                if (IsSystemAdmin && WorkflowInfo?.Status == AuditStatus.Reviewing)
                 {
                     return !WorkflowInfo.IsDeleted;
                 }

@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Mvc;
 namespace DrabeVex.Pages;
 
 /// <summary>
-/// Lists workflow tasks the user has already handled (Sent).
+/// Lists workflow tasks the user has already handled (Processed).
 /// </summary>
 public class WorkflowApprovedListModel : BasePageModel
 {
@@ -16,7 +16,7 @@ public class WorkflowApprovedListModel : BasePageModel
     public int PageSize { get; set; } = 15;
     [BindProperty(SupportsGet = true, Name = "q")]
     public string? KeyWord { get; set; }
-    public const TaskInfoStatus Status = TaskInfoStatus.Sent;
+    public const TaskInfoStatus Status = TaskInfoStatus.Processed;
 
     public IEnumerable<TaskInfoModel?>? Tasks { get; set; }
     public int Total { get; set; }
@@ -34,8 +34,8 @@ public class WorkflowApprovedListModel : BasePageModel
         Tasks = await Mediator.Send(new GetTasksByTypeQuery
         {
             UserId = CurrentUserId,
-            Type = TaskInfoType.Workflow,
-            Status = TaskInfoStatus.Sent,
+            Type = TaskInfoType.Flow,
+            Status = TaskInfoStatus.Processed,
             Page = PageNumber,
             Limit = PageSize,
             Q = KeyWord
@@ -45,8 +45,8 @@ public class WorkflowApprovedListModel : BasePageModel
         Total = await Mediator.Send(new GetTasksByTypeCountQuery()
         {
             UserId = CurrentUserId,
-            Type = TaskInfoType.Workflow,
-            Status = TaskInfoStatus.Sent,
+            Type = TaskInfoType.Flow,
+            Status = TaskInfoStatus.Processed,
             Q = KeyWord
         });
     }

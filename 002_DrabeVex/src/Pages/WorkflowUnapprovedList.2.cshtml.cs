@@ -17,7 +17,7 @@ public class WorkflowUnapprovedListModel : BasePageModel
     public int PageSize { get; set; } = 15;
     [BindProperty(SupportsGet = true, Name = "q")]
     public string? KeyWord { get; set; }
-    public const TaskInfoStatus Status = TaskInfoStatus.Unsent;
+    public const TaskInfoStatus Status = TaskInfoStatus.Pending;
 
     public IEnumerable<TaskInfoModel?>? Tasks { get; set; }
     public int Total { get; set; }
@@ -38,8 +38,8 @@ public class WorkflowUnapprovedListModel : BasePageModel
         Tasks = await Mediator.Send(new GetTasksByTypeQuery
         {
             UserId = CurrentUserId,
-            Type = TaskInfoType.Workflow,
-            Status = TaskInfoStatus.Unsent,
+            Type = TaskInfoType.Flow,
+            Status = TaskInfoStatus.Pending,
             Page = PageNumber,
             Limit = PageSize,
             Q = KeyWord
@@ -49,8 +49,8 @@ public class WorkflowUnapprovedListModel : BasePageModel
         Total = await Mediator.Send(new GetTasksByTypeCountQuery
         {
             UserId = CurrentUserId,
-            Type = TaskInfoType.Workflow,
-            Status = TaskInfoStatus.Unsent,
+            Type = TaskInfoType.Flow,
+            Status = TaskInfoStatus.Pending,
             Q = KeyWord
         });
 

@@ -27,7 +27,7 @@ public class IdentityService : IIdentityService
     public async Task<IUserInfo?> GetUserAsync(string userId)
     {
         if (userId == "drabevex")
-            return new UserInfo { UserId = "drabevex", Name = "系统", UserStatus = UserStatus.Enabled, Roles = ["admin"] };
+            return new UserInfo { UserId = "drabevex", Name = "系统", UserStatus = UserStatus.Normal, Roles = ["admin"] };
         // The factory runs only on a cache miss; an unknown id yields null.
         var userInfo = await _userCache.GetOrAddAsync(UserInfo.CacheKey(userId),
             async () => await _db.GetConnection().Where<UserInfo>(w => w.UserId == userId).FirstOrDefaultAsync());

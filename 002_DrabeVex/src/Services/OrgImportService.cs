@@ -77,7 +77,7 @@ public class OrgImportService : IOrgImportService
                 excelInfo.OrgShortName = sheet.GetRow(i).GetCell(3)?.ToString();
                 // Any status other than exactly "禁用", including an empty cell, counts as enabled.
                 if (sheet.GetRow(i).GetCell(4)?.ToString() != "禁用")
-                    excelInfo.OrgStatus = OrgStatus.Enabled;
+                    excelInfo.OrgStatus = OrgStatus.Normal;
                 else
                     excelInfo.OrgStatus = OrgStatus.Disabled;
                 excelInfo.Description = sheet.GetRow(i).GetCell(5)?.ToString();

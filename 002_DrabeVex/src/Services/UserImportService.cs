@@ -106,7 +106,7 @@ public class UserImportService : IUserImportService
                 }
                 else
                 {
-                    model.UserStatus = UserStatus.Terminated;
+                    model.UserStatus = UserStatus.Disabled;
                 }
 
                 if (!model.RowNumber.IsNullOrWhiteSpace()

@@ -147,9 +147,9 @@ public class TodoInfo
 
     public TodoType GetTodoType()
     {
-        if (Status == TodoStatus.None || Status == TodoStatus.Done)
+        if (Status == TodoStatus.ToDo || Status == TodoStatus.Done)
             return TodoType.Todo;
-        else if (Status == TodoStatus.Read)
+        else if (Status == TodoStatus.ToRead)
             return TodoType.ToRead;
         else return TodoType.None;
     }

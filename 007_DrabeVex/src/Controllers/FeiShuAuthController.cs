@@ -235,7 +235,7 @@ public class FeiShuAuthController : ApiController
                     OrgNumber = org.OrgNumber,
                     OrgName = org.OrgName,
                     ParentOrgNumber = org.ParentOrgNumber,
-                    OrgStatus = OrgStatus.Enabled
+                    OrgStatus = OrgStatus.Normal
                 });
             }
         }

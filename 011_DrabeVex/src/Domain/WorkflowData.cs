@@ -214,7 +214,7 @@ namespace DrabeVex.Domain
         /// Can change when the status is not one of the listed ones, or when no receipt is needed
         /// at all.
         /// </summary>
-        public bool IsCanChange => !(Status is ProjectStatus.Received or ProjectStatus.Completed or ProjectStatus.Changing or ProjectStatus.Submitted or ProjectStatus.ReceiptExamining or ProjectStatus.CancelExaming) || !IsNeedReceipt;
+        public bool IsCanChange => !(Status is ProjectStatus.DelayExaming or ProjectStatus.Completed or ProjectStatus.Changing or ProjectStatus.Submitted or ProjectStatus.ReceiptExamining or ProjectStatus.CancelExaming) || !IsNeedReceipt;
         public bool HasSchedule { get; set; }
     }
     public class WorkflowReceiptData {

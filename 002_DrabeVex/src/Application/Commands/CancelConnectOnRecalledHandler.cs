@@ -69,7 +69,7 @@ namespace DrabeVex.Application.Commands
                             {
                                 Workflow = receipt,
                                 CurrentProcessUserId = notification.UserId,
-                                FromType = TodoFromType.RecalledFromConnect,
+                                FromType = TodoFromType.Recall,
                                 DisableRejectOASend = true,
                                 Remark = notification.Remark
                             });
@@ -113,7 +113,7 @@ namespace DrabeVex.Application.Commands
         void NotifyProjectDrop(AuditInfo workflow, string userId)
         {
             //删除新增审批流程的临时项目
-            if (workflow.AuditType is AuditType.ProjectIssue or AuditType.ProjectAdjust)
+            if (workflow.AuditType is AuditType.ProjectIssue or AuditType.ProjectChange)
             {
                 var evt = new DropProjectsEvent
                 {

@@ -52,17 +52,17 @@ namespace DrabeVex.Application.Commands
                             {
                                 Workflow = receipt,
                                 CurrentProcessUserId = notification.UserId,
-                                FromType = TodoFromType.RejectedFromConnected,
+                                FromType = TodoFromType.Reject,
                                 DisableRejectOASend = notification.DisableRejectOASend,
                                 Remark = notification.Remark
                             });
-                        // The connected receipt is marked with temp receipt status in the event so
+                        // The connected receipt is marked with Received status in the event so
                         // listeners treat it as received again.
                         var evt = new ProjectReceiptRejectedEvent
                         {
                             ProjectPuid = receipt.DataKey,
                             UserId = receipt.ResponsiblePerson,
-                            Status = ProjectStatus.TempReceipt
+                            Status = ProjectStatus.Received
                         };
                         _logger.LogInformation("发送关联回执接收事件 {puid}-{auditid}", receipt.DataKey, receipt.Id);
                         _actor.Send(new SendEventNotifyCommand(evt));
@@ -92,7 +92,7 @@ namespace DrabeVex.Application.Commands
         void NotifyProjectDrop(AuditInfo workflow, string userId)
         {
             //删除新增审批流程的临时项目
-            if (workflow.AuditType is AuditType.ProjectIssue or AuditType.ProjectAdjust)
+            if (workflow.AuditType is AuditType.ProjectIssue or AuditType.ProjectChange)
             {
                 var evt = new DropProjectsEvent
                 {

@@ -51,7 +51,7 @@ namespace DrabeVex.Application.Commands
         {
             using var conn = _db.GetConnection();
             var todo = await conn.DbSet<TodoInfo>().Where(p => p.Id == request.TodoId)
-                .And(p => p.Status == TodoStatus.Pending || p.Status == TodoStatus.Assigned)
+                .And(p => p.Status == TodoStatus.ToDo || p.Status == TodoStatus.Processing)
                 .OrderByDescing(p => p.Id).Limit(1, 0).FirstOrDefaultAsync();//取第一条，Id最大的那条
 
             // No open to-do matches this id, so there is nothing to report.
@@ -87,7 +87,7 @@ namespace DrabeVex.Application.Commands
                     // Looks up the project manager among active users only. If none is found, the
                     // notice goes to the administrator account instead.
                     var user = await conn.QueryFirstOrDefaultAsync<UserInfo>("select ui.* from project p inner join user_info ui on ui.user_id = p.manage_by where p.puid=@Puid and ui.user_status = 1", new { Puid = todo.DataKey });
-                    if (user is not null && user.UserStatus != UserStatus.Resigned)
+                    if (user is not null && user.UserStatus != UserStatus.Disabled)
                     {
                         //邮件发件人
                         var formUserName = "项目" + $"『{todo.Name}』" + "办理人" + $"『{todo.UserName}』" + "已离职";
@@ -95,14 +95,14 @@ namespace DrabeVex.Application.Commands
                         var content = "您管理的" + "项目" + $"『{todo.Name}』" + "当前办理人已离职，" + "请到项目中心转办后继续" + "回执";
                         // Once the manager is notified, the administrator fallback below is
                         // skipped.
-                        await SendEmailNotify(new SendEmailCommand(user.UserId, url, formUserName, content) { TodoId = todo.Id, AuditId = todo.AuditId, Desc = "离职待办提醒", Type = OALogType.Administration }, cancellationToken);
+                        await SendEmailNotify(new SendEmailCommand(user.UserId, url, formUserName, content) { TodoId = todo.Id, AuditId = todo.AuditId, Desc = "离职待办提醒", Type = OALogType.SendResignedEmail }, cancellationToken);
                         return;
                     }
                     //次数邮件发件人
                     var fromUser1 = "项目" + $"『{todo.Name}』" + "办理人和管理员均已离职";
                     //邮件内容
                     var content1 = "项目" + $"『{todo.Name}』" + "当前办理人和管理员均已离职，" + "请到项目中心转办";
-                    await SendEmailNotify(new SendEmailCommand("drabevex", url, fromUser1, content1) { TodoId = todo.Id, AuditId = todo.AuditId, Desc = "离职待办提醒", Type = OALogType.Administration }, cancellationToken);
+                    await SendEmailNotify(new SendEmailCommand("drabevex", url, fromUser1, content1) { TodoId = todo.Id, AuditId = todo.AuditId, Desc = "离职待办提醒", Type = OALogType.SendResignedEmail }, cancellationToken);
                 }
                 return;
             }
@@ -118,13 +118,13 @@ namespace DrabeVex.Application.Commands
                     // Mails the responsible person only when it is someone other than the departed
                     // handler and still active. Otherwise the administrator account gets the
                     // notice.
-                    if (user.UserId != todo.UserId && user.UserStatus != UserStatus.Resigned)
+                    if (user.UserId != todo.UserId && user.UserStatus != UserStatus.Disabled)
                     {
                         //邮件发件人
                         var fromUserName = $"流程『{todo.Name}』审批人『{todo.UserName}』已离职";
                         //邮件内容
                         var content = $"您提交的流程『{todo.Name}』审批人『{todo.UserName}』已离职，请到工作中心修改审批流程后重新提交";
-                        await SendEmailNotify(new SendEmailCommand(user.UserId, url, fromUserName, content) { TodoId = todo.Id, AuditId = todo.AuditId, Desc = "离职待办提醒", Type = OALogType.Administration }, cancellationToken);
+                        await SendEmailNotify(new SendEmailCommand(user.UserId, url, fromUserName, content) { TodoId = todo.Id, AuditId = todo.AuditId, Desc = "离职待办提醒", Type = OALogType.SendResignedEmail }, cancellationToken);
                     }
                     else
                     {
@@ -134,7 +134,7 @@ namespace DrabeVex.Application.Commands
                         var formMsg = isSameUser ? $"流程『{todo.Name}』审批人兼办理人『{todo.UserName}』已离职" : $"流程『{todo.Name}』审批人『{todo.UserName}』和办理人『{user.Name}』均已离职";
                         var content = formMsg + $"，请及时处理";
 
-                        await SendEmailNotify(new SendEmailCommand("drabevex", url, formMsg, content) { TodoId = todo.Id, AuditId = todo.AuditId, Desc = "离职待办提醒", Type = OALogType.Administration }, cancellationToken);
+                        await SendEmailNotify(new SendEmailCommand("drabevex", url, formMsg, content) { TodoId = todo.Id, AuditId = todo.AuditId, Desc = "离职待办提醒", Type = OALogType.SendResignedEmail }, cancellationToken);
                     }
                 }
             }
@@ -166,7 +166,7 @@ namespace DrabeVex.Application.Commands
         {
             // A user the identity service cannot find is treated as resigned.
             var user = await _identityService.GetUserAsync(userId);
-            return user is null || user.UserStatus == UserStatus.Resigned;
+            return user is null || user.UserStatus == UserStatus.Disabled;
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace DrabeVex.Application.Commands
             // Loads all pending and assigned to-dos of the user. An empty result still reaches the
             // account-disable step.
             var todosQuery = await conn.DbSet<TodoInfo>().Where(p => p.UserId == message.UserId)
-                .And(p => p.Status == TodoStatus.Pending || p.Status == TodoStatus.Assigned)
+                .And(p => p.Status == TodoStatus.ToDo || p.Status == TodoStatus.Processing)
                 .QueryAsync();
 
             foreach (var todo in todosQuery)

@@ -13,7 +13,7 @@ namespace DrabeVex.Application.Commands;
 public class CheckWorkflowDiffsCommand : IRequest<WorkflowData>
 {
     public WorkflowData Data { get; set; }
-    public AuditType Type { get; set; } = AuditType.MonthlyBriefingWorkflow;
+    public AuditType Type { get; set; } = AuditType.ProjectChange;
 }
 
 public class CheckWorkflowDiffsHandler : IRequestHandler<CheckWorkflowDiffsCommand, WorkflowData>
@@ -41,7 +41,7 @@ public class CheckWorkflowDiffsHandler : IRequestHandler<CheckWorkflowDiffsComma
             throw new PreconditionException("流程单内容不能为空");
         }
 
-        if (type == AuditType.MonthlyBriefingWorkflow)
+        if (type == AuditType.ProjectChange)
         {
             var d = await CheckProjectUpdateData(data);
             return d;

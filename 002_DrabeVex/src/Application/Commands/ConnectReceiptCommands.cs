@@ -125,7 +125,7 @@ public class ConnectReceiptHandler : IRequestHandler<ConnectReceiptCommand>,IReq
 
         // Only waiting, undeleted tasks that were hidden are candidates for reactivation.
         var tasks = await conn.Where<TaskInfo>(ti => !ti.IsDeleted)
-            .And(t => t.Status == TodoStatus.Waiting)
+            .And(t => t.Status == TaskInfoStatus.Pending)
             .And(t => t.IsLatest == false)
             .And("audit_id=ANY(@AuditIds)", new { AuditIds = target_audit_ids })
             .QueryAsync();

@@ -72,7 +72,7 @@ public class CreateNoNeedReceiptProjectBehavior : IPipelineBehavior<CreateProjec
         using var conn = _db.GetConnection("Default");
 
         var oldReceiptWorkflow = await conn.GetAsync<AuditInfo>(project.ReceiptWorkflowId);
-        if ((oldReceiptWorkflow?.IsDeleted ?? true) || oldReceiptWorkflow.Status == AuditStatus.Invalid)
+        if ((oldReceiptWorkflow?.IsDeleted ?? true) || oldReceiptWorkflow.Status == AuditStatus.Abandoned)
         {
             await CreateProjectReceiptWorkflowAsync(project, project.PersonLiableId, workflowId, createdOn, causingUser);
             return;
@@ -80,7 +80,7 @@ public class CreateNoNeedReceiptProjectBehavior : IPipelineBehavior<CreateProjec
 
         //更新所有表单中的项目
         var allOldFlows = await conn.Where<AuditInfo>(ai => ai.DataKey == project.Puid)
-                .And("status=ANY(@Status)", new { Status = new[] { (int)AuditStatus.Approving, (int)AuditStatus.Done, (int)AuditStatus.Pending } })
+                .And("status=ANY(@Status)", new { Status = new[] { (int)AuditStatus.Reviewing, (int)AuditStatus.Approved, (int)AuditStatus.UnReceived } })
                 .And("audit_type=ANY(@Types)", new { Types = new[] { (int)AuditType.ProjectReceipt } })
                 .QueryAsync();
 
@@ -104,7 +104,7 @@ public class CreateNoNeedReceiptProjectBehavior : IPipelineBehavior<CreateProjec
             return;
         }
 
-        if (oldReceiptWorkflow.Status == AuditStatus.Approving)
+        if (oldReceiptWorkflow.Status == AuditStatus.Reviewing)
         {
             var workflow = oldReceiptWorkflow.Flow;
             if (workflow.IsAllStepsApproved())
@@ -112,7 +112,7 @@ public class CreateNoNeedReceiptProjectBehavior : IPipelineBehavior<CreateProjec
                 return;
             }
 
-            var currentUserId = workflow.Steps.ElementAt(workflow.Current).Persons?.FirstOrDefault(p => p.Status == WorkflowStepStatus.NotApproved);
+            var currentUserId = workflow.Steps.ElementAt(workflow.Current).Persons?.FirstOrDefault(p => p.Status == WorkflowStepStatus.Pending);
             if (currentUserId != null)
             {
                 await _sender.Send(new WorkflowUserRejectCommand
@@ -152,7 +152,7 @@ public class CreateNoNeedReceiptProjectBehavior : IPipelineBehavior<CreateProjec
         var projectId = project.Puid;
         using var conn = _db.GetConnection("Default");
         var todos = await conn.Where<TodoInfo>(todo => todo.DataKey == projectId && todo.UserId == userId && todo.IsDeleted == false)
-            .And("type=ANY(@Types)", new { Types = new[] { (int)TodoType.ProjectChangeReceipt, (int)TodoType.ProjectChangeApproval } })
+            .And("type=ANY(@Types)", new { Types = new[] { (int)AuditType.ProjectReceiptReceive, (int)AuditType.ProjectReceipt } })
             .QueryAsync();
 
         foreach (var todo in todos)
@@ -172,11 +172,11 @@ public class CreateNoNeedReceiptProjectBehavior : IPipelineBehavior<CreateProjec
         {
             Projects = new List<WorkflowProjectModel> { project }
         };
-        // The placeholder is stored already deleted and Invalid, so a later run treats it as
+        // The placeholder is stored already deleted and Abandoned, so a later run treats it as
         // absent and starts a fresh workflow.
         flow.IsDeleted = true;
         flow.Code = workflowId;
-        flow.Status = AuditStatus.Invalid;
+        flow.Status = AuditStatus.Abandoned;
         flow.ResponsiblePerson = project.PersonLiableId;
         flow.Title = project.Title;
         await _db.GetConnection("Default").InsertAsync(flow);
@@ -187,7 +187,7 @@ public class CreateNoNeedReceiptProjectBehavior : IPipelineBehavior<CreateProjec
             UserId = userId,
             UserName = userName,
             DataKey = project.Puid,
-            Status = TodoStatus.ToHandle,
+            Status = TodoStatus.Done,
             ResponsiblePersonId = issueUserId,
             ResponsiblePersonName = issueUserName,
             TargetEndTime = project.FinalEndOn,
@@ -224,7 +224,7 @@ public class CreateNoNeedReceiptProjectBehavior : IPipelineBehavior<CreateProjec
             ", new
         {
             OldWorkflowId = oldWorkflowId,
-            Status = AuditStatus.Pending,
+            Status = AuditStatus.UnReceived,
             ResponsiblePersonId = responsibleUser,
             ResponsiblePersonName = responsibleUserName,
             CurrentProcessPersonId = responsibleUser,

@@ -103,7 +103,7 @@ public class CreateProjectReceiptCommandHandler : IRequestHandler<CreateProjectR
     private async Task CheckAndAutoRejectReviewingProjectWorkflowAsync(WorkflowProjectModel project, string causingUser, string workflowId, DateTime createdOn)
     {
         // Cancelled or finished projects keep their old receipt and get no new one.
-        if (!project.IsNeedReceipt || project.Status == ProjectStatus.Cancelled || project.Status == ProjectStatus.Done)
+        if (!project.IsNeedReceipt || project.Status == ProjectStatus.Canceled || project.Status == ProjectStatus.Completed)
         {
             _logger.LogWarning("免回执、已取消、已完成的项目 {puid} 不能创建回执单", project.Puid);
             return;
@@ -120,7 +120,7 @@ public class CreateProjectReceiptCommandHandler : IRequestHandler<CreateProjectR
         var oldReceiptWorkflow = await conn.GetAsync<AuditInfo>(project.ReceiptWorkflowId);
         // A missing, deleted or invalid old workflow is treated as if none existed, so a fresh one
         // is created without touching old tasks or history.
-        if ((oldReceiptWorkflow?.IsDeleted ?? true) || oldReceiptWorkflow.Status == AuditStatus.Invalid)
+        if ((oldReceiptWorkflow?.IsDeleted ?? true) || oldReceiptWorkflow.Status == AuditStatus.Abandoned)
         {
             await CreateProjectReceiptWorkflowAsync(project, project.PersonLiableId, workflowId, createdOn, causingUser);
             return;
@@ -128,7 +128,7 @@ public class CreateProjectReceiptCommandHandler : IRequestHandler<CreateProjectR
 
         //更新所有表单中的项目
         var allOldFlows = await conn.Where<AuditInfo>(ai => ai.DataKey == project.Puid)
-                .And("status=ANY(@Status)", new { Status = new[] { (int)AuditStatus.Approving, (int)AuditStatus.Done, (int)AuditStatus.Pending } })
+                .And("status=ANY(@Status)", new { Status = new[] { (int)AuditStatus.Reviewing, (int)AuditStatus.Approved, (int)AuditStatus.UnReceived } })
                 .And("audit_type=ANY(@Types)", new { Types = new[] { (int)AuditType.ProjectReceipt } })
                 .QueryAsync();
 
@@ -161,7 +161,7 @@ public class CreateProjectReceiptCommandHandler : IRequestHandler<CreateProjectR
             return;
         }
 
-        if (oldReceiptWorkflow.Status == AuditStatus.Approving)
+        if (oldReceiptWorkflow.Status == AuditStatus.Reviewing)
         {
             var workflow = oldReceiptWorkflow.Flow;
             // A fully approved workflow is left as is; no new receipt is created and the project
@@ -173,7 +173,7 @@ public class CreateProjectReceiptCommandHandler : IRequestHandler<CreateProjectR
 
             // Workflow.Current indexes Steps; the first person in that step who hasn't approved is
             // the one the system rejects on behalf of.
-            var currentUserId = workflow.Steps.ElementAt(workflow.Current).Persons?.FirstOrDefault(p => p.Status == WorkflowStepStatus.NotApproved);
+            var currentUserId = workflow.Steps.ElementAt(workflow.Current).Persons?.FirstOrDefault(p => p.Status == WorkflowStepStatus.Pending);
             if (currentUserId != null)
             {
                 await _sender.Send(new WorkflowUserRejectCommand
@@ -215,7 +215,7 @@ public class CreateProjectReceiptCommandHandler : IRequestHandler<CreateProjectR
         var projectId = project.Puid;
         using var conn = _db.GetConnection("Default");
         var todos = await conn.Where<TodoInfo>(todo => todo.DataKey == projectId && todo.UserId == userId && todo.IsDeleted == false)
-            .And("type=ANY(@Types)", new { Types = new[] { (int)TodoType.ProjectChangeReceipt, (int)TodoType.ProjectChangeApproval } })
+            .And("type=ANY(@Types)", new { Types = new[] { (int)AuditType.ProjectReceiptReceive, (int)AuditType.ProjectReceipt } })
             .QueryAsync();
 
         foreach (var todo in todos)
@@ -236,7 +236,7 @@ public class CreateProjectReceiptCommandHandler : IRequestHandler<CreateProjectR
             Name = project.Title,
             UserId = userId,
             UserName = userName,
-            Status = TodoStatus.Handling,
+            Status = TodoStatus.ToDo,
             ResponsiblePersonId = issueUserId,
             ResponsiblePersonName = issueUserName,
             TargetEndTime = project.FinalEndOn,
@@ -272,7 +272,7 @@ public class CreateProjectReceiptCommandHandler : IRequestHandler<CreateProjectR
             UserId = userId,
             UserName = userName,
             DataKey = project.Puid,
-            Status = TodoStatus.ToHandle,
+            Status = TodoStatus.Done,
             ResponsiblePersonId = issueUserId,
             ResponsiblePersonName = issueUserName,
             TargetEndTime = project.FinalEndOn,
@@ -313,7 +313,7 @@ public class CreateProjectReceiptCommandHandler : IRequestHandler<CreateProjectR
         }
         var responsibleUser = project.PersonLiableId;
         var responsibleUserName = await _identityService.GetUserNameAsync(responsibleUser);
-        // Live tasks (status != 0) move to the new workflow and are reset to Pending under the
+        // Live tasks (status != 0) move to the new workflow and are reset to UnReceived under the
         // liable person; tasks with status 0 are soft-deleted with status -1.
         await _db.GetConnection("Default").ExecuteAsync(@"
                 update task_info
@@ -335,8 +335,8 @@ public class CreateProjectReceiptCommandHandler : IRequestHandler<CreateProjectR
         {
             NewWorkflowId = workflowId,
             OldWorkflowId = oldWorkflowId,
-            Status = AuditStatus.Pending,
-            DeletedStatus = TaskInfoStatus.Deleted,
+            Status = AuditStatus.UnReceived,
+            DeletedStatus = TaskInfoStatus.Abandoned,
             EndOn = project.FinalEndOn,
             ResponsiblePersonId = responsibleUser,
             ResponsiblePersonName = responsibleUserName,

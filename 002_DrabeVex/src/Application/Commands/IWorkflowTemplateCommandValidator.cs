@@ -42,7 +42,7 @@ public class IWorkflowTemplateCommandValidator : AbstractValidator<IWorkflowTemp
         RuleFor(x => x.Data)
             .Custom((data, ctx) =>
             {
-                var steps = data.Steps?.Where(s => s.Type == WorkflowStepType.Approval);
+                var steps = data.Steps?.Where(s => s.Type == WorkflowStepType.Normal);
 
                 if (steps is not null && steps.Any())
                 {

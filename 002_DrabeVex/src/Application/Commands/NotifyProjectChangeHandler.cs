@@ -26,7 +26,7 @@ public class NotifyProjectChangeHandler : INotificationHandler<WorkflowApprovall
         var workflow = notification.Workflow;
 
         // Every audit type except project change is ignored.
-        if (workflow.AuditType != AuditType.ProjectChangeAudit)
+        if (workflow.AuditType != AuditType.ProjectChange)
         {
             return;
         }

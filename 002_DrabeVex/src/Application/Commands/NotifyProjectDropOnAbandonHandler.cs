@@ -26,7 +26,7 @@ public class NotifyProjectDropOnAbandonHandler : INotificationHandler<WorkflowAb
     {
         // Only project add and change audits produce a drop event; every other audit type returns
         // without logging or publishing.
-        if (workflow.AuditType != AuditType.ProjectAddAudit && workflow.AuditType != AuditType.ProjectChangeAudit)
+        if (workflow.AuditType != AuditType.ProjectIssue && workflow.AuditType != AuditType.ProjectChange)
         {
             return;
         }

@@ -5,7 +5,7 @@ using DrabeVex.Events;
 namespace DrabeVex.Application.Commands;
 
 /// <summary>
-/// Resets the audit and its tasks to no status, then announces receipt unless the audit is an OA
+/// Resets the audit and its tasks to no status, then announces receipt unless the audit is a ProcessSchedule
 /// audit.
 /// </summary>
 public class NotifyProjectReceivedHandler : IRequestHandler<NotifyProjectReceivedCommand>
@@ -26,11 +26,11 @@ public class NotifyProjectReceivedHandler : IRequestHandler<NotifyProjectReceive
         {
             // 状态还原为无
             await conn.ExecuteAsync("update audit_info set status=@Status where id=@Id",
-                                    new { Status = AuditStatus.None, Id = request.AuditId });
+                                    new { Status = AuditStatus.UnSubmitted, Id = request.AuditId });
             await conn.ExecuteAsync("update task_info set audit_status=@Status where audit_id=@AuditId",
-                                    new { Status = AuditStatus.None, AuditId = request.AuditId });
-            // OA audits stop here after the reset; no receipt event is sent for them.
-            if (request.AuditType == AuditType.OA)
+                                    new { Status = AuditStatus.UnSubmitted, AuditId = request.AuditId });
+            // ProcessSchedule audits stop here after the reset; no receipt event is sent for them.
+            if (request.AuditType == AuditType.ProcessSchedule)
             {
                 return;
             }

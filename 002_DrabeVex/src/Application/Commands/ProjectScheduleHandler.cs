@@ -28,7 +28,7 @@ namespace DrabeVex.Application.Commands
         public async Task Handle(WorkflowApprovalledEvent notification, CancellationToken cancellationToken)
         {
             var workflow = notification.Workflow;
-            if (workflow.AuditType != AuditType.ProjectSchedule)
+            if (workflow.AuditType != AuditType.ProcessSchedule)
             {
                 return;
             }
@@ -38,7 +38,7 @@ namespace DrabeVex.Application.Commands
             // keep the same end time.
             workflow.Data.ScheduleInfo.ActualEndTime = notification.CreatedOn;
             //项目已过计划完成日期，则为已延期
-            workflow.Data.ScheduleInfo.Light = workflow.Data.ScheduleInfo.TargetEndTime >= LocalDate.FromDateTime(notification.CreatedOn) ? ProjectShowStatus.Normal : ProjectShowStatus.Delayed;
+            workflow.Data.ScheduleInfo.Light = workflow.Data.ScheduleInfo.TargetEndTime >= LocalDate.FromDateTime(notification.CreatedOn) ? ProjectShowStatus.Normal : ProjectShowStatus.Delay;
             // The schedule state is persisted before the refresh notices go out, so listeners read
             // the updated light.
             await _db.GetConnection().UpdateAsync(workflow);

@@ -165,7 +165,7 @@ public class SaveCommandHandler : IRequestHandler<SaveCommand> ,
         }
         var saveCmd = new SaveCommand()
         {
-            AuditType = AuditType.IssueWorkflow,
+            AuditType = AuditType.ProjectIssue,
             Title = string.Empty,
             Id = newId,
             Data = data,
@@ -181,7 +181,7 @@ public class SaveCommandHandler : IRequestHandler<SaveCommand> ,
                 AuditId = newId,
                 FromSource = request.FromSource,
                 CurrentUserId = user,
-                Type = AuditType.IssueWorkflow
+                Type = AuditType.ProjectIssue
             });
         }
 

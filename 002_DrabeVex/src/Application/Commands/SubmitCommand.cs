@@ -62,9 +62,9 @@ public class SubmitCommand : IRequest, ISubmitAuditInfo, IRequestInit
         var dbContext = provider.GetService<IDbContext>();
         using var conn = dbContext.GetConnection();
         
-        // The lookup runs only when the type is Unspecified and an Id is given. If no row matches,
+        // The lookup runs only when the type is Unset and an Id is given. If no row matches,
         // ExecuteScalarAsync returns the default AuditType.
-        if (AuditType == AuditType.Unspecified && !string.IsNullOrWhiteSpace(Id))
+        if (AuditType == AuditType.Unset && !string.IsNullOrWhiteSpace(Id))
         {
             var dataType = await conn.ExecuteScalarAsync<AuditType>("select audit_type from audit_info where id=@Id", new { Id });
             AuditType = dataType;

@@ -19,7 +19,7 @@ namespace DrabeVex.Application.Commands
         /// <summary>
         /// 新增用户默认角色
         /// </summary>
-        public ProjectRole DefaultRole { get; set; } = ProjectRole.Member;
+        public ProjectRole DefaultRole { get; set; } = ProjectRole.ProjectPersonliable;
 
         public string CurrentUserId { get; set; }
     }

@@ -81,7 +81,7 @@ public class ChatStatusChangedHandler(
 
     private async Task CancelMessage(ChatInfo chat, System.Collections.Generic.IEnumerable<PersonItem> persons)
     {
-        var todos = await db.GetConnection().Where<TodoInfo>(todo => todo.Type == AuditType.Chatting
+        var todos = await db.GetConnection().Where<TodoInfo>(todo => todo.Type == AuditType.FlowChat
                     && todo.DataKey == chat.Id)
                 .And("user_id = ANY(@UserIds)", new { UserIds = persons.Select(p => p.UserId).ToArray() })
                 .QueryAsync();
@@ -92,7 +92,7 @@ public class ChatStatusChangedHandler(
             {
                 AuditId = chat.AuditId,
                 ShouldEliminateTodo = true,
-                Status = TaskInfoStatus.Canceled,
+                Status = TaskInfoStatus.Abandoned,
                 UserId = todo.UserId,
                 TodoId = todo.Id
             });
@@ -116,18 +116,18 @@ public class ChatStatusChangedHandler(
                 Name = chat.Title,
                 ResponsiblePersonId = chat.CreatedBy,
                 ResponsiblePersonName = chat.CreatedByName,
-                Type = AuditType.Chatting,
-                FromType = TodoFromType.Auto,
+                Type = AuditType.FlowChat,
+                FromType = TodoFromType.FlowChat,
                 AuditId = chat.AuditId,
                 UserId = person.UserId,
                 UserName = person.Name,
                 Url = PageUrl.GetTaskApprovalUrl(auditType, chat.AuditId),
-                Status = TodoStatus.Activated
+                Status = TodoStatus.ToDo
             });
 
             await mediator.Send(new CreateTaskInfoCommand
             {
-                Type = TaskInfoType.Chatting,
+                Type = TaskInfoType.Flow,
                 AuditId = todo.AuditId,
                 UserId = person.UserId,
                 TodoId = todo.Id,

@@ -17,13 +17,13 @@ public class IssuesProjectsApprovedHandler(ILogger<IssuesProjectsApprovedHandler
     {
         switch (message.AuditType)
         {
-            case AuditType.IssuesProjectsApproved:
+            case AuditType.ProjectIssue:
                 logger.LogInformation("收到项目下发审批通过事件: {@message}", message);
 
                 actor.IssueProjects(new IssueProjectsRequest { Event = message });
 
                 break;
-            case AuditType.IssuesProjectsChangeApproved:
+            case AuditType.ProjectChange:
                 logger.LogInformation("收到项目变更审批通过事件: {@message}", message);
                 actor.IssueProjects(new IssueProjectsRequest { Event = message });
 

@@ -34,7 +34,7 @@ public class IssuesProjectsDroppedHandler : IEventConsumer<DropProjectsEvent>
 
         // Only issued and change-issued audits drop projects; any other audit type returns without
         // touching the repository.
-        if (message.AuditType != AuditType.Issued && message.AuditType != AuditType.ChangeIssued)
+        if (message.AuditType != AuditType.ProjectIssue && message.AuditType != AuditType.ProjectChange)
         {
             return;
         }

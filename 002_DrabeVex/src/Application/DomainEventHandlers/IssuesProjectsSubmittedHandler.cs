@@ -27,8 +27,8 @@ public class IssuesProjectsSubmittedHandler : IEventConsumer<SaveProjectsEvent>
         switch (message.AuditType)
         {
             // Both issue kinds share one path; they differ only in the log message written.
-            case AuditType.Issued or AuditType.ChangeIssued:
-                if (message.AuditType == AuditType.ChangeIssued)
+            case AuditType.ProjectIssue or AuditType.ProjectChange:
+                if (message.AuditType == AuditType.ProjectChange)
                 {
                     _logger.LogInformation("收到项目变更提交事件: {@evt}", message);
 

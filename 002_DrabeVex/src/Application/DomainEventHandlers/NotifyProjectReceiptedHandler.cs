@@ -75,9 +75,9 @@ namespace DrabeVex.Application.DomainEventHandlers
                 }, cancellationToken);
 
                 // 项目自动取消
-                if (data.AuditData.ReceiptType == ReceiptCompleteType.Cancel)
+                if (data.AuditData.ReceiptType == ReceiptCompleteType.Cancelled)
                 {
-                    // Sub-projects are cancelled only for a Cancel receipt; close and delay
+                    // Sub-projects are cancelled only for a Cancelled receipt; close and delay
                     // receipts leave child projects as they are.
                     await CancelSubProjectAsync(workflow, false, data.ReceiptData.ReceiptExplain);
                 }
@@ -122,7 +122,7 @@ namespace DrabeVex.Application.DomainEventHandlers
                         }, cancellationToken);
 
                         // 项目自动取消
-                        if (data.AuditData.ReceiptType == ReceiptCompleteType.Cancel)
+                        if (data.AuditData.ReceiptType == ReceiptCompleteType.Cancelled)
                         {
                             // The cascade runs again for each linked project, but change requests
                             // are sent back only for the first workflow's project.
@@ -181,7 +181,7 @@ namespace DrabeVex.Application.DomainEventHandlers
             // project_puid holds this project's Puid.
             var workflows =
                 await conn.QueryAsync<AuditInfo>("select * from audit_info where is_deleted=false and status=@Status and audit_type=@Type and data->'project_puid' ? @Puid",
-                    new { Puid = project.Puid, Status = AuditStatus.Approving, Type = AuditType.Changing });
+                    new { Puid = project.Puid, Status = AuditStatus.Reviewing, Type = AuditType.ProjectChange });
             var enumerable = workflows.ToList();
             if (enumerable.Any())
             {
@@ -190,7 +190,7 @@ namespace DrabeVex.Application.DomainEventHandlers
                     // Takes the first person still waiting on the current step as the rejecting
                     // user. If no one is waiting, Find returns null and reading UserId throws.
                     var handlerPerson = w.Flow.Steps.ElementAt(w.Flow.Current).Persons
-                        .Find(p => p.Status == WorkflowStepStatus.Wait);
+                        .Find(p => p.Status == WorkflowStepStatus.Pending);
                     // This is a system rejection under the step name "回执". It sends the change
                     // request back for editing and does not close it.
                     _actor.Send(new WorkflowUserRejectCommand

@@ -40,14 +40,14 @@ namespace DrabeVex.Application.DomainEventHandlers
             var workflowUrl = PageUrl.GetWorkflowReadUrl(workflow.AuditType, workflow.Id, workflow.DataKey);
             var auditPersons = GetWorkflowPersons(flow);
             var chatPersons = await GetWorkflowChatPersons(workflow.Id);
-            // Adds people who created tasks under this workflow, except ProjectModifyChild tasks,
+            // Adds people who created tasks under this workflow, except FlowChat tasks,
             // so sub-workflow starters are also told the approval ended.
             var sonWorkflowInitiators = await _db.GetConnection().QueryAsync<PersonItem>(@"select user_id, name 
                                       from user_info 
                                       where user_id in (select distinct created_by from task_info where audit_id=@WorkflowId and audit_type != @Type)",
                 new
                 {
-                    WorkflowId = workflow.Id, Type = AuditType.ProjectModifyChild
+                    WorkflowId = workflow.Id, Type = AuditType.FlowChat
                 });
 
 
@@ -72,7 +72,7 @@ namespace DrabeVex.Application.DomainEventHandlers
                     ? PageUrl.GetWorkflowReadUrl(workflow.AuditType, workflow.Id, workflow.DataKey)
                     : copyInfo.Url,
                 UserIds = copyPersonIds.ToArray(),
-                Type = MessageType.Copy,
+                Type = MessageType.WorkflowCopy,
                 Remark = "工作流审批结束",
                 Data = new { WorkflowId = workflow.Id, workflow.AuditType }.ToJson()
             }, cancellationToken);
@@ -99,7 +99,7 @@ namespace DrabeVex.Application.DomainEventHandlers
                 Content = $"您参与的『{workflowDesc}』已审批结束, 请点击查阅",
                 Url = workflowUrl,
                 UserIds = at,
-                Type = MessageType.Notification,
+                Type = MessageType.Workflow,
                 Remark = "工作流审批结束",
                 Data = new { WorkflowId = workflow.Id }.ToJson()
             }, cancellationToken);

@@ -44,7 +44,7 @@ public class ProjectReceiptStatusChangeHandler :
     {
         _logger.LogInformation("收到项目回执提交事件: {@message}", message);
         //更改项目状态(已回复)
-        UpdateProjectStatus(message.UserId, message.ProjectPuid, ProjectStatus.Replied);
+        UpdateProjectStatus(message.UserId, message.ProjectPuid, ProjectStatus.Submitted);
         return Task.CompletedTask;
     }
 
@@ -59,8 +59,8 @@ public class ProjectReceiptStatusChangeHandler :
     public Task ConsumeAsync(ProjectReceiptRejectedEvent message, CancellationToken cancellationToken = default)
     {
         _logger.LogInformation("收到项目回执提交驳回事件: {@message}", message);
-        //更改项目状态(回复撤回from 已回复 变更为 已暂存 ), 驳回则使用回执的状态 
-        UpdateProjectStatus(message.UserId, message.ProjectPuid, message.Status ?? ProjectStatus.Temp);
+        //更改项目状态(回复撤回from 已回复 变更为 已接收 ), 驳回则使用回执的状态 
+        UpdateProjectStatus(message.UserId, message.ProjectPuid, message.Status ?? ProjectStatus.Received);
         return Task.CompletedTask;
     }
 
@@ -69,7 +69,7 @@ public class ProjectReceiptStatusChangeHandler :
         _logger.LogInformation("收到项目回执转办事件: {@message}", message);
         // A transfer uses the same fallback rule and also passes the target user, so it cannot go
         // through the helper.
-        _actor.Send(new UpdateProjectStatusCommand(message.Status ?? ProjectStatus.Temp, message.UserId, message.ProjectPuid)
+        _actor.Send(new UpdateProjectStatusCommand(message.Status ?? ProjectStatus.Received, message.UserId, message.ProjectPuid)
         {
             TransferToUserId = message.TransferToUserId
         });

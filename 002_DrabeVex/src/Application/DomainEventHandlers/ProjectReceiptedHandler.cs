@@ -45,20 +45,20 @@ public class ProjectReceiptedHandler : IEventConsumer<ProjectReceiptedEvent>, IE
         // fields and trigger the follow-up steps below.
         switch (message.ReceiptType)
         {
-            case ReceiptCompleteType.Cancel:
-                project.Status = ProjectStatus.Draft;
+            case ReceiptCompleteType.Cancelled:
+                project.Status = ProjectStatus.Canceled;
                 project.CompletedOn = message.EventCreationDate;
                 break;
-            // A delay returns the project to Temp and records when and by whom it was delayed; it
+            // A delay returns the project to Received and records when and by whom it was delayed; it
             // does not close the project.
-            case ReceiptCompleteType.Delay:
-                project.Status = ProjectStatus.Temp;
+            case ReceiptCompleteType.Delayed:
+                project.Status = ProjectStatus.Received;
                 project.DelayOn = message.DelayEndTime;
                 project.DelayBy = message.UserId;
                 project.IsDelayed = true;
                 break;
-            case ReceiptCompleteType.Normal:
-                project.Status = ProjectStatus.Closed;
+            case ReceiptCompleteType.Completed:
+                project.Status = ProjectStatus.Completed;
                 project.CompletedOn = message.EventCreationDate;
                 break;
         }
@@ -70,7 +70,7 @@ public class ProjectReceiptedHandler : IEventConsumer<ProjectReceiptedEvent>, IE
 
         // A delay publishes a new receipt event, so another receipt round starts. Cancel and
         // normal completion instead stop pending schedules and announce completion.
-        if (message.ReceiptType == ReceiptCompleteType.Delay)
+        if (message.ReceiptType == ReceiptCompleteType.Delayed)
         {
             //如果是延期通知, 则需要创建新的回执
             await _bus.PublishAsync(new CreateProjectReceiptEvent()
@@ -83,7 +83,7 @@ public class ProjectReceiptedHandler : IEventConsumer<ProjectReceiptedEvent>, IE
         else
         {
             //否则, 执行取消过程调度
-            var lable = message.ReceiptType == ReceiptCompleteType.Cancel ? "取消" : "完成";
+            var lable = message.ReceiptType == ReceiptCompleteType.Cancelled ? "取消" : "完成";
             // IsDelete is false, so pending schedules are cancelled rather than removed, and the
             // remark records whether the project was cancelled or completed.
             _actorService.Send(new CancelProjectScheduleCommand()
@@ -111,7 +111,7 @@ public class ProjectReceiptedHandler : IEventConsumer<ProjectReceiptedEvent>, IE
     }
 
     /// <summary>
-    /// A receipt cancelled as a workflow always sends the project back to Draft, whatever state it
+    /// A receipt cancelled as a workflow always sets the project to Canceled, whatever state it
     /// was in before.
     /// </summary>
     public async Task ConsumeAsync(ProjectReceiptCancelledEvent message, CancellationToken cancellationToken = default)
@@ -120,8 +120,8 @@ public class ProjectReceiptedHandler : IEventConsumer<ProjectReceiptedEvent>, IE
 
         // As above, a missing project throws before any change is made.
         var project = await _repository.GetProjectByPuidAsync(message.ProjectPuid);
-        //note: 项目回执被取消流程 应该将项目的状态置为草稿
-        project.Status = ProjectStatus.Draft;
+        //note: 项目回执被取消流程 应该将项目的状态置为取消
+        project.Status = ProjectStatus.Canceled;
         // CompletedOn comes from the local clock here, not from the event date as in the receipt
         // path, so the two cancel routes can store different times.
         project.CompletedOn = _time.Now;

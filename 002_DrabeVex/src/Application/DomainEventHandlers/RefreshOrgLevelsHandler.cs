@@ -23,7 +23,7 @@ public class RefreshOrgLevelsHandler: IEventConsumer<IdmRefreshEvent>
     {
         // Only org or department refreshes rebuild the hierarchy view; user refreshes are handled
         // by the user dictionary handler.
-        if (message.RefreshType==IdmRefreshType.OrgDept)
+        if (message.RefreshType==IdmRefreshType.Org)
         {
             // The view is refreshed concurrently so reads can continue during the rebuild; the
             // timeout is 30 × 60 = 1800 seconds.

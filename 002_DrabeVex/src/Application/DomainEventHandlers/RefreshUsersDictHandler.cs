@@ -26,7 +26,7 @@ public class RefreshUsersDictHandler : IEventConsumer<IdmRefreshEvent>
     {
         // This handler reacts only to org-user refreshes; the same event type also drives the org
         // hierarchy handler.
-        if (message.RefreshType == IdmRefreshType.OrgUser)
+        if (message.RefreshType == IdmRefreshType.User)
         {
             _logger.LogInformation("刷新用户名字典 ...");
 

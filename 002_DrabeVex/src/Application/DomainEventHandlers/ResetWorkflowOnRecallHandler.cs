@@ -45,7 +45,7 @@ namespace DrabeVex.Application.DomainEventHandlers
                 {
                     Workflow = request.Workflow,
                     UserId = person.UserId,
-                    Status = TaskInfoStatus.Recall,
+                    Status = TaskInfoStatus.Abandoned,
                     ShouldEliminateTodo = true,
                     IsDeleted = true,
                     IsRecall = true
@@ -57,18 +57,18 @@ namespace DrabeVex.Application.DomainEventHandlers
             var responsiblePersonName = await _identityService.GetUserNameAsync(responsiblePersonId);
 
             var targetEndTime = workflow.GetTargetEndTime();
-            // Receipt types go back as Waiting and other types as Doing. Only Waiting to-dos can
+            // Receipt types go back as ToDo and other types as Processing. Only ToDo to-dos can
             // be pushed on below.
             var isReceipt = workflow.AuditType.IsReceiptType(true);
             var todo = await _sender.Send(new CreateTodoInfoCommand
             {
-                Status = isReceipt ? TodoStatus.Waiting : TodoStatus.Doing,
+                Status = isReceipt ? TodoStatus.ToDo : TodoStatus.Processing,
                 Type = workflow.AuditType,
                 Name = workflow.GetDataTitle(),
                 WorkflowTitle = workflow.Title,
                 AuditId = workflow.Id,
                 DataKey = workflow.DataKey,
-                FromType = TodoFromType.Drafts,
+                FromType = TodoFromType.Recall,
                 UserId = responsiblePersonId,
                 UserName = responsiblePersonName,
                 ResponsiblePersonId = responsiblePersonId,
@@ -86,9 +86,9 @@ namespace DrabeVex.Application.DomainEventHandlers
                 TodoId = todo.Id,
                 Url = PageUrl.GetTaskTodoUrl(workflow.AuditType, workflow.Id)
             });
-            // The to-do is pushed only when it is Waiting and ShouldSendTodo allows it for its
+            // The to-do is pushed only when it is ToDo and ShouldSendTodo allows it for its
             // target end time at the current time.
-            if (todo.Status == TodoStatus.Waiting && todo.TargetEndTime.ShouldSendTodo(_time.Now))
+            if (todo.Status == TodoStatus.ToDo && todo.TargetEndTime.ShouldSendTodo(_time.Now))
             {
                 await _sender.Send(new CreateOATaskCommand(workflow.ResponsiblePerson, todo.Id,
                     workflow.Id));

@@ -50,7 +50,7 @@ public class ResetWorkflowOnRejectHandler : INotificationHandler<WorkflowRejecte
             {
                 Workflow = request.Workflow, UserId = person.UserId,
                 ShouldEliminateTodo = true,
-                Status = TaskInfoStatus.Eliminated, IsDeleted = true, IsRecall = true
+                Status = TaskInfoStatus.Abandoned, IsDeleted = true, IsRecall = true
             });
         }
 
@@ -68,7 +68,7 @@ public class ResetWorkflowOnRejectHandler : INotificationHandler<WorkflowRejecte
             await _sender.Send(new UpdateTaskInfoCommand
             {
                 Workflow = request.Workflow, UserId = person.UserId,
-                Status = TaskInfoStatus.Eliminated,
+                Status = TaskInfoStatus.Abandoned,
                 ShouldEliminateTodo = true,
                 IsDeleted = true, IsRecall = true
             });
@@ -83,9 +83,9 @@ public class ResetWorkflowOnRejectHandler : INotificationHandler<WorkflowRejecte
         var todoCommand = new CreateTodoInfoCommand
         {
             Id = todoId,
-            Status = isShouldSendOA ? TodoStatus.HeadsUp : TodoStatus.Todo,
+            Status = isShouldSendOA ? TodoStatus.ToDo : TodoStatus.Processing,
             Type = workflow.AuditType, Name = workflow.Title,
-            DataKey = workflow.DataKey, FromType = TodoFromType.Rejected30,
+            DataKey = workflow.DataKey, FromType = TodoFromType.Reject,
             Remark = request.Remark,
             UserId = responsiblePersonId, UserName = responsiblePerson.Name,
             ResponsiblePersonId = rejectUser.UserId,
@@ -114,7 +114,7 @@ public class ResetWorkflowOnRejectHandler : INotificationHandler<WorkflowRejecte
         {
             // Status is read from the created to-do rather than from isShouldSendOA, so whatever
             // status the create command stored is the one that decides.
-            if (todo.Status == TodoStatus.HeadsUp)
+            if (todo.Status == TodoStatus.ToDo)
             {
                 // An OA task is sent only while the target end time still allows it; past that
                 // point the to-do stays without an OA notice.
@@ -138,14 +138,14 @@ public class ResetWorkflowOnRejectHandler : INotificationHandler<WorkflowRejecte
             Title = $"{workflow.AuditType.GetDescription()}审批『{workflow.Title}』被驳回",
             Content = $"您提交的『{workflow.Title}』被驳回",
             Url = PageUrl.GetTaskTodoUrl(workflow.AuditType, workflow.Id),
-            UserIds = new[] {responsiblePersonId}, Type = MessageType.Audit, Remark = "审批流程被驳回",
+            UserIds = new[] {responsiblePersonId}, Type = MessageType.Workflow, Remark = "审批流程被驳回",
             Data = new {Id = workflow.Id, AuditType = workflow.AuditType, IsReject = true}.ToJson()
         });
 
         await _sender.Send(new CreateTaskInfoCommand()
         {
             Workflow = workflow, TodoId = todoId, UserId = responsiblePersonId,
-            Type = workflow.AuditType.GetTaskType(), Status = TaskInfoStatus.UnApproval,
+            Type = workflow.AuditType.GetTaskType(), Status = TaskInfoStatus.Pending,
             Url = PageUrl.GetTaskTodoUrl(workflow.AuditType, workflow.Id)
         });
     }

@@ -69,7 +69,7 @@ public class NotifyWorkflowStepPersonHandler : INotificationHandler<WorkflowStep
                 ResponsiblePersonId = responsibleUser.UserId, ResponsiblePersonName = responsibleUser.Name,
                 WorkflowTitle = workflow.Title, AuditId = workflow.Id,
                 AuditStatus = workflow.Status,
-                Type = workflow.AuditType, Status = TodoStatus.HeadsUp,
+                Type = workflow.AuditType, Status = TodoStatus.ToDo,
                 Url = PageUrl.GetTaskApprovalUrl(workflow.AuditType, workflow.Id),
                 TargetEndTime = workflow.GetTargetEndTime()
             };
@@ -79,7 +79,7 @@ public class NotifyWorkflowStepPersonHandler : INotificationHandler<WorkflowStep
             var createdTask = await _sender.Send(new CreateTaskInfoCommand
             {
                 TodoId = todo.Id,
-                Workflow = workflow, UserId = person.UserId, Type = TaskInfoType.Approval,
+                Workflow = workflow, UserId = person.UserId, Type = TaskInfoType.Flow,
                 CreatedOn = notification.CreatedOn,
                 Url = PageUrl.GetTaskApprovalUrl(workflow.AuditType, workflow.Id),
             }, cancellationToken);
@@ -220,7 +220,7 @@ public class UpdateTaskInfoAfterSubmitHandler : INotificationHandler<WorkflowSub
     {
         var workflow = notification.Workflow;
         // 项目下发或变更需要新建(若存在则更新)项目
-        if (workflow.AuditType is AuditType.Project or AuditType.ProjectChange)
+        if (workflow.AuditType is AuditType.ProjectIssue or AuditType.ProjectChange)
         {
             var saveProjectEvt = new SaveProjectsEvent
             {
@@ -246,9 +246,9 @@ public class UpdateTaskInfoAfterSubmitHandler : INotificationHandler<WorkflowSub
 
     private async Task ClearReceiveTodo(AuditInfo wf, string userId)
     {
-        // Drafts are skipped, because a draft has not gone through a rejection that created a
+        // UnSubmitted forms are skipped, because such a form has not gone through a rejection that created a
         // receive to-do.
-        if (wf.AuditType.IsReceiptType(true) && wf.Status != AuditStatus.Draft)
+        if (wf.AuditType.IsReceiptType(true) && wf.Status != AuditStatus.UnSubmitted)
         {
             var receiveType = wf.AuditType.GetReceiveType();
             // 如果回执的步骤可以编辑，要清除对应的阅知待办

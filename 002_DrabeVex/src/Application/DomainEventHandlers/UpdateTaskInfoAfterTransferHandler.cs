@@ -53,13 +53,13 @@ namespace DrabeVex.Application.DomainEventHandlers
         }
 
         /// <summary>
-        /// Only receipt-type workflows that are not Done are handled here. When the receive type
+        /// Only receipt-type workflows that are not Approved are handled here. When the receive type
         /// equals the audit type, nothing is cleared.
         /// </summary>
         private async Task ClearReceiveTodo(AuditInfo wf, string userId)
         {
             //如果是主体类型的收文，则消除收文方未读待办，并将收文方任务设置为已完成
-            if (wf.AuditType.IsReceiptType(true) && wf.Status != AuditStatus.Done)
+            if (wf.AuditType.IsReceiptType(true) && wf.Status != AuditStatus.Approved)
             {
                 var receiveType = wf.AuditType.GetReceiveType();
                 if (receiveType != wf.AuditType)
@@ -71,7 +71,7 @@ namespace DrabeVex.Application.DomainEventHandlers
                         .And(todo => todo.AuditId == wf.Id)
                         .And(todo => todo.UserId == userId)
                         .And(todo => todo.IsDeleted == false)
-                        .And(todo => todo.Status == TodoStatus.UnRead)
+                        .And(todo => todo.Status == TodoStatus.Done)
                         .OrderByDescing(w => w.Id)
                         .Limit(1)
                         .FirstOrDefaultAsync();
@@ -93,7 +93,7 @@ namespace DrabeVex.Application.DomainEventHandlers
 
             //新增待办
             var isTaskTransfer = workflow.Status.IsUnSubmitted();
-            // This Transferred to-do is always created. Its Id is linked to every OA task and task
+            // This ToDo transfer to-do is always created. Its Id is linked to every OA task and task
             // record that follows.
             var todo = await _mediator.Send(new CreateTodoInfoCommand()
             {
@@ -104,12 +104,12 @@ namespace DrabeVex.Application.DomainEventHandlers
                 WorkflowTitle = workflow.Title,
                 DataKey = workflow.DataKey,
                 AuditStatus = workflow.Status,
-                Status = TodoStatus.Transferred, //状态为已转办
+                Status = TodoStatus.ToDo, //状态为已转办
                 AuditId = workflow.Id,
                 UserId = transferAccount.UserId, //转办人接收新待办
                 UserName = transferAccount.Name,
                 Type = workflow.AuditType,
-                FromType = isTaskTransfer ? TodoFromType.TransferTask : TodoFromType.TransferApproval,
+                FromType = isTaskTransfer ? TodoFromType.WorkflowTransfer : TodoFromType.AuditTransfer,
                 Remark = notification.Remark,
                 //如果是任务转办，则打开任务的待办，否则打开审批页
                 Url = isTaskTransfer
@@ -134,12 +134,12 @@ namespace DrabeVex.Application.DomainEventHandlers
                         WorkflowTitle = workflow.Title,
                         AuditStatus = workflow.Status,
                         DataKey = workflow.DataKey,
-                        Status = TodoStatus.UnRead,
+                        Status = TodoStatus.Done,
                         AuditId = workflow.Id,
 
                         UserId = transferAccount.UserId, //转办人接收新待办
                         UserName = transferAccount.Name,
-                        FromType = TodoFromType.TransferTask,
+                        FromType = TodoFromType.WorkflowTransfer,
                         Remark = notification.Remark,
 
                         Type = workflow.AuditType.GetReceiveType(),
@@ -172,7 +172,7 @@ namespace DrabeVex.Application.DomainEventHandlers
                     }
                 }
             }
-            else if (todo.Status == TodoStatus.Transferred)
+            else if (todo.Status == TodoStatus.ToDo)
             {
                 //如果是已转办状态，则生成 OA 任务，否则不生成
                 await _mediator.Send(new CreateOATaskCommand(transferAccount.UserId, todo.Id, workflow.Id));
@@ -181,13 +181,13 @@ namespace DrabeVex.Application.DomainEventHandlers
             _logger.LogInformation("消除 {user} 待办及更新任务状态为已转办", notification.UserId);
 
             // Task transfers copy the workflow's own task type. Approval transfers always become
-            // TaskExecution.
+            // Flow.
             await _mediator.Send(new CreateTaskInfoCommand()
             {
                 Workflow = workflow,
                 UserId = notification.Account,
                 TodoId = todo.Id,
-                Type = isTaskTransfer ? workflow.AuditType.GetTaskType() : TaskInfoType.TaskExecution //复制原流程的类型生成任务
+                Type = isTaskTransfer ? workflow.AuditType.GetTaskType() : TaskInfoType.Flow //复制原流程的类型生成任务
             });
         }
     }

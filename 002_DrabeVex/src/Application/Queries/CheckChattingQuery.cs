@@ -13,7 +13,7 @@ namespace DrabeVex.Application.Queries
     public class CheckChattingQuery : IRequest
     {
         public string[] ChatInitiators { get; set; }
-        public OAOperationType OAOperationType { get; set;} = OAOperationType.TALK; //默认为沟通
+        public OAOperationType OAOperationType { get; set;} = OAOperationType.Chat; //默认为沟通
         public string AuditId { get; set; }
         public string[] ChatReceiver { get; set; }
     }
@@ -56,12 +56,12 @@ namespace DrabeVex.Application.Queries
                     var persons = await _mediator.Send(new GetUserInfosQuery(){UserIds = isChattingPersonList.ToArray()}, cancellationToken);
                     string ChattingPersonStr = string.Join(",", persons.Select(p => p.Name));
                     string message = $"被沟通人：{ChattingPersonStr},正在沟通中";
-                    // The message gets a suffix for TALK and TRANSFER_ACCOUNT. Other operation
+                    // The message gets a suffix for Chat and Transfer. Other operation
                     // types get only the base text.
-                    if (request.OAOperationType == OAOperationType.TALK)
+                    if (request.OAOperationType == OAOperationType.Chat)
                     {
                         message += ",不能被流程节点中的多人同时沟通";
-                    } else if (request.OAOperationType == OAOperationType.TRANSFER_ACCOUNT)
+                    } else if (request.OAOperationType == OAOperationType.Transfer)
                     {
                         message += ",不能接收转办";
                     }

@@ -90,7 +90,7 @@ namespace DrabeVex.Application.Queries
             }
 
             // 已终止项目时且需作废流转，不允许变更
-            if (project.Status == ProjectStatus.Stopped &&
+            if (project.Status == ProjectStatus.Completed &&
                 project.IsNeedReceipt)
             {
                 return false;

@@ -77,8 +77,8 @@ namespace DrabeVex.Application.Queries
             // A project is refused if it is missing or deleted, in a status that cannot be
             // scheduled, under either show-status lock, or in a status that cannot be changed.
             // Each project must pass all of these.
-            if ((project?.IsDeleted ?? true) || project.Status.IsCannotScheduleStatus() || project.ShowStatus == ProjectShowStatus.TwoLevelAgentLock ||
-                project.ShowStatus == ProjectShowStatus.FinanceLock || !project.Status.IsCanChangeStatus())
+            if ((project?.IsDeleted ?? true) || project.Status.IsCannotScheduleStatus() || project.ShowStatus == ProjectShowStatus.Completed ||
+                project.ShowStatus == ProjectShowStatus.DelayCompleted || !project.Status.IsCanChangeStatus())
             {
                 return false;
             }

@@ -10,9 +10,9 @@ public class GetProjectChangesHistoryQuery : IRequest<string[]>
 
     /// <summary>
     /// This default applies only to object-initialiser use. The constructor overwrites it, so
-    /// passing no statuses yields an empty array, not Processed.
+    /// passing no statuses yields an empty array, not Approved.
     /// </summary>
-    public AuditStatus[] Status { get; set; } = [AuditStatus.Processed];
+    public AuditStatus[] Status { get; set; } = [AuditStatus.Approved];
 
     public GetProjectChangesHistoryQuery(string puid, DateTime? versionedOn, params AuditStatus[] status)
     {

@@ -23,7 +23,7 @@ public class GetProjectReportQuery : IRequest<IEnumerable<ProjectReport>>
     /// <summary>
     /// Rows come in ascending plan-time order unless the caller picks another order.
     /// </summary>
-    public ProjectOrder Order { get; set; } = ProjectOrder.PlanTimeAsc;
+    public ProjectOrder Order { get; set; } = ProjectOrder.EndOn;
 
 }
 

@@ -110,8 +110,8 @@ public class GetConnectedReceiptWorkflowsHandler(IDbContext db) : IRequestHandle
         foreach (var item in res)
         {
             item.ConnectType = item.AuditId == target.ConnectReceiptId
-                ? ConnectReceiptType.Main
-                : ConnectReceiptType.Sub;
+                ? ConnectReceiptType.Master
+                : ConnectReceiptType.Slave;
         }
 
         return res;

@@ -19,7 +19,7 @@ namespace DrabeVex.Pages.Components
         /// </summary>
         public async Task<IViewComponentResult> InvokeAsync(string puid)
         {
-            // A null or blank puid skips the query and falls back to NONE.
+            // A null or blank puid skips the query and falls back to Normal.
             if (puid.IsNotNullAndWhiteSpace())
             {
                 // If no project row matches, Dapper returns the enum's default value rather than
@@ -31,7 +31,7 @@ namespace DrabeVex.Pages.Components
                 return View(status);
 
             }
-            return View(ProjectShowStatus.NONE);
+            return View(ProjectShowStatus.Normal);
         }
     }
 }

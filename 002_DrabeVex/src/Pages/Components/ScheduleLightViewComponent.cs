@@ -19,7 +19,7 @@ namespace DrabeVex.Pages.Components
         /// </summary>
         public async Task<IViewComponentResult> InvokeAsync(string auditId)
         {
-            // A null or blank audit id skips the query and shows NONE.
+            // A null or blank audit id skips the query and shows Normal.
             if (auditId.IsNotNullAndWhiteSpace())
             {
                 // This uses the same status enum as the project light, so both lights share one
@@ -31,7 +31,7 @@ namespace DrabeVex.Pages.Components
                 return View(status);
 
             }
-            return View(ProjectShowStatus.NONE);
+            return View(ProjectShowStatus.Normal);
         }
     }
 }

@@ -7,14 +7,14 @@ namespace DrabeVex.Pages.Components
     public class UnissuedCountViewComponent : BaseViewComponent
     {
         /// <summary>
-        /// Counts the current user's pending tasks of type NotGenerated for the badge.
+        /// Counts the current user's pending tasks of type Issue for the badge.
         /// </summary>
         public async Task<IViewComponentResult> InvokeAsync()
         {
             var query = new GetTasksByTypeCountQuery()
             {
                 UserId = base.CurrentUserId,
-                Type = TaskInfoType.NotGenerated,
+                Type = TaskInfoType.Issue,
                 Status = TaskInfoStatus.Pending
             };
             var total = await Mediator.Send(query);

@@ -7,14 +7,14 @@ namespace DrabeVex.Pages.Components
     public class UnreceiptCountViewComponent : BaseViewComponent
     {
         /// <summary>
-        /// Counts the current user's pending tasks of type NotAccepted for the badge.
+        /// Counts the current user's pending tasks of type Receipt for the badge.
         /// </summary>
         public async Task<IViewComponentResult> InvokeAsync()
         {
             var query = new GetTasksByTypeCountQuery()
             {
                 UserId = base.CurrentUserId,
-                Type = TaskInfoType.NotAccepted ,
+                Type = TaskInfoType.Receipt ,
                 Status = TaskInfoStatus.Pending
             };
             var total = await Mediator.Send(query);

@@ -69,7 +69,7 @@ public class HelperRepository : IHelperRepository
     }
 
     /// <summary>
-    /// Permission values are bit flags: the check passes only if every bit of Create5Level is set
+    /// Permission values are bit flags: the check passes only if every bit of Create5LevelProject is set
     /// in the stored value, e.g. a stored 6 with a flag of 2 passes, 4 with 2 does not.
     /// </summary>
     public Task<bool> HasFiveLevelProjectCreatePower(string userId) =>
@@ -77,7 +77,7 @@ public class HelperRepository : IHelperRepository
             new
             {
                 Kind = PermissionKind.Project,
-                Value = ProjectPermission.Create5Level,
+                Value = ProjectPermission.Create5LevelProject,
                 UserId = userId
             });
 

@@ -120,7 +120,7 @@ public class ProjectReadOnlyRepository : RepositoryBase, IProjectReadOnlyReposit
         if(!includeDeleted)
             query = query.And(w => w.IsDeleted == false);
         if(!includeNotSent)
-            query = query.And(w => w.Status != ProjectStatus.NotSent);
+            query = query.And(w => w.Status != ProjectStatus.Created);
         // ShowStatus is filtered only when a value is given. A null value leaves every show status
         // in the result.
         if (showStatus.HasValue)
@@ -143,7 +143,7 @@ public class ProjectReadOnlyRepository : RepositoryBase, IProjectReadOnlyReposit
         // sub-projects.
         var query = conn.Where<Project>(w => w.Id >= id && w.Id < nextParentId && w.IsDeleted == false);
         if(!includeNotSent)
-            query = query.And(w => w.Status != ProjectStatus.NotSent);
+            query = query.And(w => w.Status != ProjectStatus.Created);
         var list = await query.QueryAsync();
         return list;
     }

@@ -22,7 +22,7 @@ public class ProjectService : IProjectService
     {
         var project = await _repository.GetProjectByPuidAsync(puid);
         if (project == null) {
-            return ProjectShowStatus.Undercarriage;
+            return ProjectShowStatus.Normal;
         }
         var r = await ComputeProjectShowStausAsync(project.Id);
 
@@ -34,19 +34,19 @@ public class ProjectService : IProjectService
         var now = _time.Now;
         var project = await _repository.GetProjectAsync(id);
 
-        var hasDelayingSubProject = await _repository.HasAnySubProjects(id, ProjectShowStatus.Exception);
+        var hasDelayingSubProject = await _repository.HasAnySubProjects(id, ProjectShowStatus.UnCompleted);
         if (hasDelayingSubProject)
         {
-            return ProjectShowStatus.Exception;
+            return ProjectShowStatus.UnCompleted;
         }
 
         var hasDelayedSubProject = await _repository.HasAnySubProjects(id, ProjectShowStatus.Delay);
         if (hasDelayedSubProject)
         {
-            var hasDelayingTask = await _repository.HasAnyScheduleOf(project.Puid, ProjectShowStatus.Exception);
+            var hasDelayingTask = await _repository.HasAnyScheduleOf(project.Puid, ProjectShowStatus.UnCompleted);
             if (hasDelayingTask)
             {
-                return ProjectShowStatus.Exception;
+                return ProjectShowStatus.UnCompleted;
             }
             return ProjectShowStatus.Delay;
         }
@@ -56,7 +56,7 @@ public class ProjectService : IProjectService
             var hasAnySubRealProject = await _repository.HasAnySubProjects(id);
             if (hasAnySubRealProject)
             {
-                var hasUnderWayProject = await _repository.HasAnySubProjects(id, ProjectShowStatus.Undercarriage);
+                var hasUnderWayProject = await _repository.HasAnySubProjects(id, ProjectShowStatus.Normal);
                 if (!hasUnderWayProject)
                 {
                     var latestCompletedProjectInTheTree = await _repository.GetLatestCompletedDescendantProject(id);
@@ -67,53 +67,53 @@ public class ProjectService : IProjectService
                     }
                     else
                     {
-                        return ProjectShowStatus.Complete;
+                        return ProjectShowStatus.Completed;
                     }
                 }
                 else
                 {
-                    return ProjectShowStatus.Undercarriage;
+                    return ProjectShowStatus.Normal;
                 }
             }
             else
             {
                 if (project.Status.IsNotIssued())
                 {
-                    return ProjectShowStatus.Undercarriage;
+                    return ProjectShowStatus.Normal;
                 }
 
-                return ProjectShowStatus.Complete;
+                return ProjectShowStatus.Completed;
             }
         }
 
-        if (project.Status == ProjectStatus.Deleted)
+        if (project.Status == ProjectStatus.Canceled)
         {
-            return ProjectShowStatus.Complete;
+            return ProjectShowStatus.Completed;
         }
 
         if (project.Status == ProjectStatus.Completed)
         {
             if (!project.CompletedOn.HasValue)
             {
-                return ProjectShowStatus.Complete;
+                return ProjectShowStatus.Completed;
             }
 
             if (!project.IsDelayed && LocalDate.FromDateTime(project.CompletedOn.Value) <= project.EndOn)
             {
                 // 如果验收完成时间早于等于绝对期限，则绝对正常
-                return ProjectShowStatus.Complete;
+                return ProjectShowStatus.Completed;
             }
-            return ProjectShowStatus.CompleteAfterDelay;
+            return ProjectShowStatus.DelayCompleted;
         }
         // 计算延迟项目的时间
         else if (project.DelayOn.HasValue)
         {
             if (LocalDate.FromDateTime(now) <= project.DelayOn.Value)
             {
-                var hasDelayingTask = await _repository.HasAnyScheduleOf(project.Puid, ProjectShowStatus.Exception);
+                var hasDelayingTask = await _repository.HasAnyScheduleOf(project.Puid, ProjectShowStatus.UnCompleted);
                 if (hasDelayingTask)
                 {
-                    return ProjectShowStatus.Exception;
+                    return ProjectShowStatus.UnCompleted;
                 }
                 return ProjectShowStatus.Delay;
             }
@@ -122,16 +122,16 @@ public class ProjectService : IProjectService
         // 计算超出时间
         if (LocalDate.FromDateTime(now) <= project.EndOn)
         {
-            var hasDelayingTask = await _repository.HasAnyScheduleOf(project.Puid, ProjectShowStatus.Exception);
+            var hasDelayingTask = await _repository.HasAnyScheduleOf(project.Puid, ProjectShowStatus.UnCompleted);
             if (hasDelayingTask)
             {
-                return ProjectShowStatus.Exception;
+                return ProjectShowStatus.UnCompleted;
             }
-            return ProjectShowStatus.Undercarriage;
+            return ProjectShowStatus.Normal;
         }
         else
         {
-            return ProjectShowStatus.Exception;
+            return ProjectShowStatus.UnCompleted;
         }
     }
 }

@@ -34,5 +34,5 @@ public class SyncOrganizationCommand : IRequest<CommandResult>, IOrganizationInf
         /// <summary>
         /// 机构类别标识
         /// </summary>
-        public DrabeVex.OrgType Type { get; set; } = DrabeVex.OrgType.UnknowType;
+        public DrabeVex.OrgType Type { get; set; } = DrabeVex.OrgType.Default;
     }

@@ -82,7 +82,7 @@ namespace DrabeVex.Application.DomainEventHandlers
                     UserId = message.UserId,
                     TodoId = message.TodoId,
                     AuditId = message.AuditId,
-                    Type = OALogType.Send,
+                    Type = OALogType.CreateOA,
                     TargetSource = WEWORK,
                     Data = message,
                     Desc = model.Status == TodoStatus.ToRead ? "发待阅" : "发待办"
@@ -123,7 +123,7 @@ namespace DrabeVex.Application.DomainEventHandlers
             // several sends exist.
             var log = await conn.Where<OaLogInfo>(ti => ti.TodoId == message.TodoId)
                 .And(ti => ti.TargetSource == WEWORK)
-                .And(ti => ti.Type == OALogType.Send)
+                .And(ti => ti.Type == OALogType.CreateOA)
                 .And(ti => ti.IsDone)
                 .OrderByDescing(ti => ti.CreatedOn)
                 .FirstOrDefaultAsync();
@@ -140,7 +140,7 @@ namespace DrabeVex.Application.DomainEventHandlers
                         UserId = message.UserId,
                         TodoId = message.TodoId,
                         AuditId = model.AuditId,
-                        Type = OALogType.Remove,
+                        Type = OALogType.ElinimateOA,
                         Data = message,
                         TargetSource = WEWORK,
                         Desc = model.Status == TodoStatus.ToRead ? "消待阅" : "消待办"

@@ -31,7 +31,7 @@ public class FeiShuTodoHandler :
     private readonly ISender _sender;
     private readonly INorvoRixActorService _actor;
     private readonly IConfiguration _config;
-    private readonly string FEISHU = EnumHelper.GetDescription(ThridPartyUserType.FEISHU);
+    private readonly string FEISHU = EnumHelper.GetDescription(ThridPartyUserType.FeiShu);
     public FeiShuTodoHandler(ISender sender, INorvoRixActorService actor, IConfiguration config)
     {
         _sender = sender;

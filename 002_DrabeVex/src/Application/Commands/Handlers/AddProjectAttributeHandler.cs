@@ -36,7 +36,7 @@ public class AddProjectAttributeHandler : IRequestHandler<AddProjectAttributeCom
         await _sender.Send(new CreateUserLogCommand
         {
             UserId = request.CurrentUserId,
-            Type = UserLogType.AddProjectAttribute,
+            Type = UserLogType.ConfigAdd,
             DataKey = newAttribute.Id.ToString(),
             Desc = "新增项目配置",
             Remark = newAttribute.ToJson()

@@ -45,7 +45,7 @@ namespace DrabeVex.Application.Commands.Handlers
                     _cache.Remove(cacheKey);
                     await _sender.Send(new CreateUserLogCommand
                     {
-                        Type = UserLogType.U05,
+                        Type = UserLogType.AdminUpdate,
                         UserId = request.CurrentUserId,
                         DataKey = request.UserId,
                         Desc = $"为用户 {request.UserId} 添加 {request.Role} 角色",
@@ -59,7 +59,7 @@ namespace DrabeVex.Application.Commands.Handlers
                             Title = "权限更新",
                             Content = $"『{currentUser.Name}』为您添加的『{role.Name}』权限已生效",
                             UserIds = new[] { request.UserId },
-                            Type = MessageType.M02,
+                            Type = MessageType.Permission,
                             Remark = "新增权限",
                             Data = request.ToJson()
                         }, cancellationToken);

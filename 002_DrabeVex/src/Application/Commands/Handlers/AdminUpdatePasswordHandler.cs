@@ -52,7 +52,7 @@ namespace DrabeVex.Application.Commands.Handlers
 
                 await _sender.Send(new CreateUserLogCommand
                 {
-                    Type = UserLogType.U06,
+                    Type = UserLogType.AdminChangePassword,
                     DataKey = userId,
                     Desc = $"创建账号 {userId}",
                     UserId = request.CurrentProcessPersonId
@@ -62,7 +62,7 @@ namespace DrabeVex.Application.Commands.Handlers
 
             await _sender.Send(new CreateUserLogCommand
             {
-                Type = UserLogType.U06,
+                Type = UserLogType.AdminChangePassword,
                 DataKey = userInfo.Account,
                 Desc = $"修改账号 {userInfo.Account} 密码",
                 UserId = request.CurrentProcessPersonId

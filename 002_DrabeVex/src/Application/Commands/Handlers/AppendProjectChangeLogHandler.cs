@@ -61,7 +61,7 @@ namespace DrabeVex.Application.Commands.Handlers
                 UserName = ResponsiblePerson,
                 StepName = "变更人",
                 Operation = "变更",
-                OperationType = WorkflowActionType.Modified,
+                OperationType = WorkflowActionType.Change,
                 Remark = workflow.Id,
                 OperatedOn = createdOn
             };

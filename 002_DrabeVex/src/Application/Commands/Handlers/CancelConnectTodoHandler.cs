@@ -47,7 +47,7 @@ public class CancelConnectTodoHandler : IRequestHandler<CancelConnectTodoCommand
             Workflow = workflow,
             UserId = request.CurrentProcessUserId,
             ShouldEliminateTodo = true,
-            Status = TaskInfoStatus.TaskCanceled
+            Status = TaskInfoStatus.Abandoned
         });
 
         await ClearReceiveTodo(workflow, request.CurrentProcessUserId);
@@ -58,7 +58,7 @@ public class CancelConnectTodoHandler : IRequestHandler<CancelConnectTodoCommand
         // Only a receipt-type approval that is no longer in progress can have a leftover receive
         // to-do.
         if (wf.AuditType.IsReceiptType(true)
-            && wf.Status != AuditStatus.UnderWay)
+            && wf.Status != AuditStatus.Reviewing)
         {
             var receiveType = wf.AuditType.GetReceiveType();
             if (receiveType != wf.AuditType)
@@ -68,7 +68,7 @@ public class CancelConnectTodoHandler : IRequestHandler<CancelConnectTodoCommand
                     .And(todo => todo.AuditId == wf.Id)
                     .And(todo => todo.UserId == userId)
                     .And(todo => todo.IsDeleted == false)
-                    .And(todo => todo.Status == TodoStatus.Sent)
+                    .And(todo => todo.Status == TodoStatus.Done)
                     .OrderByDescing(w => w.Id)
                     .Limit(1)
                     .FirstOrDefaultAsync();

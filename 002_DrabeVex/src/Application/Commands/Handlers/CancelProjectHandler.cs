@@ -82,7 +82,7 @@ public class CancelProjectHandler : IRequestHandler<CancelProjectCommand>
         if (workflow.IsDeleted) return;
         // A finished receipt approval is only soft-deleted; its linked approvals and sub-projects
         // are left untouched.
-        if (workflow.Status is AuditStatus.Rejected or AuditStatus.Applied)
+        if (workflow.Status is AuditStatus.Rejected or AuditStatus.Approved)
         {
             _logger.LogInformation("项目 {puid} 的回执流程 {id} 已完结", project.Puid, workflow.Id);
             await _db.GetConnection("Default").Where<AuditInfo>(ai => ai.Id == workflow.Id)
@@ -139,7 +139,7 @@ public class CancelProjectHandler : IRequestHandler<CancelProjectCommand>
     private async Task CancelProcessSchedules(string puid, PersonItem user, string remark, bool isDeleted, string causingWorkflowId = "")
     {
         var scheduleIds = await _db.GetConnection("Default").Where<AuditInfo>(ai => ai.DataKey == puid)
-            .And(ai => ai.AuditType == AuditType.CollectSourceSchedule)
+            .And(ai => ai.AuditType == AuditType.ProcessSchedule)
             .And(ai => ai.IsDeleted == false)
             .QueryAsync(ai => ai.Id);
         foreach (var scheduleId in scheduleIds)
@@ -195,12 +195,12 @@ public class CancelProjectHandler : IRequestHandler<CancelProjectCommand>
     {
         // A null or deleted approval is skipped, as is a finished one on the next line.
         if (auditInfo?.IsDeleted ?? true) return;
-        if (auditInfo.Status is AuditStatus.Rejected or AuditStatus.Applied) return;
+        if (auditInfo.Status is AuditStatus.Rejected or AuditStatus.Approved) return;
         if (auditInfo.ConnectedAuditIds.Length > 0)
         {
             // With linked approvals, an in-progress receipt is rejected by the system with no OA
             // notice; otherwise linked receipts go back to the responsible person.
-            if (auditInfo.Status == AuditStatus.UnderWay)
+            if (auditInfo.Status == AuditStatus.Reviewing)
             {
                 var rejectCmd = new WorkflowUserRejectCommand()
                 {
@@ -249,8 +249,8 @@ public class CancelProjectHandler : IRequestHandler<CancelProjectCommand>
             new
             {
                 project.Puid,
-                Status = new[] { (int)AuditStatus.UnderWay, (int)AuditStatus.Applied },
-                Types = new[] { (int)AuditType.InitialWorkflow, (int)AuditType.ChangingWorkflow }
+                Status = new[] { (int)AuditStatus.Reviewing, (int)AuditStatus.Approved },
+                Types = new[] { (int)AuditType.ProjectIssue, (int)AuditType.ProjectChange }
             })).ToList();
         var toCancelAuditIds = new List<string>();
         _logger.LogInformation("检索到 {num} 条待处理下发/变更流程", unhandleAuditInfoList.Count());
@@ -264,7 +264,7 @@ public class CancelProjectHandler : IRequestHandler<CancelProjectCommand>
                 SetProjectDeleted(projects, project.Puid);
                 // An approved workflow only has its project flagged; only an in-progress one whose
                 // projects are all flagged deleted is cancelled.
-                if (auditInfo.Status == AuditStatus.UnderWay)
+                if (auditInfo.Status == AuditStatus.Reviewing)
                 {
                     if (projects.All(p => p.IsDeleted))
                     {

@@ -32,7 +32,7 @@ public class CancelProjectScheudleHandler(IDbContext db, ILogger<CancelProjectSc
         // because they cannot be cancelled.
         var auditIds = await _db.GetConnection()
             .Where<AuditInfo>(ai => ai.DataKey == puid)
-            .And(ai => ai.AuditType == AuditType.ProjectSchedule)
+            .And(ai => ai.AuditType == AuditType.ProcessSchedule)
             .And(ai => ai.IsDeleted == false)
             .And(ai => ai.Status != DocumentStatus.AuditPassed) //通过的不能取消 
             .QueryAsync(ai => ai.Id);

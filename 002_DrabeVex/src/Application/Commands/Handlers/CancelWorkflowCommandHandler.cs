@@ -52,9 +52,9 @@ public class CancelWorkflowCommandHandler : IRequestHandler<CancelWorkflowComman
             : workflow.Flow.Steps.ElementAt(workflow.Flow.Current).Persons
                 .Where(p => !p.HasAudited());
 
-        // Only unsubmitted forms or forms in Audit can be cancelled. Any other status can still be
+        // Only unsubmitted forms or forms in Reviewing can be cancelled. Any other status can still be
         // deleted here, with no log and no task cleanup.
-        if (!workflow.Status.IsUnSubmitted() && workflow.Status != AuditStatus.Audit )
+        if (!workflow.Status.IsUnSubmitted() && workflow.Status != AuditStatus.Reviewing )
         {
             if (request.IsDeleted)
             {
@@ -86,7 +86,7 @@ public class CancelWorkflowCommandHandler : IRequestHandler<CancelWorkflowComman
                 UserName = responsibleUser.Name,
                 StepName = "开始",
                 Operation = "提交",
-                OperationType = WorkflowActionType.Operate,
+                OperationType = WorkflowActionType.Submit,
                 Content = "申请取消",
                 OperatedOn = now
             });
@@ -103,7 +103,7 @@ public class CancelWorkflowCommandHandler : IRequestHandler<CancelWorkflowComman
             // Jumps to the last step, so with three steps Current becomes 2.
             workflow.Flow.Current = workflow.Flow.Steps.Count() - 1;
         }
-        workflow.Status = AuditStatus.Canceled;
+        workflow.Status = AuditStatus.Abandoned;
         if(request.IsDeleted){
             workflow.IsDeleted = true;
         }
@@ -116,7 +116,7 @@ public class CancelWorkflowCommandHandler : IRequestHandler<CancelWorkflowComman
             UserName = "--",
             StepName = "结束",
             Operation = request.IsDeleted ? "删除项目" : "取消",
-            OperationType = request.IsDeleted ? WorkflowActionType.DeleteToo : WorkflowActionType.CancelToo,
+            OperationType = request.IsDeleted ? WorkflowActionType.Delete : WorkflowActionType.Cancel,
             Content = request.Remark,
             Remark = workflow.Id,
             OperatedOn = now
@@ -140,7 +140,7 @@ public class CancelWorkflowCommandHandler : IRequestHandler<CancelWorkflowComman
             }
             _actor.Send<WorkflowLogActor>(log);
         }
-        // Runs after the form is saved with status Canceled, so task and to-do cleanup sees the
+        // Runs after the form is saved with status Abandoned, so task and to-do cleanup sees the
         // final state.
         await UpdateTasksAsync(workflow, isUnSubmitted, auditPersons, request.IsDeleted);
         // A cancel notification is sent only for receipt types, and only when the form is not
@@ -158,23 +158,23 @@ public class CancelWorkflowCommandHandler : IRequestHandler<CancelWorkflowComman
 
 
     /// <summary>
-    /// Marks the receipt data as cancelled. A form that is already Canceled is returned unchanged,
+    /// Marks the receipt data as cancelled. A form that is already Abandoned is returned unchanged,
     /// so its end time and remark are not overwritten.
     /// </summary>
     private static AuditInfo SetWorkflowData(AuditInfo workflow, DateTime now, string receiptRemark)
     {
-        if (workflow is { Status: AuditStatus.Canceled })
+        if (workflow is { Status: AuditStatus.Abandoned })
         {
             return workflow;
         }
         switch (workflow.AuditType)
         {
-            case AuditType.ChangeReceipt:
+            case AuditType.ProjectReceipt:
                 var data = workflow.Data.ReceiptData ?? new WorkflowReceiptData();
-                data.CompleteType = ReceiptCompleteType.Cancel;
+                data.CompleteType = ReceiptCompleteType.Cancelled;
                 workflow.Data.ReceiptData = data;
                 break;
-            case AuditType.FinishReceipt:
+            case AuditType.ProcessSchedule:
                 var scheduleInfo = workflow.Data.ScheduleInfo ?? new ScheduleInfo();
                 scheduleInfo.ActualEndTime = now;
                 scheduleInfo.ReceiptRemark = receiptRemark;
@@ -225,7 +225,7 @@ public class CancelWorkflowCommandHandler : IRequestHandler<CancelWorkflowComman
 
         var todo = await _db.GetConnection().QueryFirstOrDefaultAsync<TodoInfo>(
             "select * from todo_info where status = @Status and user_id = @UserId and audit_id = @Key",
-            new { Status = TodoStatus.UnHandle, UserId = userId, Key = workflow.Id });
+            new { Status = TodoStatus.ToDo, UserId = userId, Key = workflow.Id });
         if (todo != null)
         {
             _actor.Send(new EliminateOATaskCommand(todo.UserId, todo.Id));
@@ -252,7 +252,7 @@ public class CancelWorkflowCommandHandler : IRequestHandler<CancelWorkflowComman
                         {
                             Name = userName,
                             UserId = userId,
-                            Status = WorkflowStepStatus.Passed,
+                            Status = WorkflowStepStatus.Approval,
                             ProcessedOn = receiptTime
                         }
                     ]

@@ -44,11 +44,11 @@ public class CheckWorkflowOperationCommandHandler : IRequestHandler<CheckWorkflo
 
         switch (request.Action)
         {
-            case WorkflowActionType.Commit:
+            case WorkflowActionType.Submit:
                 exists = !status.IsUnSubmitted();
                 break;
-            case WorkflowActionType.Agree:
-                exists = status != AuditStatus.Audit;
+            case WorkflowActionType.Approval:
+                exists = status != AuditStatus.Reviewing;
                 // A request built on an older flow (different earlier steps) is rejected so the
                 // caller refreshes first.
                 if (!exists && request.Flow != null)
@@ -64,7 +64,7 @@ public class CheckWorkflowOperationCommandHandler : IRequestHandler<CheckWorkflo
                 }
                 break;
             case WorkflowActionType.Transfer:
-                exists = status is AuditStatus.Rejected or AuditStatus.Canceled;
+                exists = status is AuditStatus.Rejected or AuditStatus.Abandoned;
                 // While unsubmitted, only the responsible person can transfer, either as the
                 // caller or as the current processor.
                 if (status.IsUnSubmitted()
@@ -77,9 +77,9 @@ public class CheckWorkflowOperationCommandHandler : IRequestHandler<CheckWorkflo
 
                 CheckDuplicateTransfer(workflow, request.TransferToUserId);
                 break;
-            case WorkflowActionType.Return:
+            case WorkflowActionType.Reject:
             case WorkflowActionType.Recall:
-                exists = status != AuditStatus.Audit;
+                exists = status != AuditStatus.Reviewing;
                 break;
             default:
                 break;
@@ -120,7 +120,7 @@ public class CheckWorkflowOperationCommandHandler : IRequestHandler<CheckWorkflo
         }
 
 
-        if (workflow.Status == AuditStatus.Audit)
+        if (workflow.Status == AuditStatus.Reviewing)
         {
             var flow = workflow.Flow;
             if (flow == null || flow.Steps == null || !flow.Steps.Any())
@@ -133,9 +133,9 @@ public class CheckWorkflowOperationCommandHandler : IRequestHandler<CheckWorkflo
                 throw new PreconditionException("用户身份已过期，请刷新页面后再试", HttpStatusCode.Forbidden);
             }
             
-            // Apart from recall, the caller must be a Processing approver of the current step.
+            // Apart from recall, the caller must be a Pending approver of the current step.
             var users = flow.Steps.ElementAt(flow.Current).Persons;
-            if (!users.Any(p => p.Status == WorkflowStepStatus.Processing && p.UserId == request.UserId)
+            if (!users.Any(p => p.Status == WorkflowStepStatus.Pending && p.UserId == request.UserId)
                 && !isRecall)
             {
                 throw new PreconditionException("流程已审批", HttpStatusCode.Forbidden);
@@ -154,7 +154,7 @@ public class CheckWorkflowOperationCommandHandler : IRequestHandler<CheckWorkflo
                 HttpStatusCode.Forbidden);
         }
 
-        if (workflow.Status == AuditStatus.Audit)
+        if (workflow.Status == AuditStatus.Reviewing)
         {
             var currentUsers = workflow.Flow.Steps.ElementAt(workflow.Flow.Current).Persons;
             if (currentUsers.Any(u => u.UserId == transferToUserId))

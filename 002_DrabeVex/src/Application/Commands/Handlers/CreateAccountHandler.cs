@@ -61,7 +61,7 @@ namespace DrabeVex.Application.Commands.Handlers
                 UserId = currentUser.UserId,
                 DataKey = userAccountData.Account,
                 Desc = $"创建账号 {userAccountData.Account}",
-                Type = UserLogType.U07,
+                Type = UserLogType.AdminCreateAccount,
                 Remark = userAccountData.ToJson()
             }, cancellationToken);
             userAccountData.Password = _passwordHasher.HashPassword(userAccountData, request.Password);

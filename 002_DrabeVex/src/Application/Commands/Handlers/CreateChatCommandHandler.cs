@@ -38,7 +38,7 @@ public class CreateChatCommandHandler : IRequestHandler<CreateChatCommand>
     public async Task Handle(CreateChatCommand request, CancellationToken cancellationToken)
     {
         var audit = await _db.GetConnection().GetAsync<AuditInfo>(request.AuditId);
-        if (audit.Status is not AuditStatus.Processing)
+        if (audit.Status is not AuditStatus.Reviewing)
         {
             throw new PreconditionException("只有流程中才能发起沟通");
         }

@@ -24,16 +24,16 @@ public class CreateOrganizationManagerHandler : IRequestHandler<CreateOrganizati
             
         foreach (var userId in request.UserIds)
         {
-            // The permission is granted only to users who lack ManageOrganizations, so repeat
+            // The permission is granted only to users who lack OrganizationManager, so repeat
             // calls do not add duplicate permissions.
-            var existUserPermission = await _repo.ExistUserPermissionAsync(userId, PermissionKind.SystemManagement, (int)SystemManagementPermission.ManageOrganizations);
+            var existUserPermission = await _repo.ExistUserPermissionAsync(userId, PermissionKind.SystemManagement, (int)SystemManagementPermission.OrganizationManager);
             if (!existUserPermission)
             {
                 await _sender.Send(new AddUserPermissionCommand
                 {
                     Kind = PermissionKind.SystemManagement,
                     UserId = userId,
-                    Value = ((int)SystemManagementPermission.View).AddPermission(SystemManagementPermission.ManageOrganizations)
+                    Value = ((int)SystemManagementPermission.ShowMenu).AddPermission(SystemManagementPermission.OrganizationManager)
                 }, cancellationToken);
             }
         }

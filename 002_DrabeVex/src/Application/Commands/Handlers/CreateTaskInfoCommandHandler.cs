@@ -68,7 +68,7 @@ public class CreateTaskInfoCommandHandler : IRequestHandler<CreateTaskInfoComman
             ResponsiblePersonName = responsiblePersonName,
 
             Type = workflow.AuditType.GetTaskType(),
-            Status = TaskInfoStatus.None,
+            Status = TaskInfoStatus.Pending,
 
             AuditId = workflow.Id,
             AuditCode = workflow.Code,
@@ -87,7 +87,7 @@ public class CreateTaskInfoCommandHandler : IRequestHandler<CreateTaskInfoComman
         }
 
         task.AuditStatus = workflow.Status;
-        task.Name = todo.Type == AuditType.Communication ? $"回复沟通: {workflow.Title}" : workflow.Title;
+        task.Name = todo.Type == AuditType.FlowChat ? $"回复沟通: {workflow.Title}" : workflow.Title;
 
         // An explicit Type overrides the one derived from the audit type. It must be applied
         // before the URL and target-date steps below, which branch on it.
@@ -96,7 +96,7 @@ public class CreateTaskInfoCommandHandler : IRequestHandler<CreateTaskInfoComman
             task.Type = notification.Type.Value;
         }
 
-        if (task.Type == TaskInfoType.Approval)
+        if (task.Type == TaskInfoType.Flow)
         {
             task.Url = PageUrl.GetTaskApprovalUrl(workflow.AuditType, workflow.Id);
         }
@@ -107,22 +107,22 @@ public class CreateTaskInfoCommandHandler : IRequestHandler<CreateTaskInfoComman
 
         // Target date and requirements are filled only for pending tasks of receipt-type workflows
         // that carry at least one project. Otherwise they are null and empty.
-        if (task.Type == TaskInfoType.Pending)
+        if (task.Type == TaskInfoType.Receipt)
         {
             var target = GetTargetEndTimeAndTargetRequirements(workflow);
             task.TargetRequirements = target.TargetRequirements;
             task.EndTime = target.TargetEndTime;
         }
 
-        // Communication tasks skip the status sync and are recorded with the Communication audit
+        // FlowChat tasks skip the status sync and are recorded with the FlowChat audit
         // type, not the workflow's own type.
-        if (todo.Type != AuditType.Communication)
+        if (todo.Type != AuditType.FlowChat)
         {
             await SyncLatestStatus(task);
         }
         else
         {
-            task.AuditType = AuditType.Communication;
+            task.AuditType = AuditType.FlowChat;
         }
 
         await conn.InsertAsync(task);

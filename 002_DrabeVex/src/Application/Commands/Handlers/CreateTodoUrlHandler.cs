@@ -73,9 +73,9 @@ namespace DrabeVex.Application.Commands.Handlers
             TodoInfo todo = await conn.GetAsync<TodoInfo>(todoId);
             
             // Only a pending task is retired, so later visits do not send the removal again.
-            if (todo != null && todo.Status == TodoStatus.Pending)
+            if (todo != null && todo.Status == TodoStatus.Done)
             {
-                todo.Status = TodoStatus.Deleted;
+                todo.Status = TodoStatus.NoNeed;
                 todo.ModifiedOn = this._time.Now;
                 todo.IsDeleted = true;
                 await conn.UpdateAsync(todo);

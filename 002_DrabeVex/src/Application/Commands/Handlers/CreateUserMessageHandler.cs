@@ -123,7 +123,7 @@ public class CreateUserMessageHandler :
 
     /// <summary>
     /// A non-blank Id updates an existing notification, and anything else inserts a new one. Type
-    /// is always Notification on insert.
+    /// is always SystemMessage on insert.
     /// </summary>
     public async Task Handle(UpsertSystemMessageCommand request, CancellationToken cancellationToken)
     {
@@ -162,7 +162,7 @@ public class CreateUserMessageHandler :
                     CreatedOn = _time.Now,
                     CreatedBy = request.CurrentUserId,
                     CreatedByName = user.Name,
-                    Type = MessageType.Notification,
+                    Type = MessageType.SystemMessage,
                     Remark = request.Remark,
                     Url = request.Url,
                     IsPublished = request.IsPublished,

@@ -18,7 +18,7 @@ public class DeleteOrganizationManagerHandler : IRequestHandler<DeleteOrganizati
     }
 
     /// <summary>
-    /// Removes one org-manager link; the ManageOrganizations permission is dropped only when the
+    /// Removes one org-manager link; the OrganizationManager permission is dropped only when the
     /// user manages no other organization.
     /// </summary>
     public async Task<CommandResult> Handle(DeleteOrganizationManagerCommand request, CancellationToken cancellationToken)
@@ -34,12 +34,12 @@ public class DeleteOrganizationManagerHandler : IRequestHandler<DeleteOrganizati
                 {
                     Kind = PermissionKind.SystemManagement,
                     UserId = request.UserId,
-                    Value = (int)SystemManagementPermission.ManageOrganizations
+                    Value = (int)SystemManagementPermission.OrganizationManager
                 }, cancellationToken);
                 
                 // 检查是否有其他权限使用了 1
                 var existPermission = await conn.Where<UserPermission>(w =>
-                    w.UserId == request.UserId && w.Kind == PermissionKind.SystemManagement && w.Value == (int)SystemManagementPermission.View).ExistsAsync();
+                    w.UserId == request.UserId && w.Kind == PermissionKind.SystemManagement && w.Value == (int)SystemManagementPermission.ShowMenu).ExistsAsync();
                 if (existPermission)
                 {
                     await conn.Where<UserPermission>(w =>

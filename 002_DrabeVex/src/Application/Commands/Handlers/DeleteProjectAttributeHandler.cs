@@ -40,7 +40,7 @@ public class DeleteProjectAttributeHandler : IRequestHandler<DeleteProjectAttrib
             await _sender.Send(new CreateUserLogCommand
             {
                 UserId = request.CurrentUserId,
-                Type = UserLogType.DeleteProjectAttribute,
+                Type = UserLogType.ConfigDelete,
                 DataKey = request.Id.ToString(),
                 Desc = "删除项目配置",
                 Remark = attr.ToJson()

@@ -85,12 +85,12 @@ public class EmailReportHandler : IRequestHandler<EmailReportCommand> {
         await _sender.Send(new CreateUserMessageCommand
         {
             CurrentUserId = "drabevex",
-            ContentType = MessageContentType.Html,
+            ContentType = MessageContentType.HTML,
             Title = subject,
             Content = body,
             Url = emailUrl,
             UserIds = new[] { receiver.UserId },
-            Type = MessageType.System,
+            Type = MessageType.Report,
             Remark = "项目统计报表",
             Data = body
         });

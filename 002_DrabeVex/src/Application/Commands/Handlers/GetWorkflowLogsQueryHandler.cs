@@ -46,7 +46,7 @@ namespace DrabeVex.Application.Commands.Handlers
                     });
                 }
                 // If no ended chat mentions the user, every discussion remark is blanked in place.
-                if (!chatInfos.Any(p => p.Status == ChatStatus.Ended && p.Data.Messages.Any(s => s.AtPersons.Any(a => a.UserId == request.UserId))))
+                if (!chatInfos.Any(p => p.Status == ChatStatus.Done && p.Data.Messages.Any(s => s.AtPersons.Any(a => a.UserId == request.UserId))))
                 {
                     foreach (WorkflowLog? workflowLog in communicationLogs)
                     {
@@ -75,7 +75,7 @@ namespace DrabeVex.Application.Commands.Handlers
                             }
                             // A chat that is still open and mentions the user hides this entry's
                             // text.
-                            var isContinue = chatInfos.Any(p => p.Id == chatId && p.Status != ChatStatus.Ended && p.Data.Messages.Any(s => s.AtPersons.Any(a => a.UserId == request.UserId)));
+                            var isContinue = chatInfos.Any(p => p.Id == chatId && p.Status != ChatStatus.Done && p.Data.Messages.Any(s => s.AtPersons.Any(a => a.UserId == request.UserId)));
                             if (isContinue)
                             {
                                 workflowLog.Remark = String.Empty;

@@ -7,10 +7,10 @@ namespace DrabeVex.Application.Commands.Handlers;
 /// <summary>
 /// 新建审批单号
 /// 
-/// PipelineFilling -> XMXF
+/// ProjectIssue -> XMXF
 /// ProjectChange -> XMBG
-/// ProjectStart -> XMHZ
-/// ProjectSchedule -> GCDD
+/// ProjectReceipt -> XMHZ
+/// ProcessSchedule -> GCDD
 /// </summary>
 public class NewTaskIdCommandHandler(IDbContext db, IDateTime time) : IRequestHandler<NewTaskIdCommand, string>
 {
@@ -22,10 +22,10 @@ public class NewTaskIdCommandHandler(IDbContext db, IDateTime time) : IRequestHa
     /// </summary>
     private readonly Dictionary<AuditType, string> idPrefixDic = new()
         {
-                {AuditType.PipelineFilling,"XMXF"},
+                {AuditType.ProjectIssue,"XMXF"},
                 {AuditType.ProjectChange,"XMBG"},
-                {AuditType.ProjectStart,"XMHZ"},
-                {AuditType.ProjectSchedule,"GCDD"},
+                {AuditType.ProjectReceipt,"XMHZ"},
+                {AuditType.ProcessSchedule,"GCDD"},
             };
 
     /// <summary>

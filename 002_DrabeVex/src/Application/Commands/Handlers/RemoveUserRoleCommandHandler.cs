@@ -56,7 +56,7 @@ namespace DrabeVex.Application.Commands.Handlers
                     
                     await _sender.Send(new CreateUserLogCommand()
                     {
-                        Type = UserLogType.SystemSettings,
+                        Type = UserLogType.AdminUpdate,
                         UserId = request.CurrentUserId,
                         DataKey = request.UserId,
                         Desc = $"移除用户 {request.UserId} 的 {request.Role} 角色",

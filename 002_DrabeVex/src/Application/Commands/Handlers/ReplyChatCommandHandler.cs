@@ -160,8 +160,8 @@ namespace DrabeVex.Application.Commands.Handlers
             //删除当前用户沟通的待办
             var todo = await this._db.GetConnection(Databases.Default).Where<TodoInfo>(todo => todo.DataKey == chatId)
                 .And(todo => todo.UserId == userId)
-                .And(todo => todo.Type == TodoType.Reply)
-                .And(todo => todo.Status == TodoStatus.Confirmed)
+                .And(todo => todo.Type == AuditType.FlowChat)
+                .And(todo => todo.Status == TodoStatus.ToDo)
                 .And(todo => todo.IsDeleted == false)
                 .OrderByDescing(w => w.Id)
                 .Limit(1)
@@ -175,7 +175,7 @@ namespace DrabeVex.Application.Commands.Handlers
                     UserId = userId,
                     AuditId = todo.AuditId,
                     ShouldEliminateTodo = true,
-                    Status = TaskInfoStatus.Done
+                    Status = TaskInfoStatus.Processed
                 });
             }
         }

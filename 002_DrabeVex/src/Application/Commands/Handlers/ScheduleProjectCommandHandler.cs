@@ -59,12 +59,12 @@ public class ScheduleProjectCommandHandler(IIdentityService identityService, IDa
             AuditId = workflowId,
 
             WorkflowTitle = title,
-            Type = AuditType.ProjectSchedule,
-            FromType = TodoFromType.ProjectSchedule,
+            Type = AuditType.ProcessSchedule,
+            FromType = TodoFromType.Schedule,
             Remark = cmd.Remark,
-            Status = TodoStatus.Todo,
+            Status = TodoStatus.ToDo,
             DataKey = project.Puid,
-            Url = PageUrl.GetTaskTodoUrl(AuditType.ProjectSchedule, workflowId),
+            Url = PageUrl.GetTaskTodoUrl(AuditType.ProcessSchedule, workflowId),
         });
 
         //创建接收待办
@@ -77,14 +77,14 @@ public class ScheduleProjectCommandHandler(IIdentityService identityService, IDa
             TargetEndTime = cmd.TargetEndTime,
             AuditId = workflowId,
             DataKey = project.Puid,
-            FromType = TodoFromType.ProjectSchedule,
+            FromType = TodoFromType.Schedule,
             Remark = cmd.Remark,
 
             Name = title,
             WorkflowTitle = title,
-            Status = TodoStatus.Received,
-            Type = AuditType.ProjectScheduleReceive,
-            Url = PageUrl.GetTaskTodoUrl(AuditType.ProjectSchedule, workflowId),
+            Status = TodoStatus.Done,
+            Type = AuditType.ProcessScheduleReceive,
+            Url = PageUrl.GetTaskTodoUrl(AuditType.ProcessSchedule, workflowId),
         });
 
         // The workflow's responsible person is the assigned account, while the requesting user is
@@ -106,7 +106,7 @@ public class ScheduleProjectCommandHandler(IIdentityService identityService, IDa
         await _mediator.Send(new SaveCommand()
         {
             Id = workflowId,
-            AuditType = AuditType.ProjectSchedule,
+            AuditType = AuditType.ProcessSchedule,
 
             UserId = scheduleUser.UserId,
             ResponsiblePerson = auditUser.UserId,

@@ -44,14 +44,14 @@ public class SendConnectTodoHandler : IRequestHandler<SendConnectTodoCommand>
         var responsiblePersonId = workflow.ResponsiblePerson;
         var responsiblePerson = await _identityService.GetUserAsync(responsiblePersonId);
         var rejectUser = await _identityService.GetUserAsync(request.CurrentProcessUserId);
-        // With OA sending off, the to-do is created already Finished, so no OA task is pushed
+        // With OA sending off, the to-do is created already Done, so no OA task is pushed
         // below.
         var isShouldSendOA = !request.DisableRejectOASend && workflow.AuditType.ShouldSendOAOnRejected();
         var todoId = await _sender.Send(new GetNewCodeQuery());
         var cmd = new CreateTodoInfoCommand
         {
             Id = todoId,
-            Status = isShouldSendOA ? TodoStatus.Unfinished : TodoStatus.Finished,
+            Status = isShouldSendOA ? TodoStatus.ToDo : TodoStatus.Done,
             Type = workflow.AuditType,
             Name = workflow.Title,
             DataKey = workflow.DataKey,
@@ -70,14 +70,14 @@ public class SendConnectTodoHandler : IRequestHandler<SendConnectTodoCommand>
         var todo = await _sender.Send(cmd);
         // The OA task is pushed only when the to-do's target end time is due relative to the
         // current time.
-        if (todo.Status == TodoStatus.Unfinished && todo.TargetEndTime.ShouldSendTodo(_time.Now))
+        if (todo.Status == TodoStatus.ToDo && todo.TargetEndTime.ShouldSendTodo(_time.Now))
         {
             await _sender.Send(new CreateOATaskCommand(workflow.ResponsiblePerson, todo.Id, workflow.Id));
         }
 
         // The rejection e-mail goes only for rejected initiating workflows whose type sends e-mail
         // on rejection.
-        if (workflow.AuditType.ShouldSendEmailOnRejected() && request.FromType == TodoFromType.RejectInitiateWorkflow)
+        if (workflow.AuditType.ShouldSendEmailOnRejected() && request.FromType == TodoFromType.Reject)
         {
             var url = PageUrl.GetTaskTodoUrl(workflow.AuditType, workflow.Id);
             await _sender.Send(new SendEmailCommand(workflow.ResponsiblePerson, url, "『" + workflow.Title + "』被驳回",
@@ -90,7 +90,7 @@ public class SendConnectTodoHandler : IRequestHandler<SendConnectTodoCommand>
             TodoId = todoId,
             UserId = responsiblePersonId,
             Type = workflow.AuditType.GetTaskType(),
-            Status = TaskInfoStatus.TaskWaitling,
+            Status = TaskInfoStatus.Pending,
             IsLatest = false,
             Url = PageUrl.GetTaskTodoUrl(workflow.AuditType, workflow.Id)
         });
@@ -100,7 +100,7 @@ public class SendConnectTodoHandler : IRequestHandler<SendConnectTodoCommand>
             .And(t => t.Id != task.Id) // 不能更新掉自己
             .And(t => t.Type == task.Type)
             .And(t => t.CreatedBy == task.CreatedBy)
-            .And(t => t.AuditType != AuditType.TemporaryOutboundCleaningTask)
+            .And(t => t.AuditType != AuditType.FlowChat)
             .Set(t => t.IsDeleted, true)
             .Set(t => t.ModifiedOn, _time.Now)
             .UpdateAsync();

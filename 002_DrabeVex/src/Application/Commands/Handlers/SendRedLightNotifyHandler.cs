@@ -30,7 +30,7 @@ public class SendRedLightNotifyHandler : IRequestHandler<SendRedLightNotifyComma
                     inner join user_info ui on ui.user_id = p.person_liable_id and ui.user_status = 1
                     where p.is_deleted=false and p.final_end_on <= @TargetEndOn and p.status =ANY('{40,50,51,52}') and p.show_status = 40 and not exists(select id from oa_log_info where audit_id = p.receipt_workflow_id and type=@Type and user_id=p.person_liable_id)
                     order by p.final_end_on desc
-                ", new { Type = OALogType.RedLight, request.TargetEndOn });
+                ", new { Type = OALogType.SendRedLight15DaysEmail, request.TargetEndOn });
         foreach (var model in models) {
             var projectUrl = Url.Combine(WEB_HOST, PageUrl.GetProjectDetailUrl(model.Puid));
             var body =

@@ -23,7 +23,7 @@ public class SetupAdminAccountHandler : IRequestHandler<SetupAdminAccountCommand
         {
             OrgNumber = request.OrgNumber,
             OrgName = request.OrgName,
-            OrgStatus = OrgStatus.Enabled,
+            OrgStatus = OrgStatus.Normal,
         }, cancellationToken);
         // The new user is recorded as creating their own account.
         await _sender.Send(new UpsertUserCommand
@@ -32,7 +32,7 @@ public class SetupAdminAccountHandler : IRequestHandler<SetupAdminAccountCommand
             Name = request.UserName,
             OrgNumber = request.OrgNumber,
             OrgName = request.OrgName,
-            UserStatus = UserStatus.Enabled,
+            UserStatus = UserStatus.Normal,
             Password = request.Password,
             Email = request.Email,
             Mobile = request.Mobile,

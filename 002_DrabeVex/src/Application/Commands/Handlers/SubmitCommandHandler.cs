@@ -66,7 +66,7 @@ namespace DrabeVex.Application.Commands.Handlers
                 Type = request.AuditType
             }, cancellationToken);
 
-            if (request.AuditType == AuditType.ScopeSubmit)
+            if (request.AuditType == AuditType.ProjectChange)
             {
                 // A null change result does not block the submit. Only an explicit "not changed"
                 // does.

@@ -46,7 +46,7 @@ public class SyncLicenseHandler : IRequestHandler<SyncLicenseCommand>
     private async Task SyncLicAsync(LicenseCheckResult license, bool shouldCheck = false)
     {
         // 仅当专业版才进行同步操作
-        if (LeanApp.AppType == LeanAppType.Community) return;
+        if (LeanApp.AppType == LeanAppType.Standard) return;
         // 检查许可证是否可以更新
         if (license.LicUrl.IsNotNullAndWhiteSpace())
         {

@@ -48,7 +48,7 @@ public class SyncProjectAttributeNamesHandler(IDbContext db) : IRequestHandler<S
     {
         // The indexer throws KeyNotFoundException if no enabled attribute of this type exists. The
         // same holds in the three sibling methods.
-        var typeDict = attrsDict[ProjectAttributeType.ProjectType];
+        var typeDict = attrsDict[ProjectAttributeType.Type];
         // Projects whose code has no enabled attribute keep their current name.
         var projs = projects.Where(p => typeDict.ContainsKey(p.TypeCode));
         foreach (var p in projs)
@@ -62,7 +62,7 @@ public class SyncProjectAttributeNamesHandler(IDbContext db) : IRequestHandler<S
     /// </summary>
     private static void SyncProjectLevelName(IEnumerable<IProjectModel> projects, Dictionary<ProjectAttributeType, Dictionary<string, ProjectAttribute>> attrsDict)
     {
-        var typeDict = attrsDict[ProjectAttributeType.ProjectLevel];
+        var typeDict = attrsDict[ProjectAttributeType.Level];
         var projs = projects.Where(p => typeDict.ContainsKey(p.LevelCode));
         foreach (var p in projs)
         {
@@ -75,7 +75,7 @@ public class SyncProjectAttributeNamesHandler(IDbContext db) : IRequestHandler<S
     /// </summary>
     private static void SyncProjectGroupNames(IEnumerable<IProjectModel> projects, Dictionary<ProjectAttributeType, Dictionary<string, ProjectAttribute>> attrsDict)
     {
-        var attrDict = attrsDict[ProjectAttributeType.ProjectGroup];
+        var attrDict = attrsDict[ProjectAttributeType.Group];
         // A project is updated only when every group code is known, so names are never partly
         // refreshed. An empty GroupCodes passes All and yields empty names.
         var projs = projects.Where(p => p != null && p.GroupCodes.All(g => attrDict.ContainsKey(g)));
@@ -90,7 +90,7 @@ public class SyncProjectAttributeNamesHandler(IDbContext db) : IRequestHandler<S
 
     private static void SyncProjectCategoryName(IEnumerable<IProjectModel> projects, Dictionary<ProjectAttributeType, Dictionary<string, ProjectAttribute>> attrsDict)
     {
-        var typeDict = attrsDict[ProjectAttributeType.ProjectCategory];
+        var typeDict = attrsDict[ProjectAttributeType.Category];
         var projs = projects.Where(p => typeDict.ContainsKey(p.CategoryCode));
         foreach (var p in projs)
         {

@@ -45,7 +45,7 @@ public class SyncUserAccountHandler : IEventConsumer<UserInfoSyncedEvent>
                     ShouldChangePassword = false,
                     ConfirmPassword = password,
                     CurrentProcessPersonId = "drabevex",
-                    IsDisabled = user.UserStatus == UserStatus.Active
+                    IsDisabled = user.UserStatus == UserStatus.Disabled
                 };
 
                 await _sender.Send(command, cancellationToken);

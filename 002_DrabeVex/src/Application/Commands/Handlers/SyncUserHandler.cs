@@ -50,7 +50,7 @@ namespace DrabeVex.Application.Commands.Handlers
         {
             // Seat check uses a request for one additional user; a refusal returns before any
             // database work.
-            if (request.UserStatus == UserStatus.Resigned)
+            if (request.UserStatus == UserStatus.Normal)
             {
                 var isOk = await CheckUserLimitAsync(addUserCount: 1);
 
@@ -84,9 +84,9 @@ namespace DrabeVex.Application.Commands.Handlers
                 else
                 {
                     // Worked out before MapTo overwrites user.UserStatus. It is true only when the
-                    // stored record is Resigned and the incoming status is Active.
-                    resignedChange = request.UserStatus == UserStatus.Active
-                       && user.UserStatus == UserStatus.Resigned;
+                    // stored record is Disabled and the incoming status is Normal.
+                    resignedChange = request.UserStatus == UserStatus.Normal
+                       && user.UserStatus == UserStatus.Disabled;
                     // Roles always come from the stored record, so a sync never overwrites roles
                     // assigned locally.
                     request.Roles = user.Roles;

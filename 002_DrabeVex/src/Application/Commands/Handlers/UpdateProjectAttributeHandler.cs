@@ -46,7 +46,7 @@ public class UpdateProjectAttributeHandler : IRequestHandler<UpdateProjectAttrib
         await _sender.Send(new CreateUserLogCommand
         {
             UserId = request.CurrentUserId,
-            Type = UserLogType.UpdateProjectAttribute,
+            Type = UserLogType.ConfigUpdate,
             DataKey = request.Id.ToString(),
             Desc = "更新项目配置",
             Remark = attribute.ToJson()

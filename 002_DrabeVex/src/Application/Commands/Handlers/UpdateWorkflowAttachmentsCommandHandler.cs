@@ -55,7 +55,7 @@ public class UpdateWorkflowAttachmentsCommandHandler : IRequestHandler<UpdateWor
         await _sender.Send(new CreateUserLogCommand
         {
             UserId = user.UserId,
-            Type = UserLogType.UpdateWorkflowAttachments,
+            Type = UserLogType.WorkflowAttachmentUpdation,
             DataKey = workflow.Id,
             Desc = "更新流程附件",
             Remark = workflow.Attachments.ToJson(),

@@ -89,7 +89,7 @@ public class UpsertProjectAttributeHandler : IRequestHandler<UpsertProjectAttrib
             _actor.Send(new CreateUserLogCommand
             {
                 UserId = request.CurrentUserId,
-                Type = UserLogType.AddProjectAttribute,
+                Type = UserLogType.ConfigAdd,
                 DataKey = target.Id.ToString(),
                 Desc = "新增项目配置",
                 Remark = target.ToJson()
@@ -121,7 +121,7 @@ public class UpsertProjectAttributeHandler : IRequestHandler<UpsertProjectAttrib
             _actor.Send(new CreateUserLogCommand
             {
                 UserId = request.CurrentUserId,
-                Type = UserLogType.UpdateProjectAttribute,
+                Type = UserLogType.ConfigUpdate,
                 DataKey = target.Id.ToString(),
                 Desc = "更新项目配置",
                 Remark = target.ToJson()

@@ -50,7 +50,7 @@ public class UpsertUserHandler : IRequestHandler<UpsertUserCommand>,
 	}
 	public async Task Handle(AddUserCommand request, CancellationToken cancellationToken)
 	{
-		if(request.UserStatus == UserStatus.Active)
+		if(request.UserStatus == UserStatus.Normal)
 		{
 			// Only an active new user takes a seat; adding a user as resigned or disabled skips
 			// the limit check. Throws PreconditionException when the limit would be exceeded.
@@ -102,9 +102,9 @@ public class UpsertUserHandler : IRequestHandler<UpsertUserCommand>,
 			}
 			else
 			{
-				// Only an Active to Resigned change counts as a resignation; re-sending an already
+				// Only a Normal to Disabled change counts as a resignation; re-sending an already
 				// resigned user publishes no second event.
-				isResigned = request.UserStatus == UserStatus.Resigned && userInfo.UserStatus == UserStatus.Active;
+				isResigned = request.UserStatus == UserStatus.Disabled && userInfo.UserStatus == UserStatus.Normal;
 
 				// Captured before MapTo overwrites the entity, so the name comparison below still
 				// sees the stored name.
@@ -175,7 +175,7 @@ public class UpsertUserHandler : IRequestHandler<UpsertUserCommand>,
 					UserId = request.UserId,
 					Account = request.UserId,
 					UserInfo = userInfo,
-					IsDisabled = request.IsDisabled ?? userInfo.UserStatus == UserStatus.Resigned,
+					IsDisabled = request.IsDisabled ?? userInfo.UserStatus == UserStatus.Disabled,
 					Password = userPass,
 					ShouldChangePassword = shouldChangePassword,
 					ConfirmPassword = userPass,
@@ -216,16 +216,16 @@ public class UpsertUserHandler : IRequestHandler<UpsertUserCommand>,
 	public async Task Handle(ResignUsersCommand request, CancellationToken cancellationToken)
 	{
 		using var conn = _db.GetConnection();
-		// Only users still Active are picked, so repeated or already resigned ids are ignored.
+		// Only users still Normal are picked, so repeated or already resigned ids are ignored.
 		var users = await conn.Where<UserInfoEntity>("user_id=ANY(@UserIds)",new { UserIds = request.UserIds })
-			.And(u => u.UserStatus == UserStatus.Active).QueryAsync();
+			.And(u => u.UserStatus == UserStatus.Normal).QueryAsync();
 
 		foreach (var user in users)
 		{
-			user.UserStatus = UserStatus.Resigned;
+			user.UserStatus = UserStatus.Disabled;
 			var userModel = user.FastMapTo<UpsertUserModel>();
 			userModel.CurrentUserId = request.CurrentUserId;
-			// Routing through UpsertUserAsync makes the Active to Resigned change publish
+			// Routing through UpsertUserAsync makes the Normal to Disabled change publish
 			// UserResignedEvent and clear the cache.
 			await UpsertUserAsync(userModel); //to update the same data and notify myself 
 		}

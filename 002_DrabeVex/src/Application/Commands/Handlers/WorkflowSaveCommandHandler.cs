@@ -73,7 +73,7 @@ namespace DrabeVex.Application.Commands.Handlers
 
                 // A workflow being audited may only change the rest of its flow and its
                 // attachments. Title, data and flow are kept as stored.
-                if (model.Status == AuditStatus.Auditing)
+                if (model.Status == AuditStatus.Reviewing)
                 {
                     UpdateFlowDuringAuditing(model, request.Flow);
                     model.Attachments = request.Attachments;

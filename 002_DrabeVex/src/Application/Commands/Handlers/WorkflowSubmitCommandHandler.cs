@@ -94,7 +94,7 @@ namespace DrabeVex.Application.Commands.Handlers
 
                 // An order that was never received is received first, which keeps Receive and
                 // Submit in that order.
-                if (workflow.Status == AuditStatus.NotReceived)
+                if (workflow.Status == AuditStatus.UnReceived)
                     workflow.Receive(request.UserId, _time.Now);
                 workflow.Submit(request.UserId, _time.Now, true);
                 await conn.UpdateAsync(workflow, transaction);
@@ -123,8 +123,8 @@ namespace DrabeVex.Application.Commands.Handlers
             _actor.Send<WorkflowLogActor>(message);
             _actor.Publish(message);
 
-            // The submitter's to-do is cleared and the task moves to Processing.
-            _actor.Update(new UpdateTaskInfoCommand{ Workflow = message.Workflow, UserId = message.UserId, ShouldEliminateTodo = true, Status = TaskInfoStatus.Processing});
+            // The submitter's to-do is cleared and the task moves to Processed.
+            _actor.Update(new UpdateTaskInfoCommand{ Workflow = message.Workflow, UserId = message.UserId, ShouldEliminateTodo = true, Status = TaskInfoStatus.Processed});
         }
     }
 

@@ -96,12 +96,12 @@ namespace DrabeVex.Application.Commands.Handlers
         }
 
         /// <summary>
-        /// The task goes back to Draft and the transferring user's to-do is cleared.
+        /// The task is marked Transferred and the transferring user's to-do is cleared.
         /// </summary>
         private void UpdateTask(WorkflowTransferedEvent notification)
         {
             var workflow = notification.Workflow;
-            _actor.Update(new UpdateTaskInfoCommand{ Workflow = workflow, UserId = notification.UserId, ShouldEliminateTodo = true, Status = TaskInfoStatus.Draft});
+            _actor.Update(new UpdateTaskInfoCommand{ Workflow = workflow, UserId = notification.UserId, ShouldEliminateTodo = true, Status = TaskInfoStatus.Transferred});
         }
 
         private async Task TransferWorkflow(WorkflowTransferCommand request)
@@ -229,7 +229,7 @@ namespace DrabeVex.Application.Commands.Handlers
                 await _mediator.Send(new CreateUserLogCommand
                 {
                     UserId = transferMessage.CurrentProcessPersonId,
-                    Type = UserLogType.OANotify,
+                    Type = UserLogType.WorkflowTransfer,
                     DataKey = transferMessage.Workflow.Id,
                     Desc = "流程转办",
                     Remark = transferMessage.ToJson()

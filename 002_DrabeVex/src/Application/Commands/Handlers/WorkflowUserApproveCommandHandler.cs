@@ -86,7 +86,7 @@ namespace DrabeVex.Application.Commands.Handlers
                 var msg1 = AuditMessageHelper.GetDefaultApprovalMessage(workflow, originAudit, step, userId, request.DirectEndFlow, remark);
                 // A cascade remark drops the default approval text, e.g. default message gives
                 // "因上个节点相同自动通过" alone, while "ok" gives "ok;" plus that text.
-                if (previousAuditor?.Status == WorkflowStepStatus.Approved && isCascade)
+                if (previousAuditor?.Status == WorkflowStepStatus.Approval && isCascade)
                 {
                     var realRemark = msg1 == AuditMessageHelper.DEFAULT_ARRROVAL_MESSAGE || msg1.IsNullOrWhiteSpace() ? "" : $"{msg1.AppendIfNotExists(";")}";
                     currentAuditor.Remark = $"{realRemark}{CASCADE_MESSAGE}";
@@ -102,7 +102,7 @@ namespace DrabeVex.Application.Commands.Handlers
                     currentAuditor.Remark = $"{(msg1.IsNullOrWhiteSpace() ? "" : $"{msg1};")}{remark}";
                 }
                 currentAuditor.ProcessedOn = _time.Now;
-                currentAuditor.Status = WorkflowStepStatus.Approved;
+                currentAuditor.Status = WorkflowStepStatus.Approval;
 
                 // Steps were copied to an array, so they are written back before saving for the
                 // remark and status to persist.
@@ -115,7 +115,7 @@ namespace DrabeVex.Application.Commands.Handlers
                     CreatedOn = _time.Now,
                     StepName = step.Name,
                     StepId = step.Id,
-                    Operation = EnumHelper.GetDescription(WorkflowActionType.Approve),
+                    Operation = EnumHelper.GetDescription(WorkflowActionType.Approval),
                     Workflow = workflow,
                     IsDirectEndFlow = request.DirectEndFlow,
                     Remark = currentAuditor.Remark,
@@ -144,7 +144,7 @@ namespace DrabeVex.Application.Commands.Handlers
                     {
                         foreach (var person in psersonsModified)
                         {
-                            _actor.Send(new UpdateTaskInfoCommand { Workflow = request.Workflow, UserId = person.UserId, Status = TaskInfoStatus.Approved, ShouldEliminateTodo = true, IsDeleted = true });
+                            _actor.Send(new UpdateTaskInfoCommand { Workflow = request.Workflow, UserId = person.UserId, Status = TaskInfoStatus.Processed, ShouldEliminateTodo = true, IsDeleted = true });
                         }
                     }
                 }
@@ -167,7 +167,7 @@ namespace DrabeVex.Application.Commands.Handlers
                         Workflow = request.Workflow,
                         UserId = request.UserId,
                         ShouldEliminateTodo = true,
-                        Status = TaskInfoStatus.Approved
+                        Status = TaskInfoStatus.Processed
                     }
                 );
             }

@@ -92,7 +92,7 @@ public class WorkflowUserRecallCommandHandler : IRequestHandler<WorkflowUserReca
         _actor.Update(new UpdateTaskInfoCommand
         {
             Workflow = wfe.Workflow,
-            Status = TaskInfoStatus.Recalled,
+            Status = TaskInfoStatus.Processed,
             UserId = wfe.UserId,
             ShouldEliminateTodo = true,
             IsRecall = true
@@ -115,7 +115,7 @@ public class WorkflowUserRecallCommandHandler : IRequestHandler<WorkflowUserReca
 
         foreach (var p in currentStep.Persons)
         {
-            p.Status = WorkflowStepStatus.NotProcessed;
+            p.Status = WorkflowStepStatus.Pending;
             p.Remark = null;
             p.ProcessedOn = null;
             p.ChattingRoomId = string.Empty;

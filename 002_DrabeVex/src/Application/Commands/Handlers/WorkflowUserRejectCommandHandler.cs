@@ -52,7 +52,7 @@ public class WorkflowUserRejectCommandHandler : IRequestHandler<WorkflowUserReje
 
             // Throws if the current step has no person with this user id.
             audit.Flow.Steps.ElementAt(audit.Flow.Current).Persons.First(p => p.UserId == request.UserId).Status =
-                WorkflowStepStatus.Rejected;
+                WorkflowStepStatus.Reject;
             audit.Flow.Steps.ElementAt(audit.Flow.Current).Persons.First(p => p.UserId == request.UserId)
                 .ProcessedOn = _time.Now;
             await _sender.Send(
@@ -162,7 +162,7 @@ public class WorkflowUserRejectCommandHandler : IRequestHandler<WorkflowUserReje
         _actor.Update(new UpdateTaskInfoCommand
         {
             Workflow = wfe.Workflow,
-            Status = TaskInfoStatus.Recalled,
+            Status = TaskInfoStatus.Processed,
             ShouldEliminateTodo = true,
             UserId = wfe.UserId,
             IsRecall = true
@@ -183,7 +183,7 @@ public class WorkflowUserRejectCommandHandler : IRequestHandler<WorkflowUserReje
 
         foreach (var p in currentStep.Persons)
         {
-            p.Status = WorkflowStepStatus.NotProcessed;
+            p.Status = WorkflowStepStatus.Pending;
             p.Remark = null;
             p.ProcessedOn = null;
         }

@@ -110,9 +110,9 @@ public class ConnectReceiptValidator : AbstractValidator<ConnectReceiptCommand>
                 var newIds = audits.Select(ai => ai.Id)
                     .Prepend(current.Id);
 
-                if (cmd.Type == ReceiptCompleteType.Done)
+                if (cmd.Type == ReceiptCompleteType.Completed)
                 {
-                    // Done excludes projects by Id, while Delay below uses Puid, so each query
+                    // Completed excludes projects by Id, while Delayed below uses Puid, so each query
                     // gets its own kind of key.
                     var escapeIds = audits
                         .SelectMany(p => p.Data.Projects.Select(a => a.Id))
@@ -134,7 +134,7 @@ public class ConnectReceiptValidator : AbstractValidator<ConnectReceiptCommand>
                         }
                     }
                 }
-                else if (cmd.Type == ReceiptCompleteType.Delay)
+                else if (cmd.Type == ReceiptCompleteType.Delayed)
                 {
                     var escapeIds = audits
                         .SelectMany(p => p.Data.Projects.Select(a => a.Puid))

@@ -32,7 +32,7 @@ public class ProjectReceiptThridPartyFormValidator : AbstractValidator<ISubmitAu
             {
                 // 只检查有使用了开放平台的SourceCode需验证表单
                 var sql = @"SELECT exists(select 1 from standard_api_subscription where api_type = @ApiType and app_key=@FromSourceCode and is_deleted=false)";
-                if (await db.GetConnection().ExecuteScalarAsync<bool>(sql, new { FromSourceCode = project.FromSourceCode, ApiType = ApiDataType.ThirdParty }))
+                if (await db.GetConnection().ExecuteScalarAsync<bool>(sql, new { FromSourceCode = project.FromSourceCode, ApiType = ApiDataType.ReceiptFormLinkValidate }))
                 {
                     return await sender.Send(new ValidateFormUrlQuery()
                     {
@@ -48,12 +48,12 @@ public class ProjectReceiptThridPartyFormValidator : AbstractValidator<ISubmitAu
             return (true, string.Empty);
         }
         ;
-        // Any CompleteType other than Done, including a null receipt, passes without checking
+        // Any CompleteType other than Completed, including a null receipt, passes without checking
         // forms. The failure text is passed through the "msg" argument because WithMessage uses
         // "{msg}".
         RuleFor(x => x).MustAsync(async (cmd, a, context, token) =>
         {
-            if (cmd.Data?.ReceiptData?.CompleteType != ReceiptCompleteType.Done)
+            if (cmd.Data?.ReceiptData?.CompleteType != ReceiptCompleteType.Completed)
                 return true;
             // FirstOrDefault can return null, and ShouldValidateForm is then read on it, so
             // Projects is expected to be non-empty.

@@ -32,7 +32,7 @@ public class ProjectReceiptValidator : AbstractValidator<ISubmitAuditInfo>
         {
             RuleFor(x => x.Data.ReceiptData.CompleteType).NotNull().WithMessage("完成情况不能为空");
             RuleFor(x => x.Data.ReceiptData.ReceiptExplain).NotEmpty().WithMessage("回执说明不能为空");
-            When(x => x.Data.ReceiptData.CompleteType == ReceiptCompleteType.NotDone, () =>
+            When(x => x.Data.ReceiptData.CompleteType == ReceiptCompleteType.Delayed, () =>
             {
                 RuleFor(x => x.Data.ReceiptData.DelayEndTime).NotNull().WithMessage("延期时间不能为空");
             });
@@ -61,14 +61,14 @@ public class ProjectReceiptValidator : AbstractValidator<ISubmitAuditInfo>
                 {
                     switch (cmd.Data.ReceiptData.CompleteType)
                     {
-                        case ReceiptCompleteType.Done:
+                        case ReceiptCompleteType.Completed:
                             result = await sender.Send(new CheckIsCanReceiptDoneQuery()
                             {
                                 AuditId = cmd.Id,
                                 CurrentUserId = cmd.UserId
                             }, token);
                             break;
-                        case ReceiptCompleteType.NotDone:
+                        case ReceiptCompleteType.Delayed:
                             result = await sender.Send(new CheckIsCanReceiptDelayQuery()
                             {
                                 AuditId = cmd.Id,

@@ -89,11 +89,11 @@ public class ReceiptTypeChangeApprovalValidator : AbstractValidator<IApprovalAud
                         // completion data.
                         if (adp.IsCanChange())
                         {
-                            // Any receipt type other than Done or Delay keeps this default result.
+                            // Any receipt type other than Completed or Delayed keeps this default result.
                             var result = new CheckResultModel();
                             switch (cmd.Data.AuditData.ReceiptType)
                             {
-                                case ReceiptCompleteType.Done:
+                                case ReceiptCompleteType.Completed:
                                     result = await sender.Send(new CheckIsCanReceiptDoneQuery
                                     {
                                         AuditId = cmd.Id,
@@ -101,7 +101,7 @@ public class ReceiptTypeChangeApprovalValidator : AbstractValidator<IApprovalAud
                                     }, token);
                                     break;
 
-                                case ReceiptCompleteType.Delay:
+                                case ReceiptCompleteType.Delayed:
                                     result = await sender.Send(new CheckIsCanReceiptDelayQuery
                                     {
                                         AuditId = cmd.Id,

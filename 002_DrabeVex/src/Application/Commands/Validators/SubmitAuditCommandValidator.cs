@@ -38,7 +38,7 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
 
         RuleFor(x => x.Flow).NotNull().WithMessage("审批流程不能为空");
 
-        When(x => x.AuditType == AuditType.项目下达 || x.AuditType == AuditType.项目变更, () =>
+        When(x => x.AuditType == AuditType.ProjectIssue || x.AuditType == AuditType.ProjectChange, () =>
         {
             RuleFor(x => x.Data.Projects).NotNull().WithMessage("项目信息不能为空");
             RuleFor(x => x.Data.Projects).NotEmpty().WithMessage("项目信息不能为空");
@@ -94,7 +94,7 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
         });
 
 
-        When(x => x.AuditType == AuditType.项目下达 || x.AuditType == AuditType.项目变更, () =>
+        When(x => x.AuditType == AuditType.ProjectIssue || x.AuditType == AuditType.ProjectChange, () =>
         {
             RuleFor(x => x.Data.Projects).Custom((items, ctx) =>
             {
@@ -160,11 +160,11 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
 
         // Checks specific to the request type are added on top of the shared rules above. Each set
         // runs only when its condition matches.
-        When(x => x.AuditType == AuditType.项目下达, () =>
+        When(x => x.AuditType == AuditType.ProjectIssue, () =>
         {
             Include(new ProjectIssueValidator());
         });
-        When(x => x.AuditType == AuditType.项目变更, () =>
+        When(x => x.AuditType == AuditType.ProjectChange, () =>
         {
             Include(new ProjectChangeValidator(provider));
         });
@@ -183,9 +183,9 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
 
     private void _ValidateTypes(IEnumerable<WorkflowProjectModel> projects, Dictionary<ProjectAttributeType, Dictionary<string, ProjectAttribute>> attrsDict, ValidationContext<SubmitCommand> ctx)
     {
-        // Needs at least one enabled attribute of the 类型 type. Otherwise the indexer throws
+        // Needs at least one enabled attribute of the Type type. Otherwise the indexer throws
         // instead of adding a failure.
-        var typeDict = attrsDict[ProjectAttributeType.类型];
+        var typeDict = attrsDict[ProjectAttributeType.Type];
         var invalidProjects = projects.Where(p => !typeDict.ContainsKey(p.TypeCode));
         foreach (var p in invalidProjects)
         {
@@ -195,7 +195,7 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
 
     private void _ValidateLevels(IEnumerable<WorkflowProjectModel> projects, Dictionary<ProjectAttributeType, Dictionary<string, ProjectAttribute>> attrsDict, ValidationContext<SubmitCommand> ctx)
     {
-        var typeDict = attrsDict[ProjectAttributeType.等级];
+        var typeDict = attrsDict[ProjectAttributeType.Level];
         var invalidProjects = projects.Where(p => !typeDict.ContainsKey(p.LevelCode));
         foreach (var p in invalidProjects)
         {
@@ -205,7 +205,7 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
 
     private void _ValidateGroups(IEnumerable<WorkflowProjectModel> projects, Dictionary<ProjectAttributeType, Dictionary<string, ProjectAttribute>> attrsDict, ValidationContext<SubmitCommand> ctx)
     {
-        var attrDict = attrsDict[ProjectAttributeType.群组];
+        var attrDict = attrsDict[ProjectAttributeType.Group];
         // A project fails if any one of its group codes is no longer enabled. Null GroupCodes
         // passes here; the rule that requires group codes reports it.
         var invalidProjects = projects.Where(p => p.GroupCodes?.Any(g => !attrDict.ContainsKey(g)) ?? false);
@@ -217,7 +217,7 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
 
     private void _ValidateCategories(IEnumerable<WorkflowProjectModel> projects, Dictionary<ProjectAttributeType, Dictionary<string, ProjectAttribute>> attrsDict, ValidationContext<SubmitCommand> ctx)
     {
-        var typeDict = attrsDict[ProjectAttributeType.分类];
+        var typeDict = attrsDict[ProjectAttributeType.Category];
         var invalidProjects = projects.Where(p => !typeDict.ContainsKey(p.CategoryCode));
         foreach (var p in invalidProjects)
         {

@@ -47,7 +47,7 @@ public class UpsertUserValidator : AbstractValidator<IUpsertUserModel>
             {
                 context.AddFailure("org_number", "用户所在部门不存在");
             }
-            else if (org.Type is not OrgType.Department)
+            else if (org.Type is not OrgType.Default)
             {
                 context.AddFailure("org_number", $"当前组织的类型「{org.Type.GetDescription()}」，不允许添加人员, 请重新选择");
             }

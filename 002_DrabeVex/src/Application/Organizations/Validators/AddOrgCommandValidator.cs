@@ -5,11 +5,11 @@ public class AddOrgCommandValidator : AbstractValidator<AddOrgCommand>
     public AddOrgCommandValidator(IDbContext db)
     {
         Include(new UpsertOrgValidator(db));
-        // While SSO sync is enabled, only Company type organisations may be added here.
+        // While SSO sync is enabled, only ProjectOrg type organisations may be added here.
         RuleFor(x => x.Type)
-            .Must(x => x == OrgType.Company)
+            .Must(x => x == OrgType.ProjectOrg)
             .When(x => SystemSetup.IsSSOEnabled, ApplyConditionTo.AllValidators)
-            .WithMessage($"系统当前已启用组织数据同步功能，只能添加{OrgType.Company.GetDescription()}类型的组织");
+            .WithMessage($"系统当前已启用组织数据同步功能，只能添加{OrgType.ProjectOrg.GetDescription()}类型的组织");
         // Rejects a code that already exists. If the existing organisation's type differs from its
         // parent's type, a second failure is added under "org_number".
         RuleFor(x => x.OrgNumber)

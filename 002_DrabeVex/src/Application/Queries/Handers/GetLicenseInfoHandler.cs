@@ -44,9 +44,9 @@ namespace DrabeVex.Application.Queries.Handers
         public async Task<LicenseCheckResult> Handle(GetLicenseInfoQuery request, CancellationToken cancellationToken)
         {
             var retLic = await GetLicenseInfoAsync(request.License);
-            // Non-public builds always get the secret-project feature switched on, whatever the
+            // Non-Standard builds always get the secret-project feature switched on, whatever the
             // licence grants.
-            if (LeanApp.AppType != LeanAppType.Public)
+            if (LeanApp.AppType != LeanAppType.Standard)
                 retLic.Features[LicenseCheckResult.SecretProjectFeatureKey] = "true";
 
             //做黑名单检测
@@ -77,8 +77,8 @@ namespace DrabeVex.Application.Queries.Handers
 
         public async Task<LicenseCheckResult> GetLicenseInfoAsync(string[] license)
         {
-            // Public builds skip validation and get the default result.
-            if (LeanApp.AppType == LeanAppType.Public) return LicenseCheckResult.GetDefault();
+            // Standard builds skip validation and get the default result.
+            if (LeanApp.AppType == LeanAppType.Standard) return LicenseCheckResult.GetDefault();
 
             string key, licenseContent;
             if (license?.Any() == true)

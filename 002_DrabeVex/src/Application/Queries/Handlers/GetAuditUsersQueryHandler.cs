@@ -29,7 +29,7 @@ public class GetAuditUsersQueryHandler : IRequestHandler<GetAuditUsersQuery, IEn
     {
         using var db = _db.GetConnection();
 
-        var users=db.DbSet<UserInfo>().Where(u=>u.UserStatus==UserStatus.Nomal);
+        var users=db.DbSet<UserInfo>().Where(u=>u.UserStatus==UserStatus.Normal);
 
 
         if (request.Q.IsNotNullAndWhiteSpace())
@@ -80,7 +80,7 @@ public class GetAuditUsersQueryHandler : IRequestHandler<GetAuditUsersQuery, IEn
         if (roomIds!=null && roomIds.Any())
         {
             var chatIds = await this._db.GetConnection().QueryAsync<string>("select user_id from todo_info where data_key=ANY(@ChatIds) and is_deleted=false and type=@AuditType and status=@ToDo",
-                new { ChatIds = roomIds, AuditType = AuditType.Chatting, ToDo = TodoStatus.ToDo });
+                new { ChatIds = roomIds, AuditType = AuditType.FlowChat, ToDo = TodoStatus.ToDo });
             filterPersons.AddRange(chatIds);
         }
 

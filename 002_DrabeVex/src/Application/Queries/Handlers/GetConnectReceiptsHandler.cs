@@ -46,8 +46,8 @@ public class GetConnectReceiptsHandler: IRequestHandler<GetConnectReceiptsQuery,
             ", new
         {
             AuditId = request.AuditId,
-            Status = new[] { (int)AuditStatus.Ongoing, (int)AuditStatus.Approved },
-            Types = new[] { (int)AuditType.Task },
+            Status = new[] { (int)AuditStatus.Reviewing, (int)AuditStatus.Approved },
+            Types = new[] { (int)AuditType.ProjectReceipt },
             UserId = request.UserId
         });
     }

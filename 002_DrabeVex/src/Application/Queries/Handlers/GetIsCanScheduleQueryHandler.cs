@@ -59,7 +59,7 @@ public class GetIsCanScheduleQueryHandler: IRequestHandler<GetIsCanScheduleQuery
             }
         }
 
-        var isEndStatus = project.ShowStatus is ProjectShowStatus.Completed or ProjectShowStatus.Cancelled;
+        var isEndStatus = project.ShowStatus is ProjectShowStatus.Completed or ProjectShowStatus.DelayCompleted;
 
         // Finished, cancelled or non-schedulable projects are refused even for responsible users,
         // so this check comes before the rights check.

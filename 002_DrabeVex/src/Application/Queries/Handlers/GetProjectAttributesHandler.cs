@@ -78,10 +78,10 @@ namespace DrabeVex.Application.Queries.Handlers
             // deleted; for the system type, each element of the group_codes array counts.
             var sql = type switch
             {
-                ProjectAttributeType.PROJECT_SELECT_CATEGORY => "select distinct category_code from project where is_deleted = false ",
-                ProjectAttributeType.PROJECT_SELECT_SYSTEM => " select distinct unnest(group_codes) from project where is_deleted = false ",
-                ProjectAttributeType.PROJECT_SELECT_LEVEL => " select distinct level_code from project where is_deleted = false ",
-                ProjectAttributeType.PROJECT_SELECT_TYPE => " select distinct type_code from project where is_deleted = false ",
+                ProjectAttributeType.Category => "select distinct category_code from project where is_deleted = false ",
+                ProjectAttributeType.Group => " select distinct unnest(group_codes) from project where is_deleted = false ",
+                ProjectAttributeType.Level => " select distinct level_code from project where is_deleted = false ",
+                ProjectAttributeType.Type => " select distinct type_code from project where is_deleted = false ",
                 _ => string.Empty
             };
 

@@ -25,13 +25,13 @@ namespace DrabeVex.Application.Queries.Handlers
             // records still count.
             return await _db.GetConnection().ExecuteScalarAsync<bool>(
                 "select exists(select id from vw_changing_project where audit_type=@ChangeType and puid=@Puid)",
-                new { request.Puid,ChangeType = AuditType.CH });
+                new { request.Puid,ChangeType = AuditType.ProjectChange });
         }
 
         public async Task<bool> Handle(GetProjectIsReviewingQuery request, CancellationToken cancellationToken)
         {
             // Passed as an int array so that ANY(@Types) can later match more than one audit type.
-            var types = new[] { (int)AuditType.V };
+            var types = new[] { (int)AuditType.ProjectIssue };
             return await _db.GetConnection().ExecuteScalarAsync<bool>(
                 "select exists(select id from vw_changing_project where audit_type=ANY(@Types) and puid=@Puid and is_deleted=false)",
                 new { request.Puid,Types = types });
@@ -46,7 +46,7 @@ namespace DrabeVex.Application.Queries.Handlers
             }
             var res = (await _db.GetConnection().QueryAsync<string>(
                 "select puid from vw_changing_project where puid=ANY(@Puids) and audit_type=@ChangeType and is_deleted=false",
-                new { request.Puids,ChangeType = AuditType.CH })).ToArray();
+                new { request.Puids,ChangeType = AuditType.ProjectChange })).ToArray();
             // A project can have several change rows in the view, so duplicates are removed here;
             // the reviewing query below does not do this.
             return res.Distinct().ToArray();
@@ -58,7 +58,7 @@ namespace DrabeVex.Application.Queries.Handlers
             {
                 return Array.Empty<string>();
             }
-            var types = new[] { (int)AuditType.V };
+            var types = new[] { (int)AuditType.ProjectIssue };
             return (await _db.GetConnection().QueryAsync<string>(
                 "select puid from vw_changing_project where audit_type=ANY(@Types) and puid=ANY(@Puids) and is_deleted=false",
                 new { request.Puids,Types = types })).ToArray();
@@ -80,7 +80,7 @@ namespace DrabeVex.Application.Queries.Handlers
             // Ordered by modified_on, so ids come oldest change first.
             return (await _db.GetConnection().QueryAsync<string>(
                     sqlTxt +" order by modified_on",
-                    new { request.Puid, request.VersionedOn, ChangeType = AuditType.CH, Status = status.Select(s => (int)s).ToArray() }))
+                    new { request.Puid, request.VersionedOn, ChangeType = AuditType.ProjectChange, Status = status.Select(s => (int)s).ToArray() }))
                 .ToArray();
         }
     }

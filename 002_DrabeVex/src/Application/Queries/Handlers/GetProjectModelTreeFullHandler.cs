@@ -82,7 +82,7 @@ public class GetProjectModelTreeFullHandler : IRequestHandler<GetProjectModelTre
                     ItemType = ProjectCenterItemType.ScheduleGroup,
                     Title = "过程调度",
                     HasChildren = true,
-                    ShowStatus = ProjectShowStatus.Draft,
+                    ShowStatus = ProjectShowStatus.Normal,
                     IdLevel = project.IdLevel + 1,
                     CompletedOn = null,
                 });
@@ -124,7 +124,7 @@ public class GetProjectModelTreeFullHandler : IRequestHandler<GetProjectModelTre
             ItemType = ProjectCenterItemType.ScheduleGroup,
             Title = "过程调度",
             HasChildren = true,
-            ShowStatus = ProjectShowStatus.Draft,
+            ShowStatus = ProjectShowStatus.Normal,
             IdLevel = 2,
             CompletedOn = null,
         });
@@ -200,7 +200,7 @@ public class GetProjectModelTreeFullHandler : IRequestHandler<GetProjectModelTre
                     ItemType = ProjectCenterItemType.ScheduleGroup,
                     Title = "过程调度",
                     HasChildren = true,
-                    ShowStatus = ProjectShowStatus.Draft,
+                    ShowStatus = ProjectShowStatus.Normal,
                     IdLevel = project.IdLevel + 1,
                     CompletedOn = null,
                 });

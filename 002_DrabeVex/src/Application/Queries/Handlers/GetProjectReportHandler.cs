@@ -48,8 +48,8 @@ public class GetProjectReportHandler : IRequestHandler<GetProjectReportQuery, IE
         // Every order ends with id DESC so rows with equal keys keep a stable order.
         var orderPartial = order switch
         {
-            ProjectOrder.due => " ORDER BY vpr.final_end_on ASC, vpr.id DESC ",
-            ProjectOrder.level => " ORDER BY p.show_status DESC, p.final_end_on ASC, p.id DESC ",
+            ProjectOrder.EndOn => " ORDER BY vpr.final_end_on ASC, vpr.id DESC ",
+            ProjectOrder.Status => " ORDER BY p.show_status DESC, p.final_end_on ASC, p.id DESC ",
             _ => " ORDER BY p.created_on DESC, p.id DESC "
         };
         return $"""

@@ -55,11 +55,11 @@ public class GetWorkflowInfoPostProcessor(IDbContext db, ISender sender) : IRequ
 
             await SyncFlowProjectAttributeNamesAsync(response);
 
-            // Cloned records still being edited keep the project list written at copy time, so the
+            // ProjectChange records still being edited keep the project list written at copy time, so the
             // deleted-project filtering below is skipped for them.
-            if (response.AuditType == AuditType.Cloned && response.Status.IsUnSubmitted())
+            if (response.AuditType == AuditType.ProjectChange && response.Status.IsUnSubmitted())
             {
-                // Cloned项目列表由copy时写入，直接返回，跳过已删除项目过滤
+                // ProjectChange项目列表由copy时写入，直接返回，跳过已删除项目过滤
                 return;
             }
 

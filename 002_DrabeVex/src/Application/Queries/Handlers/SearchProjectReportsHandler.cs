@@ -70,8 +70,8 @@ public class SearchProjectReportsHandler : IRequestHandler<SearchProjectReportsQ
     {
         var sql = p.Order switch
         {
-            ProjectOrder.due => " ORDER BY p.final_end_on ASC,p.id DESC ",
-            ProjectOrder.level => " ORDER BY p.show_status DESC,p.final_end_on ASC,p.id DESC ",
+            ProjectOrder.EndOn => " ORDER BY p.final_end_on ASC,p.id DESC ",
+            ProjectOrder.Status => " ORDER BY p.show_status DESC,p.final_end_on ASC,p.id DESC ",
             _ => " ORDER BY p.created_on DESC, p.id DESC "
         };
         // Page is 1-based: Page 3 with Limit 20 gives OFFSET 40. Both values go straight into the

@@ -79,8 +79,8 @@ public class SearchProjectsHandler : IRequestHandler<SearchProjectsQuery, IEnume
     {
         var sql = p.Order switch
         {
-            ProjectOrder.due => " ORDER BY p.final_end_on ASC,p.id DESC ",
-            ProjectOrder.level => " ORDER BY p.show_status DESC,p.final_end_on ASC,p.id DESC ",
+            ProjectOrder.EndOn => " ORDER BY p.final_end_on ASC,p.id DESC ",
+            ProjectOrder.Status => " ORDER BY p.show_status DESC,p.final_end_on ASC,p.id DESC ",
             _ => " ORDER BY p.created_on DESC, p.id DESC "
         };
         // Page is 1-based: Page 2 with Limit 10 gives OFFSET 10.

@@ -222,7 +222,7 @@ public partial class SyncThridPartyUserHandler : IRequestHandler<SyncThridPartyU
         var today = _time.Now.Date;
         if (user == null)
         {
-            // A new account starts as InCorp, joins today at midnight and has never logged in;
+            // A new account starts as Normal, joins today at midnight and has never logged in;
             // Depart falls back to an empty string when MainDepart is null.
             user = new UserInfo
             {
@@ -230,7 +230,7 @@ public partial class SyncThridPartyUserHandler : IRequestHandler<SyncThridPartyU
                 Name = remote.Name,
                 Gender = remote.Gender,
                 Depart = remote.MainDepart ?? string.Empty,
-                Status = UserStatus.InCorp,
+                Status = UserStatus.Normal,
                 JoinedOn = today,
                 LastLoginOn = null,
                 AvatarUrl = remote.AvatarUrl,

@@ -87,7 +87,7 @@ namespace DrabeVex.Application.Commands.Handlers
                             _actor.Send(new SyncUserCommand
                             {
                                 UserId = thridUser.UserId,
-                                UserStatus = UserStatus.Enabled,
+                                UserStatus = UserStatus.Normal,
                                 Name = user.Name,
                                 OrgNumber = user.OrgNumber,
                                 OrgName = org.OrgName,
@@ -140,12 +140,12 @@ namespace DrabeVex.Application.Commands.Handlers
 
                             var entity = await _identityService.GetUserAsync(thridUser.UserId);
 
-                            // Every imported user is set to Enabled, even one disabled locally
+                            // Every imported user is set to Normal, even one disabled locally
                             // before.
                             _actor.Send(new SyncUserCommand
                             {
                                 UserId = thridUser.UserId,
-                                UserStatus = UserStatus.Enabled,
+                                UserStatus = UserStatus.Normal,
                                 Name = user.Name,
                                 OrgNumber = user.OrgNumber,
                                 OrgName = org.OrgName,

@@ -53,7 +53,7 @@ public class BindFeiShuUserCommandHandler :
                     Id = feishuUser.UserId,
                     UserId = user.UserId,
                     Name = user.Name,
-                    FromSource = EnumHelper.GetDescription(ThridPartyUserType.FEISHU),
+                    FromSource = EnumHelper.GetDescription(ThridPartyUserType.FeiShu),
                     Email = feishuUser.Email,
                     Data = feishuUser.ToJson()
                 }
@@ -75,7 +75,7 @@ public class BindFeiShuUserCommandHandler :
                     Id = feishuUserId,
                     UserId = user.UserId,
                     Name = user.Name,
-                    FromSource = EnumHelper.GetDescription(ThridPartyUserType.FEISHU),
+                    FromSource = EnumHelper.GetDescription(ThridPartyUserType.FeiShu),
                     Email = user.Email,
                     Data = user.ToJson()
                 }
@@ -103,7 +103,7 @@ public class BindFeiShuUserCommandHandler :
         using var conn = _db.GetConnection();
         // Only active users that have no third-party link yet, so running this again skips users
         // already bound.
-        var users = await conn.Where<UserInfo>(ui => ui.UserStatus == UserStatus.Actived)
+        var users = await conn.Where<UserInfo>(ui => ui.UserStatus == UserStatus.Normal)
             .And("not exists(select id from thrid_party_user tpu where tpu.user_id=vw_user_info.user_id)")
             .QueryAsync();
         foreach (var user in users)

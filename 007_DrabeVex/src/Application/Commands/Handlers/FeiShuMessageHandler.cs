@@ -22,7 +22,7 @@ public class FeiShuMessageHandler :
     private IFeiShuService _client;
     private readonly IConfiguration _config;
     private readonly ILogger<FeiShuMessageHandler> _logger;
-    private readonly string FEISHU = EnumHelper.GetDescription(ThridPartyUserType.FEISHU);
+    private readonly string FEISHU = EnumHelper.GetDescription(ThridPartyUserType.FeiShu);
 
     public FeiShuMessageHandler(
         ISender sender,
@@ -73,10 +73,10 @@ public class FeiShuMessageHandler :
             UserId = message.UserId,
             TodoId = message.TodoId,
             AuditId = message.AuditId,
-            Type = OALogType.ADD_TODO,
+            Type = OALogType.CreateOA,
             Data = message,
             TargetSource = FEISHU,
-            Desc = model.TodoType == TodoType.Stash ? "发待阅" : "发待办"
+            Desc = model.TodoType == TodoType.ToRead ? "发待阅" : "发待办"
         }, cancellationToken);
         var request = new FeiShuMessageModel
         {
@@ -104,7 +104,7 @@ public class FeiShuMessageHandler :
         // the handle to update.
         var log = await conn.Where<OaLogInfo>(ti => ti.TodoId == message.TodoId)
             .And(ti => ti.TargetSource == FEISHU)
-            .And(ti => ti.Type == OALogType.ADD_TODO)
+            .And(ti => ti.Type == OALogType.CreateOA)
             .OrderByDescing(ti => ti.CreatedOn).FirstOrDefaultAsync();
         // Without a recorded platform message ID there is nothing to update, so no removal log is
         // written.
@@ -117,10 +117,10 @@ public class FeiShuMessageHandler :
                 UserId = message.UserId,
                 TodoId = message.TodoId,
                 AuditId = model.AuditId,
-                Type = OALogType.REMOVE_TODO,
+                Type = OALogType.ElinimateOA,
                 Data = message,
                 TargetSource = FEISHU,
-                Desc = model.TodoType == TodoType.Stash ? "消待阅" : "消待办"
+                Desc = model.TodoType == TodoType.ToRead ? "消待阅" : "消待办"
             }, cancellationToken);
             var result = await _client.UpdateMessageAsync(log.MessageId,
                new FeiShuMessageModel

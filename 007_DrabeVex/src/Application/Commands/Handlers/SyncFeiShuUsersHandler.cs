@@ -67,7 +67,7 @@ public class SyncFeiShuUsersHandler : IRequestHandler<SyncFeiShuUsersCommand>
                             Name = user.Name,
                             Email = user.Email,
                             Data = user.ToJson(),
-                            FromSource = EnumHelper.GetDescription(ThridPartyUserType.FEISHU),
+                            FromSource = EnumHelper.GetDescription(ThridPartyUserType.FeiShu),
                         }
                     });
                     
@@ -77,7 +77,7 @@ public class SyncFeiShuUsersHandler : IRequestHandler<SyncFeiShuUsersCommand>
                     _actor.Send(new SyncUserCommand
                     {
                         UserId = thridUser.UserId,
-                        UserStatus = UserStatus.Actived,
+                        UserStatus = UserStatus.Normal,
                         Name = user.Name,
                         OrgNumber = org.OrgNumber,
                         OrgName = org.OrgName,

@@ -53,14 +53,14 @@ public class GetSchedulesHandler: IRequestHandler<GetProjectSchedulesForProjectC
     }
 
     /// <summary>
-    /// True while a non-deleted ProjectSetting audit for Puid is in one of the three scheduling
+    /// True while a non-deleted ProcessSchedule audit for Puid is in one of the three scheduling
     /// statuses.
     /// </summary>
     public async Task<bool> Handle(GetProjectIsIsSchedulingQuery request, CancellationToken cancellationToken)
     {
         // The status array is passed as a parameter and matched with ANY, so adding a status means
         // changing this array here and in GetSchedulingProjectsQuery.
-        var isSchedluling = await _db.GetConnection("Default").ExecuteScalarAsync<bool>("select exists(select id from audit_info where audit_type=@type and status=ANY(@Scheduling) and is_deleted=false and data_key=@Puid)", new { Puid = request.Puid, type = (int)AuditType.ProjectSetting, Scheduling = new []{ (int)AuditStatus.NotProccess, (int)AuditStatus.SchedulingProccessing, (int)AuditStatus.SchedulingSupervision} });
+        var isSchedluling = await _db.GetConnection("Default").ExecuteScalarAsync<bool>("select exists(select id from audit_info where audit_type=@type and status=ANY(@Scheduling) and is_deleted=false and data_key=@Puid)", new { Puid = request.Puid, type = (int)AuditType.ProcessSchedule, Scheduling = new []{ (int)AuditStatus.UnSubmitted, (int)AuditStatus.UnReceived, (int)AuditStatus.Reviewing} });
         return isSchedluling;
     }
 
@@ -76,8 +76,8 @@ public class GetSchedulesHandler: IRequestHandler<GetProjectSchedulesForProjectC
             "select data_key from audit_info where audit_type=@type and status=ANY(@Scheduling) and is_deleted=false and data_key= ANY(@Puids)",
             new
             {
-                Puids = request.Puids, type = (int)AuditType.ProjectSetting,
-                Scheduling = new[] { (int)AuditStatus.NotProccess, (int)AuditStatus.SchedulingProccessing, (int)AuditStatus.SchedulingSupervision }
+                Puids = request.Puids, type = (int)AuditType.ProcessSchedule,
+                Scheduling = new[] { (int)AuditStatus.UnSubmitted, (int)AuditStatus.UnReceived, (int)AuditStatus.Reviewing }
             });
         return projects;
     }
