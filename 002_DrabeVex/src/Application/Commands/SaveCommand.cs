@@ -164,7 +164,7 @@ public class SaveCommandHandler : IRequestHandler<SaveCommand> ,
         }
         var saveCmd = new SaveCommand()
         {
-            AuditType = AuditType.IssueWorkflow,
+            AuditType = AuditType.ProjectIssue,
             Title = string.Empty,
             Id = newId,
             Data = data,
@@ -180,7 +180,7 @@ public class SaveCommandHandler : IRequestHandler<SaveCommand> ,
                 AuditId = newId,
                 FromSource = request.FromSource,
                 CurrentUserId = user,
-                Type = AuditType.IssueWorkflow
+                Type = AuditType.ProjectIssue
             });
         }
 
