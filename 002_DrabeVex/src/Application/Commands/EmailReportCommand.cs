@@ -11,7 +11,7 @@ public class EmailReportCommand : IRequest, ICurrentUserId
 {
     public string CurrentUserId { get; set; } = default!;
 
-    public SearchProjectsRequest Request { get; set; } = default!;
+    public Queries.SearchProjectsRequest Request { get; set; } = default!;
 
     public string FileName { get; set; } = default!;
 }

@@ -180,7 +180,7 @@ public class GetDashboardHandler : IRequestHandler<GetDashboardQuery, DashboardM
         }
 
         return new RangeFilterModel(filterSql, minDate, maxDate,
-            new DateTime(maxDate.Year, maxDate.Month, maxDate.Day, 23, 59, 59));
+            new DateTime(maxDate.Year, maxDate.Month, maxDate.Day, 23, 59, 59), request.CurrentUserId);
     }
 
     private static string ToSqlLiteral(string value)

@@ -7,5 +7,5 @@ namespace DrabeVex.Application.Queries.Handlers
     /// Carries a SQL fragment with its date bounds; EndTime sits beside End as a DateTime form of
     /// the range end.
     /// </summary>
-    public record RangeFilterModel(string Sql, LocalDate Begin, LocalDate End, DateTime EndTime);
+    public record RangeFilterModel(string Sql, LocalDate Begin, LocalDate End, DateTime EndTime, string CurrentUserId);
 }
