@@ -12,7 +12,7 @@ using Proto.DependencyInjection;
 
 namespace DrabeVex;
 
-public static class DependencyInjection
+public static partial class DependencyInjection
 {
     public static void AddWebServices(this IServiceCollection services, IConfiguration config)
     {

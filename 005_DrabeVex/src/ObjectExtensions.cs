@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 
 namespace DrabeVex;
 
-public static class ObjectExtensions
+public static partial class ObjectExtensions
 {
     public static string ToJsonText(this object obj)
     {

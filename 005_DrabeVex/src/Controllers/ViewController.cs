@@ -1,5 +1,7 @@
 using DrabeVex.Application.Interfaces;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace DrabeVex.Controllers
 {

@@ -4,12 +4,15 @@ using Dapper.Smoothie;
 namespace DrabeVex.Domain;
 
 /// <summary>
-/// Seq orders multiple values of the same Type.
+/// Seq orders multiple values of the same Type. Type and Value together are the key: one counter
+/// row per base value of a type (SyncIdInfoAsync looks it up by both and updates it).
 /// </summary>
 public class ThridPartyIdInfo
 {
+    [ExplicitKey]
     public string Type { get; set; }
     public int Seq { get; set; }
+    [ExplicitKey]
     public string Value { get; set; }
 
     public string Remark { get; set; }
@@ -32,6 +35,27 @@ public class ThridPartyUser
     public string FromSource { get; set; }
     public DateTime CreatedOn { get; set; }    
     public DateTime? ModifiedOn { get; set; }
+
+    /// <summary>
+    /// 性别, as the source system gives it; copied to a local account that the sync creates.
+    /// </summary>
+    public string Gender { get; set; }
+    /// <summary>
+    /// 主部门名称 in the source system; a new local account takes it as its department.
+    /// </summary>
+    public string MainDepart { get; set; }
+    /// <summary>
+    /// 头像地址
+    /// </summary>
+    public string AvatarUrl { get; set; }
+    /// <summary>
+    /// 证件号码
+    /// </summary>
+    public string IdNo { get; set; }
+    /// <summary>
+    /// 职位
+    /// </summary>
+    public string Title { get; set; }
 }
 
 /// <summary>

@@ -112,6 +112,31 @@ namespace DrabeVex.Domain
         public string OrgShortName { get; set; }
 
         public string EmailId { get; set; }
+
+        /// <summary>
+        /// Day the account was created by a third-party sync (SyncThridPartyUserHandler).
+        /// </summary>
+        public DateTime? JoinedOn { get; set; }
+
+        /// <summary>
+        /// Last sign-in; null for an account that has never signed in.
+        /// </summary>
+        public DateTime? LastLoginOn { get; set; }
+
+        /// <summary>
+        /// Another name the user goes by.
+        /// </summary>
+        public string AltName { get; set; }
+
+        /// <summary>
+        /// Id of the third-party user the account was created from (ThridPartyUser.Id).
+        /// </summary>
+        public string ThridPartyId { get; set; }
+
+        /// <summary>
+        /// ThridPartySource the account was written to when a third-party sync created it.
+        /// </summary>
+        public string ThirdPartySource { get; set; }
     }
 
     /// <summary>

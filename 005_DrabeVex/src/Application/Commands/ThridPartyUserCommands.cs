@@ -44,6 +44,12 @@ namespace DrabeVex.Application.Commands
     {
 
         public ThridPartyOrg Org { get; set; }
+
+        /// <summary>
+        /// Where the organisation is written: ThridPartySource.System (this program's database,
+        /// the default) or ThridPartySource.WeWork (the WeWork database).
+        /// </summary>
+        public string ToSource { get; set; } = ThridPartySource.System;
     }
 
     public class ThridPartyOrgSyncedNotification : INotification
@@ -55,6 +61,24 @@ namespace DrabeVex.Application.Commands
     public class SyncThridPartyUserCommand : IRequest<ThridPartyUser>
     {
         public ThridPartyUser User { get; set; }
+
+        private string _fromSource;
+
+        /// <summary>
+        /// Where the user comes from (a ThridPartySource value). Unless set, the user's own
+        /// FromSource, as the plug-ins fill it ("wework", "feishu").
+        /// </summary>
+        public string FromSource
+        {
+            get => _fromSource ?? User?.FromSource;
+            set => _fromSource = value;
+        }
+
+        /// <summary>
+        /// Where the user is written: ThridPartySource.System (this program's database, the
+        /// default) or ThridPartySource.WeWork (the WeWork database).
+        /// </summary>
+        public string ToSource { get; set; } = ThridPartySource.System;
     }
 
     public class ThridPartyUserSyncedNotification : INotification

@@ -31,10 +31,19 @@ namespace DrabeVex.Application.Commands.Handlers
         public async Task<int> Handle(CreateOALogCommand request, CancellationToken cancellationToken)
         {
             using var conn = _db.GetConnection();
+            conn.Open();
             using var transaction = conn.BeginTransaction();
-            var log = new Domain.OaLogInfo();
-            log.InitFields(request.BizProject.Puid, request.Api, request.Action, request.Data);
-            log.ObjectId = request.ObjectId;
+            var log = new Domain.OaLogInfo
+            {
+                Type = request.Type,
+                Data = request.Data?.ToJson(),
+                Desc = request.Desc,
+                TodoId = request.TodoId,
+                AuditId = request.AuditId,
+                UserId = request.UserId,
+                TargetSource = request.TargetSource,
+                CreatedOn = _time.Now
+            };
             try
             {
                 var id = await conn.ExecuteScalarAsync<int>(InsertSqlGenerator<Domain.OaLogInfo>.Value, log);
@@ -44,7 +53,7 @@ namespace DrabeVex.Application.Commands.Handlers
             catch (Exception ex)
             {
                 transaction.Rollback();
-                _logger.LogError(ex, $"创建oa日志失败：{JsonConvert.SerializeObject(log, AppJsonSerializerSettings.Default)}");
+                _logger.LogError(ex, $"创建oa日志失败：{JsonConvert.SerializeObject(log, AppJsonSerializerSettings.SnakeCase)}");
                 throw;
             }
         }
@@ -63,12 +72,12 @@ namespace DrabeVex.Application.Commands.Handlers
 
         public async Task Handle(SyncOALogInfoCommand request, CancellationToken cancellationToken)
         {
-            await SaveOALog(request.Id, request.OaResponse, request.Result, request.IsSuccess);
+            await SaveOALog(request.LogId, request.Data?.ToJson(), request.Result, request.IsDone, request.MessageId);
         }
 
         /// <summary>
-        /// A null isSuccess writes null to is_done. messageId is always null on this call path, so
-        /// message_id is cleared on every sync.
+        /// A null isSuccess writes null to is_done, and a null messageId clears message_id (a
+        /// platform message id given here is what a later removal looks up).
         /// </summary>
         private async Task SaveOALog(int id, string requestData, string result, bool? isSuccess,string messageId=null)
         {
@@ -106,10 +115,11 @@ namespace DrabeVex.Application.Commands.Handlers
 
             var log = new Domain.SystemErrors()
             {
-                ExceptionDetail = request.Exception?.ToString(),
+                Exception = request.Exception?.ToString(),
                 Message = ToJson(request.Message),
-                StacktTrace = request.Exception?.StackTrace,
-                ScenarioKey = request.Key
+                Type = request.Type,
+                Key = request.Key,
+                CreatedOn = _time.Now
             };
 
             await conn.ExecuteAsync(InsertSqlGenerator<Domain.SystemErrors>.Value, log);
@@ -118,7 +128,7 @@ namespace DrabeVex.Application.Commands.Handlers
         private string ToJson(object message)
         {
             // A null message is stored as an empty string, not as the JSON text "null".
-            return message == null ? string.Empty : JsonConvert.SerializeObject(message, AppJsonSerializerSettings.Default);
+            return message == null ? string.Empty : JsonConvert.SerializeObject(message, AppJsonSerializerSettings.SnakeCase);
         }
 
     }

@@ -129,13 +129,13 @@ public class SyncThridPartyOrgHandler : IRequestHandler<SyncThridPartyOrgCommand
 
     public async Task Handle(SyncThridPartyOrgCommand request, CancellationToken cancellationToken)
     {
-        var remote = request.Root;
+        var remote = request.Org;
         // Writes to the WeWork database go only into the ThridPartyOrg table there, and the main
         // database is left untouched.
         if (request.ToSource == ThridPartySource.WeWork)
         {
             if (!_db.TryGetConnection("WeWork", out var weworkConn))
-                throw new NotSupportedException("连接串未配置: Database:Connections:WeWork");
+                throw new NotSupportedException("连接串未配置: ConnectionStrings:WeWork");
 
             var target = await weworkConn.DbSet<ThridPartyOrg>()
                 .Where(o => o.Id == remote.Id).FirstOrDefaultAsync();
@@ -197,7 +197,7 @@ public partial class SyncThridPartyUserHandler : IRequestHandler<SyncThridPartyU
         if (request.ToSource == ThridPartySource.WeWork)
         {
             if (!_db.TryGetConnection("WeWork", out var weworkConn))
-                throw new NotSupportedException($"连接串未配置:{DB.SectionKey}:{nameof(DB.Connections)}:{nameof(ThridPartySource.WeWork)}");
+                throw new NotSupportedException($"连接串未配置:ConnectionStrings:{nameof(ThridPartySource.WeWork)}");
 
             var target = await weworkConn.Where<ThridPartyUser>(u => u.UserId == remote.UserId)
                 .And(u => u.FromSource == ThridPartySource.WeWork)
@@ -223,18 +223,18 @@ public partial class SyncThridPartyUserHandler : IRequestHandler<SyncThridPartyU
         if (user == null)
         {
             // A new account starts as Normal, joins today at midnight and has never logged in;
-            // Depart falls back to an empty string when MainDepart is null.
+            // its department (OrgName) falls back to an empty string when MainDepart is null.
             user = new UserInfo
             {
                 UserId = remote.UserId,
                 Name = remote.Name,
                 Gender = remote.Gender,
-                Depart = remote.MainDepart ?? string.Empty,
-                Status = UserStatus.Normal,
+                OrgName = remote.MainDepart ?? string.Empty,
+                UserStatus = UserStatus.Normal,
                 JoinedOn = today,
                 LastLoginOn = null,
-                AvatarUrl = remote.AvatarUrl,
-                IdNo = remote.IdNo,
+                Avatar = remote.AvatarUrl,
+                IdNumber = remote.IdNo,
                 Title = remote.Title,
                 AltName = null,
                 ThridPartyId = remote.Id,
@@ -245,13 +245,13 @@ public partial class SyncThridPartyUserHandler : IRequestHandler<SyncThridPartyU
         }
         else
         {
-            // Depart, Status and the third-party binding of an existing account are left as they
-            // are; only the profile fields are refreshed.
+            // OrgName, UserStatus and the third-party binding of an existing account are left as
+            // they are; only the profile fields are refreshed.
             user.Name = remote.Name;
-            user.AvatarUrl = remote.AvatarUrl;
+            user.Avatar = remote.AvatarUrl;
             user.Title = remote.Title;
             user.Gender = remote.Gender;
-            user.IdNo = remote.IdNo;
+            user.IdNumber = remote.IdNo;
             await conn.UpdateAsync(user);
         }
 
@@ -265,7 +265,7 @@ public partial class SyncThridPartyUserHandler : IRequestHandler<SyncThridPartyU
             // The stored row's Id and FromSource are kept, so the update replaces that same
             // binding and does not add a new one.
             remote.Id = third.Id;
-            data = third.To(remote);
+            data = remote.Adapt(third);
             data.FromSource = third.FromSource;
             await conn.UpdateAsync(data);
             return data;

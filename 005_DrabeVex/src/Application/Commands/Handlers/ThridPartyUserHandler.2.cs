@@ -1,0 +1,31 @@
+using System.Data;
+using Dapper.Smoothie;
+using DrabeVex.Domain;
+
+namespace DrabeVex.Application.Commands.Handlers;
+
+public partial class SyncThridPartyUserHandler
+{
+    /// <summary>
+    /// Writes a new binding of a third-party user into this program's database and returns it. A
+    /// user who comes without a local account id is given one by NewUserIdCommand (from the e-mail,
+    /// else from the name's pinyin, made unique), so the caller learns which account the user is
+    /// bound to.
+    /// </summary>
+    private async Task<ThridPartyUser> InsertThirdPartyUserAsync(IDbConnection conn, ThridPartyUser user)
+    {
+        if (user.UserId.IsNullOrWhiteSpace())
+        {
+            user.UserId = await _mediator.Send(new NewUserIdCommand
+            {
+                Id = user.Id,
+                UserName = user.Name,
+                Email = user.Email
+            });
+        }
+
+        user.CreatedOn = _time.Now;
+        await conn.InsertAsync(user);
+        return user;
+    }
+}
