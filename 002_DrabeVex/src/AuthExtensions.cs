@@ -1,5 +1,4 @@
 using AspNetCore.AuthLess;
-using AspNetCore.AuthLess.Internal;
 using Flurl;
 using DrabeVex.Application.Exceptions;
 using DrabeVex.Services;

@@ -22,7 +22,7 @@ public static class JobsExtensions
 		// twice.
 		var assemblyTypes = Assembly.GetExecutingAssembly().GetTypes().Concat(Assembly.GetEntryAssembly()!.GetTypes());
 		// Matches by interface name only, so any interface called IJob qualifies.
-		var jobTypes = assemblyTypes.Where(type => type.GetInterface("IJob") != null);
+		var jobTypes = assemblyTypes.Where(type => type.IsClass && !type.IsAbstract && type.GetInterface("IJob") != null);
 		foreach (var type in jobTypes)
 		{
 			services.AddTransient(type);

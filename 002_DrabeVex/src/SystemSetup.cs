@@ -6,6 +6,8 @@ using Dapper;
 using Dapper.Smoothie;
 using DbUp;
 using EasyNetQ;
+using EasyNetQ.Persistent;
+using Microsoft.Extensions.DependencyInjection;
 using DrabeVex.Application;
 using DrabeVex.Application.Behaviors;
 using DrabeVex.Domain;
@@ -154,10 +156,10 @@ public static class SystemSetup
         {
             try
             {
-                // Opening and disposing a bus is the check; on failure, the URL and message are
+                // Connecting a bus is the check; on failure, the URL and message are
                 // stored.
-                var bus = RabbitHutch.CreateBus(config.GetConnectionString("RabbitMQ"));
-                bus.Dispose();
+                using var provider = new ServiceCollection().AddLogging().AddEasyNetQ(busUrl).Services.BuildServiceProvider();
+                provider.GetRequiredService<IBus>().Advanced.EnsureConnectedAsync(PersistentConnectionType.Producer, default).GetAwaiter().GetResult();
             }
             catch (Exception ex)
             {

@@ -10,4 +10,9 @@ public class TodoTimeOptions
     public int Hours { get; set; } = 9;
 
     public int Minutes { get; set; }
+
+    /// <summary>
+    /// The time of day is a real one: hours 0 to 23, minutes 0 to 59.
+    /// </summary>
+    public bool IsValid => Hours is >= 0 and < 24 && Minutes is >= 0 and < 60;
 }

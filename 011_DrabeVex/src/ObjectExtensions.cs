@@ -10,7 +10,7 @@ using DrabeVex.Serialization;
 
 namespace DrabeVex
 {
-    public static class ObjectExtensions
+    public static partial class ObjectExtensions
     {
         /// <summary>
         /// 默认:yyyy-MM-dd HH:mm:ss

@@ -96,6 +96,12 @@ public static class LicenseServiceExtensions
         }
     }
 
+    /// <summary>
+    /// The licence file's content as the program hands it to the check. The licence file's own
+    /// encoding is not decoded here: the content goes on as it is.
+    /// </summary>
+    public static string DecodeLicenseContent(this string content, string key) => content;
+
     public static string DecodeBase64(this string base64Text, System.Text.Encoding? encoding = null)
     {
         if (string.IsNullOrWhiteSpace(base64Text))

@@ -1,5 +1,4 @@
 using NorvoRix.Actors;
-using Expression.Messages;
 using DrabeVex.Actors.Messages;
 using DrabeVex.Application.Commands;
 using DrabeVex.Application.Exceptions;

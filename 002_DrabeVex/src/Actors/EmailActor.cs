@@ -261,21 +261,21 @@ public class EmailActor : PersistActor
 
                 // Success is logged only after a clean disconnect; a failure while disconnecting
                 // is recorded as a failed send even though the mail went out.
-                await _sender.Send(new SyncOALogInfoCommand(request.LogId, request, result));
+                await _sender.Send(new SyncOALogInfoCommand(request.LogId, request, result, isDone: true));
             }
         }
         catch (MailKit.Security.AuthenticationException e)
         {
             _logger.LogError(e, "邮箱验证异常");
             result = "邮件验证异常: " + e.Message;
-            await _sender.Send(new SyncOALogInfoCommand(request.LogId, request, result, IsSuccess: false));
+            await _sender.Send(new SyncOALogInfoCommand(request.LogId, request, result, isDone: false));
         }
         catch (Exception e)
         {
             _logger.LogError(e, "发送邮件时发生异常, 邮件数据为 {@request}", request);
 
             result = "发送邮件时发生异常: " + e.Message;
-            await _sender.Send(new SyncOALogInfoCommand(request.LogId, request, result, IsSuccess: false));
+            await _sender.Send(new SyncOALogInfoCommand(request.LogId, request, result, isDone: false));
         }
 
         return result;

@@ -1,3 +1,5 @@
+using NorvoRix.Actors;
+using Proto;
 using DrabeVex.Actors.Messages;
 using DrabeVex.Application.Mappings;
 using DrabeVex.Application.Models;

@@ -1,3 +1,5 @@
+using NorvoRix.Actors;
+using Proto;
 using DrabeVex.Application.Commands;
 using DrabeVex.Domain;
 using NodaTime;

@@ -6,7 +6,7 @@ using Serilog.Events;
 
 namespace DrabeVex.Application;
 
-public static class DependencyInjection
+public static partial class DependencyInjection
 {
     /// <summary>
     /// 配置http请求日志

@@ -55,7 +55,7 @@ public class ProjectController(ProjectIdTree projectIdTree) : ApiController
 
         if (tuple.Id is null)
         {
-            throw new PreconditionException(tuple.Msg);
+            throw new PreconditionException(tuple.Error);
         }
 
         return "同步成功";

@@ -36,7 +36,7 @@ public class RolesController : ApiController
     [SwaggerResponse(typeof(RoleInfo))]
     public async Task<object> GetAsync(string key)
     {
-        var sqlQuery = new SqlQuery("select * from role_info where key=@key", new { key }, single: true);
+        var sqlQuery = new SqlQuery("select * from role_info where key=@key", new { key }, first: true);
 
         var result = await Mediator.Send(sqlQuery);
 
@@ -69,7 +69,7 @@ public class RolesController : ApiController
     {
         var sqlQuery = new SqlQuery("select * from role_permission where role=@key and kind=@kind",
                                     new { key, kind },
-                                    single: true
+                                    first: true
         );
 
         var result = await Mediator.Send(sqlQuery);

@@ -49,11 +49,11 @@ public class TemplateController : ApiController
 
     async Task<ActionResult> GenerateDefaultProjectTemplateAsync()
     {
-        var attributes = await _db.GetConnection("Default").QueryAsync<KeyValueModel>("select code as value, name as label, type, rank from project_attribute where type=ANY(@Types) and is_disabled=false order by type,rank", new { Types = new int[] { (int)AttributeType.ProgressStatus, (int)AttributeType.ProjectGroup, (int)AttributeType.ProjectLevel, (int)AttributeType.ProjectType }});
-        var groups = attributes.Where(t => t.Type == (int)AttributeType.ProjectGroup).OrderBy(t => t.Rank).ToList();
-        var levels = attributes.Where(t => t.Type == (int)AttributeType.ProjectLevel).OrderBy(t => t.Rank).ToList();
-        var categories = attributes.Where(t => t.Type == (int)AttributeType.ProgressStatus).OrderBy(t => t.Rank).ToList();
-        var types = attributes.Where(t => t.Type == (int)AttributeType.ProjectType).ToList();
+        var attributes = await _db.GetConnection("Default").QueryAsync<KeyValueModel>("select code as value, name as label, type, rank from project_attribute where type=ANY(@Types) and is_disabled=false order by type,rank", new { Types = new int[] { (int)ProjectAttributeType.Category, (int)ProjectAttributeType.Group, (int)ProjectAttributeType.Level, (int)ProjectAttributeType.Type }});
+        var groups = attributes.Where(t => t.Type == (int)ProjectAttributeType.Group).OrderBy(t => t.Rank).ToList();
+        var levels = attributes.Where(t => t.Type == (int)ProjectAttributeType.Level).OrderBy(t => t.Rank).ToList();
+        var categories = attributes.Where(t => t.Type == (int)ProjectAttributeType.Category).OrderBy(t => t.Rank).ToList();
+        var types = attributes.Where(t => t.Type == (int)ProjectAttributeType.Type).ToList();
 
         CssWorkbook wb = new CssWorkbook(ExcelFormat.V2007);
         CssRow css = wb.AddSheet("导入模板").Next(1, -1, 0);

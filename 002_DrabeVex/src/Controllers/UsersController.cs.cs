@@ -1,7 +1,6 @@
 using DrabeVex.Application;
 using DrabeVex.Application.Commands;
 using DrabeVex.Application.Queries;
-using DrabeVex.Common;
 using DrabeVex.Domain;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;

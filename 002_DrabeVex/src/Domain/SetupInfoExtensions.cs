@@ -129,6 +129,22 @@ public static class SetupInfoExtensions
 
         return new();
     }
+
+    /// <summary>
+    /// 获取<see cref="ConfigType.UserNavbarOptions"/>类型的配置内容
+    /// 用户导航栏设置
+    /// </summary>
+    public static NavbarOptions GetNavbarOptions(this ConfigInfo config, string userId)
+    {
+        if (config?.Type == ConfigType.UserNavbarOptions
+            && config.Key == ConfigType.UserNavbarOptions.GetKey(userId)
+            && config.Content?.IsNotNullAndWhiteSpace() == true)
+        {
+            return config.Content.ConvertTo<NavbarOptions>();
+        }
+
+        return new();
+    }
 }
 
 public record ScheduleOptions

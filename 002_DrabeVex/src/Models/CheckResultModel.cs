@@ -8,7 +8,7 @@ namespace DrabeVex.Models;
 /// </summary>
 public class CheckResultModel
 {
-    public List<(string, string)> Messages { get; private set; } = new();
+    public List<(string projectId, string message)> Messages { get; private set; } = new();
 
     public bool IsValid => !Messages.Any();
 

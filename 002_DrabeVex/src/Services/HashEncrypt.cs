@@ -30,7 +30,7 @@ public static class HashEncrypt
     /// The format string applies per byte; "x2" gives 32 lowercase hex characters, "X2" uppercase,
     /// and a format without padding such as "x" drops leading zeros, so output length varies.
     /// </summary>
-    public static string MD5Encrypt(string strSource, string format = "x2")
+    public static string MD5Encrypt(this string strSource, string format = "x2")
     {
         var md5 = System.Security.Cryptography.MD5.Create();
         byte[] source = md5.ComputeHash(GetKeyByteArray(strSource));

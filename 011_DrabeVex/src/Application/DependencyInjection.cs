@@ -22,7 +22,7 @@ namespace DrabeVex.Application
 	/// <summary>
 	/// 依赖注入
 	/// </summary>
-	public static class DependencyInjection
+	public static partial class DependencyInjection
 	{
 		/// <summary>
 		/// 注册消息处理类集合（命令集 CommandHandler、查询集 QueryHandler、事件集 EventHandler）

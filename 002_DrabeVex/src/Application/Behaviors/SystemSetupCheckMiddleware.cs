@@ -31,10 +31,11 @@ public class SystemSetupCheckMiddleware
             return;
         }
 
-        // This branch does not return, so the pipeline still runs after Redirect has been set.
+        // Until setup is done, every page request is sent to the setup page.
         if (!SystemSetup.IsInvalid && !SystemSetup.IsSytemSetupCompleted && path != "/setup")
         {
             context.Response.Redirect("/setup");
+            return;
         }
 
         if (SystemSetup.IsSytemSetupCompleted)

@@ -40,7 +40,7 @@ public class UserRoleClaimsMiddleware
     private string GetIdentifier(ClaimsPrincipal user)
     {
         var ssoIdentifier = _config.GetValue<string>("SSO:ClaimNameIdentifier");
-        if (DependencyInjection.IsSSOEnabled(_config) && ssoIdentifier.IsNotNullAndWhiteSpace()
+        if (DrabeVex.DependencyInjection.IsSSOEnabled(_config) && ssoIdentifier.IsNotNullAndWhiteSpace()
             && user != null && user.Claims.Any(c => c.Type == ssoIdentifier))
         {
             return ssoIdentifier;

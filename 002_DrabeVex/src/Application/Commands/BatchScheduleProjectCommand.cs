@@ -1,3 +1,5 @@
+using DrabeVex.Services;
+using NodaTime;
 using NorvoRix.Actors;
 
 using DrabeVex.Application.Interfaces;

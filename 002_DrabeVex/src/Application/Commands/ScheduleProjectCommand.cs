@@ -1,3 +1,4 @@
+using NodaTime;
 using NorvoRix.Actors;
 
 using FluentValidation;

@@ -1,3 +1,4 @@
+using NodaTime;
 using Dapper;
 
 using FluentValidation;

@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Options;
 using NorvoRix.Actors;
 
 using Flurl;

@@ -3,7 +3,7 @@ using DrabeVex.Actors;
 using DrabeVex.Application.Interfaces;
 using DrabeVex.Application.Mappings;
 using DrabeVex.Database;
-using DrabeVex.Extensions;
+using static DrabeVex.Extensions;
 using Microsoft.Extensions.DependencyInjection;
 using System.ComponentModel;
 

@@ -1,5 +1,5 @@
 using DrabeVex.Application.Interfaces;
-using DrabeVex.Extensions;
+using static DrabeVex.Extensions;
 using Proto.Router;
 
 namespace DrabeVex.Application.Commands;

@@ -107,7 +107,7 @@ public class ProjectReceiptedHandler : IEventConsumer<ProjectReceiptedEvent>, IE
         //刷新项目轻量对象(如果是延期,则当前项目可能存在两个状态的情况,不影响列表展示)
         _actorService.RefreshProjectLight(project.Id, true);
         //刷新项目查询索引
-        _actorService.Publish<RefreshProjectIndexNotify>(new RefreshProjectIndexNotify() { ProjectId = project.Id });
+        _actorService.Publish(new RefreshProjectIndexNotify() { ProjectId = project.Id });
     }
 
     /// <summary>
@@ -140,6 +140,6 @@ public class ProjectReceiptedHandler : IEventConsumer<ProjectReceiptedEvent>, IE
         //刷新项目轻量对象
         _actorService.RefreshProjectLight(project.Id, true);
         //刷新项目查询索引
-        _actorService.Publish<RefreshProjectIndexNotify>(new RefreshProjectIndexNotify() { ProjectId = project.Id });
+        _actorService.Publish(new RefreshProjectIndexNotify() { ProjectId = project.Id });
     }
 }

@@ -34,6 +34,6 @@ public record UsageDataModel
     public string CompanyInfo { get; init; }
 }
 
-public class GetSystemStatisticQuery:IRequest<SystemStatisticModel>
+public partial class GetSystemStatisticQuery:IRequest<SystemStatisticModel>
 {
 }

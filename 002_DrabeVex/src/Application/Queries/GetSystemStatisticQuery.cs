@@ -5,7 +5,7 @@ namespace DrabeVex.Application.Queries;
 /// <summary>
 /// Carries no parameters. The statistics are system-wide.
 /// </summary>
-public class GetSystemStatisticQuery : IRequest<SystemStatisticModel>
+public partial class GetSystemStatisticQuery : IRequest<SystemStatisticModel>
 {
 
 }

@@ -30,7 +30,12 @@ CREATE TABLE user_info (
     description        text,
     remark             text,
     roles              varchar[] DEFAULT '{}',   -- varchar[]: UserInfoHandler filters "roles @> @roles::varchar[]"
-    email_id           text
+    email_id           text,
+    joined_on          timestamp,
+    last_login_on      timestamp,
+    alt_name           text,
+    thrid_party_id     text,
+    third_party_source text
 );
 
 -- UserAccount ([ExplicitKey] Account): a login account of a user; vw_user_info reads is_disabled.

@@ -105,7 +105,12 @@ SELECT
     COALESCE((SELECT bool_and(ua.is_disabled) FROM user_account ua WHERE ua.user_id = ui.user_id), false) AS is_disabled,
     ui.roles,
     (SELECT oi.org_short_name FROM organization_info oi WHERE oi.org_number = ui.org_number) AS org_short_name,
-    ui.email_id
+    ui.email_id,
+    ui.joined_on,
+    ui.last_login_on,
+    ui.alt_name,
+    ui.thrid_party_id,
+    ui.third_party_source
 FROM user_info ui;
 
 -- Whether p_manager_id manages p_user_id: p_manager_id is an organization manager of the user's

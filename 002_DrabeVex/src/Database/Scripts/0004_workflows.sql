@@ -194,12 +194,12 @@ CREATE TABLE todo_info (
     todo_type               integer NOT NULL                  -- TodoType
 );
 
--- OaLogInfo ([Key] Id): what was sent to the OA / chat platforms for a todo. data is JSON
--- (SyncOALogInfoCommandHandler writes "data=@Data::jsonb"); is_done may be written as NULL there.
+-- OaLogInfo ([Key] Id): what was sent to the OA / chat platforms for a todo. data is JSON text
+-- (OaLogInfo.Data is a string; SyncOALogInfoCommandHandler writes "data=@Data::jsonb").
 CREATE TABLE oa_log_info (
     id            serial PRIMARY KEY,
     type          integer NOT NULL,                  -- OALogType
-    data          jsonb,
+    data          text,
     "desc"        text,
     todo_id       text,
     audit_id      text,

@@ -9,6 +9,11 @@ CREATE TABLE thrid_party_user (
     email       text,
     data        text,
     from_source text,
+    gender      text,
+    main_depart text,
+    avatar_url  text,
+    id_no       text,
+    title       text,
     created_on  timestamp NOT NULL DEFAULT now(),
     modified_on timestamp
 );

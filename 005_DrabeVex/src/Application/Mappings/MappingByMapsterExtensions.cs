@@ -12,6 +12,12 @@ public static class MappingByMapsterExtensions
     }
 
     /// <summary>
+    /// The form the callers write, with the destination type only: the mapping is chosen from the
+    /// runtime type of src.
+    /// </summary>
+    public static TDest FastMapTo<TDest>(this object src) => Mapster.TypeAdapter.Adapt<TDest>(src);
+
+    /// <summary>
     /// 将对象转换为目标类型的新实例
     /// </summary>
     /// <typeparam name="TDest">目标类型</typeparam>

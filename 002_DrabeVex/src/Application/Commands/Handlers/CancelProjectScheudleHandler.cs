@@ -34,7 +34,7 @@ public class CancelProjectScheudleHandler(IDbContext db, ILogger<CancelProjectSc
             .Where<AuditInfo>(ai => ai.DataKey == puid)
             .And(ai => ai.AuditType == AuditType.ProcessSchedule)
             .And(ai => ai.IsDeleted == false)
-            .And(ai => ai.Status != DocumentStatus.AuditPassed) //通过的不能取消 
+            .And(ai => ai.Status != AuditStatus.Approved) //通过的不能取消 
             .QueryAsync(ai => ai.Id);
 
         foreach (var auditId in auditIds)

@@ -35,6 +35,7 @@ namespace DrabeVex.Application.Commands.Handlers
             {
                 Id = request.Id ?? ObjectId.NewId().ToString(),
                 TargetUrl = request.Url,
+                Type = request.Type,
                 Remark = request.Remark,
                 Description = request.Description,
                 CreatedOn = _time.Now
@@ -58,7 +59,7 @@ namespace DrabeVex.Application.Commands.Handlers
                 model.ModifiedOn = _time.Now;
                 await conn.UpdateAsync(model);
 
-                if(model.Type == JumpUrlType.Todo)
+                if(model.Type == JumpType.Todo)
                 {
                     // For task links the link Id is also the task Id, so the task is loaded with
                     // the link's own key.

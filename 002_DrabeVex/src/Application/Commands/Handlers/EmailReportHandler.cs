@@ -1,3 +1,4 @@
+using Flurl;
 using System.Text.RegularExpressions;
 using DrabeVex.Application.Exceptions;
 using DrabeVex.Application.Interfaces;

@@ -1,3 +1,4 @@
+using Flurl;
 using Dapper;
 using DrabeVex.Application;
 using DrabeVex.Database;

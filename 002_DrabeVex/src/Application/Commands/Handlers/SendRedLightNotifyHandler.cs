@@ -1,3 +1,4 @@
+using Flurl;
 using Dapper;
 using DrabeVex.Database;
 using DrabeVex.Models;

@@ -77,7 +77,7 @@ namespace DrabeVex.Application.Commands.Handlers
                 {
                     user = request.FastMapTo<UserInfoEntity>();
                     user.LatestSyncTime = _time.Now;
-                    user.EmailId = DependencyInjection.GetEmailUserId(_config, user.Email);
+                    user.EmailId = DrabeVex.DependencyInjection.GetEmailUserId(_config, user.Email);
 
                     await conn.InsertAsync<UserInfoEntity>(user, tran);
                 }
@@ -96,7 +96,7 @@ namespace DrabeVex.Application.Commands.Handlers
                         request.Avatar = user.Avatar;
                     request.MapTo(user);
                     user.LatestSyncTime = _time.Now;
-                    user.EmailId = DependencyInjection.GetEmailUserId(_config, user.Email);
+                    user.EmailId = DrabeVex.DependencyInjection.GetEmailUserId(_config, user.Email);
 
                     await conn.UpdateAsync<UserInfoEntity>(user, tran);
 

@@ -1,3 +1,6 @@
+using DrabeVex.Application.Mappings;
+using DrabeVex.Domain.Events;
+using DrabeVex.Models;
 using DrabeVex.Actors;
 
 namespace DrabeVex.Application.Commands.Handlers;

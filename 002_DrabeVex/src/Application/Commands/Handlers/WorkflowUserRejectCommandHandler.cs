@@ -1,3 +1,5 @@
+using DrabeVex.Domain.Events;
+using DrabeVex.Models;
 using DrabeVex.Actors;
 
 namespace DrabeVex.Application.Commands.Handlers;

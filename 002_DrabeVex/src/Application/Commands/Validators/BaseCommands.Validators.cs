@@ -155,7 +155,7 @@ namespace DrabeVex.Application.Commands.Validators
 
             // Passes only if a permission row of this kind has every bit of the delete flag set.
             // When no row matches, ExecuteScalar yields the default, false.
-            var value = await _db.GetConnection("Default").ExecuteScalarAsync<bool>("SELECT true FROM user_permission up WHERE up.user_id=@userId AND kind = @kind AND value & @value = @value", new { userId = _currentUser.UserId, kind = PermissionKind.Project, value = (int)PermissionFlags.删除 });
+            var value = await _db.GetConnection("Default").ExecuteScalarAsync<bool>("SELECT true FROM user_permission up WHERE up.user_id=@userId AND kind = @kind AND value & @value = @value", new { userId = _currentUser.UserId, kind = PermissionKind.Project, value = (int)DrabeVex.Security.Permissions.ProjectPermission.BatchDelete });
             return value;
         }
     }

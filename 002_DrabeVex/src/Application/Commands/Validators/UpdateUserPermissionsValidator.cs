@@ -1,3 +1,5 @@
+using DrabeVex.Repositories;
+using DrabeVex.Security;
 using System.Linq;
 
 namespace DrabeVex.Application.Commands.Validators;

@@ -1,3 +1,4 @@
+using DrabeVex.Application.Commands;
 namespace DrabeVex.Application.Organizations.Validators;
 
 public class UpdateOrgCommandValidator : AbstractValidator<UpdateOrgCommand>

@@ -1,3 +1,4 @@
+using DrabeVex.Application.Commands;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;

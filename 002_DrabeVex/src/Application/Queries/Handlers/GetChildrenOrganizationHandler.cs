@@ -34,7 +34,7 @@ namespace DrabeVex.Application.Queries.Handlers
                 request.ParentOrgNumber = null;
             }
             using var conn = _db.GetConnection();
-            var dbSet = conn.Where<OrganizationInfo>(w => w.ParentOrgNumber == request.ParentOrgNumber && w.OrgStatus == 1);
+            var dbSet = conn.Where<OrganizationInfo>(w => w.ParentOrgNumber == request.ParentOrgNumber && w.OrgStatus == OrgStatus.Normal);
             if (request.Type.HasValue)
             {
                 dbSet = dbSet.And(org => org.Type == request.Type.Value);
@@ -49,7 +49,7 @@ namespace DrabeVex.Application.Queries.Handlers
                 foreach (var item in orgs)
                 {
                     var child = item.FastMapTo<ChildOrganizationModel>();
-                    child.HasChildren = await conn.Where<OrganizationInfo>(w => w.ParentOrgNumber == item.OrgNumber&& w.OrgStatus == 1).ExistsAsync();;
+                    child.HasChildren = await conn.Where<OrganizationInfo>(w => w.ParentOrgNumber == item.OrgNumber&& w.OrgStatus == OrgStatus.Normal).ExistsAsync();;
                     list.Add(child);
                 }
                 return list;
@@ -73,7 +73,7 @@ namespace DrabeVex.Application.Queries.Handlers
             foreach (var item in orgs)
             {
                 var child = item.FastMapTo<ChildOrganizationModel>();
-                child.HasChildren =  await conn.Where<OrganizationInfo>(w => w.ParentOrgNumber == item.OrgNumber&& w.OrgStatus == 1).ExistsAsync();
+                child.HasChildren =  await conn.Where<OrganizationInfo>(w => w.ParentOrgNumber == item.OrgNumber&& w.OrgStatus == OrgStatus.Normal).ExistsAsync();
                 if (request.ShouldFilterAdmin)
                 {
                     child.IsCanUpdate = user.IsAdmin()||adminOrgs.Contains(item.OrgNumber) || parentAncestors.Any(o=> adminOrgs.Contains(o));

@@ -151,8 +151,8 @@ public class GetProjectModelTreeFullHandler : IRequestHandler<GetProjectModelTre
         // When every selected id is the requested project itself, only its schedule group is
         // returned and no project rows.
         if (request.SubIds.All(id => id == request.Id)) {
-            var result = await GetProjectSchedulesAsync(request.Id);
-            return result;
+            var schedules = await GetProjectSchedulesAsync(request.Id);
+            return schedules;
         }
 
         var exceptSelfIds = request.SubIds.Where(id => id != request.Id);

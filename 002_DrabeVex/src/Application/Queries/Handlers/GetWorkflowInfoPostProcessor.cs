@@ -11,7 +11,6 @@ using MediatR.Pipeline;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Caching.Memory;
 using System.Data;
-using static DrabeVex.Domain.CachesEx;
 using DrabeVex.Application.Commands;
 
 namespace DrabeVex.Application.Queries.Handlers;

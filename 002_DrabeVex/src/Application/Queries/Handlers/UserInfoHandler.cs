@@ -64,7 +64,7 @@ public static class GetAllOrganizationsExtensions
             // are kept. An explicit OrgStatus is filtered below either way.
             if (!request.OrgStatus.HasValue)
             {
-                dbSet = dbSet.And(w => w.OrgStatus == OrganizationStatus.Normal); //否则不筛选组织状态
+                dbSet = dbSet.And(w => w.OrgStatus == OrgStatus.Normal); //否则不筛选组织状态
             }
         }
 

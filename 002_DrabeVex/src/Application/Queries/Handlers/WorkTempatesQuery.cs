@@ -10,7 +10,6 @@ using MediatR.Pipeline;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Caching.Memory;
 using System.Data;
-using static DrabeVex.Domain.CachesEx;
 
 namespace DrabeVex.Application.Queries.Handlers;
 

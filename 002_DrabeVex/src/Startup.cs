@@ -1,0 +1,86 @@
+using DrabeVex.Application;
+using DrabeVex.Application.Behaviors;
+using DrabeVex.Events;
+using DrabeVex.Services;
+using DrabeVex.SSE;
+using DrabeVex.Web.Middlewares;
+using Flurl.Http;
+using Microsoft.AspNetCore.StaticFiles;
+using Microsoft.Extensions.FileProviders;
+
+namespace DrabeVex;
+
+/// <summary>
+/// Joins the parts of the program: their services, then the request pipeline. Program runs it
+/// once the settings check and the database upgrade have passed.
+/// </summary>
+public class Startup
+{
+    /// <summary>
+    /// Settings that must be in place before anything else runs: Dapper's and Npgsql's (before any
+    /// query), and Flurl's JSON.
+    /// </summary>
+    public static void Init(IConfiguration config)
+    {
+        config.SetupDatabase();
+        FlurlHttp.Clients.ConfigNoProxyHttpClient();
+    }
+
+    public static void ConfigureServices(IServiceCollection services, IConfiguration config)
+    {
+        services.AddHttpContextAccessor();
+        services.AddHealthChecks();
+        services.Configure<AppSettings>(config);
+        services.Configure<SSOOptions>(config.GetSection("SSO"));
+        services.Configure<EmailOptions>(config.GetSection("Email"));
+
+        services.AddCache(config);
+        services.AddDatabase();
+        services.RegisterMediator();
+        services.AddEventConsumers(config);
+        services.RegisterActors<PostgresActorProvider>();
+        services.AddLicense();
+        services.AddFileServer(config);
+        services.AddSSE(config);
+        services.AddDetection();
+        services.AddWebServices(config);
+        services.AddControllersAndViewsWithOptions(config);
+        services.AddAppServices(config);
+    }
+
+    public static void Configure(WebApplication app, IHostApplicationLifetime lifetime)
+    {
+        var config = app.Configuration;
+        AppServicesHelper.Services = app.Services;
+        app.UseForwardedHeaders();
+        var assembly = typeof(Program).Assembly;
+        if (assembly.GetManifestResourceNames().Any(n => n.Contains("wwwroot")))
+        {
+            app.UseStaticFiles(new StaticFileOptions { FileProvider = new ManifestEmbeddedFileProvider(assembly, "wwwroot") });
+        }
+        app.UsePlugins();
+
+        app.UseMiddleware<SystemSetupCheckMiddleware>();
+        app.UseSnackCaseQueryString();
+        app.UseCustomExceptionHandler();
+        app.UseCustomRequestLogging();
+        app.UseMiddleware<NotSupportClientCheckMiddleware>();
+        app.UseResponseCompression();
+
+        app.UseRouting();
+        app.UseCookiePolicy();
+        app.UseAuthentication();
+        app.UseAuthorization();
+        app.UseMiddleware<UserRoleClaimsMiddleware>();
+        app.UseMiddleware<LicenseCheckMiddleware>();
+
+        if (config.GetSwaggerLevel().IsNotNullAndWhiteSpace())
+        {
+            app.UseOpenApi();
+            app.UseSwaggerUi();
+        }
+        app.UseSSE(config);
+        app.UseJobs(config);
+        app.UseDefaultEndpoints();
+    }
+}
