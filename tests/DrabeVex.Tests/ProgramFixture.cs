@@ -1,0 +1,55 @@
+using System.Net.Http.Headers;
+using System.Text;
+using Dapper;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Npgsql;
+
+namespace DrabeVex.Tests;
+
+/// <summary>
+/// The program itself, started once for the test run on its own fresh database (the program keeps
+/// its setup state in static members, so one instance runs at a time). Jobs are switched off.
+/// </summary>
+public sealed class ProgramFixture : WebApplicationFactory<Program>
+{
+    public const string Database = "drabevex_test_app";
+
+    public ProgramFixture()
+    {
+        using (var conn = new NpgsqlConnection(TestSetup.ConnectionString("postgres")))
+        {
+            conn.Execute($"DROP DATABASE IF EXISTS \"{Database}\" WITH (FORCE)");
+        }
+        Environment.SetEnvironmentVariable("ConnectionStrings__Default", TestSetup.ConnectionString(Database));
+        Environment.SetEnvironmentVariable("WebHost", "http://localhost");
+        Environment.SetEnvironmentVariable("DisabledJobs", "tests");
+    }
+
+    public NpgsqlConnection Db() => new(TestSetup.ConnectionString(Database));
+
+    /// <summary>
+    /// A client that follows no redirects and keeps its cookies.
+    /// </summary>
+    public HttpClient Client() => CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false, HandleCookies = true });
+
+    /// <summary>
+    /// Signed in as the system setup account, the way the setup page lets the installer in: with
+    /// the account and key that the program prints when setup starts.
+    /// </summary>
+    public async Task<HttpClient> SetupClient()
+    {
+        var client = Client();
+        var request = new HttpRequestMessage(HttpMethod.Get, "/setup");
+        var pass = LeanApp.SystemSetupPass;
+        request.Headers.Authorization = new AuthenticationHeaderValue("Basic",
+            Convert.ToBase64String(Encoding.UTF8.GetBytes($"{pass.Account}:{pass.Password}")));
+        var response = await client.SendAsync(request);
+        response.EnsureSuccessStatusCode();
+        return client;
+    }
+}
+
+[CollectionDefinition("program")]
+public class ProgramCollection : ICollectionFixture<ProgramFixture>
+{
+}
