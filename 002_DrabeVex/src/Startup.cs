@@ -7,6 +7,7 @@ using DrabeVex.Web.Middlewares;
 using Flurl.Http;
 using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.Extensions.FileProviders;
+using System.Runtime.Loader;
 
 namespace DrabeVex;
 
@@ -28,6 +29,7 @@ public class Startup
 
     public static void ConfigureServices(IServiceCollection services, IConfiguration config)
     {
+        LoadPlugins();
         services.AddHttpContextAccessor();
         services.AddHealthChecks();
         services.Configure<AppSettings>(config);
@@ -46,6 +48,22 @@ public class Startup
         services.AddWebServices(config);
         services.AddControllersAndViewsWithOptions(config);
         services.AddAppServices(config);
+    }
+
+    /// <summary>
+    /// The plug-ins (DrabeVex.*.dll beside the program) are loaded first, so that the handlers,
+    /// consumers and controllers that the parts look for in the DrabeVex assemblies include theirs.
+    /// </summary>
+    private static void LoadPlugins()
+    {
+        var loaded = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name).ToHashSet();
+        foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "DrabeVex.*.dll"))
+        {
+            if (!loaded.Contains(Path.GetFileNameWithoutExtension(file)))
+            {
+                AssemblyLoadContext.Default.LoadFromAssemblyPath(file);
+            }
+        }
     }
 
     public static void Configure(WebApplication app, IHostApplicationLifetime lifetime)
