@@ -10,7 +10,6 @@ namespace AspNetCoreGeneratedDocument
     using Microsoft.AspNetCore.Razor;
     using Microsoft.AspNetCore.Razor.Runtime.TagHelpers;
     using DrabeVex;
-    using DrabeVex.Core;
     using DrabeVex.Models;
     
     [Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemMetadataAttribute("Identifier", "/Views/WorkPages/ChangeApprove_Submit.cshtml")]

@@ -23,14 +23,12 @@ using NorvoRix.Diffs;
 #nullable disable
 #nullable restore
 #line 2 "D:\Projects\Tools\DrabeVex\DrabeVex.Web\DrabeVex\Views\WorkPages\Change_Submit.cshtml"
-using DrabeVex.Constants;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 3 "D:\Projects\Tools\DrabeVex\DrabeVex.Web\DrabeVex\Views\WorkPages\Change_Submit.cshtml"
-using DrabeVex.Plugins.Limits.Models;
 
 #line default
 #line hidden
@@ -51,14 +49,12 @@ using Newtonsoft.Json;
 #nullable disable
 #nullable restore
 #line 6 "D:\Projects\Tools\DrabeVex\DrabeVex.Web\DrabeVex\Views\WorkPages\Change_Submit.cshtml"
-using DrabeVex.Models.AuditData.ProjectChangeTypes;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 7 "D:\Projects\Tools\DrabeVex\DrabeVex.Web\DrabeVex\Views\WorkPages\Change_Submit.cshtml"
-using DrabeVex.Constants.Areas;
 
 #line default
 #line hidden

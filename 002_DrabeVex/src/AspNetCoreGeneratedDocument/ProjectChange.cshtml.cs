@@ -28,7 +28,6 @@ namespace AspNetCoreGeneratedDocument
     using global::DrabeVex.Pages;
     using global::DrabeVex;
     using global::DrabeVex.Models;
-    using global::DrabeVex.ViewComponents;
     #line default
     [global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemMetadataAttribute("RouteTemplate", "/audits/project-change/{id}")]
     [global::Microsoft.AspNetCore.Razor.Hosting.RazorSourceChecksumAttribute(@"Sha256", @"a0412fec88195d3c23ab69d96eb3e012b3d497a18296f5ed6ea3e87528e5f17f", @"/Pages/Audits/ProjectChange.cshtml")]

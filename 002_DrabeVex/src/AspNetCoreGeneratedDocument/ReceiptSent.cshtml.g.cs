@@ -11,11 +11,9 @@ namespace AspNetCoreGeneratedDocument
     #line default
     using global::DrabeVex.Pages.Components;
     #line default
-    using global::DrabeVex.Pages.Works.ProjectReceipts;
     #line default
     using global::DrabeVex.Plugins;
     #line default
-    using global::DrabeVex.WebApi.Apis;
     #line default
     using global::Microsoft.AspNetCore.Builder;
     #line default

@@ -26,13 +26,11 @@ namespace AspNetCoreGeneratedDocument
     using global::Microsoft.AspNetCore.Mvc.ViewFeatures;
     using global::Microsoft.AspNetCore.Routing;
     using global::Microsoft.AspNetCore.Razor.Hosting;
-    using global::Microsoft.AspNetCore.Razor.Runtime.Helpers;
     using global::Microsoft.AspNetCore.Razor.Runtime.TagHelpers;
     using global::Microsoft.AspNetCore.Razor.TagHelpers;
     using global::Microsoft.AspNetCore.Session;
     using global::Microsoft.Extensions.Primitives;
 #line 2 "/Views/_ViewImports.cshtml"
-using DrabeVex.Infrastructure.Authorization;
 
 #line default
 #line hidden

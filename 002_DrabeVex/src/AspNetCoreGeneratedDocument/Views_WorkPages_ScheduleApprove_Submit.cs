@@ -20,7 +20,6 @@ using DrabeVex.Models;
     #line default
     #line hidden
     #line 3 "G:\GitHub\DrabeVex-Web\src\DrabeVex.Web\Views\_ViewImports.cshtml"
-using DrabeVex.WebApi.Models;
 
     #line default
     #line hidden

@@ -1,5 +1,4 @@
 using DrabeVex.Application.Queries;
-using DrabeVex.Hubs;
 using DrabeVex.Models;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;

@@ -71,7 +71,7 @@ namespace DrabeVex.Pages
 
         public WorkflowProjectModel Project => WorkflowInfo?.Data?.Projects?.FirstOrDefault() ?? new WorkflowProjectModel();
 
-        public string OtherPersonLiableNamesStr => Project?.OtherPersonLiableNames?.Join();
+        public string OtherPersonLiableNamesStr => Project?.OtherPersonLiableNames?.Join("，");
         public bool HasCopyInfos => (WorkflowInfo?.Data?.CopyInfos?.Items?.Any() ?? false)
             || (WorkflowInfo?.Data?.CopyInfos?.OrgItems?.Any() ?? false);
 

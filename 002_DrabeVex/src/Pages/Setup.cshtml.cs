@@ -1,6 +1,5 @@
 using DrabeVex.Application.Queries;
 using DrabeVex.Domain;
-using DrabeVex.Hubs;
 using DrabeVex.Repositories;
 using MediatR;
 using Microsoft.AspNetCore.Authentication;

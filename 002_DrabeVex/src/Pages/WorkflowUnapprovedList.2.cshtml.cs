@@ -9,7 +9,7 @@ namespace DrabeVex.Pages;
 /// <summary>
 /// Lists workflow tasks still awaiting the user's approval.
 /// </summary>
-public class WorkflowUnapprovedListModel : BasePageModel
+public partial class WorkflowUnapprovedListModel : BasePageModel
 {
     [BindProperty(SupportsGet = true, Name = "p")]
     public int PageNumber { get; set; } = 1;

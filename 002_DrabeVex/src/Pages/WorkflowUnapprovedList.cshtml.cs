@@ -5,7 +5,7 @@ namespace DrabeVex.Pages;
 /// <summary>
 /// Adds nothing, so the page's task list and paging come from WorkListModel.
 /// </summary>
-public class WorkflowUnapprovedListModel : WorkListModel
+public partial class WorkflowUnapprovedListModel : BasePageModel
 {
 
 }
