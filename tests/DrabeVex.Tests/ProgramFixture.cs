@@ -1,6 +1,7 @@
 using System.Net.Http.Headers;
 using System.Text;
 using Dapper;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Npgsql;
 
@@ -24,6 +25,12 @@ public sealed class ProgramFixture : WebApplicationFactory<Program>
         Environment.SetEnvironmentVariable("WebHost", "http://localhost");
         Environment.SetEnvironmentVariable("DisabledJobs", "tests");
     }
+
+    /// <summary>
+    /// Run as in production: the program takes its handlers from every DrabeVex* assembly, the
+    /// tests' own included, so the development-time check of every registration stays off.
+    /// </summary>
+    protected override void ConfigureWebHost(IWebHostBuilder builder) => builder.UseEnvironment("Production");
 
     public NpgsqlConnection Db() => new(TestSetup.ConnectionString(Database));
 

@@ -78,8 +78,8 @@ namespace DrabeVex.Application.Queries.Handers
         public async Task<string[]> Handle(GetUserIdBlacklistQuery request, CancellationToken cancellationToken)
         {
             var config = await this.GetConfigInfo(ConfigType.UserIdBlackList.GetKey(), ConfigType.UserIdBlackList);
-            // Null, not an empty array, when no blacklist row is stored.
-            return config?.GetUserIdBlacklist();
+            // An empty array when no blacklist row is stored.
+            return config.GetUserIdBlacklist();
         }
 
         public async Task<ScheduleOptions> Handle(GetScheduleOptionsConfigQuery request, CancellationToken cancellationToken)

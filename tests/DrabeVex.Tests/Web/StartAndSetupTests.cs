@@ -1,0 +1,146 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Http.Json;
+using Dapper;
+using DrabeVex.Domain;
+
+namespace DrabeVex.Tests.Web;
+
+/// <summary>
+/// The program's start, its system setup, the licence check and signing in, through its own
+/// pipeline (before setup is done, as the program lets an installer in).
+/// </summary>
+[Collection("program")]
+public class StartAndSetupTests(ProgramFixture program)
+{
+    /// <summary>The setup account signed by AuthLess's trusted headers (it has the admin role).</summary>
+    private HttpClient Installer()
+    {
+        var client = program.Client();
+        client.DefaultRequestHeaders.Add("X-Less", LeanApp.FingerPrint);
+        client.DefaultRequestHeaders.Add("X-UserId", "drabevex");
+        return client;
+    }
+
+    [Fact]
+    public async Task Without_WebHost_the_program_starts_on_the_setup_error_path()
+    {
+        var port = 5300 + Random.Shared.Next(500);
+        var start = new ProcessStartInfo("dotnet", $"{typeof(Program).Assembly.Location} --urls http://127.0.0.1:{port}")
+        {
+            RedirectStandardOutput = true,
+            Environment =
+            {
+                ["WebHost"] = "",
+                ["ConnectionStrings__Default"] = TestSetup.ConnectionString("drabevex_test_noweb"),
+            },
+        };
+        using var process = Process.Start(start)!;
+        try
+        {
+            var output = new List<string>();
+            while (await process.StandardOutput.ReadLineAsync() is { } line && !line.Contains("Now listening"))
+            {
+                output.Add(line);
+            }
+            using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+            var response = await http.GetAsync($"http://127.0.0.1:{port}/");
+
+            Assert.Contains(output, l => l.Contains("WebHost: 请设置 WebHost 系统域名配置"));
+            Assert.Equal("/setup-error", response.Headers.Location?.OriginalString);
+        }
+        finally
+        {
+            process.Kill(true);
+        }
+    }
+
+    [Fact]
+    public async Task With_its_settings_the_program_creates_and_upgrades_its_database_and_sends_pages_to_setup()
+    {
+        var response = await program.Client().GetAsync("/");
+
+        await using var db = program.Db();
+        Assert.True(await db.ExecuteScalarAsync<int>("select count(*) from schemaversions") > 0);
+        Assert.Equal("/setup", response.Headers.Location?.OriginalString);
+    }
+
+    [Fact]
+    public async Task Setup_creates_the_admin_steps_on_and_refuses_a_bad_admin()
+    {
+        var installer = Installer();
+
+        var bad = await installer.PostAsJsonAsync("/api/users/account/setup-admin",
+            new { user_id = "Bad Id", user_name = "", password = "1", org_number = "hq", org_name = "总部" });
+        var created = await installer.PostAsJsonAsync("/api/users/account/setup-admin",
+            new { user_id = "setupadmin", user_name = "管理员", password = "Passw0rd!", org_number = "hq", org_name = "总部" });
+        var before = await installer.GetFromJsonAsync<ConfigInfo>("/api/setup/step");
+        (await installer.PutAsync("/api/setup/step-next", null)).EnsureSuccessStatusCode();
+        var after = await installer.GetFromJsonAsync<ConfigInfo>("/api/setup/step");
+
+        Assert.Equal(HttpStatusCode.BadRequest, bad.StatusCode);
+        Assert.Contains("UserId", await bad.Content.ReadAsStringAsync());
+        created.EnsureSuccessStatusCode();
+        await using var db = program.Db();
+        Assert.Equal(new[] { "staff", "admin" }, await db.QueryFirstAsync<string[]>("select roles from user_info where user_id = 'setupadmin'"));
+        Assert.Equal(before.GetSystemSteps().CurrentStep + 1, after.GetSystemSteps().CurrentStep);
+    }
+
+    [Fact]
+    public async Task The_licence_check_refuses_any_licence_and_blocks_writes_once_setup_is_done()
+    {
+        var installer = Installer();
+        var file = () => new MultipartFormDataContent { { new ByteArrayContent("any licence"u8.ToArray()), "file", "app.lic" } };
+
+        var checkedLicence = await installer.PostAsync("/api/setup/check-license", file());
+        var uploaded = await installer.PostAsync("/api/setup/license", file());
+        (await installer.PutAsync("/api/setup/step-done", null)).EnsureSuccessStatusCode();
+        try
+        {
+            var write = await installer.PostAsJsonAsync("/api/organizations", new { org_number = "dev", org_name = "研发部" });
+            var read = await installer.GetAsync("/api/organizations");
+            var version = await installer.GetStringAsync("/_version");
+
+            Assert.Equal(HttpStatusCode.PreconditionFailed, checkedLicence.StatusCode);
+            Assert.Equal(HttpStatusCode.PreconditionFailed, uploaded.StatusCode);
+            Assert.Equal(HttpStatusCode.PreconditionFailed, write.StatusCode);
+            Assert.Equal(HttpStatusCode.OK, read.StatusCode);
+            Assert.StartsWith("1.0.0", version);
+        }
+        finally
+        {
+            SystemSetup.IsSytemSetupCompleted = false;
+        }
+    }
+
+    [Fact]
+    public async Task Once_setup_is_done_a_user_signs_in_with_the_password_and_out_and_a_wrong_password_is_refused()
+    {
+        var installer = Installer();
+        await installer.PostAsJsonAsync("/api/users/account/setup-admin",
+            new { user_id = "signin", user_name = "签到", password = "Passw0rd!", org_number = "hq", org_name = "总部" });
+        (await installer.PutAsync("/api/setup/step-done", null)).EnsureSuccessStatusCode();
+        try
+        {
+            var user = program.Client();
+            var form = (string password) => new FormUrlEncodedContent(new Dictionary<string, string> { ["account"] = "signin", ["password"] = password });
+
+            var wrong = await user.PostAsync("/login", form("nope"));
+            var anonymous = await user.GetAsync("/api/auth/claims");
+            var signedIn = await user.PostAsync("/login", form("Passw0rd!"));
+            var claims = await user.GetStringAsync("/api/auth/claims");
+            await user.GetAsync("/logout");
+            var signedOut = await user.GetAsync("/api/auth/claims");
+
+            Assert.NotEqual(HttpStatusCode.Redirect, wrong.StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, anonymous.StatusCode);
+            Assert.Equal(HttpStatusCode.Redirect, signedIn.StatusCode);
+            Assert.Contains("nameidentifier: signin", claims);
+            Assert.Equal(HttpStatusCode.Unauthorized, signedOut.StatusCode);
+        }
+        finally
+        {
+            SystemSetup.IsSytemSetupCompleted = false;
+        }
+    }
+}
