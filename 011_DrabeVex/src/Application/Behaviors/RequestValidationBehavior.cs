@@ -14,7 +14,7 @@ namespace DrabeVex.Application.Behaviors
 	/// <typeparam name="TRequest">请求类型</typeparam>
 	/// <typeparam name="TResponse">响应类型</typeparam>
 	public class RequestValidationBehavior<TRequest, TResponse> : IPipelineBehavior<TRequest, TResponse>
-		where TRequest : IRequest<TResponse>
+		where TRequest : notnull
 	{
 		/// <summary>
 		/// 请求类型的验证器接口

@@ -67,10 +67,10 @@ public class UpsertUserHandler : IRequestHandler<UpsertUserCommand>,
 	{
 		if (pass.IsNullOrWhiteSpace())
 		{
-			// A blank password gets a random one: 18 random bytes encode to exactly 24 Base64
-			// characters with no padding, so the result is always 31 characters including the
-			// suffix.
-			return $"{Convert.ToBase64String(RandomNumberGenerator.GetBytes(18))}@drabevex";
+			// A blank password gets a random one: 15 random bytes encode to exactly 20 Base64
+			// characters with no padding, so the result is always 29 characters including the
+			// suffix, within the 30 that CreateAccountValidator allows.
+			return $"{Convert.ToBase64String(RandomNumberGenerator.GetBytes(15))}@drabevex";
 		}
 		return pass;
 	}

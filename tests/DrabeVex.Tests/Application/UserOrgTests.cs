@@ -1,0 +1,57 @@
+using Dapper;
+using DrabeVex.Application.Commands;
+using DrabeVex.Application.Exceptions;
+using DrabeVex.Application.Queries;
+using DrabeVex.Database.Application;
+using DrabeVex.Domain;
+
+namespace DrabeVex.Tests.Application;
+
+public class UserOrgTests(AppFixture<UserOrgTests> app) : IClassFixture<AppFixture<UserOrgTests>>
+{
+    [Fact]
+    public async Task A_user_with_a_bad_account_email_phone_and_organisation_is_refused()
+    {
+        var failures = await app.Refused(new AddUserCommand { UserId = "Bad Id", Name = "x", OrgNumber = "nowhere", OrgName = "n", Email = "not-mail", Mobile = "123" });
+
+        Assert.Equal(new[] { "email", "mobile", "org_number", "user_id" }, failures.Keys.Order());
+        Assert.Contains("用户所在部门不存在", failures["org_number"]);
+    }
+
+    [Fact]
+    public async Task An_organisation_whose_code_is_taken_or_whose_manager_is_unknown_is_refused()
+    {
+        await app.Sender.Send(new AddOrgCommand { OrgNumber = "taken", OrgName = "Taken" });
+
+        var failures = await app.Refused(new AddOrgCommand { OrgNumber = "taken", OrgName = "Again", ManagerUserId = "ghost" });
+
+        Assert.Equal(new[] { "manager_user_id", "org_number" }, failures.Keys.Order());
+    }
+
+    [Fact]
+    public async Task A_synced_user_gets_a_login_account_and_the_full_path_of_its_organisation()
+    {
+        await app.Sender.Send(new AddOrgCommand { OrgNumber = "hq", OrgName = "HQ" });
+        await app.Sender.Send(new AddOrgCommand { OrgNumber = "dev", OrgName = "Dev", ParentOrgNumber = "hq" });
+        // The organisation actor builds the child's path from its parent's.
+        Assert.Equal("HQ/Dev", await app.Until<string>("select org_full_path from organization_info where org_number = 'dev'", null, p => p == "HQ/Dev"));
+
+        await app.Sender.Send(new UpsertUserCommand { UserId = "dave", Name = "Dave", OrgNumber = "dev", OrgName = "Dev", UserStatus = UserStatus.Normal });
+
+        Assert.Equal("HQ/Dev", (await app.Sender.Send(new GetOrganizationQuery("dev"))).OrgFullPath);
+        Assert.Equal("HQ/Dev", (await app.Sender.Send(new GetUserQuery("dave"))).OrgFullPath);
+        await using var db = app.Db();
+        Assert.Equal(1, await db.ExecuteScalarAsync<int>("select count(*) from user_account where user_id = 'dave'"));
+    }
+
+    [Fact]
+    public async Task An_active_user_is_not_added_while_the_licence_is_refused()
+    {
+        await app.Sender.Send(new AddOrgCommand { OrgNumber = "ops", OrgName = "Ops" });
+
+        await Assert.ThrowsAsync<PreconditionException>(() => app.Sender.Send(new AddUserCommand { UserId = "erin", Name = "Erin", OrgNumber = "ops", OrgName = "Ops", UserStatus = UserStatus.Normal }));
+
+        await using var db = app.Db();
+        Assert.Equal(0, await db.ExecuteScalarAsync<int>("select count(*) from user_info where user_id = 'erin'"));
+    }
+}
