@@ -61,6 +61,8 @@ public static class SericeExtensions
         Dapper.SqlMapper.AddTypeHandler(new JsonbHandler<List<WorkflowLogLinkModel>>(AppJsonSerializerSettings.SnakeCase));
         Dapper.SqlMapper.AddTypeHandler(new JsonbHandler<List<PersonItem>>(AppJsonSerializerSettings.SnakeCase));
         Dapper.SqlMapper.AddTypeHandler(new JsonbHandler<WorkflowData>(AppJsonSerializerSettings.SnakeCase));
+        Dapper.SqlMapper.AddTypeHandler(new JsonbHandler<WorkflowSteps>(AppJsonSerializerSettings.SnakeCase));
+        Dapper.SqlMapper.AddTypeHandler(new JsonbHandler<WorkflowAttachmentData>(AppJsonSerializerSettings.SnakeCase));
         Dapper.SqlMapper.AddTypeHandler(new JsonbHandler<ChatData>(AppJsonSerializerSettings.SnakeCase));
     }
 

@@ -1,0 +1,114 @@
+using Dapper;
+using Dapper.Smoothie;
+using DrabeVex.Application.Commands;
+using DrabeVex.Application.Exceptions;
+using DrabeVex.Data;
+using DrabeVex.Domain;
+
+namespace DrabeVex.Tests.Application;
+
+/// <summary>
+/// A project issue form waiting for its submitter, alice: bob approves the first step, carol the
+/// second.
+/// </summary>
+public class WorkflowTests(AppFixture<WorkflowTests> app) : IClassFixture<AppFixture<WorkflowTests>>, IAsyncLifetime
+{
+    public Task InitializeAsync() => app.Users("alice", "bob", "carol");
+
+    public Task DisposeAsync() => Task.CompletedTask;
+
+    private static WorkflowSteps Flow() => new()
+    {
+        Steps = new List<WorkflowStep>
+        {
+            new() { Name = "start", Type = WorkflowStepType.Start, Rank = 0 },
+            new() { Name = "check", Rank = 1, Persons = { new HandlerPerson { UserId = "bob", Name = "BOB" } } },
+            new() { Name = "sign", Rank = 2, Persons = { new HandlerPerson { UserId = "carol", Name = "CAROL" } } },
+            new() { Name = "end", Type = WorkflowStepType.End, Rank = 3 },
+        }
+    };
+
+    private async Task Submit(string id)
+    {
+        var form = AuditInfo.Create(id, "alice", DateTime.Now, AuditType.ProjectIssue);
+        form.Title = "Form " + id;
+        form.Code = id;
+        form.ResponsiblePerson = "alice";
+        form.Flow = Flow();
+        await using (var db = app.Db()) await db.InsertAsync(form);
+        var submit = new WorkflowSubmitCommand { Id = id, AuditType = AuditType.ProjectIssue, Title = form.Title, UserId = "alice", Flow = Flow(), Data = new WorkflowData() };
+        submit.EnableUpdateMode();
+        await app.Sender.Send(submit);
+        // The step log actor then writes the form as it stood at the submit: wait for it.
+        await app.Until<int>("select count(*) from workflow_step_log where audit_id = @id and step_name = 'check'", new { id }, n => n > 0);
+    }
+
+    private AuditInfo Load(string id)
+    {
+        using var db = app.Db();
+        return db.Get<AuditInfo>(id);
+    }
+
+    private Task<(AuditStatus, int)> State(string id, Func<(AuditStatus Status, int Current), bool> done)
+        => app.Until("select status, (flow->>'current')::int from audit_info where id = @id", new { id }, done);
+
+    [Fact]
+    public async Task Each_approval_moves_the_form_a_step_on_until_it_is_approved()
+    {
+        await Submit("w-approve");
+        Assert.Equal((AuditStatus.Reviewing, 1), await State("w-approve", s => true));
+
+        // carol is not on the first step: her approval changes nothing.
+        await app.Sender.Send(new WorkflowUserApproveCommand { Workflow = Load("w-approve"), UserId = "carol" });
+        await app.Sender.Send(new WorkflowUserApproveCommand { Workflow = Load("w-approve"), UserId = "bob" });
+        Assert.Equal((AuditStatus.Reviewing, 2), await State("w-approve", s => s.Current == 2));
+
+        await app.Sender.Send(new WorkflowUserApproveCommand { Workflow = Load("w-approve"), UserId = "carol" });
+        Assert.Equal((AuditStatus.Approved, 3), await State("w-approve", s => s.Status == AuditStatus.Approved));
+
+        var log = await app.Until<int>("select count(*) from workflow_log where audit_id = 'w-approve'", null, n => n == 4);
+        await using var db = app.Db();
+        Assert.Equal(new[] { "alice 提交", "bob 通过", "carol 通过", "-- 完成" },
+            await db.QueryAsync<string>("select user_id || ' ' || operation from workflow_log where audit_id = 'w-approve' order by id"));
+    }
+
+    [Fact]
+    public async Task Rejecting_to_the_start_hands_the_form_back_to_its_submitter_and_archives_the_round()
+    {
+        await Submit("w-reject");
+
+        await app.Sender.Send(new WorkflowUserRejectCommand { Workflow = Load("w-reject"), UserId = "bob", Remark = "no", RejectToStep = 0 });
+
+        Assert.Equal((AuditStatus.UnSubmitted, 0), await State("w-reject", s => true));
+        await using var db = app.Db();
+        // The round is kept as a deleted copy under a new id.
+        Assert.True(await db.ExecuteScalarAsync<bool>("select is_deleted from audit_info where id like 'w-reject\\_%'"));
+    }
+
+    [Fact]
+    public async Task A_chat_on_the_current_step_holds_its_approval_and_its_rejection()
+    {
+        await Submit("w-chat");
+
+        // The chat's todo for alice cannot be made (nothing handles CreateTodoInfoCommand), after
+        // the form has recorded the chat.
+        await Record.ExceptionAsync(() => app.Sender.Send(new CreateChatCommand { AuditId = "w-chat", UserId = "bob", Message = "why?", AtUserIds = new[] { "alice" } }));
+
+        await Assert.ThrowsAsync<PreconditionException>(() => app.Sender.Send(new WorkflowUserApproveCommand { Workflow = Load("w-chat"), UserId = "bob" }));
+        var failures = await app.Refused(new RejectCommand { Id = "w-chat", UserId = "bob", RejectToStep = 0 });
+        Assert.Equal(new[] { "正在沟通中,不能进行驳回" }, failures["id"]);
+    }
+
+    [Fact]
+    public async Task A_submit_without_title_projects_or_approvers_is_refused()
+    {
+        var flow = Flow();
+        flow.Steps.ElementAt(2).Persons.Clear();
+
+        var failures = await app.Refused(new SubmitCommand { Id = "w-bad", AuditType = AuditType.ProjectIssue, UserId = "alice", Flow = flow, Data = new WorkflowData() });
+
+        Assert.Contains("title", failures.Keys);
+        Assert.Contains(failures.Values, v => v.Contains("项目信息不能为空"));
+        Assert.Contains(failures.Values, v => v.Contains("除开始节点外，其他节点审批人均不能为空"));
+    }
+}
