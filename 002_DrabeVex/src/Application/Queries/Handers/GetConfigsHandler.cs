@@ -100,8 +100,9 @@ namespace DrabeVex.Application.Queries.Handers
                 return emailOptions;
             }
 
-            // Email settings live in the ScheduleConfig row, so both options read the same entry.
-            var emailConfig = await this.GetConfigInfo(ConfigType.ScheduleConfig.GetKey(), ConfigType.ScheduleConfig);
+            // Email settings live in their own EmailSettings row, the one that
+            // UpsertEmailOptionsConfigCommand writes and GetEmailOptions reads.
+            var emailConfig = await this.GetConfigInfo(ConfigType.EmailSettings.GetKey(), ConfigType.EmailSettings);
             return emailConfig.GetEmailOptions();
         }
 
