@@ -2,6 +2,7 @@ using Dapper;
 using Dapper.Smoothie;
 using DrabeVex.Application.Commands;
 using DrabeVex.Application.Exceptions;
+using DrabeVex.Application.Queries;
 using DrabeVex.Data;
 using DrabeVex.Domain;
 
@@ -9,11 +10,11 @@ namespace DrabeVex.Tests.Application;
 
 /// <summary>
 /// A project issue form waiting for its submitter, alice: bob approves the first step, carol the
-/// second.
+/// second; dan is copied.
 /// </summary>
 public class WorkflowTests(AppFixture<WorkflowTests> app) : IClassFixture<AppFixture<WorkflowTests>>, IAsyncLifetime
 {
-    public Task InitializeAsync() => app.Users("alice", "bob", "carol");
+    public Task InitializeAsync() => app.Users("alice", "bob", "carol", "dan");
 
     public Task DisposeAsync() => Task.CompletedTask;
 
@@ -36,12 +37,14 @@ public class WorkflowTests(AppFixture<WorkflowTests> app) : IClassFixture<AppFix
         form.ResponsiblePerson = "alice";
         form.Flow = Flow();
         await using (var db = app.Db()) await db.InsertAsync(form);
-        var submit = new WorkflowSubmitCommand { Id = id, AuditType = AuditType.ProjectIssue, Title = form.Title, UserId = "alice", Flow = Flow(), Data = new WorkflowData() };
+        var submit = new WorkflowSubmitCommand { Id = id, AuditType = AuditType.ProjectIssue, Title = form.Title, UserId = "alice", Flow = Flow(), Data = Copied("dan") };
         submit.EnableUpdateMode();
         await app.Sender.Send(submit);
         // The step log actor then writes the form as it stood at the submit: wait for it.
         await app.Until<int>("select count(*) from workflow_step_log where audit_id = @id and step_name = 'check'", new { id }, n => n > 0);
     }
+
+    private static WorkflowData Copied(string userId) => new() { CopyInfos = new WorkflowCopyInfo { Items = { new PersonItem { UserId = userId, Name = userId } } } };
 
     private AuditInfo Load(string id)
     {
@@ -65,6 +68,10 @@ public class WorkflowTests(AppFixture<WorkflowTests> app) : IClassFixture<AppFix
 
         await app.Sender.Send(new WorkflowUserApproveCommand { Workflow = Load("w-approve"), UserId = "carol" });
         Assert.Equal((AuditStatus.Approved, 3), await State("w-approve", s => s.Status == AuditStatus.Approved));
+        // The end of the approval is told to the person copied.
+        await app.Until<int>("select count(*) from user_message where user_id = 'dan'", null, n => n > 0);
+        var told = Assert.Single(await app.Sender.Send(new GetUserMessagesQuery { CurrentUserId = "dan" }));
+        Assert.Equal("项目下发审批『Form w-approve』已结束", told.Title);
 
         var log = await app.Until<int>("select count(*) from workflow_log where audit_id = 'w-approve'", null, n => n == 4);
         await using var db = app.Db();
