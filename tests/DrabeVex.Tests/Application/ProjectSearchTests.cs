@@ -1,0 +1,55 @@
+using Dapper;
+using DrabeVex.Application.Queries;
+
+namespace DrabeVex.Tests.Application;
+
+/// <summary>
+/// Projects 1 to 4 (top level, each with its own report row), searched as the administrator and
+/// as alice, a stakeholder of 1, 3 and 4 only.
+/// </summary>
+public class ProjectSearchTests(AppFixture<ProjectSearchTests> app) : IClassFixture<AppFixture<ProjectSearchTests>>, IAsyncLifetime
+{
+    public async Task InitializeAsync()
+    {
+        await using var db = app.Db();
+        if (await db.ExecuteScalarAsync<int>("select count(*) from project") > 0) return;
+        var rows = new[]
+        {
+            new { Id = 1L, Created = new DateTime(2024, 1, 1), EndOn = new DateTime(2024, 9, 1), Type = "t1", Status = "in-flowing", Words = "alpha budget", Stakeholders = "alice", Issuers = "bob" },
+            new { Id = 2L, Created = new DateTime(2024, 2, 1), EndOn = new DateTime(2024, 7, 1), Type = "t1", Status = "in-flowing", Words = "beta", Stakeholders = "bob", Issuers = "bob" },
+            new { Id = 3L, Created = new DateTime(2024, 3, 1), EndOn = new DateTime(2024, 8, 1), Type = "t2", Status = "completed", Words = "alpha", Stakeholders = "alice", Issuers = "bob" },
+            new { Id = 4L, Created = new DateTime(2024, 4, 1), EndOn = new DateTime(2024, 6, 1), Type = "t1", Status = "un-issued", Words = "alpha", Stakeholders = "alice bob", Issuers = "bob" },
+        };
+        foreach (var r in rows)
+        {
+            await db.ExecuteAsync(@"insert into project (id, puid, ancestor_id, id_level, title, type_code, status, show_status, created_on, end_on)
+                values (@Id, 'p' || @Id, @Id, 1, @Words, @Type, 0, 0, @Created, @EndOn)", r);
+            // As the index writer stores them: the terms cast to tsvector.
+            const string values = "@Words::tsvector, ''::tsvector, @Type::tsvector, @Status::tsvector, @Stakeholders::tsvector, @Issuers::tsvector";
+            await db.ExecuteAsync($"insert into project_search (id, keywords, targets, types, statuses, stakeholders, issuers) values (@Id, {values})", r);
+            await db.ExecuteAsync($"insert into project_report_search (id, ancestor_id, keywords, targets, types, statuses, stakeholders, issuers) values (@Id, @Id, {values})", r);
+        }
+    }
+
+    public Task DisposeAsync() => Task.CompletedTask;
+
+    [Fact]
+    public async Task The_administrator_pages_through_the_projects_of_a_type_newest_first()
+    {
+        var query = new SearchProjectsQuery { CurrentUserId = "drabevex", Types = ["t1"], Limit = 2 };
+
+        Assert.Equal(new[] { 4L, 2L }, await app.Sender.Send(query));
+        query.Page = 2;
+        Assert.Equal(new[] { 1L }, await app.Sender.Send(query));
+        Assert.Equal(3, await app.Sender.Send(new SearchProjectsCountQuery { CurrentUserId = "drabevex", Types = ["t1"] }));
+        Assert.Equal(new[] { 4L, 2L, 1L }, await app.Sender.Send(new SearchProjectsQuery { CurrentUserId = "drabevex", Statuses = ["in-flowing", "un-issued"], Order = ProjectOrder.EndOn }));
+    }
+
+    [Fact]
+    public async Task A_user_finds_only_the_projects_they_take_part_in_and_not_those_still_unissued_by_others()
+    {
+        Assert.Equal(new[] { 1L }, await app.Sender.Send(new SearchProjectsQuery { CurrentUserId = "alice", Types = ["t1"] }));
+        Assert.Equal(new[] { 3L, 1L }, await app.Sender.Send(new SearchProjectsQuery { CurrentUserId = "alice", Q = "alpha" }));
+        Assert.Equal(2, await app.Sender.Send(new SearchProjectsCountQuery { CurrentUserId = "bob", Types = ["t1"] }));
+    }
+}
