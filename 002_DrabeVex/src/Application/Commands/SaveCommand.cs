@@ -8,7 +8,7 @@ using System.ComponentModel;
 
 namespace DrabeVex.Application.Commands;
 
-public class SaveCommand : IRequest, IAuditInfo
+public class SaveCommand : IRequest, IAuditInfo, NorvoRix.Actors.IActorHash
 {
     [Description("审批类型")]
     public AuditType AuditType { get; set; }

@@ -12,7 +12,7 @@ namespace DrabeVex.Application.Commands;
 /// <summary>
 /// Before dispatch, InitAsync fills in a missing AuditType from the database.
 /// </summary>
-public class SubmitCommand : IRequest, ISubmitAuditInfo, IRequestInit
+public class SubmitCommand : IRequest, ISubmitAuditInfo, IRequestInit, NorvoRix.Actors.IActorHash
 {
     [Description("审批类型")] public AuditType AuditType { get; set; }
 
