@@ -2,6 +2,10 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using Microsoft.Extensions.Configuration;
 
+// The program keeps its setup state in static members, and PostgreSQL refuses to create two
+// databases at once from the same template: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DrabeVex.Tests;
 
 /// <summary>
