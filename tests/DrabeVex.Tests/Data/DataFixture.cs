@@ -1,0 +1,56 @@
+using System.Data;
+using Dapper;
+using DrabeVex.Application;
+using DrabeVex.Application.Interfaces;
+using DrabeVex.Database;
+using DrabeVex.Repositories;
+using DrabeVex.Repositories.Implementations;
+using DrabeVex.Services;
+using DrabeVex.Services.Implementations;
+using Microsoft.Extensions.DependencyInjection;
+using NorvoRix.Actors;
+using Npgsql;
+
+namespace DrabeVex.Tests.Data;
+
+/// <summary>
+/// A fresh database for one test class (named after the class that nests the fixture), with the
+/// program's scripts applied and its data services registered as Startup and AddAppServices do.
+/// </summary>
+public abstract class DataFixture
+{
+    public IServiceProvider Services { get; }
+
+    protected DataFixture()
+    {
+        var database = "drabevex_test_" + GetType().DeclaringType!.Name.ToLowerInvariant();
+        using (var conn = new NpgsqlConnection(TestSetup.ConnectionString("postgres")))
+        {
+            conn.Execute($"DROP DATABASE IF EXISTS \"{database}\" WITH (FORCE)");
+        }
+        var config = TestSetup.Configuration(database);
+        Assert.True(DbSetup.UseConfiguration(config).Upgrade());
+        config.SetupDatabase();
+
+        var services = new ServiceCollection().AddSingleton(config).AddLogging().AddHttpContextAccessor();
+        services.AddCache(config);
+        services.AddDatabase();
+        services.RegisterMediator();
+        services.AddActors();
+        services.AddScoped<ICurrentUserService, CurrentUserService>();
+        services.AddScoped<IIdentityService, IdentityService>();
+        services.AddScoped<IUserRepository, UserRepository>();
+        services.AddSingleton<ISegmenterService, SegmenterService>();
+        services.AddTransient<IProjectRepository, ProjectRepository>();
+        services.AddScoped<IProjectImportService, ProjectImportService>();
+        services.AddScoped<IUserImportService, UserImportService>();
+        services.AddScoped<IOrgImportService, OrgImportService>();
+        Services = services.BuildServiceProvider();
+    }
+
+    public T Get<T>() => Services.GetRequiredService<T>();
+
+    public IDbConnection Conn() => Get<IDbContext>().GetConnection();
+
+    public Task Sql(string sql, object param = null) => Conn().ExecuteAsync(sql, param);
+}
