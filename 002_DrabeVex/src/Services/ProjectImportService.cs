@@ -311,6 +311,8 @@ public class ProjectImportService : IProjectImportService
 
             if (item.GroupNames?.Any() == true)
             {
+                // Adapt has copied the names already; they are listed again beside their codes.
+                importProjectModel.GroupNames = new List<string>();
                 foreach (var group in item.GroupNames)
                 {
                     var groupCode = CheckGetAttributeId(group, ProjectAttributeType.Group, item.No, "项目群 " + group + " 没有匹配到");

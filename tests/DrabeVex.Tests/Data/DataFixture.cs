@@ -42,13 +42,15 @@ public abstract class DataFixture
         services.AddScoped<IUserRepository, UserRepository>();
         services.AddSingleton<ISegmenterService, SegmenterService>();
         services.AddTransient<IProjectRepository, ProjectRepository>();
+        services.AddScoped<IProjectService, ProjectService>();
         services.AddScoped<IProjectImportService, ProjectImportService>();
         services.AddScoped<IUserImportService, UserImportService>();
         services.AddScoped<IOrgImportService, OrgImportService>();
         Services = services.BuildServiceProvider();
     }
 
-    public T Get<T>() => Services.GetRequiredService<T>();
+    /// <summary>The service as a request of the program gets it: scoped ones are new each time.</summary>
+    public T Get<T>() => Services.CreateScope().ServiceProvider.GetRequiredService<T>();
 
     public IDbConnection Conn() => Get<IDbContext>().GetConnection();
 

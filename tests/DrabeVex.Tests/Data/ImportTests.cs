@@ -78,6 +78,10 @@ public class ImportTests(ImportTests.Db db) : IClassFixture<ImportTests.Db>
             "第5行---错误信息:部门编码格式不正确，只能包含小写字母、数字、中划线(-)、下划线(_);",
         ], result.Errors);
         Assert.Empty(result.Orgs);
+
+        var good = db.Get<IOrgImportService>();
+        var orgs = (await good.ConvertToOrgModel(good.ReadOrgsFromExcel(File(OrgHeaders, ["1", "d9", "D9"], ["1.1", "d10", "D10"])))).Orgs;
+        Assert.Equal([null, "d9"], orgs.Select(o => o.ParentOrgNumber));
     }
 
     [Fact]
@@ -93,6 +97,25 @@ public class ImportTests(ImportTests.Db db) : IClassFixture<ImportTests.Db>
 
         Assert.Equal([5], result.ErrorModels.Keys);
         Assert.Equal(["完成时间大于父级项目完成时间", "指令人 ghost 没有匹配到"], result.ErrorModels[5]);
+    }
+
+    [Fact]
+    public async Task Good_project_rows_become_models_with_codes_parents_and_the_responsible_persons_unit()
+    {
+        var service = db.Get<IProjectImportService>();
+        var end = DateTime.Today.AddYears(1);
+        var rows = service.ReadProjectsFromExcel(File(ProjectHeaders,
+            ["1", "Top", "u1", "T", "G", "L", "C", "aim", "u1", "", "u1", end, "", "u1"],
+            ["1.1", "Sub", "u1", "T", "G", "L", "C", "aim", "u1", "", "", end, "", "u1"]));
+
+        var projects = (await service.ConvertToProjectModel(rows)).Projects;
+
+        var (top, sub) = (projects[0], projects[1]);
+        Assert.Equal((top.Puid, 2), (sub.ParentPuid, sub.IdLevel));
+        Assert.Equal(("t", "l", "c", "d1"), (top.TypeCode, top.LevelCode, top.CategoryCode, top.AccountabilityUnitId));
+        Assert.Equal(["g"], top.GroupCodes);
+        Assert.Equal(["G"], top.GroupNames);
+        Assert.Equal(["U1"], top.OtherPersonLiableNames);
     }
 
     [Fact]

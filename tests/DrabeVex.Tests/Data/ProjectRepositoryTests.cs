@@ -2,6 +2,8 @@ using DrabeVex.Actors;
 using DrabeVex.Actors.Messages;
 using DrabeVex.Data;
 using DrabeVex.Repositories;
+using DrabeVex.Services;
+using NodaTime;
 using NorvoRix.Actors;
 
 namespace DrabeVex.Tests.Data;
@@ -18,19 +20,20 @@ public class ProjectRepositoryTests(ProjectRepositoryTests.Db db) : IClassFixtur
     private static long Root(int n) => (100 + n) * Tree.MinSonOf(0);
 
     internal static async Task<Project> Add(IProjectRepository repo, long id, ProjectStatus status = ProjectStatus.Sent,
-        ProjectShowStatus show = ProjectShowStatus.Normal, bool deleted = false, DateTime? completedOn = null)
+        ProjectShowStatus show = ProjectShowStatus.Normal, bool deleted = false, DateTime? completedOn = null, int endInDays = 0)
     {
         var project = new Project
         {
             Id = id, Puid = $"p{id}", IdLevel = Tree.LevelOf(id), AncestorId = Tree.AncestorsOf(id).FirstOrDefault(id),
             Status = status, ShowStatus = show, IsDeleted = deleted, CompletedOn = completedOn,
+            EndOn = LocalDate.FromDateTime(DateTime.Today).PlusDays(endInDays),
         };
         await repo.InsertAsync(project);
         return project;
     }
 
     private Task<Project> Add(long id, ProjectStatus status = ProjectStatus.Sent, ProjectShowStatus show = ProjectShowStatus.Normal,
-        bool deleted = false, DateTime? completedOn = null) => Add(Repo, id, status, show, deleted, completedOn);
+        bool deleted = false, DateTime? completedOn = null, int endInDays = 0) => Add(Repo, id, status, show, deleted, completedOn, endInDays);
 
     private static long[] Ids(IEnumerable<Project> projects) => projects.Select(p => p.Id).Order().ToArray();
 
@@ -117,5 +120,23 @@ public class ProjectRepositoryTests(ProjectRepositoryTests.Db db) : IClassFixtur
         Assert.True(await Repo.HasAnyScheduleOf(project.Puid));
         Assert.True(await Repo.HasAnyScheduleOf(project.Puid, ProjectShowStatus.Delay, ProjectShowStatus.Completed));
         Assert.False(await Repo.HasAnyScheduleOf(project.Puid, ProjectShowStatus.Completed));
+    }
+
+    [Fact]
+    public async Task The_light_of_a_project_follows_its_sub_projects_schedules_and_dates()
+    {
+        var light = db.Get<IProjectService>();
+        var late = await Add(Root(5), endInDays: -1);
+        var onTime = await Add(Root(6), endInDays: 1);
+        var parent = await Add(Root(7), endInDays: 1);
+        await Add(Tree.MinSonOf(parent.Id), show: ProjectShowStatus.UnCompleted);
+        var doneLate = await Add(Root(8), ProjectStatus.Completed, completedOn: DateTime.Today, endInDays: -1);
+
+        Assert.Equal(ProjectShowStatus.UnCompleted, await light.ComputeProjectShowStausAsync(late.Puid));
+        Assert.Equal(ProjectShowStatus.Normal, await light.ComputeProjectShowStausAsync(onTime.Puid));
+        Assert.Equal(ProjectShowStatus.UnCompleted, await light.ComputeProjectShowStausAsync(parent.Puid));
+        Assert.Equal(ProjectShowStatus.DelayCompleted, await light.ComputeProjectShowStausAsync(doneLate.Puid));
+        await db.Sql("insert into project_schedule (project_puid, status, show_status) values (@Puid, 20, 40)", onTime);
+        Assert.Equal(ProjectShowStatus.UnCompleted, await light.ComputeProjectShowStausAsync(onTime.Puid));
     }
 }

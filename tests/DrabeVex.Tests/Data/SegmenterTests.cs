@@ -15,8 +15,13 @@ public class SegmenterTests(SegmenterTests.Db db) : IClassFixture<SegmenterTests
     [Fact]
     public void User_names_are_kept_as_words_and_stop_words_are_dropped()
     {
-        var words = db.Get<ISegmenterService>().Cut("诸葛晓明的项目");
+        var segmenter = db.Get<ISegmenterService>();
 
-        Assert.Equal(["诸葛晓明", "项目"], words);
+        Assert.Equal(["诸葛晓明", "项目"], segmenter.Cut("诸葛晓明的项目"));
+        // As the search index cuts titles: in search mode, with latin words lower-cased.
+        var terms = segmenter.CutForSearchInParallel("诸葛晓明的ABC计划");
+        Assert.Contains("诸葛晓明", terms);
+        Assert.Contains("abc", terms);
+        Assert.DoesNotContain("的", terms);
     }
 }

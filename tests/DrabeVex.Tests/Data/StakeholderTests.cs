@@ -66,6 +66,22 @@ public class StakeholderTests(StakeholderTests.Db db) : IClassFixture<Stakeholde
     }
 
     [Fact]
+    public async Task For_search_the_top_projects_index_row_decides_with_the_orgs_and_groups_one_manages()
+    {
+        await db.Sql("""
+            insert into project_search (id, stakeholders, related_orgs, groups, categories)
+            values (@Root, array_to_tsvector('{boss}'), array_to_tsvector('{d1}'), array_to_tsvector('{g1}'), ''::tsvector)
+            """, new { Root });
+        await db.Get<IProjectRepository>().InsertProjectAttributeManagersAsync(["gm", "gm"], "g1", ProjectAttributeType.Group, "root");
+
+        foreach (var user in new[] { "boss", "mgr", "gm" })
+        {
+            Assert.True(await Helper.IsProjectStakeholder(Child, user, forSearch: true), user);
+        }
+        Assert.False(await Helper.IsProjectStakeholder(Child, "worker", forSearch: true));
+    }
+
+    [Fact]
     public async Task Powers_over_a_project_follow_its_people_roles_and_permissions()
     {
         Assert.True(await Helper.HasProjectAddPower("c", "worker"));
