@@ -8,7 +8,7 @@ namespace DrabeVex.Tests.Data;
 /// <summary>
 /// The import services' checks, on files in the template layout: title, then required/optional,
 /// then the headers on the third row, then one row a line. The first data row (Excel row 4) is
-/// good, the second (row 5) is not.
+/// good, the next ones are not.
 /// </summary>
 public class ImportTests(ImportTests.Db db) : IClassFixture<ImportTests.Db>
 {
@@ -49,18 +49,21 @@ public class ImportTests(ImportTests.Db db) : IClassFixture<ImportTests.Db>
     private static readonly IEnumerable<string> ProjectHeaders = ProjectImportModel.GetHeaders().Select(h => h.Field);
 
     [Fact]
-    public async Task A_user_row_with_a_bad_account_and_phone_is_reported_and_nothing_is_imported()
+    public async Task User_rows_with_a_bad_account_or_phone_an_existing_account_or_a_wrong_department_name_are_reported()
     {
         var service = db.Get<IUserImportService>();
         var rows = service.ReadUsersFromExcel(File(UserHeaders,
             ["1", "amy", "Amy", "", "d1", "D1", "u1", "U1", "13800000000"],
-            ["2", "Bad Guy", "Bad", "", "d1", "D1", "", "", "12345"]));
+            ["2", "Bad Guy", "Bad", "", "d1", "D1", "", "", "12345"],
+            ["3", "u1", "U1", "", "d1", "Sales"]));
 
         var result = await service.ConvertToUserModel(rows);
 
         Assert.Equal([
             "第5行---错误信息:用户账号格式不正确，只能包含小写字母、数字、中划线(-)、下划线(_)",
             "第5行---错误信息:手机号格式不正确;",
+            "第6行---错误信息:账号 u1 已存在;",
+            "第6行---错误信息:部门编码 d1 部门名称与部门编码对应的名称不匹配;",
         ], result.Errors);
         Assert.Empty(result.Users);
     }
