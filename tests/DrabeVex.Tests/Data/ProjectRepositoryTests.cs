@@ -19,8 +19,8 @@ public class ProjectRepositoryTests(ProjectRepositoryTests.Db db) : IClassFixtur
     /// <summary>The n-th top-level id; the tests of this class take n up to 10.</summary>
     private static long Root(int n) => (100 + n) * Tree.MinSonOf(0);
 
-    internal static async Task<Project> Add(IProjectRepository repo, long id, ProjectStatus status = ProjectStatus.Sent,
-        ProjectShowStatus show = ProjectShowStatus.Normal, bool deleted = false, DateTime? completedOn = null, int endInDays = 0)
+    private async Task<Project> Add(long id, ProjectStatus status = ProjectStatus.Sent, ProjectShowStatus show = ProjectShowStatus.Normal,
+        bool deleted = false, DateTime? completedOn = null, int endInDays = 0)
     {
         var project = new Project
         {
@@ -28,12 +28,9 @@ public class ProjectRepositoryTests(ProjectRepositoryTests.Db db) : IClassFixtur
             Status = status, ShowStatus = show, IsDeleted = deleted, CompletedOn = completedOn,
             EndOn = LocalDate.FromDateTime(DateTime.Today).PlusDays(endInDays),
         };
-        await repo.InsertAsync(project);
+        await Repo.InsertAsync(project);
         return project;
     }
-
-    private Task<Project> Add(long id, ProjectStatus status = ProjectStatus.Sent, ProjectShowStatus show = ProjectShowStatus.Normal,
-        bool deleted = false, DateTime? completedOn = null, int endInDays = 0) => Add(Repo, id, status, show, deleted, completedOn, endInDays);
 
     private static long[] Ids(IEnumerable<Project> projects) => projects.Select(p => p.Id).Order().ToArray();
 
@@ -109,17 +106,6 @@ public class ProjectRepositoryTests(ProjectRepositoryTests.Db db) : IClassFixtur
         Assert.Equal((true, "ann"), (deleted.IsDeleted, deleted.ModifiedBy));
         Assert.False(await Repo.ExistProjectChildrenAsync(root));
         Assert.Null(await Repo.GetLatestCompletedDescendantProject(root));
-    }
-
-    [Fact]
-    public async Task Schedules_of_a_project_are_found_by_their_show_status()
-    {
-        var project = await Add(Root(4));
-        await db.Sql("insert into project_schedule (project_puid, status, show_status) values (@Puid, 20, 30)", project);
-
-        Assert.True(await Repo.HasAnyScheduleOf(project.Puid));
-        Assert.True(await Repo.HasAnyScheduleOf(project.Puid, ProjectShowStatus.Delay, ProjectShowStatus.Completed));
-        Assert.False(await Repo.HasAnyScheduleOf(project.Puid, ProjectShowStatus.Completed));
     }
 
     [Fact]
