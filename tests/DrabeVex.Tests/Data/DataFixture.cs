@@ -23,7 +23,7 @@ public abstract class DataFixture
 
     protected DataFixture()
     {
-        var database = "drabevex_test_" + GetType().DeclaringType!.Name.ToLowerInvariant();
+        var database = "drabevex_test_data_" + GetType().DeclaringType!.Name.ToLowerInvariant();
         using (var conn = new NpgsqlConnection(TestSetup.ConnectionString("postgres")))
         {
             conn.Execute($"DROP DATABASE IF EXISTS \"{database}\" WITH (FORCE)");
