@@ -14,6 +14,7 @@ using Microsoft.Extensions.Primitives;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.WebEncoders;
 using Microsoft.AspNetCore.Mvc.Formatters;
+using Microsoft.AspNetCore.Mvc.Razor;
 using Microsoft.Extensions.FileProviders;
 using System.Text.Unicode;
 using System.Text.Encodings.Web;
@@ -104,6 +105,11 @@ public static class PluginExtensions
             {
                 // 添加全局授权
                 options.Filters.Add(new AuthorizeFilter());
+            }).AddRazorOptions(options =>
+            {
+                // The controllers' views kept under webui/Views/ (WorkPages' IssueApprove_Submit) are
+                // found after those under Views/.
+                options.ViewLocationFormats.Add("/webui/Views/{1}/{0}" + RazorViewEngine.ViewExtension);
             }).AddPlugins(services, configuration);
 
 

@@ -1,0 +1,26 @@
+// The compiled views and pages in this folder are found by the view engine and by Razor Pages
+// through these assembly attributes, one for each class, as the Razor compiler writes them beside
+// the classes it generates (without them the classes are in the assembly but no view lookup or
+// page route sees them).
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_WorkPages_ChangeApprove_Submit), @"mvc.1.0.view", @"/Views/WorkPages/ChangeApprove_Submit.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_WorkPages_Change_Submit), @"mvc.1.0.view", @"/Views/WorkPages/Change_Submit.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_WorkPages_IssueApprove_Details), @"mvc.1.0.view", @"/Views/WorkPages/IssueApprove_Details.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_WorkPages_Issue_Submit), @"mvc.1.0.view", @"/Views/WorkPages/Issue_Submit.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Pages_Audits_ProjectIssue), @"mvc.1.0.razor-page", @"/Pages/Audits/ProjectIssue.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Pages_Works_ProjectChanges_ProjectChangeNew), @"mvc.1.0.razor-page", @"/Pages/Works/ProjectChanges/ProjectChangeNew.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Pages_Works_ProjectIssues_ProjectIssueSent), @"mvc.1.0.razor-page", @"/Pages/Works/ProjectIssues/ProjectIssueSent.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Pages_Works_ProjectReceipts_ReceiptUnsent), @"mvc.1.0.razor-page", @"/Pages/Works/ProjectReceipts/ReceiptUnsent.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Pages_Works_Workflows_WorkflowApprovedList), @"mvc.1.0.razor-page", @"/Pages/Works/Workflows/WorkflowApprovedList.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Pages_Works_ProjectIssues_ProjecIssueNew), @"mvc.1.0.razor-page", @"/Pages/Works/ProjectIssues/ProjecIssueNew.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Pages_Audits_ProjectChange), @"mvc.1.0.razor-page", @"/Pages/Audits/ProjectChange.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_Shared_Receipt), @"mvc.1.0.view", @"/Views/Shared/Receipt.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_WorkPages_ReceiptApprove_Submit), @"mvc.1.0.view", @"/Views/WorkPages/ReceiptApprove_Submit.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Pages_Works_ProjectReceipts_ReceiptSent), @"mvc.1.0.razor-page", @"/Pages/Works/ProjectReceipts/ReceiptSent.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_Shared_Receipt_Submit), @"mvc.1.0.view", @"/Views/Shared/Receipt_Submit.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_Shared_Schedule_Submit), @"mvc.1.0.view", @"/Views/Shared/Schedule_Submit.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_Shared_Project), @"mvc.1.0.view", @"/Views/Shared/Project.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_Shared_Schedule_Details), @"mvc.1.0.view", @"/Views/Shared/Schedule_Details.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_Shared__TabMenu), @"mvc.1.0.view", @"/Views/Shared/_TabMenu.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_WorkPages_ChangeApprove_Details), @"mvc.1.0.view", @"/Views/WorkPages/ChangeApprove_Details.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_WorkPages_Change_Details), @"mvc.1.0.view", @"/Views/WorkPages/Change_Details.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(AspNetCoreGeneratedDocument.Views_WorkPages_ScheduleApprove_Submit), @"mvc.1.0.view", @"/Views/WorkPages/ScheduleApprove_Submit.cshtml")]
