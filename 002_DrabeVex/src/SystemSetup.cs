@@ -253,6 +253,9 @@ public static class SystemSetup
         app.UseCustomRequestLogging();
 
         app.UseRouting();
+        // The setup-error page's model carries BasePageModel's [Authorize] under its own
+        // [AllowAnonymous]: the authorization middleware is what lets it through.
+        app.UseAuthorization();
 
         app.MapRazorPages();
     }
