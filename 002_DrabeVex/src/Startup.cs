@@ -32,6 +32,8 @@ public class Startup
         LoadPlugins();
         services.AddHttpContextAccessor();
         services.AddHealthChecks();
+        // The file and template endpoints allow any origin ("AllowAll").
+        services.AddCors(options => options.AddPolicy("AllowAll", policy => policy.AllowAnyOrigin().AllowAnyHeader().AllowAnyMethod()));
         services.Configure<AppSettings>(config);
         services.Configure<SSOOptions>(config.GetSection("SSO"));
         services.Configure<EmailOptions>(config.GetSection("Email"));
@@ -78,6 +80,11 @@ public class Startup
         }
         app.UsePlugins();
 
+        if (config.GetSwaggerLevel().IsNotNullAndWhiteSpace())
+        {
+            app.UseOpenApi();
+            app.UseSwaggerUi();
+        }
         app.UseMiddleware<SystemSetupCheckMiddleware>();
         app.UseSnackCaseQueryString();
         app.UseCustomExceptionHandler();
@@ -86,17 +93,13 @@ public class Startup
         app.UseResponseCompression();
 
         app.UseRouting();
+        app.UseCors();
         app.UseCookiePolicy();
         app.UseAuthentication();
         app.UseAuthorization();
         app.UseMiddleware<UserRoleClaimsMiddleware>();
         app.UseMiddleware<LicenseCheckMiddleware>();
 
-        if (config.GetSwaggerLevel().IsNotNullAndWhiteSpace())
-        {
-            app.UseOpenApi();
-            app.UseSwaggerUi();
-        }
         app.UseSSE(config);
         app.UseJobs(config);
         app.UseDefaultEndpoints();

@@ -105,7 +105,7 @@ public class PermissionOptionsController : ApiController
 
     private static IEnumerable<Type> GetPermissionTypes()
     {
-        var asm = AssemblyHelper.GetAssemblyByName("DrabeVex.Core");
+        var asm = AssemblyHelper.GetAssemblyByName("DrabeVex");
         foreach (var type in asm.GetTypes())
         {
             if(type.GetCustomAttributes(typeof(PermissionKindAttribute), true).Length>0)

@@ -18,6 +18,11 @@ namespace DrabeVex.Database.Application;
 public class GetConnectedReceiptWorkflowsQuery(string id = null) : IRequest<IEnumerable<ConnectReceiptProjectModel>>
 {
     public string AuditId { get; set; } = id;
+
+    /// <summary>For model binding from the query string.</summary>
+    public GetConnectedReceiptWorkflowsQuery() : this(null)
+    {
+    }
 }
 
 /// <summary>

@@ -21,7 +21,7 @@ namespace DrabeVex.Application.Queries.Validators
             RuleFor(x => x.OrgNumbers).NotNull().WithMessage("部门编码不能为空");
             // An empty array is rejected as well as null, so every count query names at least one
             // department.
-            RuleFor(x => x.OrgNumbers).Must(orgNumbers => orgNumbers.Length > 0).WithMessage("部门编码不能为空");
+            RuleFor(x => x.OrgNumbers).Must(orgNumbers => orgNumbers?.Length > 0).WithMessage("部门编码不能为空");
         }
     }
 
@@ -35,7 +35,7 @@ namespace DrabeVex.Application.Queries.Validators
             RuleFor(x => x.OrgNumbers).NotNull().WithMessage("部门编码不能为空");
             // The paging rules run alongside the department rules; at least one department number
             // is required.
-            RuleFor(x => x.OrgNumbers).Must(orgNumbers => orgNumbers.Length > 0).WithMessage("部门编码不能为空");
+            RuleFor(x => x.OrgNumbers).Must(orgNumbers => orgNumbers?.Length > 0).WithMessage("部门编码不能为空");
         }
     }
 
