@@ -1,5 +1,6 @@
 using DrabeVex.Plugins;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Mvc.ApplicationParts;
 using Microsoft.AspNetCore.Mvc.Authorization;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -32,7 +33,13 @@ public static class PluginExtensions
             .Where(em => em.FullName.StartsWith("DrabeVex")).DistinctBy(em => em.FullName).ToArray();
         foreach (var assembly in assemblies)
         {
-            ConfigPlugin(services, assembly, configuration);
+            // A plug-in's controllers are found only when its assembly is one of MVC's parts; one
+            // loaded beside the program (Startup.LoadPlugins) is not, until it is added here.
+            if (ConfigPlugin(services, assembly, configuration)
+                && !builder.PartManager.ApplicationParts.OfType<AssemblyPart>().Any(p => p.Assembly == assembly))
+            {
+                builder.AddApplicationPart(assembly);
+            }
         }
 
         // Razor Pages registered here also get the global AuthorizeFilter, matching controllers.
@@ -40,7 +47,7 @@ public static class PluginExtensions
     }
 
 
-    private static void ConfigPlugin(IServiceCollection services, Assembly assembly, IConfiguration configuration)
+    private static bool ConfigPlugin(IServiceCollection services, Assembly assembly, IConfiguration configuration)
     {
         var pluginType = typeof(IPlugins);
         // Only the first concrete IPlugins type per assembly is used; any others are ignored.
@@ -48,7 +55,7 @@ public static class PluginExtensions
             .FirstOrDefault();
         if (first == null)
         {
-            return;
+            return false;
         }
         var pluginName = assembly.GetName().Name;
 
@@ -57,12 +64,12 @@ public static class PluginExtensions
         var obj = Activator.CreateInstance(first) as IPlugins;
         if (obj == null)
         {
-            return;
+            return false;
         }
         // A plugin without a RouteKey is skipped entirely, before its services are configured.
         if (obj.RouteKey.IsNullOrWhiteSpace())
         {
-            return;
+            return false;
         }
 
         // Configure runs before the instance is registered, so it can add its own services.
@@ -75,6 +82,7 @@ public static class PluginExtensions
             services.AddKeyedSingleton<IFileProvider>(obj.RouteKey.ToLower(),
                 new ManifestEmbeddedFileProvider(assembly, "wwwroot"));
         }
+        return true;
     }
 
     public static void AddControllersAndViewsWithOptions(this IServiceCollection services, IConfiguration configuration)

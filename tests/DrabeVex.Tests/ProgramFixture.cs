@@ -1,6 +1,7 @@
 using System.Net.Http.Headers;
 using System.Text;
 using Dapper;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Npgsql;
 
@@ -25,6 +26,12 @@ public sealed class ProgramFixture : WebApplicationFactory<Program>
         Environment.SetEnvironmentVariable("DisabledJobs", "tests");
     }
 
+    /// <summary>
+    /// Run as in production: the program takes its handlers from every DrabeVex* assembly, the
+    /// tests' own included, so the development-time check of every registration stays off.
+    /// </summary>
+    protected override void ConfigureWebHost(IWebHostBuilder builder) => builder.UseEnvironment("Production");
+
     public NpgsqlConnection Db() => new(TestSetup.ConnectionString(Database));
 
     /// <summary>
@@ -46,6 +53,18 @@ public sealed class ProgramFixture : WebApplicationFactory<Program>
         var response = await client.SendAsync(request);
         response.EnsureSuccessStatusCode();
         return client;
+    }
+
+    /// <summary>
+    /// The stand-ins for the WeWork and FeiShu servers, started before the program (this runs
+    /// before the constructor), which is set to use them.
+    /// </summary>
+    public Plugins.PluginStandIns StandIns { get; } = Plugins.PluginStandIns.Start();
+
+    public override async ValueTask DisposeAsync()
+    {
+        await base.DisposeAsync();
+        await StandIns.DisposeAsync();
     }
 }
 

@@ -100,6 +100,10 @@ namespace DrabeVex.Domain
         [Description("备注")]
         public string Remark { get; set; }
 
+        /// <summary>
+        /// Computed by vw_user_info (from user_account): read, never written.
+        /// </summary>
+        [Write(false)]
         public bool IsDisabled { get; set; }
 
         /// <summary>
@@ -109,6 +113,10 @@ namespace DrabeVex.Domain
         [Description("用户角色")]
         public string[] Roles { get; set; } = ["staff"];
 
+        /// <summary>
+        /// Computed by vw_user_info (from the user's organisation): read, never written.
+        /// </summary>
+        [Write(false)]
         public string OrgShortName { get; set; }
 
         public string EmailId { get; set; }

@@ -3,9 +3,12 @@ using DrabeVex.WeWork.Services;
 using DrabeVex.WeWork.Models;
 using MediatR;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Filters;
+using Microsoft.Extensions.Configuration;
 using DrabeVex.Application.Commands;
 using NorvoRix.Actors;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using DrabeVex.Application.Queries;
 using DrabeVex.Domain;
@@ -33,6 +36,17 @@ public class WeWorkAuthController : ApiController
         _logger = logger;
         _actor = actor;
         _client = client;
+    }
+
+    /// <summary>
+    /// The plug-in is on only when WeWork:CorpId is set; otherwise its endpoints answer 404.
+    /// </summary>
+    public override void OnActionExecuting(ActionExecutingContext context)
+    {
+        if (!HttpContext.RequestServices.GetRequiredService<IConfiguration>().IsWeWorkEnabled())
+        {
+            context.Result = NotFound();
+        }
     }
 
     [HttpGet("login")]

@@ -8,6 +8,8 @@ using DrabeVex.FeiShu.Services;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.DataProtection;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Filters;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using NSwag.Annotations;
@@ -30,6 +32,17 @@ public class FeiShuAuthController : ApiController
         _db = db;
         _actor = actor;
         _client = client;
+    }
+
+    /// <summary>
+    /// The plug-in is on only when FeiShu:AppId is set; otherwise its endpoints answer 404.
+    /// </summary>
+    public override void OnActionExecuting(ActionExecutingContext context)
+    {
+        if (!HttpContext.RequestServices.GetRequiredService<IConfiguration>().IsFeiShuEnabled())
+        {
+            context.Result = NotFound();
+        }
     }
 
     [HttpGet("bind")]
@@ -120,15 +133,6 @@ public class FeiShuAuthController : ApiController
         }
     }
 
-    private static string FormatPhoneNumber(string mobile, int len = 11)
-    {
-        if (mobile.IsNullOrWhiteSpace())
-        {
-            return string.Empty;
-        }
-        return string.Join("", mobile.TakeLast(len));
-    }
-
     [HttpGet("login-callback")]
     [AllowAnonymous]
     public async Task<IActionResult> LoginCallback(string code, string returnUrl = "/")
@@ -146,7 +150,7 @@ public class FeiShuAuthController : ApiController
                 return Redirect("/login?from=logout");
             }
 
-            var result = await Mediator.Send(new AutoBindThridPartyUserCommand { Id = user.UserId, FromSource = FEISHU, Email = user.Email, Mobile = FormatPhoneNumber(user.Mobile, 11) });
+            var result = await Mediator.Send(new AutoBindThridPartyUserCommand { Id = user.UserId, FromSource = FEISHU, Email = user.Email, Mobile = user.Mobile.FormatPhoneNumber(11) });
             if (result.UserId.IsNullOrWhiteSpace())
             {
                 var external = false;

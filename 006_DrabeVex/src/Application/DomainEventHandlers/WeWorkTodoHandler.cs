@@ -15,6 +15,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 
 using DrabeVex.Application.Commands;
+using DrabeVex.Application.Queries;
 
 namespace DrabeVex.Application.DomainEventHandlers
 {
@@ -59,6 +60,7 @@ namespace DrabeVex.Application.DomainEventHandlers
         /// </summary>
         public async Task ConsumeAsync(SendOAEvent message, CancellationToken cancellationToken = new CancellationToken())
         {
+            if (!_config.IsWeWorkEnabled()) return;
             var weworkUser = await GetUserAsync(message.UserId);
             if (weworkUser == null) return;
 
@@ -112,6 +114,7 @@ namespace DrabeVex.Application.DomainEventHandlers
         /// </summary>
         public async Task ConsumeAsync(RemoveOAEvent message, CancellationToken cancellationToken = new CancellationToken())
         {
+            if (!_config.IsWeWorkEnabled()) return;
             var weworkUser = await GetUserAsync(message.UserId);
             if (weworkUser == null) return;
 
@@ -170,7 +173,7 @@ namespace DrabeVex.Application.DomainEventHandlers
         /// </summary>
         async Task<ThridPartyUser> GetUserAsync(string userId)
         {
-            var user = await _sender.Send(new GetUserCommand { UserId = userId });
+            var user = await _sender.Send(new GetUserInfoQuery { UserId = userId });
 
             var thridParty = await user.GetByThridPartyAsync(ThridPartyUserType.WeWork, _provider);
 

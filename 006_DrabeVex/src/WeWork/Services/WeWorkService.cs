@@ -49,7 +49,7 @@ public class WeWorkService : IWeWorkService
             .WaitAndRetryAsync(RETRY_COUNT, retryAttempt => TimeSpan.FromSeconds(retryAttempt * 10));
         return await policy.ExecuteAsync(async () =>
         {
-            var accessTokenResult = await "https://qyapi.weixin.qq.com/cgi-bin/gettoken"
+            var accessTokenResult = await $"{_option.ApiUrl}/cgi-bin/gettoken"
                 .SetQueryParam("corpid", _option.CorpId, NullValueHandling.Remove)
                 .SetQueryParam("corpsecret", _option.AgentSecret, NullValueHandling.Remove)
                 .GetJsonAsync<WeWorkAccessTokenResult>();
@@ -79,7 +79,7 @@ public class WeWorkService : IWeWorkService
         // This token is reused by all three requests below, which are sent without retry.
         var accessToken = await GetAccessTokenAsync();
         //1. 获取用户 openID 
-        var userIdResult = await "https://qyapi.weixin.qq.com/cgi-bin/auth/getuserinfo"
+        var userIdResult = await $"{_option.ApiUrl}/cgi-bin/auth/getuserinfo"
             .SetQueryParam("access_token", accessToken, NullValueHandling.Remove)
             .SetQueryParam("code", code, NullValueHandling.Remove)
             .GetJsonAsync<WeWorkUserIdResult>();
@@ -104,7 +104,7 @@ public class WeWorkService : IWeWorkService
         //3. 获取用户保密信息
         if (!string.IsNullOrEmpty(userIdResult.UserTicket))
         {
-            var userDetails = await "https://qyapi.weixin.qq.com/cgi-bin/auth/getuserdetail"
+            var userDetails = await $"{_option.ApiUrl}/cgi-bin/auth/getuserdetail"
                 .SetQueryParam("access_token", accessToken, NullValueHandling.Remove)
                 .PostJsonAsync(new { user_ticket = userIdResult.UserTicket })
                 .ReceiveJson<UserDetailModel>();
@@ -151,7 +151,7 @@ public class WeWorkService : IWeWorkService
 	{
 		var accessToken = await GetAccessTokenAsync();
 
-        var orgsResult = await "https://qyapi.weixin.qq.com/cgi-bin/department/list"
+        var orgsResult = await $"{_option.ApiUrl}/cgi-bin/department/list"
             .SetQueryParam("access_token", accessToken, NullValueHandling.Remove)
             .GetJsonAsync<WeWorkOrgListResult>();
         _logger.LogInformation("获取授权企业组织列表信息: {@orgs}", orgsResult);
@@ -177,7 +177,7 @@ public class WeWorkService : IWeWorkService
 	{
         var accessToken = await GetAccessTokenAsync();
 
-        var usersResult = await "https://qyapi.weixin.qq.com/cgi-bin/user/simplelist"
+        var usersResult = await $"{_option.ApiUrl}/cgi-bin/user/simplelist"
             .SetQueryParam("access_token", accessToken, NullValueHandling.Remove)
             .SetQueryParam("department_id", orgId, NullValueHandling.Remove)
             .GetJsonAsync<WeWorkUserListResult>();
@@ -207,7 +207,7 @@ public class WeWorkService : IWeWorkService
 	{
 		// The fragment is appended after the query string so it stays at the end of the URL.
 		return
-            "https://open.weixin.qq.com/connect/oauth2/authorize"
+            $"{_option.AuthUrl}/connect/oauth2/authorize"
                 .SetQueryParam("appid", _option.CorpId, NullValueHandling.Remove)
                 .SetQueryParam("redirect_uri", callbackUrl, NullValueHandling.Remove)
                 .SetQueryParam("response_type", "code", NullValueHandling.Remove)
@@ -226,7 +226,7 @@ public class WeWorkService : IWeWorkService
 	public string GetQrCodeAuthUrl(string callbackUrl, string @state = "drabevex")
 	{
 		return
-            "https://open.work.weixin.qq.com/wwopen/sso/qrConnect"
+            $"{_option.QrCodeAuthUrl}/wwopen/sso/qrConnect"
                 .SetQueryParam("appid", _option.CorpId, NullValueHandling.Remove)
                 .SetQueryParam("redirect_uri", callbackUrl, NullValueHandling.Remove)
                 .SetQueryParam("state", state, NullValueHandling.Remove)
@@ -246,7 +246,7 @@ public class WeWorkService : IWeWorkService
 		
 		return await RequestAsync(async () =>
 		{
-            var resultTxt = await "https://qyapi.weixin.qq.com/cgi-bin/message/send"
+            var resultTxt = await $"{_option.ApiUrl}/cgi-bin/message/send"
                 .SetQueryParam("access_token", accessToken, NullValueHandling.Remove)
                 .PostJsonAsync(new
                 {
@@ -291,7 +291,7 @@ public class WeWorkService : IWeWorkService
 		// returned, not retried.
 		return await RequestAsync(async () =>
 		{
-            var resultTxt = await "https://qyapi.weixin.qq.com/cgi-bin/message/recall"
+            var resultTxt = await $"{_option.ApiUrl}/cgi-bin/message/recall"
                 .SetQueryParam("access_token", accessToken, NullValueHandling.Remove)
                 .PostJsonAsync(new { msgid = messageId })
                 .ReceiveString();
@@ -319,7 +319,7 @@ public class WeWorkService : IWeWorkService
 	{
 		var accessToken = await GetAccessTokenAsync();
 
-        var userInfoTxt = await "https://qyapi.weixin.qq.com/cgi-bin/user/get"
+        var userInfoTxt = await $"{_option.ApiUrl}/cgi-bin/user/get"
             .SetQueryParam("access_token", accessToken, NullValueHandling.Remove)
             .SetQueryParam("userid", userId, NullValueHandling.Remove)
             .GetAsync()

@@ -1,6 +1,7 @@
 using EasyNetQ.AutoSubscribe;
 using NorvoRix.Actors;
 using DrabeVex.Application.Commands;
+using DrabeVex.Application.Queries;
 using DrabeVex.Domain;
 using DrabeVex.Events;
 using Flurl;
@@ -42,6 +43,7 @@ public class FeiShuTodoHandler :
     /// 发送待办
     public async Task ConsumeAsync(SendOAEvent message, CancellationToken cancellationToken = default)
     {
+        if (!_config.IsFeiShuEnabled()) return;
         // Users with no linked FeiShu account are dropped here, so no actor message is queued and
         // nothing is logged for them.
         var feishuUser = await GetUserAsync(message.UserId);
@@ -52,6 +54,7 @@ public class FeiShuTodoHandler :
     /// 清除待办
     public async Task ConsumeAsync(RemoveOAEvent message, CancellationToken cancellationToken = default)
     {
+        if (!_config.IsFeiShuEnabled()) return;
         var feishuUser = await GetUserAsync(message.UserId);
         if (feishuUser == null) return;
         // Only linked users reach the actor; the message handler checks the link again before

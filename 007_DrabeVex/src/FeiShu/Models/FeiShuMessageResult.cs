@@ -1,5 +1,3 @@
-using DrabeVex.ConfigurationOptions;
-
 namespace DrabeVex.FeiShu.Models;
 
 /// <summary>

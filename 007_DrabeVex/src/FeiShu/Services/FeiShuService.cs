@@ -67,7 +67,7 @@ namespace DrabeVex.FeiShu.Services
             return await RequestAsync(async () =>
             {
                 var accessTokenResult =
-                        await "https://open.feishu.cn/open-apis/auth/v3/app_access_token/internal"
+                        await $"{_options.ApiUrl}/open-apis/auth/v3/app_access_token/internal"
                                .PostJsonAsync(new { app_id = _options.AppId, app_secret = _options.AppSecret }).ReceiveJson<FeiShuAppAccessTokenResult>()
                     ;
 
@@ -98,7 +98,7 @@ namespace DrabeVex.FeiShu.Services
 
             return await RequestAsync(async () =>
             {
-                var accessTokenResult = await "https://open.feishu.cn/open-apis/auth/v3/tenant_access_token/internal"
+                var accessTokenResult = await $"{_options.ApiUrl}/open-apis/auth/v3/tenant_access_token/internal"
                                                .PostJsonAsync(new { app_id = _options.AppId, app_secret = _options.AppSecret })
                                                .ReceiveJson<FeiShuTenantAccessTokenResult>()
                     ;
@@ -135,7 +135,7 @@ namespace DrabeVex.FeiShu.Services
             return await RequestAsync(async () =>
             {
                 var accessTokenResult = await
-                        "https://open.feishu.cn/open-apis/authen/v1/refresh_access_token"
+                        $"{_options.ApiUrl}/open-apis/authen/v1/refresh_access_token"
                        .WithHeader("Authorization", $"Bearer {appAccessToken}")
                        .PostJsonAsync(new { grant_type = "refresh_token", refresh_token = _refreshAccessToken.Token })
                        .ReceiveJson<FeiShuAppAccessTokenResult>()
@@ -163,7 +163,7 @@ namespace DrabeVex.FeiShu.Services
 
             // The app token is sent both as a Bearer header and as the access_token query
             // parameter.
-            var data = await RequestAsync(() => "https://open.feishu.cn/open-apis/authen/v1/access_token"
+            var data = await RequestAsync(() => $"{_options.ApiUrl}/open-apis/authen/v1/access_token"
                                                .WithHeader("Authorization", $"Bearer {accessToken}")
                                                .SetQueryParam("access_token", accessToken)
                                                .PostJsonAsync(new { grant_type = "authorization_code", code })
@@ -200,7 +200,7 @@ namespace DrabeVex.FeiShu.Services
         {
             // The state value is passed back to the callback URL unchanged. The default applies
             // when the caller supplies none.
-            return "https://open.feishu.cn/open-apis/authen/v1/index"
+            return $"{_options.ApiUrl}/open-apis/authen/v1/index"
                   .SetQueryParam("redirect_uri", callbackUrl)
                   .SetQueryParam("state", state)
                   .SetQueryParam("app_id", _options.AppId);
@@ -275,7 +275,7 @@ namespace DrabeVex.FeiShu.Services
             // receive_id_type=user_id means message.UserId must be a user_id, not an open_id or
             // union_id. With AllowAnyHttpStatus, error statuses come back as a body string. They
             // are retried only when that body carries code 230020.
-            var result = await RequestAsync(() => "https://open.feishu.cn/open-apis/im/v1/messages"
+            var result = await RequestAsync(() => $"{_options.ApiUrl}/open-apis/im/v1/messages"
                                                  .SetQueryParam("receive_id_type", "user_id").AllowAnyHttpStatus()
                                                  .WithHeader("Authorization", $"Bearer {tenantAccessToken}")
                                                  .PostJsonAsync(data)
@@ -344,7 +344,7 @@ namespace DrabeVex.FeiShu.Services
             _logger.LogInformation("开始更新飞书消息: {@msg} \n {@data}", message, data);
             // AllowAnyHttpStatus is not set here, so an error status throws a FlurlHttpException.
             // The retry policy then retries it.
-            var result = await RequestAsync(() => $"https://open.feishu.cn/open-apis/im/v1/messages/{messageId}"
+            var result = await RequestAsync(() => $"{_options.ApiUrl}/open-apis/im/v1/messages/{messageId}"
                                                  .WithHeader("Authorization", $"Bearer {tenantAccessToken}")
                                                  .PatchJsonAsync(data)
                                                  .ReceiveString()
@@ -368,7 +368,7 @@ namespace DrabeVex.FeiShu.Services
             // Fetches one page of at most 50 child departments. The department id is sent both in
             // the path and as a query value. Ids are read as department_id, not
             // open_department_id.
-            var result = await RequestAsync(() => $"https://open.feishu.cn/open-apis/contact/v3/departments/{orgNumber}/children"
+            var result = await RequestAsync(() => $"{_options.ApiUrl}/open-apis/contact/v3/departments/{orgNumber}/children"
                                                  .WithHeader("Authorization", $"Bearer {tenantAccessToken}")
                                                  .SetQueryParam("department_id", orgNumber)
                                                  .SetQueryParam("page_size", 50)
@@ -485,7 +485,7 @@ namespace DrabeVex.FeiShu.Services
             // is built from the tenant name.
             if (orgNumber == "0")
             {
-                var tenantResult = await RequestAsync(() => "https://open.feishu.cn/open-apis/tenant/v2/tenant/query"
+                var tenantResult = await RequestAsync(() => $"{_options.ApiUrl}/open-apis/tenant/v2/tenant/query"
                                                            .WithHeader("Authorization", $"Bearer {tenantAccessToken}")
                                                            .GetStringAsync()
                 );
@@ -520,7 +520,7 @@ namespace DrabeVex.FeiShu.Services
             _logger.LogInformation("飞书租住用户列表请求参数: orgNumber: {orgId}, pageToken: {token}", orgNumber, pageToken);
 
             var tenantAccessToken = await GetTenantAccessTokenAsync();
-            var result = await RequestAsync(() => "https://open.feishu.cn/open-apis/contact/v3/users/find_by_department"
+            var result = await RequestAsync(() => $"{_options.ApiUrl}/open-apis/contact/v3/users/find_by_department"
                                                  .WithHeader("Authorization", $"Bearer {tenantAccessToken}")
                                                  .AllowAnyHttpStatus()
                                                  .SetQueryParam("department_id", orgNumber)
@@ -574,7 +574,7 @@ namespace DrabeVex.FeiShu.Services
             var tenantAccessToken = await GetTenantAccessTokenAsync();
 
             // userId must be a user_id and is placed directly in the path.
-            var userResult = await $"https://open.feishu.cn/open-apis/contact/v3/users/{userId}"
+            var userResult = await $"{_options.ApiUrl}/open-apis/contact/v3/users/{userId}"
                                            .AllowAnyHttpStatus()
                                            .WithHeader("Authorization", $"Bearer {tenantAccessToken}")
                                            .SetQueryParam("user_id_type", "user_id")
@@ -594,7 +594,7 @@ namespace DrabeVex.FeiShu.Services
         public async Task<string> GetUserIdByMobileOrEmailAsync(string mobile, string email)
         {
             var tenantAccessToken = await GetTenantAccessTokenAsync();
-            var userResult = await "https://open.feishu.cn/open-apis/contact/v3/users/batch_get_id"
+            var userResult = await $"{_options.ApiUrl}/open-apis/contact/v3/users/batch_get_id"
                                             .AllowAnyHttpStatus()
                                             .WithHeader("Authorization", $"Bearer {tenantAccessToken}")
                                             .SetQueryParam("user_id_type", "user_id")

@@ -1,3 +1,4 @@
+using DrabeVex.Serialization;
 using Newtonsoft.Json;
 
 namespace DrabeVex.FeiShu.Services;
@@ -25,6 +26,8 @@ public static class JsonExtensions
     /// <summary>
     /// Returns default for null, empty or unparsable JSON, so callers cannot tell bad input from a
     /// null value.
+    /// Reads the server's snake_case names (user_id, has_more, ...), as Flurl's JSON is set up to
+    /// (AppJsonSerializerSettings.SnakeCase, Startup.Init).
     /// </summary>
     public static T? To<T>(this string json)
     {
@@ -34,7 +37,7 @@ public static class JsonExtensions
         }
         try
         {
-            return JsonConvert.DeserializeObject<T>(json);
+            return JsonConvert.DeserializeObject<T>(json, AppJsonSerializerSettings.SnakeCase);
         }
         catch (Exception)
         {

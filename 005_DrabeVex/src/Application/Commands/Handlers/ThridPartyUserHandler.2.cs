@@ -14,6 +14,19 @@ public partial class SyncThridPartyUserHandler
     /// </summary>
     private async Task<ThridPartyUser> InsertThirdPartyUserAsync(IDbConnection conn, ThridPartyUser user)
     {
+        await AssignUserIdAsync(user);
+
+        user.CreatedOn = _time.Now;
+        await conn.InsertAsync(user);
+        return user;
+    }
+
+    /// <summary>
+    /// Gives a user who comes without a local account id the account it is bound to, else a new
+    /// one (NewUserIdCommand).
+    /// </summary>
+    private async Task AssignUserIdAsync(ThridPartyUser user)
+    {
         if (user.UserId.IsNullOrWhiteSpace())
         {
             user.UserId = await _mediator.Send(new NewUserIdCommand
@@ -23,9 +36,5 @@ public partial class SyncThridPartyUserHandler
                 Email = user.Email
             });
         }
-
-        user.CreatedOn = _time.Now;
-        await conn.InsertAsync(user);
-        return user;
     }
 }

@@ -27,14 +27,6 @@ public class NewUserIdCommandHandler : IRequestHandler<NewUserIdCommand, string>
 
     public async Task<string> Handle(NewUserIdCommand request, CancellationToken cancellationToken)
     {
-        if (request.Email.IsNotNullAndWhiteSpace())
-        {
-            // Only the part before the first '@' is used, so "li.ming@corp" yields "li.ming"; an
-            // address with no '@' is used whole.
-            var userId = request.Email.Split('@').FirstOrDefault() ?? request.Email;
-            return await SyncIdInfoAsync(userId);
-        }
-
         using var conn = _db.GetConnection();
         if (request.Id.IsNotNullAndWhiteSpace())
         {
@@ -43,6 +35,14 @@ public class NewUserIdCommandHandler : IRequestHandler<NewUserIdCommand, string>
             var thridUser = await conn.GetAsync<ThridPartyUser>(request.Id);
             if (thridUser != null && thridUser.UserId.IsNotNullAndWhiteSpace())
                 return thridUser.UserId;
+        }
+
+        if (request.Email.IsNotNullAndWhiteSpace())
+        {
+            // Only the part before the first '@' is used, so "li.ming@corp" yields "li.ming"; an
+            // address with no '@' is used whole.
+            var userId = request.Email.Split('@').FirstOrDefault() ?? request.Email;
+            return await SyncIdInfoAsync(userId);
         }
 
         // The pinyin syllables are joined by spaces and lower-cased, and FilterTrim then runs over
@@ -214,6 +214,10 @@ public partial class SyncThridPartyUserHandler : IRequestHandler<SyncThridPartyU
 
             return  remote;
         }
+
+        // A user sent without an account id (the WeWork and FeiShu syncs) gets its account first:
+        // the one it is bound to, else a new one.
+        await AssignUserIdAsync(remote);
 
         using var conn = _db.GetConnection();
         var user = await conn.Where<UserInfo>(u => u.UserId == request.User.UserId)

@@ -14,10 +14,11 @@ using Microsoft.Extensions.Logging;
 namespace DrabeVex.Application.Commands.Handlers
 {
     /// <summary>
-    /// Imports chat service departments and users. A UserInfoSyncedEvent and an explicit
-    /// SyncWeWorkUsersCommand run the same import.
+    /// Imports chat service departments and users, on an explicit SyncWeWorkUsersCommand. The
+    /// UserInfoSyncedEvent consumer is not hooked up: each user the import syncs raises that event
+    /// again, so it would start the import over without end.
     /// </summary>
-    public class SyncWeWorkUsersHandler : IRequestHandler<SyncWeWorkUsersCommand>, IEventConsumer<UserInfoSyncedEvent>
+    public class SyncWeWorkUsersHandler : IRequestHandler<SyncWeWorkUsersCommand>
     {
         private readonly ILogger<SyncWeWorkUsersHandler> _logger;
         private readonly ISender _sender;

@@ -32,6 +32,7 @@ public class BindFeiShuUserCommandHandler :
     }
     public async Task ConsumeAsync(UserInfoSyncedEvent message, CancellationToken cancellationToken = default)
     {
+        if (!_config.IsFeiShuEnabled()) return;
         var user = message.User;
         // Matching by user ID comes first; mobile or e-mail is tried only when that finds no
         // FeiShu user.

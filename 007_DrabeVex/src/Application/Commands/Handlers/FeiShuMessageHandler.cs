@@ -1,6 +1,7 @@
 using Dapper.Smoothie;
 using Flurl;
 using DrabeVex.Database;
+using DrabeVex.Application.Queries;
 using DrabeVex.Domain;
 using DrabeVex.Events;
 using MediatR;
