@@ -82,6 +82,11 @@ public abstract class PluginTestBase(ProgramFixture program)
     protected Task<ThridPartyUser> Binding(string id) =>
         Query<ThridPartyUser>("select * from thrid_party_user where id = @id", new { id }).ContinueWith(t => t.Result.SingleOrDefault());
 
+    /// <summary>What the program logged of sending a todo's message to a platform, or of its cancel.</summary>
+    protected async Task<OaLogInfo> OaLog(string source, string todoId, OALogType type) =>
+        (await Query<OaLogInfo>("select * from oa_log_info where todo_id = @todoId and type = @type and target_source = @source",
+            new { source, todoId, type = (int)type })).SingleOrDefault();
+
     /// <summary>
     /// A todo that a workflow step left for the user, handed to the program's OA messages the way
     /// the step handlers do (CreateOATaskCommand).

@@ -89,15 +89,11 @@ public sealed class WeWorkPluginTests(ProgramFixture program) : PluginTestBase(p
         Assert.Equal("请审批: 冯的报销", sent.Description);
         Assert.StartsWith("http://localhost/", sent.Url);
         Assert.Contains("from=wework", sent.Url);
-        var log = await Eventually(() => OaLog(todo, OALogType.CreateOA), l => l?.IsDone == true);
+        var log = await Eventually(() => OaLog("wework", todo, OALogType.CreateOA), l => l?.IsDone == true);
         Assert.Equal(sent.Msgid, log?.MessageId);
 
         await Send(new EliminateOATaskCommand("feng.ww", todo));
-        var cancel = await Eventually(() => OaLog(todo, OALogType.ElinimateOA), l => l?.IsDone == true);
+        var cancel = await Eventually(() => OaLog("wework", todo, OALogType.ElinimateOA), l => l?.IsDone == true);
         Assert.Equal(sent.Msgid, cancel?.MessageId);
     }
-
-    private async Task<OaLogInfo> OaLog(string todoId, OALogType type) =>
-        (await Query<OaLogInfo>("select * from oa_log_info where todo_id = @todoId and type = @type and target_source = 'wework'",
-            new { todoId, type = (int)type })).SingleOrDefault();
 }

@@ -459,9 +459,9 @@ namespace DrabeVex.FeiShu.Services
         private async Task<IEnumerable<FeiShuOrgModel>> GetSubOrgInfosAsync(string orgNumber = "0", bool cascade = false)
         {
             var tenantAccessToken = await GetTenantAccessTokenAsync();
-            // The first page is always requested without fetch_child. Only the pages after it pass
-            // cascade through.
-            var data = await GetPagedSubOrgsAsync(orgNumber, "", false);
+            // Every page passes cascade through (fetch_child), the first one too: with a single page
+            // it is the only one asked for.
+            var data = await GetPagedSubOrgsAsync(orgNumber, "", cascade);
             if (!data.IsSuccessful())
             {
                 _logger.LogWarning("通讯录部门列表接口访问异常: {result}", data.Msg);

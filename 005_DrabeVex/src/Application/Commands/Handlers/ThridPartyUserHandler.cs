@@ -250,12 +250,13 @@ public partial class SyncThridPartyUserHandler : IRequestHandler<SyncThridPartyU
         else
         {
             // OrgName, UserStatus and the third-party binding of an existing account are left as
-            // they are; only the profile fields are refreshed.
+            // they are; only the profile fields are refreshed, those the remote user brings (the
+            // plug-ins' bindings bring none of them, and must not blank the account's).
             user.Name = remote.Name;
-            user.Avatar = remote.AvatarUrl;
-            user.Title = remote.Title;
-            user.Gender = remote.Gender;
-            user.IdNumber = remote.IdNo;
+            user.Avatar = remote.AvatarUrl ?? user.Avatar;
+            user.Title = remote.Title ?? user.Title;
+            user.Gender = remote.Gender ?? user.Gender;
+            user.IdNumber = remote.IdNo ?? user.IdNumber;
             await conn.UpdateAsync(user);
         }
 
