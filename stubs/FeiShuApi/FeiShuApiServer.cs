@@ -9,6 +9,7 @@
 //
 //   dotnet run --project stubs/FeiShuApi -- --urls http://127.0.0.1:5102 [--seed FILE]
 using System.Collections.Concurrent;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -19,6 +20,7 @@ public sealed class FeiShuApiServer : IAsyncDisposable
     private static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web)
     {
         PropertyNamingPolicy = JsonNamingPolicy.SnakeCaseLower,
+        Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
     };
 
     private readonly WebApplication _app;
