@@ -54,6 +54,18 @@ public sealed class ProgramFixture : WebApplicationFactory<Program>
         response.EnsureSuccessStatusCode();
         return client;
     }
+
+    /// <summary>
+    /// The stand-ins for the WeWork and FeiShu servers, started before the program (this runs
+    /// before the constructor), which is set to use them.
+    /// </summary>
+    public Plugins.PluginStandIns StandIns { get; } = Plugins.PluginStandIns.Start();
+
+    public override async ValueTask DisposeAsync()
+    {
+        await base.DisposeAsync();
+        await StandIns.DisposeAsync();
+    }
 }
 
 [CollectionDefinition("program")]
