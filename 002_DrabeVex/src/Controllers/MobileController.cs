@@ -23,7 +23,7 @@ public class MobileController : ApiController
 
     [HttpGet("todos/{id}")]
     [OpenApiOperation("待办详情", "查询待办详情")]
-    public async Task<TodoInfo> GetTodoDetailAsync([FromQuery] GetTodoInfoQuery cmd)
+    public async Task<TodoInfo> GetTodoDetailAsync([FromRoute] GetTodoInfoQuery cmd)
     {
         var result = await Mediator.Send(cmd);
         return result;

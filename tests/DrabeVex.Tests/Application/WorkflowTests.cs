@@ -97,9 +97,7 @@ public class WorkflowTests(AppFixture<WorkflowTests> app) : IClassFixture<AppFix
     {
         await Submit("w-chat");
 
-        // The chat's todo for alice cannot be made (nothing handles CreateTodoInfoCommand), after
-        // the form has recorded the chat.
-        await Record.ExceptionAsync(() => app.Sender.Send(new CreateChatCommand { AuditId = "w-chat", UserId = "bob", Message = "why?", AtUserIds = new[] { "alice" } }));
+        await app.Sender.Send(new CreateChatCommand { AuditId = "w-chat", UserId = "bob", Message = "why?", AtUserIds = new[] { "alice" } });
 
         await Assert.ThrowsAsync<PreconditionException>(() => app.Sender.Send(new WorkflowUserApproveCommand { Workflow = Load("w-chat"), UserId = "bob" }));
         var failures = await app.Refused(new RejectCommand { Id = "w-chat", UserId = "bob", RejectToStep = 0 });
