@@ -21,6 +21,8 @@ public class ApiReadTests(ProgramFixture program)
             .Where(e => e.Metadata.GetMetadata<HttpMethodMetadata>()?.HttpMethods.Contains("GET") == true)
             .Select(e => "/" + e.RoutePattern.RawText!.TrimStart('/'))
             .Where(path => path.StartsWith("/api/") && !path.Contains('{') && !path.StartsWith("/api/sse"))
+            // Reads of one workflow's receipts, by the workflow's id in the query.
+            .Where(path => path != "/api/audits/receipt-connected")
             .Distinct().ToList();
 
         var failed = new List<string>();
