@@ -3,7 +3,7 @@ using DrabeVex.Models;
 namespace DrabeVex.Pages;
 
 /// <summary>
-/// Adds nothing, so the page's task list and paging come from WorkListModel.
+/// Adds nothing: the task list and paging are in the other piece (WorkflowUnapprovedList.2.cshtml.cs).
 /// </summary>
 public partial class WorkflowUnapprovedListModel : BasePageModel
 {
