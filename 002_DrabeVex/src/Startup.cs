@@ -96,8 +96,9 @@ public class Startup
         app.UseCors();
         app.UseCookiePolicy();
         app.UseAuthentication();
-        app.UseAuthorization();
+        // The stored roles join the signed-in user's identity before the endpoint's roles are checked.
         app.UseMiddleware<UserRoleClaimsMiddleware>();
+        app.UseAuthorization();
         app.UseMiddleware<LicenseCheckMiddleware>();
 
         app.UseSSE(config);

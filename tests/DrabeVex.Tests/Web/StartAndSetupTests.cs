@@ -129,13 +129,15 @@ public class StartAndSetupTests(ProgramFixture program)
             var anonymous = await user.GetAsync("/api/auth/claims");
             var signedIn = await user.PostAsync("/login", form("Passw0rd!"));
             var claims = await user.GetStringAsync("/api/auth/claims");
+            var adminOnly = await user.GetAsync("/api/setup/step");
             await user.GetAsync("/logout");
             var signedOut = await user.GetAsync("/api/auth/claims");
 
-            Assert.NotEqual(HttpStatusCode.Redirect, wrong.StatusCode);
+            Assert.Contains("账号或密码不正确", await wrong.Content.ReadAsStringAsync());
             Assert.Equal(HttpStatusCode.Unauthorized, anonymous.StatusCode);
             Assert.Equal(HttpStatusCode.Redirect, signedIn.StatusCode);
             Assert.Contains("nameidentifier: signin", claims);
+            Assert.Equal(HttpStatusCode.OK, adminOnly.StatusCode);
             Assert.Equal(HttpStatusCode.Unauthorized, signedOut.StatusCode);
         }
         finally
