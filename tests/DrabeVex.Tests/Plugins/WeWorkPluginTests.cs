@@ -41,6 +41,18 @@ public sealed class WeWorkPluginTests(ProgramFixture program) : PluginTestBase(p
     }
 
     [Fact]
+    public async Task Login_of_a_WeWork_user_no_program_user_matches_shows_why_it_failed()
+    {
+        SignsIn("无名企微");
+        var client = Program.Client();
+
+        var failed = await client.GetAsync(await SignInAtStandIn(await client.GetAsync("/api/wework/login")));
+
+        Assert.Equal(HttpStatusCode.OK, failed.StatusCode);
+        Assert.Contains("请先使用账号密码登录", await failed.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
     public async Task Bind_ties_the_signed_in_user_to_the_WeWork_account_and_unbind_unties_it()
     {
         var ww = SignsIn("郑企微");
