@@ -547,8 +547,8 @@ public class ProjectReport
             case ProjectStatus.ProjectPassed:
             case ProjectStatus.TurnToDo:
             case ProjectStatus.Change:
-            case ProjectStatus.Received: return "未接收";
-            case ProjectStatus.Changed:
+            case ProjectStatus.Changed: return "未接收";
+            case ProjectStatus.Received:
             case ProjectStatus.TurnToDoReceived:
             case ProjectStatus.Changing: return "未提交";
             case ProjectStatus.DelayExaming:
