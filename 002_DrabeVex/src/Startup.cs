@@ -73,11 +73,7 @@ public class Startup
         var config = app.Configuration;
         AppServicesHelper.Services = app.Services;
         app.UseForwardedHeaders();
-        var assembly = typeof(Program).Assembly;
-        if (assembly.GetManifestResourceNames().Any(n => n.Contains("wwwroot")))
-        {
-            app.UseStaticFiles(new StaticFileOptions { FileProvider = new ManifestEmbeddedFileProvider(assembly, "wwwroot") });
-        }
+        app.UseStaticFiles(new StaticFileOptions { FileProvider = new ManifestEmbeddedFileProvider(typeof(Program).Assembly, "wwwroot") });
         app.UsePlugins();
 
         if (config.GetSwaggerLevel().IsNotNullAndWhiteSpace())

@@ -1,8 +1,7 @@
 using System;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.RegularExpressions;
+using DrabeVex.Services;
 
 namespace DrabeVex
 {
@@ -14,8 +13,6 @@ namespace DrabeVex
         public static bool IsNullOrWhiteSpace(this string value) => string.IsNullOrWhiteSpace(value);
 
         public static bool IsNotNullAndWhiteSpace(this string value) => !string.IsNullOrWhiteSpace(value);
-
-        public static bool IsNotNullOrWhiteSpace(this string value) => !string.IsNullOrWhiteSpace(value);
 
         /// <summary>
         /// The text itself, or the default when it is null or blank.
@@ -56,7 +53,7 @@ namespace DrabeVex
         /// <summary>
         /// SHA-256 of the text's UTF-8 bytes, as lower-case hex.
         /// </summary>
-        public static string ComputeSHA256Hash(this string value) => Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(value))).ToLowerInvariant();
+        public static string ComputeSHA256Hash(this string value) => HashEncrypt.SHA256Encrypt(value);
 
         /// <summary>
         /// Takes every white-space character out, inside the text too: "zhang san " gives "zhangsan".

@@ -24,9 +24,6 @@ public class Difference
     /// <summary>The name of the property that differs.</summary>
     public string Property { get; init; }
 
-    /// <summary>The path of the property from the compared object, such as "Owner.Name".</summary>
-    public string Path { get; init; }
-
     public object LeftValue { get; init; }
 
     public object RightValue { get; init; }
@@ -40,12 +37,12 @@ public static class AnyDiff
         var type = left?.GetType() ?? right?.GetType();
         if (type != null)
         {
-            Compare(type, left, right, string.Empty, 1, maxDepth, diffOptions ?? new DiffOptions(), result);
+            Compare(type, left, right, 1, maxDepth, diffOptions ?? new DiffOptions(), result);
         }
         return result;
     }
 
-    private static void Compare(Type type, object left, object right, string path, int depth, int maxDepth, DiffOptions options, List<Difference> result)
+    private static void Compare(Type type, object left, object right, int depth, int maxDepth, DiffOptions options, List<Difference> result)
     {
         var properties = type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
@@ -54,17 +51,16 @@ public static class AnyDiff
         {
             var leftValue = left == null ? null : property.GetValue(left);
             var rightValue = right == null ? null : property.GetValue(right);
-            var propertyPath = path.Length == 0 ? property.Name : $"{path}.{property.Name}";
             if (IsSimple(property.PropertyType) || leftValue is IEnumerable || rightValue is IEnumerable || depth >= maxDepth)
             {
                 if (!ValuesEqual(leftValue, rightValue))
                 {
-                    result.Add(new Difference { Property = property.Name, Path = propertyPath, LeftValue = leftValue, RightValue = rightValue });
+                    result.Add(new Difference { Property = property.Name, LeftValue = leftValue, RightValue = rightValue });
                 }
             }
             else if (leftValue != null || rightValue != null)
             {
-                Compare(property.PropertyType, leftValue, rightValue, propertyPath, depth + 1, maxDepth, options, result);
+                Compare(property.PropertyType, leftValue, rightValue, depth + 1, maxDepth, options, result);
             }
         }
     }

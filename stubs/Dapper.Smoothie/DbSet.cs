@@ -259,10 +259,5 @@ namespace Dapper.Smoothie
             SmoothieEntityMap.RequirePostgres(_connection);
             return _connection.ExecuteAsync(UpdateSql(), Parameters(null), transaction);
         }
-
-        /// <summary>Values of the generated parameters, by name (for tests).</summary>
-        internal IReadOnlyList<KeyValuePair<string, object>> Values => _values;
-
-        internal int? LimitValue => _limit;
     }
 }

@@ -112,14 +112,6 @@ namespace Dapper.Smoothie
             return InsertCoreAsync(connection, entityToInsert, typeof(T), false, transaction);
         }
 
-        /// <summary>Inserts each entity, one statement each; returns the number of rows inserted.
-        /// Generated [Key] values are set on the entities. No transaction is opened here: pass one
-        /// to make the batch all-or-nothing.</summary>
-        public static Task<long> InsertAsync<T>(this IDbConnection connection, IEnumerable<T> entitiesToInsert, IDbTransaction transaction = null)
-        {
-            return InsertCoreAsync(connection, entitiesToInsert, typeof(IEnumerable<T>), false, transaction);
-        }
-
         /// <summary>As InsertAsync(entity); with ignoreNullValues true, properties whose value is
         /// null are left out of the column list, so the column gets its database default.</summary>
         public static Task<long> InsertAsync<T>(this IDbConnection connection, T entityToInsert, bool ignoreNullValues, IDbTransaction transaction = null)
@@ -240,13 +232,6 @@ namespace Dapper.Smoothie
         public static Task<bool> UpdateAsync<T>(this IDbConnection connection, T entityToUpdate, IDbTransaction transaction = null)
         {
             return UpdateCoreAsync(connection, entityToUpdate, typeof(T), false, transaction);
-        }
-
-        /// <summary>Updates each entity, one statement each; true when at least one row was
-        /// updated.</summary>
-        public static Task<bool> UpdateAsync<T>(this IDbConnection connection, IEnumerable<T> entitiesToUpdate, IDbTransaction transaction = null)
-        {
-            return UpdateCoreAsync(connection, entitiesToUpdate, typeof(IEnumerable<T>), false, transaction);
         }
 
         /// <summary>As UpdateAsync(entity); with ignoreNullValues true, properties whose value is

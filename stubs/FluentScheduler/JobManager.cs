@@ -45,18 +45,6 @@ public static class JobManager
         foreach (var schedule in removed) schedule.Stop();
     }
 
-    // Stops and drops every schedule (runs under way finish).
-    public static void Stop()
-    {
-        List<Schedule> removed;
-        lock (Lock)
-        {
-            removed = Schedules.ToList();
-            Schedules.Clear();
-        }
-        foreach (var schedule in removed) schedule.Stop();
-    }
-
     private static void Begin(Schedule schedule)
     {
         lock (Lock) Schedules.Add(schedule);
@@ -76,16 +64,13 @@ public static class JobManager
     }
 }
 
-// A job's failure: its schedule's name (null for an unnamed one) and what it threw.
+// A job's failure: what it threw.
 public class JobExceptionInfo
 {
-    public JobExceptionInfo(string name, Exception exception)
+    public JobExceptionInfo(Exception exception)
     {
-        Name = name;
         Exception = exception;
     }
-
-    public string Name { get; }
 
     public Exception Exception { get; }
 }

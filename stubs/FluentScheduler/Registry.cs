@@ -1,8 +1,6 @@
 // A stand-in for the package FluentScheduler, which isn't served here,
 // with just the members the program calls.
-using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 
 namespace FluentScheduler;
 
@@ -17,18 +15,6 @@ public class Registry
     public Schedule Schedule<T>() where T : IJob
     {
         var schedule = FluentScheduler.Schedule.ForJob<T>();
-        Schedules.Add(schedule);
-        return schedule;
-    }
-
-    // Runs an action; such a schedule has no name.
-    public Schedule Schedule(Action job)
-    {
-        var schedule = new Schedule(null, () =>
-        {
-            job();
-            return Task.CompletedTask;
-        });
         Schedules.Add(schedule);
         return schedule;
     }

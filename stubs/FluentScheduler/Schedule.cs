@@ -183,7 +183,7 @@ public class Schedule
         }
         catch (Exception ex)
         {
-            JobManager.RaiseJobException(new JobExceptionInfo(Name, ex));
+            JobManager.RaiseJobException(new JobExceptionInfo(ex));
         }
     }
 
@@ -201,10 +201,6 @@ public class TimeUnit
     private readonly Schedule _schedule;
 
     internal TimeUnit(Schedule schedule) => _schedule = schedule;
-
-    public void Seconds() => _schedule.SetUnit(TimeSpan.FromSeconds(1));
-
-    public void Minutes() => _schedule.SetUnit(TimeSpan.FromMinutes(1));
 
     public void Hours() => _schedule.SetUnit(TimeSpan.FromHours(1));
 

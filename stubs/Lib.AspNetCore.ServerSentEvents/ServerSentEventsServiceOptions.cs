@@ -32,22 +32,8 @@ public class ServerSentEventsClientEventArgs
 
 public static class ServerSentEventsServiceOptionsExtensions
 {
-    // The options of a derived service, as the options the base ServerSentEventsService takes.
-    public static IOptions<ServerSentEventsServiceOptions<ServerSentEventsService>> ToBaseServerSentEventsServiceOptions<TService>(
-        this IOptions<ServerSentEventsServiceOptions<TService>> options)
-        where TService : ServerSentEventsService
-    {
-        if (options is IOptions<ServerSentEventsServiceOptions<ServerSentEventsService>> baseOptions)
-        {
-            return baseOptions;
-        }
-
-        var value = options.Value;
-        return Options.Create(new ServerSentEventsServiceOptions<ServerSentEventsService>
-        {
-            ReconnectInterval = value.ReconnectInterval,
-            OnClientConnected = value.OnClientConnected,
-            OnClientDisconnected = value.OnClientDisconnected,
-        });
-    }
+    // The options the base ServerSentEventsService takes. The program's services are given the
+    // base service's options already, so they are handed on as they are.
+    public static IOptions<ServerSentEventsServiceOptions<ServerSentEventsService>> ToBaseServerSentEventsServiceOptions(
+        this IOptions<ServerSentEventsServiceOptions<ServerSentEventsService>> options) => options;
 }

@@ -1,6 +1,3 @@
-using System.Net.Http.Headers;
-using System.Text;
-using Dapper;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Npgsql;
@@ -17,10 +14,7 @@ public sealed class ProgramFixture : WebApplicationFactory<Program>
 
     public ProgramFixture()
     {
-        using (var conn = new NpgsqlConnection(TestSetup.ConnectionString("postgres")))
-        {
-            conn.Execute($"DROP DATABASE IF EXISTS \"{Database}\" WITH (FORCE)");
-        }
+        TestSetup.DropDatabase(Database);
         Environment.SetEnvironmentVariable("ConnectionStrings__Default", TestSetup.ConnectionString(Database));
         Environment.SetEnvironmentVariable("WebHost", "http://localhost");
         Environment.SetEnvironmentVariable("DisabledJobs", "tests");
@@ -39,19 +33,12 @@ public sealed class ProgramFixture : WebApplicationFactory<Program>
     /// </summary>
     public HttpClient Client() => CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false, HandleCookies = true });
 
-    /// <summary>
-    /// Signed in as the system setup account, the way the setup page lets the installer in: with
-    /// the account and key that the program prints when setup starts.
-    /// </summary>
-    public async Task<HttpClient> SetupClient()
+    /// <summary>The system setup account, signed in by AuthLess's trusted headers (it has the admin role).</summary>
+    public HttpClient SetupClient()
     {
         var client = Client();
-        var request = new HttpRequestMessage(HttpMethod.Get, "/setup");
-        var pass = LeanApp.SystemSetupPass;
-        request.Headers.Authorization = new AuthenticationHeaderValue("Basic",
-            Convert.ToBase64String(Encoding.UTF8.GetBytes($"{pass.Account}:{pass.Password}")));
-        var response = await client.SendAsync(request);
-        response.EnsureSuccessStatusCode();
+        client.DefaultRequestHeaders.Add("X-Less", LeanApp.FingerPrint);
+        client.DefaultRequestHeaders.Add("X-UserId", "drabevex");
         return client;
     }
 

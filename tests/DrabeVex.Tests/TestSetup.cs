@@ -1,6 +1,8 @@
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Dapper;
 using Microsoft.Extensions.Configuration;
+using Npgsql;
 
 // The program keeps its setup state in static members, and PostgreSQL refuses to create two
 // databases at once from the same template: the tests run one at a time.
@@ -22,6 +24,13 @@ internal static class TestSetup
     /// </summary>
     public static string ConnectionString(string database)
         => $"{Environment.GetEnvironmentVariable("DRABEVEX_TEST_PG") ?? "Host=127.0.0.1;Port=5432;Username=postgres;Password=postgres"};Database={database}";
+
+    /// <summary>Drops the database if it is there, so that the program creates it afresh.</summary>
+    public static void DropDatabase(string database)
+    {
+        using var conn = new NpgsqlConnection(ConnectionString("postgres"));
+        conn.Execute($"DROP DATABASE IF EXISTS \"{database}\" WITH (FORCE)");
+    }
 
     public static IConfiguration Configuration(string database, params (string Key, string Value)[] settings)
         => new ConfigurationBuilder().AddInMemoryCollection(

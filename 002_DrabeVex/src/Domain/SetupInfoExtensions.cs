@@ -64,7 +64,7 @@ public static class SetupInfoExtensions
             && config.Content?.IsNotNullAndWhiteSpace() == true)
         {
             // Content that is a bare number is read as the day count alone, and the role is set to
-            // contributor. Any other content is parsed as the full options object.
+            // the person liable (责任人). Any other content is parsed as the full options object.
             if (config.Content?.IsNumber() == true)
             {
                 return new ScheduleOptions
@@ -150,7 +150,7 @@ public static class SetupInfoExtensions
 public record ScheduleOptions
 {
     /// <summary>
-    /// Five days with the contributor role is the fallback when no stored value supplies them.
+    /// Five days with the person-liable role (责任人) is the fallback when no stored value supplies them.
     /// </summary>
     public int Days { get; set; } = 5;
     public ProjectRole DefaultRole { get; set; } = ProjectRole.ProjectPersonliable;

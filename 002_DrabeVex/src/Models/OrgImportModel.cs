@@ -30,7 +30,7 @@ public class OrgImportModel : ExcelImportModel
     public string Description { get; set; } //备注
 
     /// <summary>
-    /// Key is the header text that must match the sheet; Value only says whether the column is
+    /// Name is the header text that must match the sheet; Header only says whether the column is
     /// required.
     /// </summary>
     public static IEnumerable<(string Name, string Header)> GetHeaders() => new List<(string, string)>()

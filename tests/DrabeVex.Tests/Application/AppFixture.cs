@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using Dapper;
 using DrabeVex.Application.Commands;
 using DrabeVex.Database;
@@ -8,7 +7,6 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.FileProviders;
 using Microsoft.Extensions.Hosting;
-using Microsoft.Extensions.Logging;
 using Npgsql;
 using ValidationException = DrabeVex.Application.Exceptions.ValidationException;
 
@@ -24,19 +22,13 @@ public sealed class AppFixture<TTests> : IAsyncLifetime
 
     public ServiceProvider Services { get; }
 
-    /// <summary>What the program logged as warnings or errors: its handlers log and swallow their failures.</summary>
-    public ConcurrentQueue<string> Errors { get; } = new();
-
     public AppFixture()
     {
-        using (var conn = new NpgsqlConnection(TestSetup.ConnectionString("postgres")))
-        {
-            conn.Execute($"DROP DATABASE IF EXISTS \"{Database}\" WITH (FORCE)");
-        }
+        TestSetup.DropDatabase(Database);
         var config = TestSetup.Configuration(Database, ("DisabledJobs", "tests"), ("WebHost", "http://localhost"));
         Startup.Init(config);
         Assert.True(DbSetup.UseConfiguration(config).Upgrade());
-        var services = new ServiceCollection().AddLogging(b => b.AddProvider(new ErrorLog(Errors))).AddSingleton(config);
+        var services = new ServiceCollection().AddLogging().AddSingleton(config);
         services.AddSingleton<IWebHostEnvironment>(new Environment());
         services.AddSingleton<IHostEnvironment>(sp => sp.GetRequiredService<IWebHostEnvironment>());
         Startup.ConfigureServices(services, config);
@@ -82,18 +74,6 @@ public sealed class AppFixture<TTests> : IAsyncLifetime
     public Task InitializeAsync() => Task.CompletedTask;
 
     public async Task DisposeAsync() => await Services.DisposeAsync();
-
-    private sealed class ErrorLog(ConcurrentQueue<string> errors) : ILoggerProvider, ILogger
-    {
-        public ILogger CreateLogger(string categoryName) => this;
-        public IDisposable BeginScope<TState>(TState state) => null;
-        public bool IsEnabled(LogLevel logLevel) => logLevel >= LogLevel.Warning;
-        public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
-        {
-            if (IsEnabled(logLevel)) errors.Enqueue(formatter(state, exception) + " " + exception);
-        }
-        public void Dispose() { }
-    }
 
     private sealed class Environment : IWebHostEnvironment
     {

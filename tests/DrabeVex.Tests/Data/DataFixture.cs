@@ -3,13 +3,9 @@ using Dapper;
 using DrabeVex.Application;
 using DrabeVex.Application.Interfaces;
 using DrabeVex.Database;
-using DrabeVex.Repositories;
-using DrabeVex.Repositories.Implementations;
 using DrabeVex.Services;
-using DrabeVex.Services.Implementations;
 using Microsoft.Extensions.DependencyInjection;
 using NorvoRix.Actors;
-using Npgsql;
 
 namespace DrabeVex.Tests.Data;
 
@@ -24,10 +20,7 @@ public abstract class DataFixture
     protected DataFixture()
     {
         var database = "drabevex_test_data_" + GetType().DeclaringType!.Name.ToLowerInvariant();
-        using (var conn = new NpgsqlConnection(TestSetup.ConnectionString("postgres")))
-        {
-            conn.Execute($"DROP DATABASE IF EXISTS \"{database}\" WITH (FORCE)");
-        }
+        TestSetup.DropDatabase(database);
         var config = TestSetup.Configuration(database);
         Assert.True(DbSetup.UseConfiguration(config).Upgrade());
         config.SetupDatabase();
@@ -38,14 +31,7 @@ public abstract class DataFixture
         services.RegisterMediator();
         services.AddActors();
         services.AddScoped<ICurrentUserService, CurrentUserService>();
-        services.AddScoped<IIdentityService, IdentityService>();
-        services.AddScoped<IUserRepository, UserRepository>();
-        services.AddSingleton<ISegmenterService, SegmenterService>();
-        services.AddTransient<IProjectRepository, ProjectRepository>();
-        services.AddScoped<IProjectService, ProjectService>();
-        services.AddScoped<IProjectImportService, ProjectImportService>();
-        services.AddScoped<IUserImportService, UserImportService>();
-        services.AddScoped<IOrgImportService, OrgImportService>();
+        services.AddAppServices(config);
         Services = services.BuildServiceProvider();
     }
 

@@ -7,8 +7,8 @@ namespace DrabeVex.Tests.Data;
 
 /// <summary>
 /// The import services' checks, on files in the template layout: title, then required/optional,
-/// then the headers on the third row, then one row a line. The first data row (Excel row 4) is
-/// good, the next ones are not.
+/// then the headers on the third row, then one row a line. In the files with errors the first data
+/// row (Excel row 4) is good, the next ones are not.
 /// </summary>
 public class ImportTests(ImportTests.Db db) : IClassFixture<ImportTests.Db>
 {

@@ -3,7 +3,6 @@ using Dapper.Smoothie;
 using DrabeVex.Database;
 using DrabeVex.Repositories;
 using Microsoft.Extensions.DependencyInjection;
-using Npgsql;
 
 namespace DrabeVex.Tests.Library;
 
@@ -20,30 +19,12 @@ public class DatabaseTests
         public DateTime CreatedOn { get; set; }
     }
 
-    private static async Task DropDatabase(string database)
-    {
-        await using var conn = new NpgsqlConnection(TestSetup.ConnectionString("postgres"));
-        await conn.ExecuteAsync($"DROP DATABASE IF EXISTS \"{database}\" WITH (FORCE)");
-    }
-
     [Fact]
-    public async Task DbSetup_creates_its_database()
+    public async Task DbSetup_creates_its_database_and_the_repository_writes_rows_and_reads_them_back()
     {
-        await DropDatabase("drabevex_test_setup");
-
-        var upgraded = DbSetup.UseConfiguration(TestSetup.Configuration("drabevex_test_setup")).Upgrade();
-
-        Assert.True(upgraded);
-        await using var conn = new NpgsqlConnection(TestSetup.ConnectionString("drabevex_test_setup"));
-        Assert.Equal(1, await conn.ExecuteScalarAsync<int>("select 1"));
-    }
-
-    [Fact]
-    public async Task The_repository_writes_rows_and_reads_them_back()
-    {
-        await DropDatabase("drabevex_test_repository");
+        TestSetup.DropDatabase("drabevex_test_repository");
         var config = TestSetup.Configuration("drabevex_test_repository");
-        DbSetup.UseConfiguration(config).Upgrade();
+        Assert.True(DbSetup.UseConfiguration(config).Upgrade());
         config.SetupInfrastructure();
         var provider = new ServiceCollection().AddSingleton(config).AddInfrastructure().BuildServiceProvider();
         var db = provider.GetRequiredService<IDbContext>();

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Net;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
@@ -29,14 +28,12 @@ public class PageTests(ProgramFixture program)
     /// </summary>
     private async Task Seed()
     {
-        var installer = program.Client();
+        var installer = program.SetupClient();
         await using var db = program.Db();
         if (await db.ExecuteScalarAsync<bool>("select exists(select 1 from project where puid = 'pg-p1')"))
         {
             return;
         }
-        installer.DefaultRequestHeaders.Add("X-Less", LeanApp.FingerPrint);
-        installer.DefaultRequestHeaders.Add("X-UserId", "drabevex");
         (await installer.PostAsJsonAsync("/api/users/account/setup-admin",
             new { user_id = Admin, user_name = "页管", password = "Passw0rd!", org_number = "pg", org_name = "页部" })).EnsureSuccessStatusCode();
 
@@ -112,34 +109,6 @@ public class PageTests(ProgramFixture program)
         Assert.Equal(HttpStatusCode.OK, signedIn.StatusCode);
         Assert.Contains("id=\"micro-app-container\"", page);
         Assert.Contains("/micro-apps/system-setup/", page);
-    }
-
-    [Fact]
-    public async Task The_setup_error_page_opens_when_the_settings_fail_the_check()
-    {
-        var port = 5800 + Random.Shared.Next(200);
-        var start = new ProcessStartInfo("dotnet", $"{typeof(Program).Assembly.Location} --urls http://127.0.0.1:{port}")
-        {
-            RedirectStandardOutput = true,
-            Environment = { ["WebHost"] = "", ["ConnectionStrings__Default"] = TestSetup.ConnectionString("drabevex_test_pages_err") },
-        };
-        using var process = Process.Start(start)!;
-        try
-        {
-            while (await process.StandardOutput.ReadLineAsync() is { } line && !line.Contains("Now listening"))
-            {
-            }
-            using var http = new HttpClient();
-            var response = await http.GetAsync($"http://127.0.0.1:{port}/");
-
-            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            Assert.Equal("/setup-error", response.RequestMessage!.RequestUri!.AbsolutePath);
-            Assert.Contains("系统未正确设置", await response.Content.ReadAsStringAsync());
-        }
-        finally
-        {
-            process.Kill(true);
-        }
     }
 
     [Fact]

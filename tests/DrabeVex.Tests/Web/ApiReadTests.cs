@@ -14,9 +14,7 @@ public class ApiReadTests(ProgramFixture program)
     [Fact]
     public async Task Every_API_read_answers_without_a_server_error()
     {
-        var client = program.Client();
-        client.DefaultRequestHeaders.Add("X-Less", LeanApp.FingerPrint);
-        client.DefaultRequestHeaders.Add("X-UserId", "drabevex");
+        var client = program.SetupClient();
         var reads = program.Services.GetRequiredService<EndpointDataSource>().Endpoints.OfType<RouteEndpoint>()
             .Where(e => e.Metadata.GetMetadata<HttpMethodMetadata>()?.HttpMethods.Contains("GET") == true)
             .Select(e => "/" + e.RoutePattern.RawText!.TrimStart('/'))

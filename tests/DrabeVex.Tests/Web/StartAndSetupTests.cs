@@ -13,17 +13,8 @@ namespace DrabeVex.Tests.Web;
 [Collection("program")]
 public class StartAndSetupTests(ProgramFixture program)
 {
-    /// <summary>The setup account signed by AuthLess's trusted headers (it has the admin role).</summary>
-    private HttpClient Installer()
-    {
-        var client = program.Client();
-        client.DefaultRequestHeaders.Add("X-Less", LeanApp.FingerPrint);
-        client.DefaultRequestHeaders.Add("X-UserId", "drabevex");
-        return client;
-    }
-
     [Fact]
-    public async Task Without_WebHost_the_program_starts_on_the_setup_error_path()
+    public async Task Without_WebHost_the_program_starts_on_the_setup_error_path_and_its_page_opens()
     {
         var port = 5300 + Random.Shared.Next(500);
         var start = new ProcessStartInfo("dotnet", $"{typeof(Program).Assembly.Location} --urls http://127.0.0.1:{port}")
@@ -45,9 +36,12 @@ public class StartAndSetupTests(ProgramFixture program)
             }
             using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
             var response = await http.GetAsync($"http://127.0.0.1:{port}/");
+            var errorPage = await http.GetAsync($"http://127.0.0.1:{port}/setup-error");
 
             Assert.Contains(output, l => l.Contains("WebHost: 请设置 WebHost 系统域名配置"));
             Assert.Equal("/setup-error", response.Headers.Location?.OriginalString);
+            Assert.Equal(HttpStatusCode.OK, errorPage.StatusCode);
+            Assert.Contains("系统未正确设置", await errorPage.Content.ReadAsStringAsync());
         }
         finally
         {
@@ -68,7 +62,7 @@ public class StartAndSetupTests(ProgramFixture program)
     [Fact]
     public async Task Setup_creates_the_admin_steps_on_and_refuses_a_bad_admin()
     {
-        var installer = Installer();
+        var installer = program.SetupClient();
 
         var bad = await installer.PostAsJsonAsync("/api/users/account/setup-admin",
             new { user_id = "Bad Id", user_name = "", password = "1", org_number = "hq", org_name = "总部" });
@@ -89,7 +83,7 @@ public class StartAndSetupTests(ProgramFixture program)
     [Fact]
     public async Task The_licence_check_refuses_any_licence_and_blocks_writes_once_setup_is_done()
     {
-        var installer = Installer();
+        var installer = program.SetupClient();
         var file = () => new MultipartFormDataContent { { new ByteArrayContent("any licence"u8.ToArray()), "file", "app.lic" } };
 
         var checkedLicence = await installer.PostAsync("/api/setup/check-license", file());
@@ -116,7 +110,7 @@ public class StartAndSetupTests(ProgramFixture program)
     [Fact]
     public async Task Once_setup_is_done_a_user_signs_in_with_the_password_and_out_and_a_wrong_password_is_refused()
     {
-        var installer = Installer();
+        var installer = program.SetupClient();
         await installer.PostAsJsonAsync("/api/users/account/setup-admin",
             new { user_id = "signin", user_name = "签到", password = "Passw0rd!", org_number = "hq", org_name = "总部" });
         (await installer.PutAsync("/api/setup/step-done", null)).EnsureSuccessStatusCode();

@@ -37,7 +37,7 @@ public class WorkflowAbandonCommandHandler : IRequestHandler<WorkflowAbandonComm
                 new { workflow.Status, workflow.ModifiedOn, workflow.ModifiedBy, workflow.Id });
         }
 
-        var step = workflow.Flow?.Steps?.Any() == true ? workflow.Flow.Steps.ElementAt(workflow.Flow.Current) : null;
+        var step = workflow.Flow?.Steps?.Any() == true ? workflow.Flow.GetStep() : null;
         var evt = new WorkflowAbandonedEvent
         {
             Workflow = workflow,

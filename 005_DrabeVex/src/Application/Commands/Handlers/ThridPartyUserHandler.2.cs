@@ -7,15 +7,12 @@ namespace DrabeVex.Application.Commands.Handlers;
 public partial class SyncThridPartyUserHandler
 {
     /// <summary>
-    /// Writes a new binding of a third-party user into this program's database and returns it. A
-    /// user who comes without a local account id is given one by NewUserIdCommand (from the e-mail,
-    /// else from the name's pinyin, made unique), so the caller learns which account the user is
-    /// bound to.
+    /// Writes a new binding of a third-party user into this program's database and returns it. Handle
+    /// has given the user its account already (AssignUserIdAsync), so the caller learns which account
+    /// the user is bound to.
     /// </summary>
     private async Task<ThridPartyUser> InsertThirdPartyUserAsync(IDbConnection conn, ThridPartyUser user)
     {
-        await AssignUserIdAsync(user);
-
         user.CreatedOn = _time.Now;
         await conn.InsertAsync(user);
         return user;
@@ -23,7 +20,7 @@ public partial class SyncThridPartyUserHandler
 
     /// <summary>
     /// Gives a user who comes without a local account id the account it is bound to, else a new
-    /// one (NewUserIdCommand).
+    /// one (NewUserIdCommand: from the e-mail, else from the name's pinyin, made unique).
     /// </summary>
     private async Task AssignUserIdAsync(ThridPartyUser user)
     {
