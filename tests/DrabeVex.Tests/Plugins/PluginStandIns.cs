@@ -1,4 +1,5 @@
 using FeiShuApi;
+using SmtpMail;
 using WeWorkApi;
 
 namespace DrabeVex.Tests.Plugins;
@@ -6,12 +7,14 @@ namespace DrabeVex.Tests.Plugins;
 /// <summary>
 /// The stand-ins for the WeWork and FeiShu servers, on 127.0.0.1, with the data in their seed.json;
 /// started before the program, whose settings (environment variables) switch both plug-ins on and
-/// point them at the stand-ins.
+/// point them at the stand-ins. Beside them the SMTP stand-in, which the e-mail tests set as the
+/// program's mail server as an admin does (POST /api/configs/email-options).
 /// </summary>
 public sealed class PluginStandIns : IAsyncDisposable
 {
     public WeWorkApiServer WeWork { get; private init; }
     public FeiShuApiServer FeiShu { get; private init; }
+    public SmtpMailServer Smtp { get; private init; }
 
     public static PluginStandIns Start()
     {
@@ -19,6 +22,7 @@ public sealed class PluginStandIns : IAsyncDisposable
         {
             WeWork = WeWorkApiServer.StartAsync(WeWorkData.Default()).GetAwaiter().GetResult(),
             FeiShu = FeiShuApiServer.StartAsync(FeiShuData.Default()).GetAwaiter().GetResult(),
+            Smtp = SmtpMailServer.StartAsync().GetAwaiter().GetResult(),
         };
         var wework = standIns.WeWork.Data;
         Environment.SetEnvironmentVariable("WeWork__CorpId", wework.CorpId);
@@ -37,5 +41,6 @@ public sealed class PluginStandIns : IAsyncDisposable
     {
         await WeWork.DisposeAsync();
         await FeiShu.DisposeAsync();
+        await Smtp.DisposeAsync();
     }
 }

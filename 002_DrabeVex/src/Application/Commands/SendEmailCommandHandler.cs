@@ -1,9 +1,9 @@
-using Microsoft.Extensions.Options;
 using NorvoRix.Actors;
 
 using Flurl;
 
 using DrabeVex.Actors;
+using DrabeVex.Application.Queries;
 using DrabeVex.Events;
 
 namespace DrabeVex.Application.Commands;
@@ -12,8 +12,7 @@ public class SendEmailCommandHandler(
     INorvoRixActorService actor,
     ISender sender,
     IIdentityService identityService,
-    ILogger<SendEmailCommandHandler> logger,
-    IOptionsSnapshot<EmailOptions> option) :
+    ILogger<SendEmailCommandHandler> logger) :
     IRequestHandler<SendEmailCommand>,
     IEventConsumer<SendEmailEvent>
 {
@@ -25,31 +24,30 @@ public class SendEmailCommandHandler(
 
     private readonly ILogger<SendEmailCommandHandler> _logger = logger;
 
-    private readonly EmailOptions _settings = option.Value;
-
     /// <summary>
-    /// Events are forwarded to the email actor only when a mail server is configured; otherwise
-    /// they are dropped silently.
+    /// Events are forwarded to the email actor only when a mail server is configured (the e-mail
+    /// options the actor sends with); otherwise they are dropped silently.
     /// </summary>
-    public Task ConsumeAsync(SendEmailEvent message, CancellationToken cancellationToken = new CancellationToken())
+    public async Task ConsumeAsync(SendEmailEvent message, CancellationToken cancellationToken = new CancellationToken())
     {
-        if (_settings.Server.IsNotNullAndWhiteSpace())
+        if (await IsServerConfigured())
         {
             _actor.Send<EmailActor>(message);
         }
-
-        return Task.CompletedTask;
     }
 
 
     public async Task Handle(SendEmailCommand request, CancellationToken cancellationToken)
     {
         // With no server configured the command does nothing and writes no log entry.
-        if (_settings.Server.IsNotNullAndWhiteSpace())
+        if (await IsServerConfigured())
         {
             await SendEmail(request);
         }
     }
+
+    private async Task<bool> IsServerConfigured()
+        => (await _sender.Send(new GetEmailOptionsConfigQuery()))?.Server.IsNotNullAndWhiteSpace() == true;
 
     private async Task<string> SendEmail(SendEmailCommand request)
     {
@@ -78,9 +76,10 @@ public class SendEmailCommandHandler(
 
         if (!request.Url.IsNullOrWhiteSpace())
         {
-            // Tags the link with from=email and makes it absolute under the web host, e.g. "a/b"
-            // becomes "<WebHost>/a/b?from=email".
-            var url = Url.Combine(LeanApp.WebHost, request.Url.SetQueryParam("from", "email").ToString());
+            // Tags the link with from=email and makes a relative one absolute under the web host,
+            // e.g. "a/b" becomes "<WebHost>/a/b?from=email"; an absolute link stays as it is.
+            var url = request.Url.SetQueryParam("from", "email").ToString();
+            url = Url.IsValid(url) ? url : Url.Combine(LeanApp.WebHost, url);
 
             // When a link is given, the body is rebuilt from the original request body together
             // with the link.

@@ -68,7 +68,7 @@ namespace DrabeVex.Application.Commands.Handlers
             await _db.GetConnection("Default").InsertAsync(userAccountData);
             if (userInfo.Email.IsNotNullAndWhiteSpace())
             {
-                    await _sender.Send( new SendEmailCommand(currentUser.UserId, string.Empty, "欢迎使用 DrabeVex", $"您的账号 {userAccountData.Account} 已创建成功，请使用账号 <b>{userAccountData.Account}</b> 和密码 <b>{request.Password}</b> 登录 <a href=\"{{{{WEB_HOST}}}}\">DrabeVex</a>。登录成功后，请及时修改登录密码。感谢您的支持!"), cancellationToken);
+                    await _sender.Send( new SendEmailCommand(userInfo.UserId, string.Empty, "欢迎使用 DrabeVex", $"您的账号 {userAccountData.Account} 已创建成功，请使用账号 <b>{userAccountData.Account}</b> 和密码 <b>{request.Password}</b> 登录 <a href=\"{{{{WEB_HOST}}}}\">DrabeVex</a>。登录成功后，请及时修改登录密码。感谢您的支持!"), cancellationToken);
 
             }
             result.UserId = userInfo.UserId;

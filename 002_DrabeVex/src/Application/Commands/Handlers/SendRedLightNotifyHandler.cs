@@ -34,11 +34,12 @@ public class SendRedLightNotifyHandler : IRequestHandler<SendRedLightNotifyComma
                 ", new { Type = OALogType.SendRedLight15DaysEmail, request.TargetEndOn });
         foreach (var model in models) {
             var projectUrl = Url.Combine(WEB_HOST, PageUrl.GetProjectDetailUrl(model.Puid));
-            var body =
-                $"您负责的项目<a href=\"{projectUrl}\">{model.ProjectTitle}</a>已红灯超期15天，请及时处理";
+            // SendEmailCommand makes the body the link to projectUrl.
+            var body = $"您负责的项目{model.ProjectTitle}已红灯超期15天，请及时处理";
             var subject = $"您负责的项目【{model.ProjectTitle}】已红灯超期15天，请及时处理";
+            // Logged under the type and workflow that the query above looks for.
             await _sender.Send(new SendEmailCommand(model.UserId, projectUrl, subject,
-                body, ""), cancellationToken);
+                body, "") { AuditId = model.ReceiptWorkflowId, Type = OALogType.SendRedLight15DaysEmail }, cancellationToken);
         }
     }
 }
