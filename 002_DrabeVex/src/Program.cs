@@ -80,7 +80,8 @@ if (!SystemSetup.IsInvalid)
 else
 {
   // RAZOR
-  builder.Services.AddCache(builder.Configuration);
+  // The setup-error page needs no Redis, which may be the very setting that failed.
+  builder.Services.AddCache(builder.Configuration, enableRedis: false);
 
   builder.Services.AddRazorPages().AddRazorRuntimeCompilation();
 

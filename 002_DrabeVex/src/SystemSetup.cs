@@ -158,8 +158,16 @@ public static class SystemSetup
             {
                 // Connecting a bus is the check; on failure, the URL and message are
                 // stored.
-                using var provider = new ServiceCollection().AddLogging().AddEasyNetQ(busUrl).Services.BuildServiceProvider();
-                provider.GetRequiredService<IBus>().Advanced.EnsureConnectedAsync(PersistentConnectionType.Producer, default).GetAwaiter().GetResult();
+                var provider = new ServiceCollection().AddLogging().AddEasyNetQ(busUrl).Services.BuildServiceProvider();
+                try
+                {
+                    provider.GetRequiredService<IBus>().Advanced.EnsureConnectedAsync(PersistentConnectionType.Producer, default).GetAwaiter().GetResult();
+                }
+                finally
+                {
+                    // EasyNetQ's bus holds services that only dispose asynchronously.
+                    provider.DisposeAsync().AsTask().GetAwaiter().GetResult();
+                }
             }
             catch (Exception ex)
             {

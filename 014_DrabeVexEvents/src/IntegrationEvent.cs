@@ -10,8 +10,8 @@ namespace DrabeVex.Events
     public class IntegrationEvent : IIntegrationEvent
     {
         /// <summary>
-        /// Each instance gets a fresh id and a local-time creation stamp when it is constructed,
-        /// including on deserialization.
+        /// Each instance gets a fresh id and a local-time creation stamp when it is constructed; an
+        /// event read back from the broker takes the id and date it was sent with.
         /// </summary>
         public IntegrationEvent()
         {
@@ -19,8 +19,8 @@ namespace DrabeVex.Events
             EventCreationDate = DateTime.Now;
         }
 
-        public Guid EventId { get; }
+        public Guid EventId { get; init; }
 
-        public DateTime EventCreationDate { get; }
+        public DateTime EventCreationDate { get; init; }
     }
 }

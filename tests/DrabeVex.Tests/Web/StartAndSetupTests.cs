@@ -13,8 +13,12 @@ namespace DrabeVex.Tests.Web;
 [Collection("program")]
 public class StartAndSetupTests(ProgramFixture program)
 {
-    [Fact]
-    public async Task Without_WebHost_the_program_starts_on_the_setup_error_path_and_its_page_opens()
+    [Theory]
+    [InlineData("WebHost", "", "WebHost: 请设置 WebHost 系统域名配置")]
+    [InlineData("ConnectionStrings__Redis", "127.0.0.1:1,connectTimeout=1000", "Redis: It was not possible to connect")]
+    [InlineData("ConnectionStrings__RabbitMQ", "host=127.0.0.1;port=1", "RabbitMQ: None of the specified endpoints were reachable")]
+    public async Task Without_WebHost_or_with_a_server_unreachable_the_program_starts_on_the_setup_error_path_and_its_page_opens(
+        string setting, string value, string printed)
     {
         var port = 5300 + Random.Shared.Next(500);
         var start = new ProcessStartInfo("dotnet", $"{typeof(Program).Assembly.Location} --urls http://127.0.0.1:{port}")
@@ -22,8 +26,9 @@ public class StartAndSetupTests(ProgramFixture program)
             RedirectStandardOutput = true,
             Environment =
             {
-                ["WebHost"] = "",
+                ["WebHost"] = $"http://127.0.0.1:{port}",
                 ["ConnectionStrings__Default"] = TestSetup.ConnectionString("drabevex_test_noweb"),
+                [setting] = value,
             },
         };
         using var process = Process.Start(start)!;
@@ -38,7 +43,7 @@ public class StartAndSetupTests(ProgramFixture program)
             var response = await http.GetAsync($"http://127.0.0.1:{port}/");
             var errorPage = await http.GetAsync($"http://127.0.0.1:{port}/setup-error");
 
-            Assert.Contains(output, l => l.Contains("WebHost: 请设置 WebHost 系统域名配置"));
+            Assert.Contains(output, l => l.StartsWith(printed));
             Assert.Equal("/setup-error", response.Headers.Location?.OriginalString);
             Assert.Equal(HttpStatusCode.OK, errorPage.StatusCode);
             Assert.Contains("系统未正确设置", await errorPage.Content.ReadAsStringAsync());
