@@ -42,6 +42,6 @@ public class LocalSSEService : ServerSentEventsService, ISSEService
                 Type = type,
                 Data = data,
             },
-            client => client?.User?.Claims.FirstOrDefault(c => c.Type == ClaimTypes.NameIdentifier)?.Value == userId);
+            client => client?.User?.Claims.Any(c => c.Type == ClaimTypes.NameIdentifier && c.Value == userId) == true);
     }
 }

@@ -25,7 +25,7 @@ public class RedisSSEService : ServerSentEventsService, ISSEService
         sub.Subscribe(RedisChannel.Literal(SSE_USER_CHANNEL), async (channel, message) =>
         {
             var data = GetMessage(message);
-            await base.SendEventAsync(data.SSEEvent, client => client?.User?.Claims.FirstOrDefault(c => c.Type == ClaimTypes.NameIdentifier)?.Value == data.Category);
+            await base.SendEventAsync(data.SSEEvent, client => client?.User?.Claims.Any(c => c.Type == ClaimTypes.NameIdentifier && c.Value == data.Category) == true);
         });
 
         sub.Subscribe(RedisChannel.Literal(SSE_GROUP_CHANNEL), async (channel, message) =>

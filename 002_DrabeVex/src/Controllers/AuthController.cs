@@ -142,6 +142,15 @@ public class AuthController : ApiController
         }
 
         await HttpContext.SignOutAsync(CookieAuthenticationDefaults.AuthenticationScheme);
+        // With SSO on, the login page would sign the user straight back in: an OIDC provider signs
+        // the user out too and sends the browser on to SSO:LogoutUrl (SignedOutRedirectUri), and
+        // otherwise the login page shows its form.
+        if (Request.ShouldUseSSOLogout(_config))
+        {
+            if (_config.GetValue<bool>("SSO:UseOidc")) return SignOut("oidc");
+            from = "logout";
+        }
+
         // The caller's from value is passed through to the login page, so a logout with
         // from=logout makes the GET login action show the form instead of redirecting straight
         // back to single sign-on.
