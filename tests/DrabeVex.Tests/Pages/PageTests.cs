@@ -142,7 +142,7 @@ public class PageTests(ProgramFixture program)
         {
             await AssertPages(client,
                 ("/pages/audit/home", ["首页"]),
-                ("/dashboard", ["欢迎使用 DrabeVex", "<li class=\"active\"><a href=\"/dashboard\">"]),
+                ("/dashboard", ["欢迎使用 DrabeVex", "<li class=\"active\"><a href=\"/dashboard\">", "<a href=\"/logout\">"]),
                 ("/projects", ["项目中心"]),
                 ("/messages", ["页面通知", "/messages/pg-um1", "共 1 条"]),
                 ("/messages/pg-um1", ["页面通知", "通知正文"]),
@@ -151,6 +151,12 @@ public class PageTests(ProgramFixture program)
                 ("/system-management", ["/micro-apps/system-management/", "license_remain_days"]),
                 ("/TaskManagement", ["任务管理"]),
                 ("/ProjectIssueNew", ["项目下发"]));
+            // In the WeWork client (the plug-in is on) the layout has no sign-out link.
+            var inWeWork = new HttpRequestMessage(HttpMethod.Get, "/dashboard");
+            inWeWork.Headers.UserAgent.ParseAdd("Mozilla/5.0 wxwork/4.1");
+            var page = await (await client.SendAsync(inWeWork)).Content.ReadAsStringAsync();
+            Assert.Contains("欢迎使用 DrabeVex", page);
+            Assert.DoesNotContain("/logout", page);
         }
         finally
         {
