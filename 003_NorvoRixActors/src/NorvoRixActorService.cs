@@ -120,8 +120,8 @@ public class NorvoRixActorService : INorvoRixActorService
     }
 
     /// <summary>
-    /// An ActorResult reply is unwrapped to its Result; any other reply is cast straight to
-    /// TResult.
+    /// An ActorResult reply is unwrapped to its Result, or its Exception is thrown; any other
+    /// reply is cast straight to TResult.
     /// </summary>
     public async Task<TResult> RequestAsync<T, TResult>(object message) where T : IActor
     {
@@ -129,6 +129,7 @@ public class NorvoRixActorService : INorvoRixActorService
         var result = await _context.Root.RequestAsync<object>(actor, message, TimeSpan.FromSeconds(TIMEOUT_SECONDS));
         if (result is ActorResult ar)
         {
+            if (ar.Exception != null) throw ar.Exception;
             return (dynamic?)ar.Result;
         }
         return (TResult)result;
@@ -137,7 +138,8 @@ public class NorvoRixActorService : INorvoRixActorService
     public async Task RequestAsync<T>(object message) where T : IActor
     {
         PID actor = GetActor<T>();
-        await _context.Root.RequestAsync<object>(actor, message, TimeSpan.FromSeconds(TIMEOUT_SECONDS));
+        var result = await _context.Root.RequestAsync<object>(actor, message, TimeSpan.FromSeconds(TIMEOUT_SECONDS));
+        if (result is ActorResult { Exception: not null } ar) throw ar.Exception;
     }
 
     public void Send<T>(object message) where T : IActor

@@ -20,14 +20,22 @@ public class TaskIdActor(ILogger<TaskIdActor> logger, IMediator mediator, IActor
         var result = new ActorResult();
         _logger.LogInformation("{actor} 开始处理任务ID {@message}", ActorId, message);
 
-        result.Result = message switch
+        try
         {
-            GetNewCodesQuery query => await _mediator.Send(query),
-            GetNewIdQuery query => await _mediator.Send(query),
-            GetNewCodeQuery query => await _mediator.Send(query),
-            _ => ObjectId.NewId().ToString()
-        };
-        
+            result.Result = message switch
+            {
+                GetNewCodesQuery query => await _mediator.Send(query),
+                GetNewIdQuery query => await _mediator.Send(query),
+                GetNewCodeQuery query => await _mediator.Send(query),
+                _ => ObjectId.NewId().ToString()
+            };
+        }
+        catch (Exception ex)
+        {
+            // A refused query (a count out of range) goes back in the reply, as the other actors do.
+            result.Exception = ex;
+        }
+
         // The response is sent before the completion log entry is written.
         context.Respond(result);
 

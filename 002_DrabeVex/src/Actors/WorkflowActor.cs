@@ -132,6 +132,15 @@ public class WorkflowActor : PersistActor
 
                     break;
                 }
+
+            case ResetCommand cmd:
+                {
+                    var workflow = await GetAndCheckWorkflowExistence(cmd.Id);
+
+                    await _mediator.Send(new WorkflowResetCommand { Workflow = workflow, UserId = cmd.UserId });
+
+                    break;
+                }
         }
     }
 

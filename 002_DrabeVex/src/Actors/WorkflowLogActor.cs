@@ -584,7 +584,7 @@ namespace DrabeVex.Actors
             // Only cancellation writes an entry. Other status changes are ignored.
             if (chat.Status == ChatStatus.Cancelled)
             {
-                var stepId = await _db.GetConnection("Default").ExecuteScalarAsync<string>("select step_id from workflow_log where id=@LogId", new
+                var stepId = await _db.GetConnection("Default").ExecuteScalarAsync<string>("select step_id from workflow_log where id::text=@LogId", new
                 {
                     LogId = notification.CallApprovalId
                 });

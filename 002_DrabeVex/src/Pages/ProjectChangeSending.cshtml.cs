@@ -12,7 +12,7 @@ namespace DrabeVex.Pages
 {
     public class ProjectChangeSendingModel : BasePageModel
     {
-        public const TaskInfoStatus Status = TaskInfoStatus.Pending;
+        public const TaskInfoStatus Status = TaskInfoStatus.Processed;
 
         [BindProperty(SupportsGet = true, Name = "p")]
         public int PageNumber { get; set; } = 1;
@@ -39,7 +39,7 @@ namespace DrabeVex.Pages
             {
                 UserId = CurrentUserId,
                 Type = TaskInfoType.Change,
-                Status = TaskInfoStatus.Pending,
+                Status = TaskInfoStatus.Processed,
                 AuditStatus = AuditStatus.Reviewing,
                 Page = PageNumber,
                 Limit = PageSize,
@@ -51,7 +51,7 @@ namespace DrabeVex.Pages
                 UserId = CurrentUserId,
                 Type = TaskInfoType.Change,
                 AuditStatus = AuditStatus.Reviewing,
-                Status= TaskInfoStatus.Pending,
+                Status= TaskInfoStatus.Processed,
                 Q = KeyWord
             });
         }

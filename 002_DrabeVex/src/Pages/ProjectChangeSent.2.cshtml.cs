@@ -11,7 +11,7 @@ namespace DrabeVex.Pages
 {
     public class ProjectChangeSentModel : BasePageModel
     {
-        public const TaskInfoStatus Status = TaskInfoStatus.Pending;
+        public const TaskInfoStatus Status = TaskInfoStatus.Processed;
 
         [BindProperty(SupportsGet = true, Name = "p")]
         public int PageNumber { get; set; } = 1;
@@ -38,7 +38,7 @@ namespace DrabeVex.Pages
             {
                 UserId = CurrentUserId,
                 Type = TaskInfoType.Change,
-                Status = TaskInfoStatus.Pending,
+                Status = TaskInfoStatus.Processed,
                 AuditStatus = AuditStatus.Approved,
                 Page = PageNumber,
                 Limit = PageSize,
@@ -50,7 +50,7 @@ namespace DrabeVex.Pages
                 UserId = CurrentUserId,
                 Type = TaskInfoType.Change,
                 AuditStatus = AuditStatus.Approved,
-                Status = TaskInfoStatus.Pending,
+                Status = TaskInfoStatus.Processed,
                 Q = KeyWord
             });
         }

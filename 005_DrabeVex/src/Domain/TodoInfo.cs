@@ -147,9 +147,9 @@ public class TodoInfo
 
     public TodoType GetTodoType()
     {
-        if (Status == TodoStatus.ToDo || Status == TodoStatus.Done)
+        if (Status == TodoStatus.ToDo)
             return TodoType.Todo;
-        else if (Status == TodoStatus.ToRead)
+        else if (Status == TodoStatus.ToRead || Status == TodoStatus.Done)
             return TodoType.ToRead;
         else return TodoType.None;
     }

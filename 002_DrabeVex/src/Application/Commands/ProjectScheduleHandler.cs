@@ -42,6 +42,8 @@ namespace DrabeVex.Application.Commands
             // The schedule state is persisted before the refresh notices go out, so listeners read
             // the updated light.
             await _db.GetConnection().UpdateAsync(workflow);
+            await _db.GetConnection().ExecuteAsync("update project_schedule set status = @Status, show_status = @Light, completed_on = @CreatedOn where audit_id = @Id",
+                new { Status = ProjectStatus.Completed, workflow.Data.ScheduleInfo.Light, notification.CreatedOn, workflow.Id });
 
             var evt = new RefreshProjectLightByPuidEvent
             {

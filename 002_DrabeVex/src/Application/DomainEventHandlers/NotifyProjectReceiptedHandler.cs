@@ -61,7 +61,7 @@ namespace DrabeVex.Application.DomainEventHandlers
         {
             // Any other audit type is ignored, so approving a non-receipt workflow publishes
             // nothing and touches no sub-projects or change requests.
-            if (workflow.AuditType.IsReceiptType())
+            if (workflow.AuditType.IsReceiptType(false))
             {
                 var data = workflow.Data;
                 await _bus.PublishAsync(new ProjectReceiptedEvent

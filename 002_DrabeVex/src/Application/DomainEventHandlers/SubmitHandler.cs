@@ -235,7 +235,7 @@ public class UpdateTaskInfoAfterSubmitHandler : INotificationHandler<WorkflowSub
         }
 
         // 项目回执只有在组合回执或强制回执才会创建通知事件
-        if (workflow.AuditType.IsReceiptType() && !workflow.IsCascadeApprovalled())
+        if (workflow.AuditType.IsReceiptType(false) && !workflow.IsCascadeApprovalled())
         {
             var projectReceiptSubmittedEvt = new ProjectReceiptSubmittedEvent
                 {ProjectPuid = workflow.DataKey, UserId = notification.UserId};

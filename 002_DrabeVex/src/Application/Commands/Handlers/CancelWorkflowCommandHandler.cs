@@ -108,6 +108,8 @@ public class CancelWorkflowCommandHandler : IRequestHandler<CancelWorkflowComman
             workflow.IsDeleted = true;
         }
         await conn.UpdateAsync(workflow);
+        // A cancelled process schedule is closed in the project's schedule list.
+        await conn.ExecuteAsync("update project_schedule set status = @Status where audit_id = @Id", new { Status = ProjectStatus.Canceled, workflow.Id });
 
         var log = new WorkflowLog
         {
@@ -145,7 +147,7 @@ public class CancelWorkflowCommandHandler : IRequestHandler<CancelWorkflowComman
         await UpdateTasksAsync(workflow, isUnSubmitted, auditPersons, request.IsDeleted);
         // A cancel notification is sent only for receipt types, and only when the form is not
         // being deleted.
-        if (workflow.AuditType.IsReceiptType() && !request.IsDeleted)
+        if (workflow.AuditType.IsReceiptType(false) && !request.IsDeleted)
         {
             var @event = new ProjectReceiptCancelledEvent
             {

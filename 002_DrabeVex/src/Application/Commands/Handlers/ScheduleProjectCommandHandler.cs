@@ -7,7 +7,7 @@ using DrabeVex.Domain;
 
 namespace DrabeVex.Application.Commands.Handlers;
 
-public class ScheduleProjectCommandHandler(IIdentityService identityService, IDateTime time, IMediator mediator) : IRequestHandler<ScheduleProjectCommand, string>
+public class ScheduleProjectCommandHandler(IIdentityService identityService, IDateTime time, IMediator mediator, IDbContext db) : IRequestHandler<ScheduleProjectCommand, string>
 {
     private readonly IIdentityService _identityService = identityService;
     private readonly IMediator _mediator = mediator;
@@ -114,6 +114,16 @@ public class ScheduleProjectCommandHandler(IIdentityService identityService, IDa
             Url = todo.Url,
             Data = data
         });
+
+        //登记过程调度（项目的调度列表、调度灯与重复调度检查读它）
+        await db.GetConnection().ExecuteAsync(@"insert into project_schedule
+            (project_puid, audit_id, title, status, show_status, end_on, handler_id, person_liable_id, accountability_unit_id, created_on, created_by)
+            values (@Puid, @AuditId, @Title, @Status, @ShowStatus, @EndOn, @HandlerId, @PersonLiableId, @OrgNumber, @Now, @HandlerId)",
+            new
+            {
+                project.Puid, AuditId = workflowId, Title = title, Status = ProjectStatus.ProjectPassed, ShowStatus = ProjectShowStatus.Normal,
+                EndOn = cmd.TargetEndTime, HandlerId = scheduleUser.UserId, PersonLiableId = auditUser.UserId, auditUser.OrgNumber, _time.Now
+            });
 
         //为接收待办创建OA任务
         await _mediator.Send(new CreateOATaskCommand(receiveTodo.UserId, receiveTodo.Id, workflowId));

@@ -5,8 +5,9 @@ namespace DrabeVex.Application.Commands.Handlers;
 /// <summary>
 /// Sets the status of a user's task in a workflow after an action on it: the task of the given
 /// to-do, or else the user's latest task of the workflow (CreateTaskInfoCommand makes each new
-/// task the latest). The task is no longer in processing, takes the workflow's title and status
-/// when the workflow comes with the command, leaves the task lists on a recall (a reject, recall
+/// task the latest) or the waiting one that connecting a receipt took off the latest. The task
+/// is no longer in processing, takes the workflow's title and status when the workflow comes
+/// with the command, leaves the task lists on a recall (a reject, recall
 /// or cancel takes the workflow back), is deleted or restored as asked, and its to-do is
 /// eliminated when asked.
 /// </summary>
@@ -43,7 +44,7 @@ public class UpdateTaskInfoCommandHandler : IRequestHandler<UpdateTaskInfoComman
         }
 
         var where = request.TodoId.IsNullOrWhiteSpace()
-            ? "audit_id = @AuditId and created_by = @UserId and is_latest = true and is_deleted = false"
+            ? "audit_id = @AuditId and created_by = @UserId and (is_latest = true or status = 0) and is_deleted = false"
             : "audit_id = @AuditId and created_by = @UserId and todo_id = @TodoId";
 
         using var conn = _db.GetConnection();

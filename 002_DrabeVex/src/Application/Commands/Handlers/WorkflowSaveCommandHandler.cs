@@ -126,7 +126,11 @@ namespace DrabeVex.Application.Commands.Handlers
 
                 _logger.LogInformation("开始新增工作流 {@model}", model);
 
-                await _db.GetConnection("Default").InsertAsync(model);
+                // The row is kept only with its task: a task refused (no to-do for it) leaves no
+                // form behind.
+                db.Open();
+                using var transaction = db.BeginTransaction();
+                await db.InsertAsync(model, transaction);
 
                 // Some audit types also get a to-do item. Its id is attached to the task so the
                 // two stay linked.
@@ -156,6 +160,7 @@ namespace DrabeVex.Application.Commands.Handlers
                     }, cancellationToken);
                 }
 
+                transaction.Commit();
                 _logger.LogInformation("新增工作流结束");
             }
 

@@ -169,7 +169,7 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
             Include(new ProjectChangeValidator(provider));
         });
 
-        When(x => x.AuditType.IsReceiptType(), () =>
+        When(x => x.AuditType.IsReceiptType(false), () =>
         {
             Include(new ProjectReceiptValidator(provider));
             Include(new ProjectReceiptThridPartyFormValidator(provider));

@@ -46,7 +46,7 @@ public class GetConnectReceiptsHandler: IRequestHandler<GetConnectReceiptsQuery,
             ", new
         {
             AuditId = request.AuditId,
-            Status = new[] { (int)AuditStatus.Reviewing, (int)AuditStatus.Approved },
+            Status = new[] { (int)AuditStatus.UnSubmitted, (int)AuditStatus.UnReceived },
             Types = new[] { (int)AuditType.ProjectReceipt },
             UserId = request.UserId
         });
