@@ -72,6 +72,13 @@ public class WorkflowTests(AppFixture<WorkflowTests> app) : IClassFixture<AppFix
         await app.Until<int>("select count(*) from user_message where user_id = 'dan'", null, n => n > 0);
         var told = Assert.Single(await app.Sender.Send(new GetUserMessagesQuery { CurrentUserId = "dan" }));
         Assert.Equal("项目下发审批『Form w-approve』已结束", told.Title);
+        // Its participants are left it to read (待阅) until they read it.
+        await app.Until<int>("select count(*) from todo_info where audit_id = 'w-approve' and user_id = 'bob' and status = 20", null, n => n > 0);
+        var toRead = Assert.Single(await app.Sender.Send(new GetMobileTodoListQuery { CurrentUserId = "bob", Type = TodoFilterType.ReadTodo }), t => t.AuditId == "w-approve");
+        Assert.Equal("请查阅项目下发『Form w-approve』", toRead.Title);
+        var unread = await app.Sender.Send(new GetMobileUnReadTodoCountQuery { CurrentUserId = "bob" });
+        await app.Sender.Send(new ReadAllMobileUnReadTodosCommand { CurrentUserId = "bob", Ids = new[] { toRead.Id } });
+        Assert.Equal(unread - 1, await app.Sender.Send(new GetMobileUnReadTodoCountQuery { CurrentUserId = "bob" }));
 
         var log = await app.Until<int>("select count(*) from workflow_log where audit_id = 'w-approve'", null, n => n == 4);
         await using var db = app.Db();
@@ -90,6 +97,59 @@ public class WorkflowTests(AppFixture<WorkflowTests> app) : IClassFixture<AppFix
         await using var db = app.Db();
         // The round is kept as a deleted copy under a new id.
         Assert.True(await db.ExecuteScalarAsync<bool>("select is_deleted from audit_info where id like 'w-reject\\_%'"));
+    }
+
+    [Fact]
+    public async Task A_form_rejected_to_its_start_is_reset_for_editing_and_one_in_review_is_not()
+    {
+        await Submit("w-reset");
+
+        await Assert.ThrowsAsync<PreconditionException>(() => app.Sender.Send(new ResetCommand { Id = "w-reset", UserId = "alice" }));
+        await app.Sender.Send(new WorkflowUserRejectCommand { Workflow = Load("w-reset"), UserId = "bob", Remark = "no", RejectToStep = 0 });
+        await app.Sender.Send(new ResetCommand { Id = "w-reset", UserId = "alice" });
+
+        Assert.Equal(AuditStatus.UnReceived, Load("w-reset").Status);
+    }
+
+    /// <summary>
+    /// bob schedules alice on a project whose receipt is not yet received; her schedule form goes
+    /// through its own approval and leaves the project's status as it was.
+    /// </summary>
+    [Fact]
+    public async Task A_process_schedule_is_listed_once_and_its_approval_leaves_the_projects_status()
+    {
+        await using (var db = app.Db())
+        {
+            await db.ExecuteAsync("""
+                insert into project (id, puid, ancestor_id, id_level, title, target, status, show_status, person_liable_id, type_code, level_code, category_code, end_on, created_by)
+                values (9200000001, 'w-p1', 9200000001, 1, 'Scheduled', 'goal', 40, 20, 'alice', 't', 'l', 'c', '2099-12-31', 'bob')
+                """);
+        }
+        var schedule = new ScheduleProjectCommand { ProjectPuid = "w-p1", ScheduleAccount = "alice", CurrentUserId = "bob", TargetEndTime = new NodaTime.LocalDate(2099, 1, 31), Title = "Schedule" };
+        var id = await app.Sender.Send(schedule);
+        var failures = await app.Refused(schedule);
+        Assert.Contains(failures.Values, v => v.Contains("当前项目已存在相同的过程调度，请勿重复调度"));
+
+        var form = Load(id);
+        form.Data.ScheduleInfo.ReceiptRemark = "done";
+        var flow = new WorkflowSteps
+        {
+            Steps = new List<WorkflowStep>
+            {
+                new() { Name = "start", Type = WorkflowStepType.Start, Rank = 0 },
+                new() { Name = "check", Rank = 1, Persons = { new HandlerPerson { UserId = "bob", Name = "BOB" } } },
+                new() { Name = "end", Type = WorkflowStepType.End, Rank = 2 },
+            }
+        };
+        var submit = new SubmitCommand { Id = id, AuditType = AuditType.ProcessSchedule, Title = form.Title, UserId = "alice", Flow = flow, Data = form.Data };
+        submit.EnableUpdateMode();
+        await app.Sender.Send(submit);
+        await app.Until<int>("select count(*) from todo_info where audit_id = @id and user_id = 'bob'", new { id }, n => n > 0);
+        await app.Sender.Send(new ApproveCommand { Id = id, UserId = "bob" });
+
+        Assert.Equal(80, await app.Until<int>("select status from project_schedule where audit_id = @id", new { id }, s => s == 80));
+        await using var conn = app.Db();
+        Assert.Equal(ProjectStatus.ProjectPassed, await conn.ExecuteScalarAsync<ProjectStatus>("select status from project where puid = 'w-p1'"));
     }
 
     [Fact]
