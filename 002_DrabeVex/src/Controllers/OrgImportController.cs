@@ -100,7 +100,9 @@ public class OrgImportController : ApiController
         {
             var org = ancestorDict[orgId];
             org.RowNumber = $"{ind + 1}";
-            return GetSubOrgs(orgs.Where(o => o.OrgFullPath.StartsWith(org.OrgFullPath)), org).Prepend(org);
+            // An organisation whose full path is not yet refreshed (synced, refreshed afterwards) is
+            // left out until it has one.
+            return GetSubOrgs(orgs.Where(o => o.OrgFullPath?.StartsWith(org.OrgFullPath) == true), org).Prepend(org);
         });
     }
 

@@ -128,4 +128,19 @@ public class ImportTests(ImportTests.Db db) : IClassFixture<ImportTests.Db>
         Assert.Throws<PreconditionException>(() => db.Get<IOrgImportService>().ReadOrgsFromExcel(File(ProjectHeaders)));
         Assert.Throws<PreconditionException>(() => db.Get<IProjectImportService>().ReadProjectsFromExcel(File(UserHeaders)));
     }
+
+    [Fact]
+    public void The_org_export_lists_the_tree_in_order_and_leaves_out_an_org_whose_path_is_not_refreshed_yet()
+    {
+        var orgs = new DrabeVex.Domain.OrganizationInfo[]
+        {
+            new() { OrgNumber = "r", OrgName = "R", OrgFullPath = "R" },
+            new() { OrgNumber = "c", OrgName = "C", ParentOrgNumber = "r", OrgFullPath = "R/C" },
+            new() { OrgNumber = "s", OrgName = "S", ParentOrgNumber = "r" },
+        };
+
+        var rows = DrabeVex.Controllers.OrgImportController.GetOrderedOrgs(orgs).ToList();
+
+        Assert.Equal(["r:1", "c:1.1"], rows.Select(o => $"{o.OrgNumber}:{o.RowNumber}"));
+    }
 }
