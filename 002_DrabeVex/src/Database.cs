@@ -64,6 +64,7 @@ public static class SericeExtensions
         Dapper.SqlMapper.AddTypeHandler(new JsonbHandler<WorkflowSteps>(AppJsonSerializerSettings.SnakeCase));
         Dapper.SqlMapper.AddTypeHandler(new JsonbHandler<WorkflowAttachmentData>(AppJsonSerializerSettings.SnakeCase));
         Dapper.SqlMapper.AddTypeHandler(new JsonbHandler<ChatData>(AppJsonSerializerSettings.SnakeCase));
+        Dapper.SqlMapper.AddTypeHandler(new JsonbHandler<List<ProjectReport>>(AppJsonSerializerSettings.SnakeCase));
     }
 
     public static List<KeyValuePair<TKey, TElement>> ToKeyValuePairList<TSource, TKey, TElement>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector, Func<TSource, TElement> elementSelector)

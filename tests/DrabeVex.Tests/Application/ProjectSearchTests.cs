@@ -1,5 +1,7 @@
 using Dapper;
+using DrabeVex.Application.Commands;
 using DrabeVex.Application.Queries;
+using DrabeVex.Models;
 
 namespace DrabeVex.Tests.Application;
 
@@ -51,5 +53,24 @@ public class ProjectSearchTests(AppFixture<ProjectSearchTests> app) : IClassFixt
         Assert.Equal(new[] { 1L }, await app.Sender.Send(new SearchProjectsQuery { CurrentUserId = "alice", Types = ["t1"] }));
         Assert.Equal(new[] { 3L, 1L }, await app.Sender.Send(new SearchProjectsQuery { CurrentUserId = "alice", Q = "alpha" }));
         Assert.Equal(2, await app.Sender.Send(new SearchProjectsCountQuery { CurrentUserId = "bob", Types = ["t1"] }));
+    }
+
+    [Fact]
+    public async Task A_users_report_holds_the_projects_they_find_with_their_schedules_as_rows_and_in_the_Excel()
+    {
+        await using (var db = app.Db())
+        {
+            // A process schedule, as its approved form (type 50) leaves it.
+            await db.ExecuteAsync(@"insert into audit_info (id, title, audit_type, status) values ('s1', 'weekly check', 50, 20);
+                insert into project_schedule (project_puid, audit_id, title, status, show_status, end_on) values ('p1', 's1', 'weekly check', 20, 20, '2024-08-01')");
+        }
+        await app.Sender.Send(new RefreshProjectReportCommand());
+        var ids = await app.Sender.Send(new SearchProjectReportsQuery { CurrentUserId = "alice", Q = "alpha", Limit = int.MaxValue });
+
+        var report = (await app.Sender.Send(new GetProjectReportQuery { Ids = ids.ToArray() })).ToList();
+
+        // By end date, each project followed by its schedules.
+        Assert.Equal(new[] { ("1", "alpha"), ("2", "alpha budget"), ("2#1", "weekly check") }, report.Select(p => (p.No, p.Title)));
+        Assert.True(ReportHelper.GetReportExcelStream(report, "alice").Length > 0);
     }
 }
