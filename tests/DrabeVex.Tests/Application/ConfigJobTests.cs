@@ -1,3 +1,4 @@
+using System.Dynamic;
 using DrabeVex.Application.Commands;
 using DrabeVex.Application.Queries;
 using FluentScheduler;
@@ -74,6 +75,20 @@ public class ConfigJobTests(AppFixture<ConfigJobTests> app) : IClassFixture<AppF
 
         Assert.Equal(new DateTime(2024, 5, 2, 1, 0, 0), light.Advance(now.AddMinutes(5)));
         Assert.Equal(new DateTime(2024, 5, 3, 1, 0, 0), light.Advance(new DateTime(2024, 5, 2, 1, 10, 0)));
+    }
+
+    [Fact]
+    public async Task A_page_content_deleted_and_saved_again_is_shown_again_with_its_type()
+    {
+        var data = (string html) => { dynamic d = new ExpandoObject(); d.html = html; return (ExpandoObject)d; };
+        await app.Sender.Send(new UpdatePageContentCommand { Key = "help", Type = "help-page", Description = "Help", Data = data("<p>old</p>") });
+        await app.Sender.Send(new DeletePageContentCommand { Key = "help" });
+        Assert.Empty(await app.Sender.Send(new GetPageInfosQuery { Key = "help" }));
+
+        await app.Sender.Send(new UpdatePageContentCommand { Key = "help", Data = data("<p>new</p>") });
+
+        var page = Assert.Single(await app.Sender.Send(new GetPageInfosQuery { Type = "help-page" }));
+        Assert.Equal(("help", "Help", "<p>new</p>"), (page.Key, page.Description, (string)((IDictionary<string, object>)page.Data)["html"]));
     }
 
     /// <summary>The first run of each job the program schedules, started at <paramref name="now"/>.</summary>

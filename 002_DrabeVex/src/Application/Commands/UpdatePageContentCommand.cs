@@ -101,6 +101,7 @@ namespace DrabeVex.Application.Commands
                         else
                         {
                             page.Data = request.Data;
+                            page.IsDeleted = false;
                             // A blank Description or an empty Type keeps the stored value, but
                             // Data is always replaced.
                             if (!request.Description.IsNullOrWhiteSpace())
