@@ -93,7 +93,7 @@ public sealed class WebTests : IAsyncLifetime
     }
 
     /// <summary>The next events' lines, without their ids.</summary>
-    private static async Task<string[]> Events(StreamReader reader, int count)
+    internal static async Task<string[]> Events(StreamReader reader, int count)
     {
         using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10));
         var events = new List<string>();

@@ -115,6 +115,7 @@ public class CreateUserMessageHandler :
                 message.ModifiedOn = _time.Now;
                 
                 await conn.UpdateAsync(message);
+                await _bus.PublishAsync(new ReadUserMessageEvent { UserId = message.UserId, MessageId = message.Id }, cancellationToken);
                 
                 _logger.LogInformation("更新用户消息为已读: {@msg}", message);
             }
@@ -221,6 +222,7 @@ public class CreateUserMessageHandler :
                 .Set(x => x.Status, 1)
                 .Set(x => x.ModifiedOn, _time.Now)
                 .UpdateAsync();  
+            await _bus.PublishAsync(new ReadUserMessageEvent { UserId = request.CurrentUserId }, cancellationToken);
         }
     }
 
@@ -235,6 +237,7 @@ public class CreateUserMessageHandler :
                 .Set(x => x.Status, 1)
                 .Set(x => x.ModifiedOn, _time.Now)
                 .UpdateAsync();  
+            await _bus.PublishAsync(new ReadUserMessageEvent { UserId = request.CurrentUserId }, cancellationToken);
         }
     }
 
