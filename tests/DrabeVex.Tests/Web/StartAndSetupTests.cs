@@ -139,4 +139,35 @@ public class StartAndSetupTests(ProgramFixture program)
             SystemSetup.IsSytemSetupCompleted = false;
         }
     }
+
+    [Fact]
+    public async Task A_disabled_users_cookie_is_signed_out_and_their_request_does_not_run()
+    {
+        var installer = program.SetupClient();
+        await installer.PostAsJsonAsync("/api/users/account/setup-admin",
+            new { user_id = "leaver", user_name = "离开", password = "Passw0rd!", org_number = "hq", org_name = "总部" });
+        var user = program.Client();
+        // The sign-in page opens once setup is done; the API calls below run before it, as writes pass then.
+        SystemSetup.IsSytemSetupCompleted = true;
+        try
+        {
+            await user.PostAsync("/login", new FormUrlEncodedContent(new Dictionary<string, string> { ["account"] = "leaver", ["password"] = "Passw0rd!" }));
+        }
+        finally
+        {
+            SystemSetup.IsSytemSetupCompleted = false;
+        }
+        var before = await user.GetAsync("/api/users/current");
+        (await installer.PutAsJsonAsync("/api/users/disable-users", new { disabled = true, user_ids = new[] { "leaver" } })).EnsureSuccessStatusCode();
+
+        var disabled = await user.PutAsJsonAsync("/api/users/update-avatar", new { user_id = "leaver", avatar = "/api/files/new-face" });
+        var after = await user.GetAsync("/api/users/current");
+
+        Assert.Equal(HttpStatusCode.OK, before.StatusCode);
+        Assert.Equal(HttpStatusCode.Redirect, disabled.StatusCode);
+        Assert.StartsWith("/login", disabled.Headers.Location?.OriginalString);
+        Assert.Equal(HttpStatusCode.Unauthorized, after.StatusCode);
+        await using var db = program.Db();
+        Assert.Null(await db.ExecuteScalarAsync<string>("select avatar from user_info where user_id = 'leaver'"));
+    }
 }

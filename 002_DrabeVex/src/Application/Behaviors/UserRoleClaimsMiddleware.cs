@@ -29,8 +29,8 @@ public class UserRoleClaimsMiddleware
 
     public async Task Invoke(HttpContext context)
     {
-        await CheckAndSetAuthLessHeader(context);
-        await _next(context);
+        if (await CheckAndSetAuthLessHeader(context))
+            await _next(context);
     }
     
     /// <summary>
@@ -49,7 +49,7 @@ public class UserRoleClaimsMiddleware
         return ClaimTypes.NameIdentifier;
     }
 
-    private async Task CheckAndSetAuthLessHeader(HttpContext context)
+    private async Task<bool> CheckAndSetAuthLessHeader(HttpContext context)
     {
         var headers = context.Request.Headers;
         // Endpoints without [Authorize] skip the whole check, including the disabled-user
@@ -70,7 +70,7 @@ public class UserRoleClaimsMiddleware
                         // a return URL; the request stops here.
                         await context.SignOutAsync("Cookies").ConfigureAwait(false);
                         context.Response.Redirect("/login".WithReturnCurrentUrl());
-                        return;
+                        return false;
                     }
 
                     // Requests that carry the X-UserId header get no role claims.
@@ -91,5 +91,6 @@ public class UserRoleClaimsMiddleware
                 }
             }
         }
+        return true;
     }
 }
