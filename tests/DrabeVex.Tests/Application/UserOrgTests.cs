@@ -4,6 +4,8 @@ using DrabeVex.Application.Exceptions;
 using DrabeVex.Application.Queries;
 using DrabeVex.Database.Application;
 using DrabeVex.Domain;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace DrabeVex.Tests.Application;
 
@@ -42,6 +44,30 @@ public class UserOrgTests(AppFixture<UserOrgTests> app) : IClassFixture<AppFixtu
         Assert.Equal("HQ/Dev", (await app.Sender.Send(new GetUserQuery("dave"))).OrgFullPath);
         await using var db = app.Db();
         Assert.Equal(1, await db.ExecuteScalarAsync<int>("select count(*) from user_account where user_id = 'dave'"));
+    }
+
+    [Fact]
+    public async Task A_user_synced_by_x_api_gets_a_sign_in_account_and_one_who_leaves_is_resigned()
+    {
+        // With this option the resign event disables the account.
+        var config = app.Services.GetRequiredService<IConfiguration>();
+        config["SSO:DisableResignedUser"] = "true";
+        try
+        {
+            await app.Users("rita");
+            var sync = (string id) => app.Sender.Send(new SyncUserCommand { UserId = id, Name = id, OrgNumber = "root", OrgName = "Root", UserStatus = UserStatus.Disabled });
+
+            Assert.True((await sync("sam")).Success);
+            Assert.True((await sync("rita")).Success);
+
+            await using var db = app.Db();
+            Assert.Equal(new[] { ("rita", true), ("sam", true) },
+                await db.QueryAsync<(string, bool)>("select user_id, is_disabled from user_account where user_id in ('rita', 'sam') order by user_id"));
+        }
+        finally
+        {
+            config["SSO:DisableResignedUser"] = null;
+        }
     }
 
     [Fact]

@@ -32,9 +32,10 @@ public class SyncUserAccountHandler : IEventConsumer<UserInfoSyncedEvent>
             var userAccount = await conn.GetAsync<UserAccount>(user.UserId);
             if (userAccount == null)
             {
-                // The random password is 16 bytes as 32 hex characters plus a fixed suffix. It is
-                // not returned to anyone, and ShouldChangePassword is false.
-                var password = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)) + "@drabevex";
+                // The random password is 10 bytes as 20 hex characters plus a fixed suffix (29
+                // characters, within the 30 that CreateAccountValidator allows). It is not
+                // returned to anyone, and ShouldChangePassword is false.
+                var password = Convert.ToHexString(RandomNumberGenerator.GetBytes(10)) + "@drabevex";
                 
                 var command = new CreateAccountCommand()
                 {

@@ -84,9 +84,9 @@ namespace DrabeVex.Application.Commands.Handlers
                 else
                 {
                     // Worked out before MapTo overwrites user.UserStatus. It is true only when the
-                    // stored record is Disabled and the incoming status is Normal.
-                    resignedChange = request.UserStatus == UserStatus.Normal
-                       && user.UserStatus == UserStatus.Disabled;
+                    // stored record is Normal and the incoming status is Disabled.
+                    resignedChange = request.UserStatus == UserStatus.Disabled
+                       && user.UserStatus == UserStatus.Normal;
                     // Roles always come from the stored record, so a sync never overwrites roles
                     // assigned locally.
                     request.Roles = user.Roles;
