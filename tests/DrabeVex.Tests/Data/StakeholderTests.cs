@@ -13,7 +13,7 @@ public class StakeholderTests(StakeholderTests.Db db) : IClassFixture<Stakeholde
 {
     /// <summary>
     /// Department d2 under d1, d1 managed by mgr and mgr2; boss works in d1, worker in d2; root (boss
-    /// responsible, d1 accountable, viewers v1 and v2) has the child c (worker responsible).
+    /// responsible, d1 accountable, viewers v1 and v2) has the child c (worker responsible, viewer v3).
     /// </summary>
     public class Db : DataFixture
     {
@@ -33,6 +33,7 @@ public class StakeholderTests(StakeholderTests.Db db) : IClassFixture<Stakeholde
             repo.InsertAsync(new Project { Id = Child, Puid = "c", ParentPuid = "r", IdLevel = 2, AncestorId = Root, PersonLiableId = "worker", ManageBy = "m" }).Wait();
             repo.InsertUsersProjectsAsync(["v1", "v1"], "r", "boss").Wait();
             repo.InsertUsersProjectsAsync(["v1", "v2"], "r", "boss").Wait();
+            repo.InsertUsersProjectsAsync(["v3"], "c", "boss").Wait();
         }
     }
 
@@ -47,15 +48,17 @@ public class StakeholderTests(StakeholderTests.Db db) : IClassFixture<Stakeholde
     {
         await db.Get<IProjectRepository>().UpdateProjectStakeHoldersAsync(Child);
 
-        foreach (var user in new[] { "boss", "worker", "v2", "mgr", "root", "drabevex" })
+        foreach (var user in new[] { "boss", "worker", "v3", "mgr", "root", "drabevex" })
         {
             Assert.True(await Helper.IsProjectStakeholder("c", user), user);
         }
         Assert.False(await Helper.IsProjectStakeholder("c", "stranger"));
+        // A viewer of the parent is one of the parent only, whenever the child's row was written.
+        Assert.False(await Helper.IsProjectStakeholder("c", "v2"));
         Assert.False(await Helper.IsProjectStakeholder("r", "boss"));
         Assert.Equal(["c"], await Helper.CheckProjectPuidsOfUserStakeholderAsync("worker", ["c", "r"]));
-        Assert.Equal([Child], await Helper.GetSecretProjectStakeholderIds("v1", Child, Root));
-        Assert.Contains("v1", await Helper.GetProjectStakeholders(Root));
+        Assert.Equal([Child], await Helper.GetSecretProjectStakeholderIds("v3", Child, Root));
+        Assert.Superset(new HashSet<string> { "v1", "v3" }, (await Helper.GetProjectStakeholders(Root)).ToHashSet());
 
         // A second update rewrites the row from the project as it is now.
         await db.Sql("update project set person_liable_id = 'newbie' where puid = 'c'");

@@ -38,30 +38,23 @@ AS $$
     WHERE p.puid = p_puid
 $$;
 
--- The users given sight of the project or of one of its ancestors: users_projects, and the users in
--- service (user_status 1) of the departments in organizations_projects and of their
--- sub-departments. Recomputed on ProjectViewerChanged.
+-- The users given sight of the project itself: users_projects, and the users in service
+-- (user_status 1) of the departments in organizations_projects and of their sub-departments.
+-- Recomputed for the granted project on ProjectViewerChanged.
 CREATE FUNCTION compute_project_viewers(p_puid text)
 RETURNS text[]
 LANGUAGE sql STABLE
 AS $$
-    WITH tree AS (
-        SELECT a.puid
-        FROM project p
-        JOIN project_ancestor pa ON pa.id = p.id
-        JOIN project a ON a.id = ANY (pa.ancestor_ids)
-        WHERE p.puid = p_puid
-    ),
-    viewers AS (
+    WITH viewers AS (
         SELECT up.user_id
         FROM users_projects up
-        JOIN tree t ON t.puid = up.project_puid
+        WHERE up.project_puid = p_puid
         UNION
         SELECT ui.user_id
         FROM organizations_projects op
-        JOIN tree t ON t.puid = op.project_puid
         JOIN mvw_organization_levels mol ON op.organization_id = ANY (mol.ancestor_org_numbers)
         JOIN user_info ui ON ui.org_number = mol.org_number AND ui.user_status = 1
+        WHERE op.project_puid = p_puid
     )
     SELECT COALESCE(array_agg(user_id ORDER BY user_id), '{}') FROM viewers
 $$;
