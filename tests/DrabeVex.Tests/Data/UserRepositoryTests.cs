@@ -1,8 +1,10 @@
 using DrabeVex.Application;
 using DrabeVex.Application.Models;
+using DrabeVex.Application.Queries;
 using DrabeVex.Domain;
 using DrabeVex.Repositories;
 using DrabeVex.Security;
+using MediatR;
 
 namespace DrabeVex.Tests.Data;
 
@@ -69,5 +71,13 @@ public class UserRepositoryTests(UserRepositoryTests.Db db) : IClassFixture<User
         Assert.Equal(["admin"], ann.Roles);
         Assert.Equal((UserStatus.Disabled, true), (bob.UserStatus, bob.IsDisabled));
         Assert.Null(await identity.GetUserAsync("nobody"));
+    }
+
+    [Fact]
+    public async Task The_user_list_pages_in_account_order()
+    {
+        var users = await db.Get<ISender>().Send(new GetAllUsersQuery { Page = 2, Limit = 1 });
+
+        Assert.Equal("bob", Assert.Single(users).UserId);
     }
 }
