@@ -24,8 +24,7 @@ public class ProjectReceiptActor : PersistActor
         try
         {
             _logger.LogInformation("{actor} 开始处理项目回执流程创建: {@message}", ActorId, message);
-            // A reply is sent only for CreateProjectReceiptCommand. On failure the error is logged
-            // and no reply is sent, so a waiting caller gets nothing.
+            // A reply is sent only for CreateProjectReceiptCommand.
             if (message is CreateProjectReceiptCommand command)
             {
                 await _sender.Send(command);
@@ -37,6 +36,8 @@ public class ProjectReceiptActor : PersistActor
         catch (Exception ex)
         {
             _logger.LogError("工作流暂存异常: {@ex}", ex);
+            // The exception goes back in the reply, so the waiting caller sees the failure.
+            context.Respond(new ActorResult { Exception = ex });
         }
     }
 }
