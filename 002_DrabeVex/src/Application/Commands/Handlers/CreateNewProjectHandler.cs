@@ -48,6 +48,7 @@ public class CreateNewProjectHandler : IRequestHandler<CreateNewProjectCommand, 
 
 		//创建项目数据
 		var rlt = await _actor.RequestAsync<NewProjectActor, NewProjectResponse>(project.MapTo<NewProjectRequest>());
+		if (rlt.Error != null) return (null, rlt.Error);
 		var projectId = rlt.Id;
 
 		//通知可以删除项目的校验记录了
