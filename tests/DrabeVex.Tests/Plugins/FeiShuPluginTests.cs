@@ -99,9 +99,12 @@ public sealed class FeiShuPluginTests(ProgramFixture program) : PluginTestBase(p
     }
 
     [Fact]
-    public async Task Sync_brings_the_departments_at_every_depth_and_the_users_into_the_program_and_runs_again_alike()
+    public async Task Sync_brings_the_departments_at_every_depth_binds_the_users_who_match_and_adds_no_account_past_the_licence()
     {
         await NewUser("admin3.fs", "管理员", role: "admin");
+        await NewUser("li.mail.fs", "李", email: "li.feishu@example.test");
+        await NewUser("zhao.mobile.fs", "赵", mobile: "13900000202");
+        var accounts = (await Query<int>("select count(*) from user_info")).Single();
         var client = Program.Client();
 
         Assert.Equal(HttpStatusCode.OK, (await client.SendAsync(As("admin3.fs", HttpMethod.Get, "/api/feishu/sync-orgs"))).StatusCode);
@@ -110,17 +113,16 @@ public sealed class FeiShuPluginTests(ProgramFixture program) : PluginTestBase(p
             o => o.Count() == 3);
         Assert.Equal([("0", "飞书示例公司", null), ("fd-10", "设计部", "0"), ("fd-11", "交互组", "fd-10")], orgs);
 
+        // The users who match by e-mail or mobile are bound to their accounts; the licence allows
+        // no new account for the one who matches none.
         Assert.Equal(HttpStatusCode.OK, (await client.SendAsync(As("admin3.fs", HttpMethod.Get, "/api/feishu/sync-users"))).StatusCode);
-        var users = StandIn.Users.ToList();
-        const string sql = "select tpu.id, ui.name from thrid_party_user tpu join user_info ui on ui.user_id = tpu.user_id where tpu.from_source = 'feishu' order by tpu.id";
-        var synced = await Eventually(() => Query<(string, string)>(sql), s => users.All(u => s.Any(x => x.Item1 == u.UserId)));
-        Assert.Contains(("fs-qian", "钱飞书"), synced);
-        Assert.All(users, u => Assert.Contains(synced, x => x.Item1 == u.UserId));
+        Assert.Equal("li.mail.fs", (await Eventually(() => Binding("fs-li"), b => b != null))?.UserId);
+        Assert.Equal("zhao.mobile.fs", (await Eventually(() => Binding("fs-zhao"), b => b != null))?.UserId);
 
-        // Again: the users keep their accounts, and no account is added.
-        var accounts = (await Query<int>("select count(*) from user_info")).Single();
+        // Again, to its end: the bindings stay, and no account is added.
         await Send(new SyncFeiShuUsersCommand());
-        Assert.Equal(synced, await Query<(string, string)>(sql));
+        Assert.Equal(["li.mail.fs", "zhao.mobile.fs"], await Query<string>(
+            "select user_id from thrid_party_user where id in ('fs-li', 'fs-zhao', 'fs-qian') order by id"));
         Assert.Equal(accounts, (await Query<int>("select count(*) from user_info")).Single());
     }
 

@@ -70,9 +70,12 @@ public sealed class WeWorkPluginTests(ProgramFixture program) : PluginTestBase(p
     }
 
     [Fact]
-    public async Task Sync_brings_the_departments_and_users_into_the_program()
+    public async Task Sync_brings_the_departments_in_keeps_the_bound_users_accounts_and_adds_no_account_past_the_licence()
     {
         await NewUser("admin.ww", "管理员", role: "admin");
+        await NewUser("wu.ww", "吴");
+        await Send(new SyncThridPartyUserCommand { User = new ThridPartyUser { Id = "ww-wu", UserId = "wu.ww", Name = "吴", FromSource = "wework" } });
+        var accounts = (await Query<int>("select count(*) from user_info")).Single();
         var client = Program.Client();
 
         Assert.Equal(HttpStatusCode.OK, (await client.SendAsync(As("admin.ww", HttpMethod.Get, "/api/wework/sync-orgs"))).StatusCode);
@@ -80,12 +83,14 @@ public sealed class WeWorkPluginTests(ProgramFixture program) : PluginTestBase(p
             "select org_number, org_name, parent_org_number from organization_info where org_number in ('1', '2') order by org_number"), o => o.Count() == 2);
         Assert.Equal([("1", "韦沃克科技", null), ("2", "研发部", "1")], orgs);
 
+        // The bound user's account takes the WeWork name; WeWork's list gives no e-mail or mobile
+        // to match the others by, and the licence allows no new account.
         Assert.Equal(HttpStatusCode.OK, (await client.SendAsync(As("admin.ww", HttpMethod.Get, "/api/wework/sync-users"))).StatusCode);
-        var users = StandIn.Users.ToList();
-        var synced = await Eventually(() => Query<(string, string)>(
-            "select tpu.id, ui.name from thrid_party_user tpu join user_info ui on ui.user_id = tpu.user_id where tpu.from_source = 'wework'"),
-            s => users.All(u => s.Any(x => x.Item1 == u.Userid)));
-        Assert.All(users, u => Assert.Contains((u.Userid, u.Name), synced));
+        Assert.Equal("吴企微", await Eventually(async () => (await Query<string>("select name from user_info where user_id = 'wu.ww'")).Single(), n => n == "吴企微"));
+        await Send(new SyncWeWorkUsersCommand());
+        Assert.Equal("wu.ww", (await Binding("ww-wu"))?.UserId);
+        Assert.Null(await Binding("ww-zhou"));
+        Assert.Equal(accounts, (await Query<int>("select count(*) from user_info")).Single());
     }
 
     [Fact]

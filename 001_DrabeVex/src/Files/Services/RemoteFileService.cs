@@ -101,8 +101,13 @@ public class RemoteFileService : IFileService
                 {
                     fileName = $"{item.ProjectTitle}/{fileName}";
                 }
-                var itemFileStream = await GetFileAsync(item.UrlPath);
-                archive.AddEntry(fileName, itemFileStream);
+                // SharpCompress takes only seekable streams: the response is read into memory.
+                var itemFileStream = new MemoryStream();
+                await using (var remote = await GetFileAsync(item.UrlPath))
+                {
+                    await remote.CopyToAsync(itemFileStream);
+                }
+                archive.AddEntry(fileName, itemFileStream, true);
             }
             var writerOptions = new ZipWriterOptions(CompressionType.Deflate) { LeaveStreamOpen = true };
             writerOptions.ArchiveEncoding.Default = System.Text.Encoding.UTF8;

@@ -79,6 +79,12 @@ namespace DrabeVex.Application.Commands
         /// default) or ThridPartySource.WeWork (the WeWork database).
         /// </summary>
         public string ToSource { get; set; } = ThridPartySource.System;
+
+        /// <summary>
+        /// The platform user's mobile number (11 digits), which with the user's e-mail matches a
+        /// user sent without an account id to a program user; the binding itself keeps none.
+        /// </summary>
+        public string Mobile { get; set; }
     }
 
     public class ThridPartyUserSyncedNotification : INotification

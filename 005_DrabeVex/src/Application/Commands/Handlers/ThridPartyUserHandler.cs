@@ -216,8 +216,9 @@ public partial class SyncThridPartyUserHandler : IRequestHandler<SyncThridPartyU
         }
 
         // A user sent without an account id (the WeWork and FeiShu syncs) gets its account first:
-        // the one it is bound to, else a new one.
-        await AssignUserIdAsync(remote);
+        // the one it is bound to or matches, else a new one as far as the licence allows; with
+        // none, nothing is written and null comes back.
+        if (!await AssignUserIdAsync(remote, request.Mobile)) return null;
 
         using var conn = _db.GetConnection();
         var user = await conn.Where<UserInfo>(u => u.UserId == request.User.UserId)

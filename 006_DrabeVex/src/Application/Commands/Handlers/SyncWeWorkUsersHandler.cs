@@ -78,6 +78,8 @@ namespace DrabeVex.Application.Commands.Handlers
                                     FromSource = ThridPartyUserType.WeWork.GetDescription()
                                 }
                             }, cancellationToken);
+                            // No account: none matches, and the licence allows no new one.
+                            if (thridUser == null) continue;
 
                             // Existing profile values fill the fields the chat service does not
                             // supply; entity may be null for a new account.
@@ -138,6 +140,8 @@ namespace DrabeVex.Application.Commands.Handlers
                                     FromSource = ThridPartyUserType.WeWork.GetDescription()
                                 }
                             }, cancellationToken);
+                            // No account: none matches, and the licence allows no new one.
+                            if (thridUser == null) continue;
 
                             var entity = await _identityService.GetUserAsync(thridUser.UserId);
 

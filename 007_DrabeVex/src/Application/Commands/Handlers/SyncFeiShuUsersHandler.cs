@@ -68,9 +68,12 @@ public class SyncFeiShuUsersHandler : IRequestHandler<SyncFeiShuUsersCommand>
                             Email = user.Email,
                             Data = user.ToJson(),
                             FromSource = EnumHelper.GetDescription(ThridPartyUserType.FeiShu),
-                        }
+                        },
+                        Mobile = user.Mobile.FormatPhoneNumber(11)
                     });
-                    
+                    // No account: none matches, and the licence allows no new one.
+                    if (thridUser == null) continue;
+
                     var entity = await GetUserAsync(thridUser.UserId);
                     // Sent to the actor without waiting, so the result is not known when the loop
                     // moves on.
