@@ -34,11 +34,14 @@ public sealed class ProgramFixture : WebApplicationFactory<Program>
     public HttpClient Client() => CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false, HandleCookies = true });
 
     /// <summary>The system setup account, signed in by AuthLess's trusted headers (it has the admin role).</summary>
-    public HttpClient SetupClient()
+    public HttpClient SetupClient() => TrustedClient("drabevex");
+
+    /// <summary>A user signed in by AuthLess's trusted headers.</summary>
+    public HttpClient TrustedClient(string userId)
     {
         var client = Client();
         client.DefaultRequestHeaders.Add("X-Less", LeanApp.FingerPrint);
-        client.DefaultRequestHeaders.Add("X-UserId", "drabevex");
+        client.DefaultRequestHeaders.Add("X-UserId", userId);
         return client;
     }
 

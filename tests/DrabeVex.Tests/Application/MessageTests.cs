@@ -39,9 +39,7 @@ public class MessagePushTests(ProgramFixture program)
     [Fact]
     public async Task Reading_one_a_batch_or_all_of_ones_messages_pushes_the_new_unread_count()
     {
-        var reader = program.Client();
-        reader.DefaultRequestHeaders.Add("X-Less", LeanApp.FingerPrint);
-        reader.DefaultRequestHeaders.Add("X-UserId", "reader");
+        var reader = program.TrustedClient("reader");
         // The endpoint is a page path, open once setup is done; the writes below pass before it.
         SystemSetup.IsSytemSetupCompleted = true;
         HttpResponseMessage sse;

@@ -14,9 +14,7 @@ public class ProjectApiTests(ProgramFixture program)
     [Fact]
     public async Task An_x_api_project_is_made_with_its_receipt_and_a_mistake_answers_at_once()
     {
-        var client = program.Client();
-        client.DefaultRequestHeaders.Add("X-Less", LeanApp.FingerPrint);
-        client.DefaultRequestHeaders.Add("X-UserId", "xp-sue");
+        var client = program.TrustedClient("xp-sue");
         await using var db = program.Db();
         // Other tests' hand-made projects hold ids off the id tree; the new ones follow this last top-level one.
         await db.ExecuteAsync("""

@@ -14,9 +14,7 @@ public class WorkflowApiTests(ProgramFixture program)
     [Fact]
     public async Task A_refusal_of_a_workflow_actor_reaches_the_caller()
     {
-        var tom = program.Client();
-        tom.DefaultRequestHeaders.Add("X-Less", LeanApp.FingerPrint);
-        tom.DefaultRequestHeaders.Add("X-UserId", "wf-tom");
+        var tom = program.TrustedClient("wf-tom");
         await using (var db = program.Db())
         {
             await db.ExecuteAsync("""
