@@ -44,8 +44,10 @@ public class LocalFileService : IFileService
         {
             return string.Empty;
         }
-        parseArray[0] = GetDiskPath(disk.Path);
-        return Path.Combine(parseArray);
+        var diskRoot = Path.GetFullPath(GetDiskPath(disk.Path));
+        parseArray[0] = diskRoot;
+        var fullPath = Path.GetFullPath(Path.Combine(parseArray));
+        return fullPath.StartsWith(Path.TrimEndingDirectorySeparator(diskRoot) + Path.DirectorySeparatorChar, StringComparison.Ordinal) ? fullPath : string.Empty;
     }
 
     private string GetDiskPath(string diskPath)
@@ -75,7 +77,7 @@ public class LocalFileService : IFileService
         }
         using var fileStreamOut = File.Create(Path.Combine(path, (newFileName + extName)));
         fileStream.CopyTo(fileStreamOut);
-        var urlPath = Path.Combine(vd.Name, categoryPath, newFileName + extName);
+        var urlPath = Path.Combine(vd.Name, categoryPath, newFileName + extName).Replace(Path.DirectorySeparatorChar, '/');
         return Task.FromResult(urlPath);
     }
 
