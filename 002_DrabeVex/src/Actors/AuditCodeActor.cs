@@ -17,11 +17,21 @@ public class AuditCodeActor(ILogger<TaskIdActor> logger, IMediator mediator) : I
     public async Task OnApply(object message, IContext context)
     {
         _logger.LogInformation("开始生成单号 {@message}", message);
-        var result = message switch
+        object result;
+        try
         {
-            NewTaskIdCommand cmd => await _mediator.Send(cmd),
-            _ => ObjectId.NewId().ToString()
-        };
+            result = message switch
+            {
+                NewTaskIdCommand cmd => await _mediator.Send(cmd),
+                _ => ObjectId.NewId().ToString()
+            };
+        }
+        catch (Exception ex)
+        {
+            _logger.LogError(ex, "生成单号失败 {@message}", message);
+            context.Respond(ex);
+            return;
+        }
         context.Respond(result);
 
         _logger.LogInformation("完成生成工作流单号 {@result}", result);
