@@ -96,9 +96,11 @@ public class EmailActor : PersistActor
             .Where(item => item.IsNotNullAndWhiteSpace())
             .Select(item => item.ToLower());
 
-        // Only the whole To string is checked; with several addresses separated by ';' only the
-        // last one's ending decides.
-        return emails.Any(item => email.ToLower().EndsWith(item));
+        // Every ';'-separated address in the To string must be a whitelisted address or be at a
+        // whitelisted domain.
+        return email.Split(';')
+            .Where(part => part.IsNotNullAndWhiteSpace())
+            .All(part => emails.Any(item => part.Trim().ToLower() == item || part.ToLower().EndsWith("@" + item.TrimStart('@'))));
     }
 
     private async Task ProcessAsync(SendEmailEvent cmd)
