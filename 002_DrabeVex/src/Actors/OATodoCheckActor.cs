@@ -41,10 +41,11 @@ public class OATodoCheckActor : PersistActor
         var targetDate = LocalDate.FromDateTime(_time.Now.AddDays(TodoTimeChecker.Days));
         var today = LocalDate.FromDateTime(_time.Now);
         IEnumerable<TodoInfo> data;
+        using var connection = _db.GetConnection();
 
         if (request.UserId.IsNullOrWhiteSpace())
         {
-            data = await _db.GetConnection().Where<TodoInfo>(todo =>
+            data = await connection.Where<TodoInfo>(todo =>
                     todo.Status == TodoStatus.ToDo
                     && todo.IsDeleted == false
                     && todo.HasDelivered == false
@@ -53,7 +54,7 @@ public class OATodoCheckActor : PersistActor
         }
         else
         {
-            data = await _db.GetConnection().Where<TodoInfo>(todo =>
+            data = await connection.Where<TodoInfo>(todo =>
                     todo.Status == TodoStatus.ToDo
                     && todo.IsDeleted == false
                     && todo.HasDelivered == false
@@ -77,7 +78,8 @@ public class OATodoCheckActor : PersistActor
         }
         else
         {
-            var latest = await _db.GetConnection().Where<TodoInfo>(item =>
+            using var connection = _db.GetConnection();
+            var latest = await connection.Where<TodoInfo>(item =>
                     item.Status == TodoStatus.ToDo
                     && item.IsDeleted == false
                     && item.Type == type
