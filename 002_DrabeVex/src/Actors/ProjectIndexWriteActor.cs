@@ -125,7 +125,7 @@ public class ProjectIndexWriteActor : PersistActor
                 LEFT JOIN user_info u_ma ON u_ma.user_id = p.manage_by
             WHERE p.ancestor_id =@id and p.is_deleted=false",new{id=id});
 
-        var personOthers = await conn.QueryAsync<string>("select ui.name from project p left join user_info ui on ui.user_id=ANY(p.other_person_liable_accounts) and p.ancestor_id=@id",
+        var personOthers = await conn.QueryAsync<string>("select ui.name from project p left join user_info ui on ui.user_id=ANY(p.other_person_liable_accounts) where p.is_deleted=false and p.ancestor_id=@id",
             new {id=id});
 
         // All names and titles are merged into one text before segmentation, so search terms can
@@ -357,7 +357,7 @@ public class ProjectIndexWriteActor : PersistActor
 
         // Extra responsible people come from the other_person_liable_accounts array and are
         // matched by user_id against any element of it.
-        var personOthers = await conn.QueryAsync<string>("select ui.name from project p left join user_info ui on ui.user_id=ANY(p.other_person_liable_accounts) and p.id=@id",
+        var personOthers = await conn.QueryAsync<string>("select ui.name from project p left join user_info ui on ui.user_id=ANY(p.other_person_liable_accounts) where p.is_deleted=false and p.id=@id",
             new {id=id});
 
         var text = string.Join(" ", titleList.Concat(personOthers));
