@@ -137,9 +137,9 @@ namespace DrabeVex.Actors
                     if (project.ParentPuid.IsNotNullAndEmpty())
                     {
                         // A parent created earlier in this event takes precedence over a stored
-                        // one. If the parent is neither created here nor stored, FirstOrDefault
-                        // gives null and .Id throws, which aborts the rest of the batch.
-                        project.ParentId = projectIdDic.ContainsKey(project.ParentPuid) ? projectIdDic[project.ParentPuid] : existsProjects.FirstOrDefault(p => p.Puid == project.ParentPuid).Id;
+                        // one. If the parent is neither created here nor stored, the ParentId
+                        // already on the project is kept.
+                        project.ParentId = projectIdDic.ContainsKey(project.ParentPuid) ? projectIdDic[project.ParentPuid] : existsProjects.FirstOrDefault(p => p.Puid == project.ParentPuid)?.Id ?? project.ParentId;
                     }
                     #endregion  
                     var request = project.MapTo<NewProjectRequest>();
