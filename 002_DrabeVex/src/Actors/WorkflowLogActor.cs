@@ -403,7 +403,7 @@ namespace DrabeVex.Actors
             var log = new WorkflowLog()
             {
                 AuditId = workflow.Id,
-                UserId = notification.UserId,
+                UserId = userId,
                 UserName = await _identityService.GetUserNameAsync(userId),
                 StepName = notification.StepName,
                 StepId = notification.StepId,

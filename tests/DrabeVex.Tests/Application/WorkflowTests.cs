@@ -111,6 +111,16 @@ public class WorkflowTests(AppFixture<WorkflowTests> app) : IClassFixture<AppFix
         Assert.Equal(AuditStatus.UnReceived, Load("w-reset").Status);
     }
 
+    [Fact]
+    public async Task A_reject_made_for_an_approver_is_logged_under_the_person_who_made_it()
+    {
+        await Submit("w-reject-for");
+
+        await app.Sender.Send(new WorkflowUserRejectCommand { Workflow = Load("w-reject-for"), UserId = "bob", CurrentProcessPersonId = "carol", Remark = "no", RejectToStep = 0 });
+
+        Assert.Equal("carol CAROL", await app.Until<string>("select user_id || ' ' || user_name from workflow_log where audit_id = 'w-reject-for' and operation = '驳回'", null, s => s != null));
+    }
+
     /// <summary>
     /// bob schedules alice on a project whose receipt is not yet received; her schedule form goes
     /// through its own approval and leaves the project's status as it was.
