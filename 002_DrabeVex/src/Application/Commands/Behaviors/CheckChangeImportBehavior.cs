@@ -51,7 +51,7 @@ public class CheckChangeImportBehavior(IDbContext db, ISender sender, ILogger<Ch
         {
             // A parent still pending in the audit record takes precedence over the stored project
             // with the same Puid.
-            WorkflowProjectModel currentIssue = auditModel.Data.Projects.Find(p => p.Puid == request.Puid);
+            WorkflowProjectModel currentIssue = auditModel?.Data.Projects.Find(p => p.Puid == request.Puid);
             var parentProject = currentIssue ?? await _sender.Send(new GetProjectModelByPuidQuery { Puid = request.Puid });
 
             //检查：父项目不存在
@@ -84,7 +84,7 @@ public class CheckChangeImportBehavior(IDbContext db, ISender sender, ILogger<Ch
         }
 
         //检查：重复指标
-        var existProjects = auditModel?.Data.Projects.Where(p => (p.PersonLiableId?.IsNotNullAndWhiteSpace() ?? false) && (p.Title?.IsNotNullAndWhiteSpace() ?? false)).ToList();
+        var existProjects = auditModel?.Data.Projects.Where(p => (p.PersonLiableId?.IsNotNullAndWhiteSpace() ?? false) && (p.Title?.IsNotNullAndWhiteSpace() ?? false)).ToList() ?? new List<WorkflowProjectModel>();
         return CheckDuplicateProjects(existProjects, importProjects);
     }
 
