@@ -26,7 +26,9 @@ namespace DrabeVex.Application.Commands
         /// <summary>
         /// 当前处理人
         /// </summary>
-        public string CurrentProcessPersonId { get; set; }
+        public string CurrentProcessPersonId { get => _currentProcessPersonId ?? UserId; set => _currentProcessPersonId = value; }
+
+        private string _currentProcessPersonId;
 
 
         /// <summary>
