@@ -163,6 +163,23 @@ public class WorkflowTests(AppFixture<WorkflowTests> app) : IClassFixture<AppFix
     }
 
     [Fact]
+    public async Task A_completed_project_keeps_the_receipt_it_was_completed_with()
+    {
+        await using (var db = app.Db())
+        {
+            await db.ExecuteAsync("""
+                insert into project (id, puid, ancestor_id, id_level, title, target, status, show_status, person_liable_id, type_code, level_code, category_code, end_on, created_by, receipt_workflow_id)
+                values (9200000002, 'w-p2', 9200000002, 1, 'Finished', 'goal', 80, 80, 'alice', 't', 'l', 'c', '2099-12-31', 'bob', 'w-p2-receipt')
+                """);
+        }
+
+        await app.Sender.Send(new CreateProjectReceiptCommand("w-p2", "bob"));
+
+        await using var conn = app.Db();
+        Assert.Equal("w-p2-receipt", await conn.ExecuteScalarAsync<string>("select receipt_workflow_id from project where puid = 'w-p2'"));
+    }
+
+    [Fact]
     public async Task A_chat_on_the_current_step_holds_its_approval_and_its_rejection()
     {
         await Submit("w-chat");

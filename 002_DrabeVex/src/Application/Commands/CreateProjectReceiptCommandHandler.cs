@@ -92,11 +92,11 @@ public class CreateProjectReceiptCommandHandler : IRequestHandler<CreateProjectR
             new
             {
                 Id = project.Id,
-                ReceiptWorkflowId = workflowId
+                ReceiptWorkflowId = project.ReceiptWorkflowId
             });
 
-        // Note that the project row already points at workflowId at this point, even if the check
-        // returned early without saving a workflow under that id.
+        // The project row points at workflowId only if a workflow was saved under that id; when the
+        // check returned early it keeps its old receipt workflow id.
         _logger.LogInformation("完成创建{user}项目回执流程({workflowId})", userId, workflowId);
     }
 
@@ -165,7 +165,7 @@ public class CreateProjectReceiptCommandHandler : IRequestHandler<CreateProjectR
         {
             var workflow = oldReceiptWorkflow.Flow;
             // A fully approved workflow is left as is; no new receipt is created and the project
-            // row is still repointed by the caller.
+            // row keeps its old workflow id.
             if (workflow.IsAllStepsApproved())
             {
                 return;
