@@ -113,8 +113,11 @@ public class CheckWorkflowOperationCommandHandler : IRequestHandler<CheckWorkflo
             }
         }
 
-        // Only the responsible person may act on an unsubmitted form.
-        if (workflow.Status.IsUnSubmitted() && workflow.ResponsiblePerson != request.UserId)
+        // Only the responsible person may act on an unsubmitted form, either as the caller or,
+        // for a transfer, as the current processor.
+        if (workflow.Status.IsUnSubmitted() && workflow.ResponsiblePerson != request.UserId
+            && !(request.Action == WorkflowActionType.Transfer
+                 && workflow.ResponsiblePerson == request.CurrentProcessPersonId))
         {
             throw new PreconditionException("用户身份已过期，请刷新页面后再试", HttpStatusCode.Forbidden);
         }
