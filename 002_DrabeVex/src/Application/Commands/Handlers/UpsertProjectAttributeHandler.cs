@@ -100,7 +100,6 @@ public class UpsertProjectAttributeHandler : IRequestHandler<UpsertProjectAttrib
             target.Remark = request.Remark;
             target.IsDisabled = request.IsDisabled;
             target.Rank = request.Rank;
-            target.Code = request.Code;
 
             // 允许在未被使用情况下修改类型和code
             if (!isInUsing)
