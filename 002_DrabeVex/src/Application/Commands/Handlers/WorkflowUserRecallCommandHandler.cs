@@ -65,7 +65,7 @@ public class WorkflowUserRecallCommandHandler : IRequestHandler<WorkflowUserReca
 
         // Captured before the reset, since ResetAuditSteps moves Current and clears every person's
         // status on the way down.
-        var persons = flow.Steps.ElementAt(flow.Current).Persons.Where(p => !p.HasAudited());
+        var persons = flow.Steps.ElementAt(flow.Current).Persons.Where(p => !p.HasAudited()).ToList();
         audit.Reject(userId, _time.Now);
         audit.Reset(userId, _time.Now);
         audit.Receive(audit.ResponsiblePerson, _time.Now);
