@@ -95,7 +95,7 @@ public class WorkflowUserRejectCommandHandler : IRequestHandler<WorkflowUserReje
 
         //获取当先正在审批的所有审批人的id
         var persons = flow.Steps.ElementAt(flow.Current).Persons
-            .Where(p => !p.HasAudited() && p.UserId != userId);
+            .Where(p => !p.HasAudited() && p.UserId != userId).ToList();
 
 
 
