@@ -18,7 +18,7 @@ public class IWorkflowTemplateCommandValidator : AbstractValidator<IWorkflowTemp
         // otherwise an empty option list passes.
         RuleFor(x => x.Data.ScoreOptions)
             .NotEmpty().WithMessage("分值选项不能为空")
-            .When(x => x.Type.IsReceiptType() && x.Data?.Steps.Any(s => s.EnableStepScore) == true);
+            .When(x => x.Type.IsReceiptType() && x.Data?.Steps?.Any(s => s.EnableStepScore) == true);
 
         // 验证默认分值必须在分值选项范围内
         RuleFor(x => x.Data).Custom((data, ctx) =>
@@ -35,7 +35,7 @@ public class IWorkflowTemplateCommandValidator : AbstractValidator<IWorkflowTemp
                     ctx.AddFailure("default_score", $"默认分值 {data.DefaultScore} 不在分值选项范围内");
                 }
             }
-        }).When(x => x.Type.IsReceiptType());
+        }).When(x => x.Type.IsReceiptType() && x.Data is not null);
 
 
         // Only approval steps are checked; a null step list yields no failures.
