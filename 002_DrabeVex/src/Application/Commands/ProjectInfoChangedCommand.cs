@@ -23,7 +23,7 @@ public class RefreshProjectIndexCommand : IRequest
 }
 
 /// <summary>
-/// Takes project puids; the handler maps them to project ids before publishing.
+/// Takes project puids; the handler publishes those that match a project.
 /// </summary>
 public class RefreshProjectIndexByPuidCommand : IRequest
 {

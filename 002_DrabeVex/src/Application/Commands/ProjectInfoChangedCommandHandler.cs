@@ -39,12 +39,12 @@ public class ProjectInfoChangedCommandHandler : IRequestHandler<ProjectInfoChang
 
         // The connection from GetConnection is not disposed here, unlike in
         // NotifyProjectReceivedHandler.
-        var projectIds = await _db.GetConnection().QueryAsync<string>("select id from project where puid =ANY(@Ids)", new { Ids = request.ProjectPuid });
+        var puids = await _db.GetConnection().QueryAsync<string>("select puid from project where puid =ANY(@Ids)", new { Ids = request.ProjectPuid });
 
         // Puids that match no project publish nothing.
-        if (projectIds.Any())
+        if (puids.Any())
         {
-           await PublishAsync(projectIds.ToArray());
+           await PublishAsync(puids.ToArray());
         }
     }
 
@@ -58,7 +58,7 @@ public class ProjectInfoChangedCommandHandler : IRequestHandler<ProjectInfoChang
             return;
         }
 
-        // Project ids are carried in the Puids field of the event.
+        // The RefreshProjectIndexCommand callers pass project puids, which the event carries.
         await _bus.PublishAsync(new RefreshProjectIndexByPuidEvent
                                 {
                                     Puids = projectIds
