@@ -122,9 +122,10 @@ namespace DrabeVex.Application.Commands
                     catch (Exception ex)
                     {
                         // On failure the error is logged and the transaction rolled back. The
-                        // exception does not propagate, so the request still completes normally.
+                        // exception is then rethrown to the caller.
                         _logger.LogError("更新页面数据出错: {@ex}", ex);
                         tran.Rollback();
+                        throw;
                     }
                 }
             }
