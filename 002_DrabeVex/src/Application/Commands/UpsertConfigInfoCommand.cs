@@ -62,7 +62,7 @@ public class BatchUpsertConfigInfoValidator : AbstractValidator<BatchUpsertConfi
         RuleForEach(x => x.Configs).Must(x => x.Key.IsNotNullAndEmpty()).WithMessage("主键不能为空");
         // A batch must hold one config type only; for example, two type-1 items plus one type-2
         // item fail.
-        RuleFor(x => x.Configs.Select(a => a.Type).Distinct().Count()).Equal(1).WithMessage("不能同时更新多个不同类型的配置项");
+        RuleFor(x => x.Configs!.Select(a => a.Type).Distinct().Count()).Equal(1).WithMessage("不能同时更新多个不同类型的配置项").When(x => x.Configs != null);
         RuleFor(x => x.Configs).MustAsync(async (cmd, x, ctx, token) =>
         {
             // 全部禁用
@@ -76,12 +76,12 @@ public class BatchUpsertConfigInfoValidator : AbstractValidator<BatchUpsertConfi
                 {                    
                     // The message names the type by its enum description and is passed to
                     // WithMessage through the "msg" argument.
-                    ctx.MessageFormatter.AppendArgument("msg", $"{EnumHelper.GetDescription(rs.First().Type)}不能全部禁用，请至少保留一项启用");
+                    ctx.MessageFormatter.AppendArgument("msg", $"{EnumHelper.GetDescription((ConfigType)type)}不能全部禁用，请至少保留一项启用");
                     return false;
                 }
             }
             return true;
-        }).WithMessage("{msg}");
+        }).WithMessage("{msg}").When(x => x.Configs != null && x.Configs.Any());
     }
 }
 
