@@ -23,12 +23,13 @@ namespace DrabeVex.Application.Commands.Validators
                 .NotNull()
                 .WithMessage("待更新的数据不能为空");
 
-            // If Attributes is null this selector throws when the rule runs; the NotNull rule
-            // above does not stop later rules, since the default cascade keeps going. An empty
+            // This rule is skipped when Attributes is null, because the NotNull rule above does
+            // not stop later rules, since the default cascade keeps going. An empty
             // list gives a count of 0, which also fails this rule.
             RuleFor(x => x.Attributes.Select(a => a.Type).Distinct().Count())
                 .Equal(1)
-                .WithMessage("不能同时更新多个不同类型的项目属性");
+                .WithMessage("不能同时更新多个不同类型的项目属性")
+                .When(x => x.Attributes != null);
 
             // Gathers all problems for one item into a single "{msg}" failure. An item with an
             // undefined Type fails here with no message argument set.
