@@ -44,15 +44,15 @@ public class ConnectReceiptValidator : AbstractValidator<ConnectReceiptCommand>
                     return;
                 }
 
-                // This runs before the empty-list return, so auditIds must not be null here.
-                if (auditIds.Contains(cmd.AuditId))
+                // This runs before the empty-list return, so a null auditIds is tolerated here.
+                if (auditIds?.Contains(cmd.AuditId) == true)
                 {
                     context.AddFailure(cmd.AuditId, "当前流程不能关联自身");
                     return;
                 }
 
-                // An empty link list needs none of the per-task checks below, so it passes.
-                if (auditIds?.Length == 0)
+                // An empty or null link list needs none of the per-task checks below, so it passes.
+                if (auditIds == null || auditIds.Length == 0)
                     return;
 
                 var audits = await conn.QueryAsync<AuditInfo>("select * from audit_info where id=ANY(@Ids)", new { Ids = auditIds });
