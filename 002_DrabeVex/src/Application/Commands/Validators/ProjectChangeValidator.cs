@@ -38,9 +38,10 @@ public class ProjectChangeValidator :  AbstractValidator<ISubmitAuditInfo>
             };
             
             var projects = cmd.Data.Projects;
-            // ToDictionary throws on a duplicate Puid, so two submitted projects sharing a Puid
-            // (including two empty ones) fail here rather than as a validation message.
-            var projectDict = projects.ToDictionary(p => p.Puid, p => p);
+            if (projects == null) return;
+            // Submitted projects without a Puid are left out, and for a shared Puid the first
+            // submitted project is kept.
+            var projectDict = projects.Where(p => p.Puid.IsNotNullAndEmpty()).GroupBy(p => p.Puid).ToDictionary(g => g.Key, g => g.First());
             var existsIds = projects.Where(x => x.Puid.IsNotNullAndEmpty()).Select(x => x.Puid).ToArray();
             // Only rows with a positive Id are checked for change permission; new rows are not.
             var changeIds = projects.Where(x=> x.Id >0).Select(x => x.Puid).ToArray();
@@ -114,7 +115,7 @@ public class ProjectChangeValidator :  AbstractValidator<ISubmitAuditInfo>
                             changes = changes.Append(item.ParentPuid);
                         }
                         
-                        var changeProject = await conn.QueryAsync<WorkflowProjectModel>("select * from vw_changing_project where puid=ANY(@Puids)",new{Puids=changes.ToArray()});
+                        var changeProject = await conn.QueryAsync<WorkflowProjectModel>("select * from vw_changing_project where puid=ANY(@Puids) and is_deleted=false",new{Puids=changes.ToArray()});
                         var changeProjectIds = changeProject.Select(p => p.Puid).ToHashSet();
                         logger.LogInformation("变更中项目检查: {@changes}", changeProjectIds);
                         
@@ -142,7 +143,7 @@ public class ProjectChangeValidator :  AbstractValidator<ISubmitAuditInfo>
                         // version, so the comparison uses the new finish dates.
                         var removeDuplicated = subItem.Concat(subproject).Select(p =>
                         {
-                            if(projectDict.ContainsKey(p.Puid))
+                            if(p.Puid is not null && projectDict.ContainsKey(p.Puid))
                             {
                                 return projectDict[p.Puid] as IProject;
                             }

@@ -145,10 +145,9 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
 
                 if (result.IsInvalid)
                 {
-                    // Maps each project by Puid to find the row for each duplicate. Puids must be
-                    // unique in the request, and every returned Puid must be in it, or this
-                    // throws.
-                    var projectDict = items.ToDictionary(item => item.Puid, item => item);
+                    // Maps each project by Puid to find the row for each duplicate; for a shared
+                    // Puid the first submitted project is kept. Every returned Puid is in it.
+                    var projectDict = items.GroupBy(item => item.Puid).ToDictionary(g => g.Key, g => g.First());
                     foreach (var puid in result.DuplicatedPuids)
                     {
                         var item = projectDict[puid];
