@@ -97,8 +97,8 @@ public class SaveCommandHandler : IRequestHandler<SaveCommand> ,
             {
                 AuditId = request.Id,
                 UserId = request.UserId,
-                Type = request.Data?.ReceiptData.CompleteType ?? default,
-                DelayEndTime = request.Data?.ReceiptData.DelayEndTime,
+                Type = request.Data?.ReceiptData?.CompleteType ?? default,
+                DelayEndTime = request.Data?.ReceiptData?.DelayEndTime,
                 ConnectedAuditIds = request.ConnectedAuditIds
             }, cancellationToken);
         }

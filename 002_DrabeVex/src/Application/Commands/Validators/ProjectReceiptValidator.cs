@@ -57,7 +57,7 @@ public class ProjectReceiptValidator : AbstractValidator<ISubmitAuditInfo>
                 // neither case.
                 var result = new CheckResultModel();
 
-                if (cmd.Data.ReceiptData.CompleteType != null)
+                if (cmd.Data.ReceiptData?.CompleteType != null)
                 {
                     switch (cmd.Data.ReceiptData.CompleteType)
                     {
