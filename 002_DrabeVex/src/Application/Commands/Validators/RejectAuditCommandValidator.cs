@@ -23,7 +23,7 @@ public class RejectAuditCommandValidator : AbstractValidator<RejectCommand>
                 var old = await conn.GetAsync<AuditInfo>(cmd.Id);
                 // The target must be an earlier, already approved step, for example target 1 when
                 // the current step is 3.
-                return cmd.RejectToStep < old.Flow.Current;
+                return old != null && cmd.RejectToStep < old.Flow.Current;
             })
             .WithMessage("只能驳回到已审批通过的节点");
 
