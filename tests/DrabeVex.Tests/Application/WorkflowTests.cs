@@ -203,4 +203,55 @@ public class WorkflowTests(AppFixture<WorkflowTests> app) : IClassFixture<AppFix
         Assert.Contains(failures.Values, v => v.Contains("项目信息不能为空"));
         Assert.Contains(failures.Values, v => v.Contains("除开始节点外，其他节点审批人均不能为空"));
     }
+
+    /// <summary>The project attributes t (type), l (level), c (category) and g (group), once.</summary>
+    private async Task Attributes()
+    {
+        await using var db = app.Db();
+        if (await db.ExecuteScalarAsync<int>("select count(*) from project_attribute") == 0)
+            await db.ExecuteAsync("insert into project_attribute (type, name, code) values (10, 'T', 't'), (50, 'G', 'g'), (30, 'L', 'l'), (40, 'C', 'c')");
+    }
+
+    private static WorkflowProjectModel NewProject(string puid) => new()
+    {
+        Sn = puid, Puid = puid, Title = "Project " + puid, Target = "goal", GroupCodes = new[] { "g" }, PersonLiableId = "alice", AccountabilityUnitId = "root",
+        TypeCode = "t", LevelCode = "l", CategoryCode = "c", ManageBy = "alice", AssignerId = "bob", EndOn = new NodaTime.LocalDate(2099, 12, 31),
+    };
+
+    [Fact]
+    public async Task A_new_project_without_a_type_is_refused_with_a_message()
+    {
+        await Attributes();
+        var project = NewProject("w-untyped-p");
+        project.TypeCode = null;
+
+        var failures = await app.Refused(new SubmitCommand { Id = "w-untyped", AuditType = AuditType.ProjectIssue, Title = "Untyped", UserId = "alice", Flow = Flow(), Data = new WorkflowData { Projects = { project } } });
+
+        Assert.Contains(failures.Values, v => v.Contains("项目类型不能为空"));
+    }
+
+    [Fact]
+    public async Task A_change_listing_one_project_twice_is_refused_with_a_message()
+    {
+        await Attributes();
+
+        var failures = await app.Refused(new SubmitCommand { Id = "w-twice", AuditType = AuditType.ProjectChange, Title = "Twice", UserId = "alice", Flow = Flow(), Data = new WorkflowData { Projects = { NewProject("w-twice-p"), NewProject("w-twice-p") } } });
+
+        Assert.Contains(failures.Values, v => v.Contains("项目已存在，项目名称、项目目标、责任人、完成时间相同的项目不能重复"));
+    }
+
+    [Fact]
+    public async Task A_receipt_form_linked_with_no_list_is_linked_to_nothing()
+    {
+        var form = AuditInfo.Create("w-link", "alice", DateTime.Now, AuditType.ProjectReceipt);
+        form.Title = "Form w-link";
+        form.Code = "w-link";
+        form.ResponsiblePerson = "alice";
+        form.Flow = Flow();
+        await using (var db = app.Db()) await db.InsertAsync(form);
+
+        await app.Sender.Send(new ConnectReceiptCommand { AuditId = "w-link", UserId = "alice", ConnectedAuditIds = null });
+
+        Assert.Empty(Load("w-link").ConnectedAuditIds);
+    }
 }

@@ -13,6 +13,7 @@ public class ProjectIssueValidator :  AbstractValidator<ISubmitAuditInfo>
         RuleFor(x => x).Custom((cmd, context) =>
         {
             var projects = cmd.Data.Projects;
+            if (projects == null) return;
             var list = projects.Where(p => p.ParentPuid.IsNotNullAndEmpty());
             foreach (var item in list)
             {

@@ -47,8 +47,8 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
                 using var conn = db.GetConnection();
                 // Only new projects (Id 0) are checked against the current attribute settings. If
                 // there are none, no attributes are loaded.
-                var projects = items.Where(i => i.Id == 0);
-                if (!projects.Any())
+                var projects = items?.Where(i => i.Id == 0);
+                if (projects == null || !projects.Any())
                 {
                     return;
                 }
@@ -98,6 +98,10 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
         {
             RuleFor(x => x.Data.Projects).Custom((items, ctx) =>
             {
+                if (items == null)
+                {
+                    return;
+                }
                 foreach (var item in items)
                 {
                     _ValidateRequest(item.Sn, item.Title, "项目名称不能为空", ctx);
@@ -185,7 +189,7 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
         // Needs at least one enabled attribute of the Type type. Otherwise the indexer throws
         // instead of adding a failure.
         var typeDict = attrsDict[ProjectAttributeType.Type];
-        var invalidProjects = projects.Where(p => !typeDict.ContainsKey(p.TypeCode));
+        var invalidProjects = projects.Where(p => p.TypeCode != null && !typeDict.ContainsKey(p.TypeCode));
         foreach (var p in invalidProjects)
         {
             ctx.AddFailure(p.Sn, "项目类型 " + p.TypeName + " 属性配置已变更，请重新设置");
@@ -195,7 +199,7 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
     private void _ValidateLevels(IEnumerable<WorkflowProjectModel> projects, Dictionary<ProjectAttributeType, Dictionary<string, ProjectAttribute>> attrsDict, ValidationContext<SubmitCommand> ctx)
     {
         var typeDict = attrsDict[ProjectAttributeType.Level];
-        var invalidProjects = projects.Where(p => !typeDict.ContainsKey(p.LevelCode));
+        var invalidProjects = projects.Where(p => p.LevelCode != null && !typeDict.ContainsKey(p.LevelCode));
         foreach (var p in invalidProjects)
         {
             ctx.AddFailure(p.Sn, "项目级别 " + p.LevelName + " 属性配置已变更，请重新设置");
@@ -217,7 +221,7 @@ public class SubmitAuditCommandValidator : AbstractValidator<SubmitCommand>
     private void _ValidateCategories(IEnumerable<WorkflowProjectModel> projects, Dictionary<ProjectAttributeType, Dictionary<string, ProjectAttribute>> attrsDict, ValidationContext<SubmitCommand> ctx)
     {
         var typeDict = attrsDict[ProjectAttributeType.Category];
-        var invalidProjects = projects.Where(p => !typeDict.ContainsKey(p.CategoryCode));
+        var invalidProjects = projects.Where(p => p.CategoryCode != null && !typeDict.ContainsKey(p.CategoryCode));
         foreach (var p in invalidProjects)
         {
             ctx.AddFailure(p.Sn, "业务分类 " + p.CategoryName + " 属性配置已变更，请重新设置");
