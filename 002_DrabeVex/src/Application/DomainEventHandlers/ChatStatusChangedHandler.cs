@@ -55,7 +55,7 @@ public class ChatStatusChangedHandler(
         using var conn = db.GetConnection();
         conn.Open();
         using var tran = conn.BeginTransaction();
-        var audit = await db.GetConnection().GetAsync<AuditInfo>(chat.AuditId, tran);
+        var audit = await conn.GetAsync<AuditInfo>(chat.AuditId, tran);
         var flow = audit.Flow;
         // ElementAt throws if chat.Step is outside the flow's steps.
         var step = flow.Steps.ElementAt(chat.Step);

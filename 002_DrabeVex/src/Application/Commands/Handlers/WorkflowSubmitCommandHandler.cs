@@ -64,7 +64,7 @@ namespace DrabeVex.Application.Commands.Handlers
                 // same id before any fields are copied onto it.
                 await _mediator.Send(command, cancellationToken);
                 //获取生成的子流程
-                workflow = await _db.GetConnection().GetAsync<AuditInfo>(request.Id, transaction);
+                workflow = await conn.GetAsync<AuditInfo>(request.Id, transaction);
             }
             try
             {
