@@ -121,7 +121,8 @@ public class ConnectReceiptSubmitHandler
     public async Task Handle(ConnectReceiptSubmittedCommand request, CancellationToken cancellationToken)
     {
         // GetAsync may return null for an unknown id; the sync then dereferences it.
-        var workflow = await _db.GetConnection().GetAsync<AuditInfo>(request.AuditId);
+        using var conn = _db.GetConnection();
+        var workflow = await conn.GetAsync<AuditInfo>(request.AuditId);
         await SyncSubmittedConnectReceiptsAsync(workflow, request.CurrentUserId);
     }
 
@@ -255,7 +256,8 @@ public class UpdateTaskInfoAfterSubmitHandler : INotificationHandler<WorkflowSub
             if (receiveType != wf.AuditType)
             {
                 // 清除相关阅知待办
-                var todo = await _db.GetConnection().Where<TodoInfo>(todo => (int) todo.Type == (int) receiveType)
+                using var conn = _db.GetConnection();
+                var todo = await conn.Where<TodoInfo>(todo => (int) todo.Type == (int) receiveType)
                     .And(todo => todo.AuditId == wf.Id)
                     .And(todo => todo.UserId == userId)
                     .And(todo => todo.IsDeleted == false)
