@@ -149,11 +149,11 @@ public class ProjectChangeModel
     [DisplayName(nameof(P.GroupCodes))]
     [Attr(Extend = @"{
     ""payload"": [
-        { ""label"": """"(普通)"""", ""value"": ""project-viewer-normal""},
-        { ""label"": """"领导(普通)"""", ""value"": ""project-viewer-normal-leader""},
-        { ""label"": """"领导(目标)"""", ""value"": ""project-viewer-target-leader""},
-        { ""label"": """"领导(交付物)"""", ""value"": ""project-viewer-deliverable-leader""},
-        { ""label"": """"全体领导"""", ""value"": ""project-viewer-leaders""}
+        { ""label"": ""(普通)"", ""value"": ""project-viewer-normal""},
+        { ""label"": ""领导(普通)"", ""value"": ""project-viewer-normal-leader""},
+        { ""label"": ""领导(目标)"", ""value"": ""project-viewer-target-leader""},
+        { ""label"": ""领导(交付物)"", ""value"": ""project-viewer-deliverable-leader""},
+        { ""label"": ""全体领导"", ""value"": ""project-viewer-leaders""}
     ]}")]
     [Attr(Type = "multi-enums")]
     public string[] GroupCodes { get; set; }
