@@ -60,7 +60,7 @@ public class CheckIsCanReceiptDelayHandler : IRequestHandler<CheckIsCanReceiptDe
             if (isParentChanging)
             {
                 var parentTitle = await  _db.GetConnection().ExecuteScalarAsync<string>(
-                    "select title from vw_changing_project where puid = @Puid and audit_type = 11 limit 1",
+                    "select title from vw_changing_project where puid = @Puid and audit_type = 11 and is_deleted = false limit 1",
                     new  { Puid = project.ParentPuid});
                 return CheckResultModel.NewError(wf.Id, $"项目『{project.Title}』的父项目『{parentTitle}』处于变更流程中，不能回执");
             }
@@ -87,7 +87,7 @@ public class CheckIsCanReceiptDelayHandler : IRequestHandler<CheckIsCanReceiptDe
         }
 
         // Maps puid to title so changing ids can be shown by name. A changing id that is neither
-        // the main project nor a connected one would make the lookup throw.
+        // the main project nor a connected one is shown by its id.
         var receiptDict = new Dictionary<string, string> { { wf.DataKey, project.Title } };
         if (connectProjects?.Any() == true)
         {
@@ -102,7 +102,7 @@ public class CheckIsCanReceiptDelayHandler : IRequestHandler<CheckIsCanReceiptDe
 
             if (changingIds.Length > 0)
             {
-                var titles = changingIds.Select(r => receiptDict[r]);
+                var titles = changingIds.Select(r => receiptDict.TryGetValue(r, out var t) ? t : r);
                 return CheckResultModel.NewErrors(titles.Select(title =>
                     (wf.Id, $"项目『{title}』在变更流程中，不能回执")));
             }
