@@ -31,6 +31,10 @@ namespace DrabeVex.Application.Queries.Handlers
                 parameters.Add($"OrgNumber{i}", orgNumber);
                 i++;
             }
+            if (i == 0)
+            {
+                return Enumerable.Empty<string>();
+            }
             var result = await conn.QueryAsync<string>(sql, parameters);
             var list = result.ToList();
             list.AddRange(request.OrgNumbers);
