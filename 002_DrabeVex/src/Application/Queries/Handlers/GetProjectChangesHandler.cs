@@ -21,10 +21,10 @@ namespace DrabeVex.Application.Queries.Handlers
 
         public async Task<bool> Handle(GetProjectIsChangingQuery request, CancellationToken cancellationToken)
         {
-            // Unlike the other queries this one does not filter on is_deleted, so deleted change
-            // records still count.
+            // Like the other queries this one filters on is_deleted, so deleted change
+            // records do not count.
             return await _db.GetConnection().ExecuteScalarAsync<bool>(
-                "select exists(select id from vw_changing_project where audit_type=@ChangeType and puid=@Puid)",
+                "select exists(select id from vw_changing_project where audit_type=@ChangeType and puid=@Puid and is_deleted=false)",
                 new { request.Puid,ChangeType = AuditType.ProjectChange });
         }
 
