@@ -12,7 +12,7 @@ namespace NorvoRix.Diffs
         public List<DiffModel> RemoveList { get; set; } = new List<DiffModel>();
         public List<DiffModel> UpdateList { get; set; } = new List<DiffModel>();
 
-        public bool IsChanged => AddList.Count > 0 || RemoveList.Count > 0 || UpdateList.Count > 0;
+        public bool IsChanged => AddList?.Count > 0 || RemoveList?.Count > 0 || UpdateList?.Count > 0;
 
         /// <summary>
         /// Distinct, because one record contributes a row per changed property.

@@ -79,7 +79,7 @@ public class GetWorkflowInfoPostProcessor(IDbContext db, ISender sender) : IRequ
                     // for project change records.
                     if (response?.Data?.ModifiedData?.IsChanged ?? false)
                     {
-                        response.Data.ModifiedData.AddList = response.Data.ModifiedData?.AddList.Where(item=>!deletedPuids.Contains(item.Id)).ToList();
+                        response.Data.ModifiedData.AddList = response.Data.ModifiedData?.AddList?.Where(item=>!deletedPuids.Contains(item.Id)).ToList();
                         response.Data.ModifiedData.RemoveList = response.Data.ModifiedData?.RemoveList?.Where(item => !deletedPuids.Contains(item.Id)).ToList();
                         response.Data.ModifiedData.UpdateList = response.Data.ModifiedData?.UpdateList?.Where(item => !deletedPuids.Contains(item.Id)).ToList();
                     }
