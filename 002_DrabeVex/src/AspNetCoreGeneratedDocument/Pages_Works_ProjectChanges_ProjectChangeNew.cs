@@ -363,6 +363,7 @@ namespace AspNetCoreGeneratedDocument
                 }).then(function (newAudit) {
                     recordIdSync(newAudit.id);
                     audit.id = newAudit.id;
+                    Spruce.store('audit').id = newAudit.id;
                     audit = zipAuditSync(audit);    //  使用组件上的实际数据覆盖新建的空单子的数据
                     return shared.services.auditService.saveAudit(audit);   // 再次暂存单子
                 });
@@ -385,6 +386,7 @@ namespace AspNetCoreGeneratedDocument
                 }).then(function (newAudit) {
                     recordIdSync(newAudit.id);
                     audit.id = newAudit.id;
+                    Spruce.store('audit').id = newAudit.id;
                     audit = zipAuditSync(audit);    //  使用组件上的实际数据覆盖新建的空单子的数据
                     return shared.services.auditService.submitAudit(audit);
                 });
