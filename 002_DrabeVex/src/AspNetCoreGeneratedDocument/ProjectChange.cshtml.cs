@@ -87,7 +87,7 @@ namespace AspNetCoreGeneratedDocument
 #nullable disable
             WriteLiteral("            <div x-data=\"{ isExpand: true, convertLinksToHtml: function (text) { return shared.services.commonService.convertLinksToHtml(text);} }\" class=\"panel panel-default\">\n                <div x-on:click=\"isExpand = !isExpand\" class=\"panel-heading cursor-pointer unselectable\">\n                    <span class=\"m-r-sm\">\n                        <i x-show=\"isExpand\" class=\"lean-icon down-s-fill\"></i>\n                        <i x-show=\"!isExpand\" class=\"lean-icon ri-arrow-right-s-fill\"></i>\n                    </span>\n                    <span class=\"panel-title\">变更说明 </span>\n                </div>\n                <div class=\"panel-body\" x-show=\"isExpand\">\n                    <pre x-html=\"");
 #nullable restore
-                           Write($"convertLinksToHtml(`{Model.WorkflowInfo.Data.ModifiedReason}`)");
+                           Write($"convertLinksToHtml({(global::System.Text.Json.JsonSerializer.Serialize(WebUtility.HtmlEncode(Model.WorkflowInfo.Data.ModifiedReason)))})");
 
 #line default
 #line hidden
