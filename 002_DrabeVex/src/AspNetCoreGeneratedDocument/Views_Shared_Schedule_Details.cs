@@ -244,15 +244,15 @@ Write(Model.Project.DownTime?.ToString("yyyy-MM-dd"));
                     <td colspan=""9"">
                         <pre");
             BeginWriteAttribute("x-html", " x-html=\"", 4941, "\"", 4993, 3);
-            WriteAttributeValue("", 4950, "convertLinksToHtml(`", 4950, 20, true);
+            WriteAttributeValue("", 4950, "convertLinksToHtml(", 4950, 19, true);
 #nullable restore
 #line (113,75)-(113,102) "F:\github\DrabeVex\Views\Shared\Schedule_Details.cshtml"
-WriteAttributeValue("", 4970, Model.Project.Target, 4970, 21, false);
+WriteAttributeValue("", 4970, global::System.Text.Json.JsonSerializer.Serialize(Model.Project.Target ?? ""), 4970, 21, false);
 
 #line default
 #line hidden
 #nullable restore
-            WriteAttributeValue("", 4991, "`)", 4991, 2, true);
+            WriteAttributeValue("", 4991, ")", 4991, 1, true);
             EndWriteAttribute();
             WriteLiteral(@"></pre>
                     </td>
@@ -447,15 +447,15 @@ WriteAttributeValue("", 5298, Model.Project.AccountabilityUnitFullName, 5298, 41
 #nullable restore
             WriteLiteral("                            <pre");
             BeginWriteAttribute("x-html", " x-html=\"", 8483, "\"", 8543, 3);
-            WriteAttributeValue("", 8492, "convertLinksToHtml(`", 8492, 20, true);
+            WriteAttributeValue("", 8492, "convertLinksToHtml(", 8492, 19, true);
 #nullable restore
 #line (178,71)-(178,100) "F:\github\DrabeVex\Views\Shared\Schedule_Details.cshtml"
-WriteAttributeValue("", 8512, Model.Project.FromSourceCode, 8512, 29, false);
+WriteAttributeValue("", 8512, global::System.Text.Json.JsonSerializer.Serialize(Model.Project.FromSourceCode ?? ""), 8512, 29, false);
 
 #line default
 #line hidden
 #nullable restore
-            WriteAttributeValue("", 8541, "`)", 8541, 2, true);
+            WriteAttributeValue("", 8541, ")", 8541, 1, true);
             EndWriteAttribute();
             WriteLiteral("></pre>\n");
 #nullable restore
@@ -486,15 +486,15 @@ WriteAttributeValue("", 8512, Model.Project.FromSourceCode, 8512, 29, false);
 #nullable restore
             WriteLiteral("                    <tr>\n                        <td class=\"title text-center text-bold\">项目交付物</td>\n                        <td colspan=\"9\">\n                            <pre");
             BeginWriteAttribute("x-html", " x-html=\"", 9013, "\"", 9070, 3);
-            WriteAttributeValue("", 9022, "convertLinksToHtml(`", 9022, 20, true);
+            WriteAttributeValue("", 9022, "convertLinksToHtml(", 9022, 19, true);
 #nullable restore
 #line (188,79)-(188,108) "F:\github\DrabeVex\Views\Shared\Schedule_Details.cshtml"
-WriteAttributeValue("", 9042, Model.Project.Deliverable, 9042, 26, false);
+WriteAttributeValue("", 9042, global::System.Text.Json.JsonSerializer.Serialize(Model.Project.Deliverable ?? ""), 9042, 26, false);
 
 #line default
 #line hidden
 #nullable restore
-            WriteAttributeValue("", 9068, "`)", 9068, 2, true);
+            WriteAttributeValue("", 9068, ")", 9068, 1, true);
             EndWriteAttribute();
             WriteLiteral("></pre>\n                        </td>\n                    </tr>\n");
 #nullable restore
@@ -515,15 +515,15 @@ WriteAttributeValue("", 9042, Model.Project.Deliverable, 9042, 26, false);
 #nullable restore
             WriteLiteral("                    <tr>\n                        <td class=\"title text-center text-bold\">验收标准</td>\n                        <td colspan=\"9\">\n                            <pre");
             BeginWriteAttribute("x-html", " x-html=\"", 9414, "\"", 9468, 3);
-            WriteAttributeValue("", 9423, "convertLinksToHtml(`", 9423, 20, true);
+            WriteAttributeValue("", 9423, "convertLinksToHtml(", 9423, 19, true);
 #nullable restore
 #line (198,79)-(198,106) "F:\github\DrabeVex\Views\Shared\Schedule_Details.cshtml"
-WriteAttributeValue("", 9443, Model.Project.Criteria, 9443, 23, false);
+WriteAttributeValue("", 9443, global::System.Text.Json.JsonSerializer.Serialize(Model.Project.Criteria ?? ""), 9443, 23, false);
 
 #line default
 #line hidden
 #nullable restore
-            WriteAttributeValue("", 9466, "`)", 9466, 2, true);
+            WriteAttributeValue("", 9466, ")", 9466, 1, true);
             EndWriteAttribute();
             WriteLiteral("></pre>\n                        </td>\n                    </tr>\n");
 #nullable restore
@@ -544,15 +544,15 @@ WriteAttributeValue("", 9443, Model.Project.Criteria, 9443, 23, false);
 #nullable restore
             WriteLiteral("                    <tr>\n                        <td class=\"title text-center text-bold\">备注</td>\n                        <td colspan=\"9\">\n                            <pre");
             BeginWriteAttribute("x-html", " x-html=\"", 9808, "\"", 9860, 3);
-            WriteAttributeValue("", 9817, "convertLinksToHtml(`", 9817, 20, true);
+            WriteAttributeValue("", 9817, "convertLinksToHtml(", 9817, 19, true);
 #nullable restore
 #line (208,79)-(208,106) "F:\github\DrabeVex\Views\Shared\Schedule_Details.cshtml"
-WriteAttributeValue("", 9837, Model.Project.Remark, 9837, 21, false);
+WriteAttributeValue("", 9837, global::System.Text.Json.JsonSerializer.Serialize(Model.Project.Remark ?? ""), 9837, 21, false);
 
 #line default
 #line hidden
 #nullable restore
-            WriteAttributeValue("", 9858, "`)", 9858, 2, true);
+            WriteAttributeValue("", 9858, ")", 9858, 1, true);
             EndWriteAttribute();
             WriteLiteral("></pre>\n                        </td>\n                    </tr>\n");
 #nullable restore
@@ -667,15 +667,15 @@ WriteAttributeValue("", 9837, Model.Project.Remark, 9837, 21, false);
 #nullable restore
             WriteLiteral("                    </td>\n                    <td colspan=\"7\">\n                        <pre");
             BeginWriteAttribute("x-html", " x-html=\"", 12103, "\"", 12163, 3);
-            WriteAttributeValue("", 12112, "convertLinksToHtml(`", 12112, 20, true);
+            WriteAttributeValue("", 12112, "convertLinksToHtml(", 12112, 19, true);
 #nullable restore
 #line (263,76)-(263,112) "F:\github\DrabeVex\Views\Shared\Schedule_Details.cshtml"
-WriteAttributeValue("", 12132, Model.Schedule.ReceiptRemark, 12132, 29, false);
+WriteAttributeValue("", 12132, global::System.Text.Json.JsonSerializer.Serialize(Model.Schedule.ReceiptRemark ?? ""), 12132, 29, false);
 
 #line default
 #line hidden
 #nullable restore
-            WriteAttributeValue("", 12161, "`)", 12161, 2, true);
+            WriteAttributeValue("", 12161, ")", 12161, 1, true);
             EndWriteAttribute();
             WriteLiteral(@"></pre>
                     </td>
