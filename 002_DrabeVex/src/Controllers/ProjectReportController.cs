@@ -125,7 +125,7 @@ namespace DrabeVex.Controllers
             // Ids, order and the default-query flag go on together so the report query can apply
             // the caller's ordering to exactly these projects.
             var projects = await _sender.Send(
-                new GetProjectReportQuery { Ids = ids.ToArray(), Order = query.Order, IsDefaultQuery = query.IsDefault() });
+                new GetProjectReportQuery { Ids = ids?.ToArray(), Order = query.Order, IsDefaultQuery = query.IsDefault() });
             if (projects == null) throw new PreconditionException("没有找到匹配的项目");
             return projects;
         }
