@@ -92,7 +92,6 @@ public class UsersController : ApiController
     }
 
     [HttpGet("/api/users/{userId}"),
-     AllowAnonymous,
      OpenApiOperation("用户详情", "用户详情")]
     public async Task<IUserInfo> GetAsync(string userId)
     {
