@@ -12,8 +12,8 @@ using MediatR;
 namespace DrabeVex.Database.Application;
 
 /// <summary>
-/// The id defaults to null, and a null or unknown AuditId makes GetAsync return null, which is then
-/// dereferenced.
+/// The id defaults to null, and a null or unknown AuditId makes GetAsync return null, which then
+/// yields an empty result.
 /// </summary>
 public class GetConnectedReceiptWorkflowsQuery(string id = null) : IRequest<IEnumerable<ConnectReceiptProjectModel>>
 {
@@ -37,6 +37,10 @@ public class GetConnectedReceiptWorkflowsHandler(IDbContext db) : IRequestHandle
         using var conn = db.GetConnection("Default");
 
         var target = await conn.GetAsync<AuditModel>(request.AuditId);
+        if (target == null)
+        {
+            return Enumerable.Empty<ConnectReceiptProjectModel>();
+        }
         // A receipt with no ConnectReceiptId is a main receipt.
         if (!target.IsConnected) // 本身是主回执，查找所有的关联回执 
         {
