@@ -40,7 +40,7 @@ public class ProjectChangeViewModel
     {
         get
         {
-            return WorkflowInfo.Status switch
+            return WorkflowInfo?.Status switch
             {
                 AuditStatus.Reviewing => "/works/project-change-sending",
                 AuditStatus.Approved => "/works/project-change-sent",
