@@ -94,7 +94,7 @@ public class ProjectsImportResult
         {
             foreach (var project in projects)
             {
-                if (AppendProjectDict.ContainsKey(project.ParentPuid))
+                if (project.ParentPuid is not null && AppendProjectDict.ContainsKey(project.ParentPuid))
                     project.ParentPuid = AppendProjectDict[project.ParentPuid];
             }
             return projects.Where(m => !AppendProjectDict.ContainsKey(m.Puid));

@@ -122,6 +122,22 @@ public class ImportTests(ImportTests.Db db) : IClassFixture<ImportTests.Db>
     }
 
     [Fact]
+    public void Rows_appended_under_an_existing_project_keep_the_top_rows_that_have_no_parent()
+    {
+        var result = new ProjectsImportResult { AppendProjectDict = new Dictionary<string, string> { ["new-top"] = "existing" } };
+        var projects = new[]
+        {
+            new ImportProjectModel { Puid = "new-top" },
+            new ImportProjectModel { Puid = "child", ParentPuid = "new-top" },
+            new ImportProjectModel { Puid = "other-top" },
+        };
+
+        var kept = result.FilterAppendProjects(projects).ToList();
+
+        Assert.Equal([("child", "existing"), ("other-top", null)], kept.Select(p => (p.Puid, p.ParentPuid)));
+    }
+
+    [Fact]
     public void A_file_with_another_templates_headers_is_refused()
     {
         Assert.Throws<PreconditionException>(() => db.Get<IUserImportService>().ReadUsersFromExcel(File(OrgHeaders)));
