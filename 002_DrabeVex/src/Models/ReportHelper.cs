@@ -222,7 +222,7 @@ public static class ReportHelper
             // 标灯状态-颜色
             row.RenderWithCSS(0, p.Light.GetDescription(), p.Light.GetCSS() + ";border-type:thin");
             // Together with project on the next line, this decides whether a score is shown.
-            var unSubmitted = p.AuditStatus == AuditStatus.UnSubmitted;
+            var approved = p.AuditStatus == AuditStatus.Approved;
             var project = !p.IsProcessScheule && p.Status == ProjectStatus.ProjectPassed;
             row.RenderWithCSS(1,
                 new
@@ -274,7 +274,7 @@ public static class ReportHelper
             };
             row.RenderWithCSS(0, date1.ToKeyValuePair());
             // 隐藏的数字在项目已完成、或要求回执，且审批通过后才显示
-            var isVisiable = !project && p.IsNeedReceipt && unSubmitted;
+            var isVisiable = !project && p.IsNeedReceipt && approved;
             // If no score is stored, this falls back to the flow's default score and then to 6.
             var score = isVisiable ? (p.Score ?? p.Flow?.DefaultScore ?? 6) : (int?)null;
 

@@ -2,6 +2,7 @@ using Dapper;
 using DrabeVex.Application.Commands;
 using DrabeVex.Application.Queries;
 using DrabeVex.Models;
+using NPOI.XSSF.UserModel;
 
 namespace DrabeVex.Tests.Application;
 
@@ -72,5 +73,20 @@ public class ProjectSearchTests(AppFixture<ProjectSearchTests> app) : IClassFixt
         // By end date, each project followed by its schedules.
         Assert.Equal(new[] { ("1", "alpha"), ("2", "alpha budget"), ("2#1", "weekly check") }, report.Select(p => (p.No, p.Title)));
         Assert.True(ReportHelper.GetReportExcelStream(report, "alice").Length > 0);
+    }
+
+    [Fact]
+    public void The_report_shows_a_receipts_score_once_it_is_approved_and_not_before()
+    {
+        ProjectReport Row(string no, AuditStatus status) => new()
+        {
+            No = no, Puid = "p" + no, Title = "t" + no, IsNeedReceipt = true, Status = ProjectStatus.Completed, AuditStatus = status, Score = 8
+        };
+
+        var sheet = new XSSFWorkbook(ReportHelper.GetReportExcelStream(
+            [Row("1", AuditStatus.Approved), Row("2", AuditStatus.UnSubmitted), Row("3", AuditStatus.Reviewing)], "alice")).GetSheetAt(0);
+
+        var score = sheet.GetRow(0).Cells.Single(c => c.ToString() == "完成质量").ColumnIndex;
+        Assert.Equal(["8", "", ""], new[] { 1, 2, 3 }.Select(r => sheet.GetRow(r).GetCell(score)?.ToString() ?? ""));
     }
 }
