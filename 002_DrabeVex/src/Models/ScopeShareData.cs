@@ -18,7 +18,7 @@ namespace DrabeVex.Models
         {
             if (_dic.ContainsKey(key))
             {
-                dynamic value = _dic[key];
+                T value = (T)_dic[key];
                 // Get goes through FastMapTo instead of returning the stored object. A missing key
                 // returns default(T).
                 return (T)value.FastMapTo<T, T>();
