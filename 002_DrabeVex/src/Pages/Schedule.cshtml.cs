@@ -77,7 +77,7 @@ namespace DrabeVex.Pages
 
         public bool HasFlowAttachments => WorkflowInfo.HasFlowAttachments();
 
-        public bool HasConnectedAudits => WorkflowInfo.ConnectedAuditIds?.Any() ?? false;
+        public bool HasConnectedAudits => WorkflowInfo?.ConnectedAuditIds?.Any() ?? false;
 
 
         private bool CanCurrentApprovalTransfer()
