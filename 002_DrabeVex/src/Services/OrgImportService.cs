@@ -133,7 +133,7 @@ public class OrgImportService : IOrgImportService
         }
 
         //获取最低级
-        var maxLevel = numberedScreems.Max(x => x.NumberLevel);
+        var maxLevel = numberedScreems.Select(x => x.NumberLevel).DefaultIfEmpty().Max();
         // Pairs each level with the next: a row at level n+1 must have a level-n row whose
         // sequence plus "." prefixes its own, e.g. "2.1" under "2".
         for (var lev = 1; lev <= maxLevel + 1; lev++)
