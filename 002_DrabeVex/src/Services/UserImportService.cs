@@ -218,7 +218,7 @@ public class UserImportService : IUserImportService
             }
         }
 
-        int maxLevel = excelModels.Max(x => x.NumberLevel);
+        int maxLevel = excelModels.Select(x => x.NumberLevel).DefaultIfEmpty(0).Max();
         for (var n = 0; n < maxLevel; n++)
         {
             int i = n + 1;
@@ -267,7 +267,8 @@ public class UserImportService : IUserImportService
     private async Task CheckUserLimit(IEnumerable<UserImportModel> models) 
     {
         var existNormalUsers = models.Where(m => m.UserStatus == UserStatus.Normal && userDic.ContainsKey(m.UserId)).Select(u => u.UserId).ToArray();
-        var existNormalCount = await _db.GetConnection("Default").ExecuteScalarAsync<int>("select count(*) from vw_user_info where is_disabled = false and user_id=ANY(@UserIds)", new { UserIds = existNormalUsers });
+        using var conn = _db.GetConnection("Default");
+        var existNormalCount = await conn.ExecuteScalarAsync<int>("select count(*) from vw_user_info where is_disabled = false and user_id=ANY(@UserIds)", new { UserIds = existNormalUsers });
         var incomingNormalUserCount = models.Where(m => m.UserStatus == UserStatus.Normal && !userDic.ContainsKey(m.UserId)).Count();
         var addNormalUsersCount = existNormalUsers.Count() - existNormalCount + incomingNormalUserCount;
         if(addNormalUsersCount > 0) 
