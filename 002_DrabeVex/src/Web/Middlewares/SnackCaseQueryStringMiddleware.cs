@@ -29,9 +29,9 @@ public class SnackCaseQueryStringMiddleware
             // relies on case-insensitive model binding to match PageSize.
             var texts = string.Join("&", queryString.Value.TrimStart('?').Split('&').Select(s =>
             {
-                // Splitting on '=' keeps only the text before a second '='. For example, a=b=c
-                // becomes a=b.
-                var kv = s.Split('=');
+                // Splitting on the first '=' only keeps the rest of the value intact. For example,
+                // a=b=c keeps the value b=c.
+                var kv = s.Split('=', 2);
                 var key = kv[0].Replace("_", string.Empty);
                 // A key with no '=' is kept with an empty value.
                 var value = kv.Length == 1 ? string.Empty : kv[1];
