@@ -27,9 +27,9 @@ internal class MemoryActorProvider(ILogger<MemoryActorProvider> logger) : IActor
 
     public async Task<long> GetEventsAsync(string actorName, long indexStart, long indexEnd, Action<object> callback)
     {
-        // Returns events newest first, so Last() is the lowest index in range, or -1 when nothing
+        // Returns events oldest first, so Last() is the highest index in range, or -1 when nothing
         // matches.
-        var q = _actorDict.Values.Where(e => e.ActorName == actorName && e.EventIndex >= indexStart && e.EventIndex <= indexEnd).OrderByDescending(e => e.EventIndex);
+        var q = _actorDict.Values.Where(e => e.ActorName == actorName && e.EventIndex >= indexStart && e.EventIndex <= indexEnd).OrderBy(e => e.EventIndex);
         foreach (var evt in q)
         {
             var data = GetTypeData(evt.EventData, evt.EventType);

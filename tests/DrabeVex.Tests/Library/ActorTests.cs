@@ -67,4 +67,25 @@ public class ActorTests
         await store.GetEventsAsync(actorId, 0, long.MaxValue, remaining.Add);
         Assert.Empty(remaining);
     }
+
+    [Fact]
+    public async Task An_actor_recovers_several_left_over_events_in_the_order_they_were_stored()
+    {
+        var applied = new List<string>();
+        var provider = Services(applied);
+        var store = provider.GetRequiredService<IActorProvider>();
+        var system = provider.GetRequiredService<ActorSystem>();
+        var actorId = $"DrabeVex_{nameof(NoteActor)}_ordered";
+        await store.PersistEventAsync(actorId, 0, new Note("first"));
+        await store.PersistEventAsync(actorId, 1, new Note("second"));
+
+        var pid = system.Root.SpawnNamed(system.DI().PropsFor<NoteActor>(), "ordered");
+        system.Root.Send(pid, new Note("new"));
+        await system.Root.PoisonAsync(pid);
+
+        Assert.Equal(new[] { "first", "second", "new" }, applied);
+        var remaining = new List<object>();
+        await store.GetEventsAsync(actorId, 0, long.MaxValue, remaining.Add);
+        Assert.Empty(remaining);
+    }
 }
