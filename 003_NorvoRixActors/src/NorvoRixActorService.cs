@@ -45,20 +45,41 @@ public class NorvoRixActorService : INorvoRixActorService
     /// </summary>
     private PID AddKey(string key, Func<PID> getValue)
     {
-        if (_pidDicts.ContainsKey(key))
+        if (TryGetPid(key, out var existing))
         {
-            return _pidDicts[key];
+            return existing;
         }
 
-        if (Interlocked.Exchange(ref usingResource, 1) != usingResource)
+        if (Interlocked.Exchange(ref usingResource, 1) == 0)
         {
-            _pidDicts[key] = getValue();
-            Interlocked.Exchange(ref usingResource, 0);
-            return _pidDicts[key];
+            try
+            {
+                if (!TryGetPid(key, out var pid))
+                {
+                    pid = getValue();
+                    lock (_pidDicts)
+                    {
+                        _pidDicts[key] = pid;
+                    }
+                }
+                return pid;
+            }
+            finally
+            {
+                Interlocked.Exchange(ref usingResource, 0);
+            }
         }
 
         Thread.Sleep(10);
         return AddKey(key, getValue);
+    }
+
+    private bool TryGetPid(string key, out PID pid)
+    {
+        lock (_pidDicts)
+        {
+            return _pidDicts.TryGetValue(key, out pid!);
+        }
     }
 
     private Props GetActorProps<T>(IContext? context = null) where T : IActor
@@ -72,9 +93,9 @@ public class NorvoRixActorService : INorvoRixActorService
     public PID GetChildActor<T>(IContext? context = null, int replicas = 1) where T : IActor
     {
         var typeName = typeof(T).FullName;
-        if (_pidDicts.ContainsKey(typeName))
+        if (TryGetPid(typeName, out var cached))
         {
-            return _pidDicts[typeName];
+            return cached;
         }
 
         if (context.Children == null || context.Children.Count == 0)
@@ -86,7 +107,12 @@ public class NorvoRixActorService : INorvoRixActorService
                 return context.Spawn(supervisionProps);
             });
         }
-        return GetChildActor<T>(context, replicas);
+        return AddKey(typeName, () =>
+        {
+            var cluster = Enumerable.Range(0, replicas).Select(_ => context.Spawn(context.System.DI().PropsFor<T>())).ToArray();
+            var supervisionProps = RouterExtensions.NewConsistentHashGroup(context, cluster);
+            return context.Spawn(supervisionProps);
+        });
     }
 
     /// <summary>
@@ -96,9 +122,9 @@ public class NorvoRixActorService : INorvoRixActorService
     public PID GetActor<T>(int replicas = 1) where T : IActor
     {
         var typeName = typeof(T).FullName;
-        if (_pidDicts.ContainsKey(typeName))
+        if (TryGetPid(typeName, out var cached))
         {
-            return _pidDicts[typeName];
+            return cached;
         }
         // The replica count only matters on the first call for a type; later calls return the
         // cached PID whatever count they pass.
