@@ -27,7 +27,8 @@ public class GetThridPartyOrgHandler : IRequestHandler<GetThridPartyOrgQuery, Th
     {
         if (id.IsNotNullAndWhiteSpace())
         {
-            return await _db.GetConnection().GetAsync<ThridPartyOrg>(id);
+            using var conn = _db.GetConnection();
+            return await conn.GetAsync<ThridPartyOrg>(id);
         }
         else
         {
