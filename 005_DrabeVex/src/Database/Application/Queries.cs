@@ -57,7 +57,8 @@ public class SqlQueryHandler : IRequestHandler<SqlQuery, object>
     {
         // With OutputFirst the result is the first row, or null when there are no rows; otherwise
         // it is a sequence of dynamic rows, possibly empty.
-        if (request.OutputFirst) return await _db.GetConnection().QueryFirstOrDefaultAsync(request.CommandText, request.Param);
-        return await _db.GetConnection().QueryAsync(request.CommandText, request.Param);
+        using var connection = _db.GetConnection();
+        if (request.OutputFirst) return await connection.QueryFirstOrDefaultAsync(request.CommandText, request.Param);
+        return await connection.QueryAsync(request.CommandText, request.Param);
     }
 }
