@@ -48,7 +48,7 @@ public static partial class DependencyInjection
         string? whiteList = configuration.GetValue<string>("Email:WhiteList");
         if (whiteList.IsNullOrWhiteSpace()) return string.Empty;
         string lowemail = email.ToLower();
-        return whiteList.ToLower().Split(',').Any(item => lowemail.EndsWith(item))
+        return whiteList.ToLower().Split(',').Any(item => lowemail == item || lowemail.EndsWith("@" + item.TrimStart('@')))
             ? lowemail.Split("@").FirstOrDefault() ?? string.Empty
             : string.Empty;
     }
