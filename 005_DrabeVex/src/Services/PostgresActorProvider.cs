@@ -48,17 +48,17 @@ public class PostgresActorProvider : IActorProvider, IEventStore
     }
 
     /// <summary>
-    /// Range is inclusive on both ends; returns -1 when nothing was read or the query failed, so a
-    /// failure looks the same as an empty history to the caller.
+    /// Range is inclusive on both ends; returns -1 when nothing was read, and a failed query is
+    /// logged and rethrown to the caller.
     /// </summary>
     public async Task<long> GetEventsAsync(string actorName, long indexStart, long indexEnd, Action<object> callback)
     {
         try
         {
-            // Rows come back ordered by EventIndex descending, so the callback sees the newest
-            // event first and Last() is the lowest index in the range.
+            // Rows come back ordered by EventIndex ascending, so the callback sees the oldest
+            // event first and Last() is the highest index in the range.
             var events = await _db.GetConnection().Where<ActorEvent>(e => e.ActorName == actorName)
-                .And(e => e.EventIndex >= indexStart && e.EventIndex <= indexEnd).OrderByDescing(e => e.EventIndex)
+                .And(e => e.EventIndex >= indexStart && e.EventIndex <= indexEnd).OrderBy(e => e.EventIndex)
                 .QueryAsync();
             foreach (var evt in events)
             {
@@ -68,13 +68,14 @@ public class PostgresActorProvider : IActorProvider, IEventStore
                 callback(data);
             }
 
-            // With events 3..7 in range this returns 3, the smallest index, because of the
-            // descending order.
+            // With events 3..7 in range this returns 7, the largest index, because of the
+            // ascending order.
             return events.Any() ? events.Last().EventIndex : -1;
         }
         catch (Exception ex)
         {
             _logger.LogError("恢复数据异常: {@ex}", ex);
+            throw;
         }
 
         return -1;
@@ -101,9 +102,10 @@ public class PostgresActorProvider : IActorProvider, IEventStore
         }
         catch (Exception ex)
         {
-            // Insert failures are only logged at information level; the caller still gets the
-            // index back as if the write succeeded.
-            _logger.LogInformation("actor 数据持久化异常: {@ex}", ex);
+            // Insert failures are logged and rethrown so the caller knows the write did not
+            // succeed.
+            _logger.LogError("actor 数据持久化异常: {@ex}", ex);
+            throw;
         }
 
         // Post-increment returns the value passed in, so the result equals the index that was

@@ -6,6 +6,7 @@ using DrabeVex.Application.Exceptions;
 using DrabeVex.Data;
 using DrabeVex.Domain;
 using Microsoft.Extensions.DependencyInjection;
+using NorvoRix.Actors;
 
 namespace DrabeVex.Tests.Application;
 
@@ -52,5 +53,19 @@ public class ActorTests(AppFixture<ActorTests> app) : IClassFixture<AppFixture<A
         var unknown = new SubmitCommand { Id = "a-none", AuditType = AuditType.ProjectChange, Title = "None", UserId = "ann", Flow = flow, Data = new WorkflowData() };
         unknown.EnableUpdateMode();
         await Assert.ThrowsAsync<NotFoundException>(() => Actors.SubmitAsync(unknown));
+    }
+
+    [Fact]
+    public async Task The_event_store_gives_an_actors_events_back_oldest_first()
+    {
+        var store = app.Services.GetRequiredService<IActorProvider>();
+        await store.PersistEventAsync("DrabeVex_replay_order", 0, "first");
+        await store.PersistEventAsync("DrabeVex_replay_order", 1, "second");
+
+        var read = new List<object>();
+        var last = await store.GetEventsAsync("DrabeVex_replay_order", 0, long.MaxValue, read.Add);
+
+        Assert.Equal(new object[] { "first", "second" }, read);
+        Assert.Equal(1L, last);
     }
 }
