@@ -37,7 +37,7 @@ public static class WebExtensions
         }
         catch (Exception ex)
         {
-            return ex.Message;
+            throw;
         }
     }
 
