@@ -3,6 +3,7 @@ using DrabeVex.WeWork.Services;
 using DrabeVex.WeWork.Models;
 using MediatR;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Filters;
 using Microsoft.Extensions.Configuration;
 using DrabeVex.Application.Commands;
@@ -53,12 +54,14 @@ public class WeWorkAuthController : ApiController
     [AllowAnonymous]
     public IActionResult Login(string returnUrl)
     {
+        var state = Guid.NewGuid().ToString("N");
+        this.Response.Cookies.Append("wework_login_state", state, new CookieOptions { HttpOnly = true });
         var isMobile = this.Request.Headers.UserAgent.Any(ua => ua.ToLower().Contains("wxwork"));
         if (isMobile)
         {
-            return this.Redirect(_client.GetAuthUrl((LeanApp.WebHost + "/api/wework/login-callback").WithReturnUrl(returnUrl), "drabevex"));
+            return this.Redirect(_client.GetAuthUrl((LeanApp.WebHost + "/api/wework/login-callback").WithReturnUrl(returnUrl), state));
         }
-        return this.Redirect(_client.GetQrCodeAuthUrl((LeanApp.WebHost + "/api/wework/login-callback").WithReturnUrl(returnUrl), "drabevex"));
+        return this.Redirect(_client.GetQrCodeAuthUrl((LeanApp.WebHost + "/api/wework/login-callback").WithReturnUrl(returnUrl), state));
     }
 
     [HttpGet("bind")]
@@ -89,6 +92,10 @@ public class WeWorkAuthController : ApiController
         if (!string.Equals(state, this.CurrentUserId, StringComparison.Ordinal))
         {
             return this.Redirect("/");
+        }
+        if (!this.Url.IsLocalUrl(returnUrl) && !(returnUrl ?? string.Empty).StartsWith(LeanApp.WebHost + "/", StringComparison.OrdinalIgnoreCase))
+        {
+            returnUrl = "/";
         }
         try
         {
@@ -170,7 +177,10 @@ public class WeWorkAuthController : ApiController
     [AllowAnonymous]
     public async Task<IActionResult> LoginCallback(string code, string returnUrl = "/")
     {
-        if (string.IsNullOrEmpty(code))
+        var state = this.Request.Query["state"].ToString();
+        var expectedState = this.Request.Cookies["wework_login_state"];
+        this.Response.Cookies.Delete("wework_login_state");
+        if (string.IsNullOrEmpty(code) || string.IsNullOrEmpty(expectedState) || !string.Equals(state, expectedState, StringComparison.Ordinal))
         {
             return this.Redirect("/");
         }
@@ -206,6 +216,10 @@ public class WeWorkAuthController : ApiController
                 await this.Request.SignInAsync(bindResult.UserId, user.Name, "企业微信登录");
 
 
+                if (!this.Url.IsLocalUrl(returnUrl) && !(returnUrl ?? string.Empty).StartsWith(LeanApp.WebHost + "/", StringComparison.OrdinalIgnoreCase))
+                {
+                    returnUrl = "/";
+                }
                 return this.Redirect(returnUrl);
             }
             return this.Redirect("/login?from=logout");
