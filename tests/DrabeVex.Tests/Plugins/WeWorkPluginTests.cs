@@ -41,6 +41,20 @@ public sealed class WeWorkPluginTests(ProgramFixture program) : PluginTestBase(p
     }
 
     [Fact]
+    public async Task Login_of_a_WeWork_user_without_a_direct_leader_signs_in()
+    {
+        var ww = SignsIn("钱企微");
+        ww.DirectLeader = null;
+        await NewUser("qian.ww", "钱企微", email: ww.BizMail);
+        var client = Program.Client();
+
+        var signedIn = await client.GetAsync(await SignInAtStandIn(await client.GetAsync("/api/wework/login?returnUrl=%2Fwork")));
+
+        Assert.Equal("/work", signedIn.Headers.Location?.OriginalString);
+        Assert.Equal("qian.ww", (await Binding(ww.Userid))?.UserId);
+    }
+
+    [Fact]
     public async Task Login_of_a_WeWork_user_no_program_user_matches_shows_why_it_failed()
     {
         SignsIn("无名企微");

@@ -338,8 +338,8 @@ public class WeWorkService : IWeWorkService
 				Email = userInfo.Email,
 				Avatar = userInfo.Avatar,
 				Position = userInfo.Position,
-				OrgNumber = userInfo.Department.FirstOrDefault(),
-				ManagerUserId = userInfo.DirectLeader.FirstOrDefault()
+				OrgNumber = userInfo.Department?.FirstOrDefault(),
+				ManagerUserId = userInfo.DirectLeader?.FirstOrDefault()
 			};
 		}
 
