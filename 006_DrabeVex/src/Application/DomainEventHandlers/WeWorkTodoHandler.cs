@@ -133,9 +133,10 @@ namespace DrabeVex.Application.DomainEventHandlers
 
             if (log != null && log.MessageId.IsNotNullAndWhiteSpace())
             {
-                // The item is read without a deleted or null check; the log needs its AuditId and
-                // Status.
+                // A missing item stops the removal, as on the send path; the log needs its AuditId
+                // and Status.
                 var model = await conn.GetAsync<TodoInfo>(message.TodoId);
+                if (model == null) return;
 
                 var logId =
                     await _sender.Send(new CreateOALogCommand

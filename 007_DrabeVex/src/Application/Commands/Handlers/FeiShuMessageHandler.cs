@@ -111,8 +111,9 @@ public class FeiShuMessageHandler :
         // written.
         if (log != null && log.MessageId.IsNotNullAndWhiteSpace())
         {
-            // This result is not null-checked, unlike the send path.
+            // A missing to-do row stops the removal, as on the send path.
             var model = await conn.GetAsync<TodoInfo>(message.TodoId);
+            if (model == null) return;
             var logId = await _sender.Send(new CreateOALogCommand
             {
                 UserId = message.UserId,
