@@ -7,6 +7,7 @@ using DrabeVex.FeiShu.Models;
 using DrabeVex.FeiShu.Services;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.DataProtection;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
 using Microsoft.Extensions.Configuration;
@@ -78,6 +79,14 @@ public class FeiShuAuthController : ApiController
         try
         {
             var userId = CreateBindStateProtector().Unprotect(state);
+            if (!Url.IsLocalUrl(returnUrl))
+            {
+                returnUrl = "/";
+            }
+            if (userId != CurrentUserId)
+            {
+                return View("ThridPartyLoginError", "飞书账号绑定失败");
+            }
             var user = await _client.GetUserInfoAsync(code);
             if (user?.UserId.IsNotNullAndWhiteSpace() == true && userId.IsNotNullAndWhiteSpace())
             {
@@ -106,7 +115,9 @@ public class FeiShuAuthController : ApiController
     [AllowAnonymous]
     public IActionResult Login(string returnUrl)
     {
-        return Redirect(_client.GetAuthUrl($"{LeanApp.WebHost}/api/feishu/login-callback".WithReturnUrl(returnUrl), "drabevex"));
+        var state = Guid.NewGuid().ToString("N");
+        Response.Cookies.Append("feishu_login_state", state, new CookieOptions { HttpOnly = true, Secure = Request.IsHttps, SameSite = SameSiteMode.Lax });
+        return Redirect(_client.GetAuthUrl($"{LeanApp.WebHost}/api/feishu/login-callback".WithReturnUrl(returnUrl), state));
     }
 
     private async Task BindUserAsync(FeiShuUserModel user, string userId)
@@ -140,6 +151,19 @@ public class FeiShuAuthController : ApiController
         if (code.IsNullOrWhiteSpace())
         {
             return Redirect("/login?from=logout");
+        }
+
+        var state = Request.Query["state"].ToString();
+        var expectedState = Request.Cookies["feishu_login_state"];
+        Response.Cookies.Delete("feishu_login_state");
+        if (state.IsNullOrWhiteSpace() || state != expectedState)
+        {
+            return Redirect("/login?from=logout");
+        }
+
+        if (!Url.IsLocalUrl(returnUrl))
+        {
+            returnUrl = "/";
         }
 
         try
