@@ -27,6 +27,8 @@ namespace AspNetCore.AuthLess
             set { base.Events = value; }
         }
 
+        protected override Task<object> CreateEventsAsync() => Task.FromResult<object>(new AuthLessEvents());
+
         protected override async Task<AuthenticateResult> HandleAuthenticateAsync()
         {
             //校验请求头中可信字段的值
