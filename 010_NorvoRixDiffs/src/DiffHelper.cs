@@ -136,8 +136,8 @@ namespace NorvoRix.Diffs
                             Prefix = prefix,
                             Property = diff.Property,
                             PropertyName = string.IsNullOrWhiteSpace(namePorp) ? _namesDict[name] : namePorp,
-                            NewContent = diffOpts.GetPropValue == null ? diff.LeftValue : diffOpts.GetPropValue(current, diff.Property) ?? diff.LeftValue,
-                            OldContent = diffOpts.GetPropValue == null ? diff.RightValue : diffOpts.GetPropValue(prev, diff.Property) ?? diff.RightValue,
+                            NewContent = diffOpts.GetPropValue == null || current == null ? diff.LeftValue : diffOpts.GetPropValue(current, diff.Property) ?? diff.LeftValue,
+                            OldContent = diffOpts.GetPropValue == null || prev == null ? diff.RightValue : diffOpts.GetPropValue(prev, diff.Property) ?? diff.RightValue,
                         });
                     }
                 }
