@@ -14,11 +14,13 @@ namespace DrabeVex.Application.Behaviors
 	/// <typeparam name="TResponse"></typeparam>
 	public class TracingBehavior<TRequest, TResponse> : IPipelineBehavior<TRequest, TResponse> where TRequest : IRequest<TResponse>
 	{
+		private static readonly ActivitySource _activitySource = new ActivitySource("MediatR");
+
 		public async Task<TResponse> Handle(TRequest request, RequestHandlerDelegate<TResponse> next, CancellationToken cancellationToken)
 		{
-			// A new ActivitySource is made on every call. StartActivity returns null when nothing
+			// One shared ActivitySource is used for every call. StartActivity returns null when nothing
 			// is listening, which is why the calls below use ?.
-			var activitySource = new ActivitySource("MediatR");
+			var activitySource = _activitySource;
 			// Start a new Activity for this specific MediatR request
 			using (var requestActivity =
 				activitySource.StartActivity(request?.GetGenericTypeName() ?? "MediatR"))
