@@ -71,6 +71,7 @@ namespace DrabeVex.Application.Exceptions
 		public ValidationException(string message)
 			: base(message)
 		{
+			Failures = new Dictionary<string, string[]>();
 		}
 
 		/// <summary>
@@ -79,6 +80,7 @@ namespace DrabeVex.Application.Exceptions
 		public ValidationException(string message, Exception innerException)
 			: base(message, innerException)
 		{
+			Failures = new Dictionary<string, string[]>();
 		}
 	}
 
