@@ -88,7 +88,7 @@ namespace DrabeVex
             // Uses total hours so spans over a day stay in hours, for example 26h rather than
             // days.
             if ((int)ts.TotalHours > 0)
-                stringBuilder.Append(ts.TotalHours.ToString("#h"));
+                stringBuilder.Append(((int)ts.TotalHours).ToString("#h"));
             if (ts.Minutes > 0)
                 stringBuilder.Append(ts.ToString("%m'm'"));
             // Seconds digits are written before the fractional part; the s suffix is added
