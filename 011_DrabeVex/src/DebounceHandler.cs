@@ -43,8 +43,9 @@ namespace DrabeVex
             }
 
             // A fresh scope is created per scheduled run so the action gets its own scoped
-            // services; the scope itself is never disposed here.
-            var provider = _provider.CreateScope().ServiceProvider;
+            // services; the scope is disposed once the action has completed.
+            var scope = _provider.CreateScope();
+            var provider = scope.ServiceProvider;
             var timer = new Timer(_ =>
             {
                 action.Invoke(provider);
@@ -55,6 +56,7 @@ namespace DrabeVex
                 {
                     oldTimer.Dispose();
                 }
+                scope.Dispose();
             }, null, _debounceTimeMs, Timeout.Infinite);
 
             // TryAdd may lose a race with another thread adding the same key, leaving this timer
@@ -71,7 +73,8 @@ namespace DrabeVex
                 return;
             }
 
-            var provider = _provider.CreateScope().ServiceProvider;
+            var scope = _provider.CreateScope();
+            var provider = scope.ServiceProvider;
             // Async void timer callback: exceptions from the action are not observed by the caller
             // and can crash the process.
             var timer = new Timer(async _ =>
@@ -82,6 +85,7 @@ namespace DrabeVex
                 {
                     oldTimer.Dispose();
                 }
+                scope.Dispose();
             }, null, _debounceTimeMs, Timeout.Infinite);
 
             _timers.TryAdd(key, timer);
