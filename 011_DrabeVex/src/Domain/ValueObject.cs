@@ -40,7 +40,8 @@ namespace DrabeVex.Domain
             using var thisValues = GetAtomicValues().GetEnumerator();
             using var otherValues = other.GetAtomicValues().GetEnumerator();
             // Walks both sequences in step. Any difference in nulls or values ends the loop early.
-            while (thisValues.MoveNext() && otherValues.MoveNext())
+            Boolean thisHasValue, otherHasValue;
+            while ((thisHasValue = thisValues.MoveNext()) & (otherHasValue = otherValues.MoveNext()))
             {
                 if (thisValues.Current is null ^ otherValues.Current is null)
                 {
@@ -54,7 +55,7 @@ namespace DrabeVex.Domain
             }
             // Both sequences must run out together. A longer sequence on either side makes them
             // unequal.
-            return !thisValues.MoveNext() && !otherValues.MoveNext();
+            return !thisHasValue && !otherHasValue;
         }
 
         public override Int32 GetHashCode()
