@@ -67,13 +67,13 @@ namespace DrabeVex.Domain
 
     public static class WorkflowReceiptAuditDataExtensions {
         /// <summary>
-        /// Used as an extension, so data may be null. When it is null, receipt.CompleteType must
-        /// have a value, or .Value throws.
+        /// Used as an extension, so data may be null. When it is null, an unset
+        /// receipt.CompleteType gives the enum's default value.
         /// </summary>
         public static WorkflowReceiptAuditData GetDefault(this WorkflowReceiptAuditData data, WorkflowReceiptData receipt,string userId, string userName, int? defaultScore = null) {
             if (data == null)
                 return new WorkflowReceiptAuditData {
-                    ReceiptType = receipt.CompleteType.Value,
+                    ReceiptType = receipt.CompleteType.GetValueOrDefault(),
                     Score = defaultScore,
                     DelayEndTime = receipt.DelayEndTime,
                     AuditUserId = userId,
@@ -483,9 +483,9 @@ namespace DrabeVex.Domain
                 var next = target.Steps.Skip(Current+1).Select(step => step.Reset());
                 // Keeps steps up to and including the current one as they are, then takes the rest
                 // from the target, reset to pending. With Current = 1, steps 0 and 1 come from
-                // this list and step 2 onward from the target. Steps becomes a lazy sequence, so
-                // the target steps are reset only when it is enumerated.
-                Steps = merges.Concat(next);
+                // this list and step 2 onward from the target. The sequence is materialized here,
+                // so the target steps are reset once.
+                Steps = merges.Concat(next).ToList();
                 return this;
             }
             return this;
