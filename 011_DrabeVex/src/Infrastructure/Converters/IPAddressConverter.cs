@@ -20,6 +20,8 @@ namespace DrabeVex.Infrastructure.Converters
         public override Object ReadJson(JsonReader reader, Type objectType, Object existingValue, JsonSerializer serializer)
         {
             // Expects a JSON string. Malformed text makes IPAddress.Parse throw a FormatException.
+            if (reader.TokenType == JsonToken.Null)
+                return null;
             return IPAddress.Parse((String)reader.Value);
         }
     }

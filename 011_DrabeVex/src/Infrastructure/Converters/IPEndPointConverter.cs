@@ -28,6 +28,8 @@ namespace DrabeVex.Infrastructure.Converters
 
         public override Object ReadJson(JsonReader reader, Type objectType, Object existingValue, JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+                return null;
             JObject jo = JObject.Load(reader);
             // Property names are case-sensitive on read and must match "Address" and "Port" as
             // written. A missing key leads to a null access.
