@@ -122,10 +122,10 @@ namespace DrabeVex
 
             ParameterExpression target = Expression.Parameter(typeof(object), "x");
             MemberExpression memberExp = Expression.Property(Expression.Convert(target, obj.GetType()), propertyName);
-            // The value is used directly only when its type equals the property type exactly.
+            // The value is used directly when it is null or its type equals the property type exactly.
             // Otherwise its ToString text goes through the property type's TypeConverter; for
             // example, int 5 becomes a long via "5".
-            object val = memberExp.Type.TypeHandle.Equals(propertyValue.GetType().TypeHandle) ? propertyValue : TypeDescriptor.GetConverter(memberExp.Type).ConvertFrom(propertyValue.ToString());
+            object val = propertyValue == null ? null : memberExp.Type.TypeHandle.Equals(propertyValue.GetType().TypeHandle) ? propertyValue : TypeDescriptor.GetConverter(memberExp.Type).ConvertFrom(propertyValue.ToString());
             UnaryExpression valueExp = Expression.Convert(Expression.Constant(val), memberExp.Type);
             BinaryExpression assigment = Expression.Assign(memberExp, valueExp);
             // A new delegate is compiled on every call.
