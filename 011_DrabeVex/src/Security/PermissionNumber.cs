@@ -20,7 +20,7 @@ namespace DrabeVex.Security
             PermissionItems = typeof(T).GetFields(BindingFlags.Static | BindingFlags.Public)
                 .Where(w => w.Name != "None")
                 .Select(s => new KeyValuePair<int, string>(
-                    (int)System.Enum.Parse(typeof(T), s.Name),
+                    Convert.ToInt32(System.Enum.Parse(typeof(T), s.Name)),
                    (s.GetCustomAttributes().FirstOrDefault(f => f is DescriptionAttribute) as DescriptionAttribute)?.Description ?? s.GetValue(null).ToString()))
                 .OrderBy(o => o.Key)
                 .ToSortedDictionary(k => k.Key, v => v.Value);
