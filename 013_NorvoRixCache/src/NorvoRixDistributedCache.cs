@@ -63,7 +63,7 @@ namespace NorvoRix.Cache
         {
             var value = Get<T>(key);
 
-            if (value != null) return value;
+            if (value != null && (!typeof(T).IsValueType || Exists(key))) return value;
 
             value = valueFactory().Result;
 
@@ -97,7 +97,7 @@ namespace NorvoRix.Cache
             // Check if the key already exists
             var v = await GetAsync<T>(key);
 
-            if (v != null) return v;
+            if (v != null && (!typeof(T).IsValueType || (await _cache.GetAsync(key))?.Length > 0)) return v;
             
             v = await valueFactory();
 
