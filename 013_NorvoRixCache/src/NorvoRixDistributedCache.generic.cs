@@ -64,7 +64,7 @@ namespace NorvoRix.Cache
         {
             var v = Get(key);
 
-            if (v != null) return v;
+            if (v != null && (!typeof(T).IsValueType || Exists(key))) return v;
 
             // Blocks on the factory task. Null results are not cached, so a miss repeats the
             // factory call.
@@ -99,7 +99,7 @@ namespace NorvoRix.Cache
             // Check if the key already exists
             var v = await GetAsync(key);
 
-            if (v != null) return v;
+            if (v != null && (!typeof(T).IsValueType || (await _cache.GetAsync(GetKey(key)))?.Length > 0)) return v;
             
             // The value is written synchronously after the await, and only if it is not null.
             v = await valueFactory();
