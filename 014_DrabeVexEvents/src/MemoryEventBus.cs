@@ -80,6 +80,11 @@ namespace DrabeVex.Events
 
         private async Task NotifyErrorEvent(string consumerName, object message, Exception ex, CancellationToken cancellationToken)
         {
+            // An error raised while consuming an error event is only logged, not published again.
+            if (message is EventConsumeErrorEvent)
+            {
+                return;
+            }
             await PublishAsync(new EventConsumeErrorEvent()
             {
                 Consumer = consumerName,
