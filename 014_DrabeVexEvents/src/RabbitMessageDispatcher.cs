@@ -49,6 +49,7 @@ namespace DrabeVex.Events
             catch (Exception ex)
             {
                 //发送异常通知
+                if (!(message is EventConsumeErrorEvent))
                 _bus.PublishAsync(new EventConsumeErrorEvent()
                 {
                     Consumer = consumerName,
@@ -79,6 +80,7 @@ namespace DrabeVex.Events
             {
                 // Under the RabbitMQ bus this error event goes out through the broker and reaches
                 // error consumers through this same dispatcher.
+                if (!(message is EventConsumeErrorEvent))
                 await _bus.PublishAsync(new EventConsumeErrorEvent()
                 {
                     Consumer = consumerName,
