@@ -48,9 +48,9 @@ namespace DrabeVex.Events
             };
             subscriber.AutoSubscriberMessageDispatcher = new RabbitMessageDispatcher(_provider);
             _logger.LogInformation("rabbit register: {app}", AppDomain.CurrentDomain.FriendlyName);
-            // The returned task is not awaited, so StartAsync completes before the subscriptions
-            // exist and subscription errors are not seen here.
-            subscriber.SubscribeAsync(_assemblies.Assemblies, cancellationToken);
+            // The returned task is waited on, so StartAsync completes after the subscriptions
+            // exist and subscription errors are raised here.
+            subscriber.SubscribeAsync(_assemblies.Assemblies, cancellationToken).GetAwaiter().GetResult();
         }
 
 

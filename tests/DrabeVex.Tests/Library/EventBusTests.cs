@@ -81,7 +81,7 @@ public class EventBusTests
             User = new UserInfo { UserId = "zhangsan", Name = "张三", Roles = ["staff"] },
         };
 
-        // The worker subscribes in the background: what is sent before its queue is bound is lost.
+        // The worker has subscribed once StartAsync returns; the loop only allows for delivery.
         ReceiptDelayed got = null;
         for (var i = 0; i < 30 && got is null; i++)
         {
