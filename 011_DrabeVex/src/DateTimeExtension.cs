@@ -82,7 +82,7 @@ namespace DrabeVex
             if (ts == TimeSpan.Zero)
                 return "0";
             // Sub-second spans are rendered as whole milliseconds only, for example 250ms.
-            if (ts.TotalSeconds < (double)1)
+            if (ts.TotalSeconds < 1)
                 return ts.TotalMilliseconds.ToString("#ms");
             var stringBuilder = new StringBuilder();
             // Uses total hours so spans over a day stay in hours, for example 26h rather than

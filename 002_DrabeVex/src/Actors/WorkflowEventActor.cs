@@ -147,8 +147,7 @@ namespace DrabeVex.Actors
                     // The call waits for NewProjectActor to reply, because the new id is needed
                     // before any child in the list can point to it.
                     var response = await _actorService.RequestAsync<NewProjectActor, NewProjectResponse>(request); //交由NewProjectActor处理
-                    var resp = response as NewProjectResponse;
-                    project.Id = resp.Id;
+                    project.Id = response.Id;
                     // Record the new id so later children in this event can resolve this project
                     // as their parent.
                     projectIdDic[project.Puid] = project.Id;

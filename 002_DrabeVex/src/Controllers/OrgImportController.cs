@@ -53,13 +53,13 @@ public class OrgImportController : ApiController
         var orgs = service.ReadOrgsFromExcel(st);
         if (orgs == null || !orgs.Any())
         {
-            return StatusCode((int)StatusCodes.Status412PreconditionFailed, JsonConvert.SerializeObject(new { msg= "批量导入失败",errors=new []{ "读取excel文件失败:文件不存在或已损坏,或第一列存在不合理的公式"} ,isSucc = true }));
+            return StatusCode(StatusCodes.Status412PreconditionFailed, JsonConvert.SerializeObject(new { msg= "批量导入失败",errors=new []{ "读取excel文件失败:文件不存在或已损坏,或第一列存在不合理的公式"} ,isSucc = true }));
         }
 
         var importResult = await service.ConvertToOrgModel(orgs);
         if (importResult.IsIllegal)
         {
-            return StatusCode((int)StatusCodes.Status412PreconditionFailed, JsonConvert.SerializeObject(new { msg= "批量导入失败",errors=importResult.Errors ,isSucc = true }));
+            return StatusCode(StatusCodes.Status412PreconditionFailed, JsonConvert.SerializeObject(new { msg= "批量导入失败",errors=importResult.Errors ,isSucc = true }));
         }
 
         await service.Save(importResult,CurrentUserId);

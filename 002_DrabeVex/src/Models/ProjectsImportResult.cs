@@ -184,7 +184,7 @@ public class ProjectsImportResult
                         p => importHashPuidDict[GetHash(p, p.IdLevel, ancestorHash[p.Puid])],
                         p => p.Puid);
                     var validatedHashes = target.Select(p => existProjectHashDict[p.Puid]);
-                    duplicatedHashes = duplicatedHashes.Except(validatedHashes as IEnumerable<string>).ToList();
+                    duplicatedHashes = duplicatedHashes.Except(validatedHashes).ToList();
                 }
             }
 
@@ -224,7 +224,7 @@ public class ProjectsImportResult
                         result.AppendProjectDict = target.ToDictionary(
                             p => importHashPuidDict[issueHashDict[p.Puid]], p => p.Puid);
                         var issueHashInAppendTarget = target.Select(p => issueHashDict[p.Puid]);
-                        duplicatedHashes = duplicatedHashes.Except(issueHashInAppendTarget as IEnumerable<string>)
+                        duplicatedHashes = duplicatedHashes.Except(issueHashInAppendTarget)
                             .ToList();
                     }
                 }

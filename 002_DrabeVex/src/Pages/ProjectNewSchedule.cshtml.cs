@@ -39,10 +39,10 @@ public class ProjectNewScheduleModel : BasePageModel
 
         await InitScheduleAccount(options.DefaultRole);
         // Workflow details load only when the project has a receipt workflow id.
-        if ((Project as IProject).ReceiptWorkflowId.IsNotNullAndWhiteSpace())
+        if (Project.ReceiptWorkflowId.IsNotNullAndWhiteSpace())
         {
             var workflowModel = await Mediator.Send(new GetWorkflowInfoQuery()
-                { Id = (Project as IProject).ReceiptWorkflowId, CurrentUserId = CurrentUserId });
+                { Id = Project.ReceiptWorkflowId, CurrentUserId = CurrentUserId });
             ProjectReceiptWorkflowInfo = workflowModel;
         }
     }
@@ -56,19 +56,19 @@ public class ProjectNewScheduleModel : BasePageModel
         switch (role)
         {
             case ProjectRole.ProjectManager:
-                ScheduleAccount = (Project as IProject).ManageBy;
+                ScheduleAccount = Project.ManageBy;
                 ScheduleAccountName = Project.Manager;
                 break;
             case ProjectRole.ProjectAssigner:
-                ScheduleAccount = (Project as IProject).AssignerId;
+                ScheduleAccount = Project.AssignerId;
                 ScheduleAccountName = Project.Assigner;
                 break;
             case ProjectRole.ProjectCreator:
-                ScheduleAccount = (Project as IProject).CreatedBy;
+                ScheduleAccount = Project.CreatedBy;
                 ScheduleAccountName = Project.CreatedName;
                 break;
             case ProjectRole.ProjectAccepter:
-                ScheduleAccount = (Project as IProject).AccepterId;
+                ScheduleAccount = Project.AccepterId;
                 ScheduleAccountName = Project.Accepter;
                 break;
             case ProjectRole.ProjectPersonliable:
@@ -78,10 +78,10 @@ public class ProjectNewScheduleModel : BasePageModel
             // When a receipt is needed, the workflow's responsible person is used, which may be
             // null if the workflow query returns none; otherwise the person liable is used.
             case ProjectRole.WorkflowSubmitUser:
-                if ((Project as IProject)!.IsNeedReceipt)
+                if (Project!.IsNeedReceipt)
                 {
                     var workflowModel = await Mediator.Send(new GetWorkflowInfoQuery()
-                        { Id = (Project as IProject).ReceiptWorkflowId, CurrentUserId = CurrentUserId });
+                        { Id = Project.ReceiptWorkflowId, CurrentUserId = CurrentUserId });
                     ScheduleAccount = workflowModel?.ResponsiblePerson;
                     ScheduleAccountName = workflowModel?.ResponsiblePersonName;
                 }
@@ -93,7 +93,7 @@ public class ProjectNewScheduleModel : BasePageModel
 
                 break;
             default:
-                ScheduleAccount = (Project as IProject).ManageBy;
+                ScheduleAccount = Project.ManageBy;
                 ScheduleAccountName = Project.Manager;
                 break;
         }
