@@ -163,8 +163,7 @@ public class ProjectController(ProjectIdTree projectIdTree) : ApiController
     [HttpGet("/api/projects/multi-puids/{puids}")]
     public async Task<IEnumerable<IProjectCenterModel>> BatchGetAsync([FromRoute] string puids)
     {
-        var cddd = await Mediator.Send(new GetProjectCenterModelsQuery(CurrentUserId, puids.Split(',')));
-        return cddd;
+        return await Mediator.Send(new GetProjectCenterModelsQuery(CurrentUserId, puids.Split(',')));
     }
     #endregion
 

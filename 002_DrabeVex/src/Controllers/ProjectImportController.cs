@@ -44,8 +44,7 @@ public class ProjectImportController : ApiController
             return BadRequest();
         }
 
-        var xlsxFile = file;
-        var extension = Path.GetExtension(xlsxFile.FileName);
+        var extension = Path.GetExtension(file.FileName);
         if (extension != ".xlsx")
         {
             return BadRequest(JsonConvert.SerializeObject(new
@@ -55,7 +54,7 @@ public class ProjectImportController : ApiController
         }
 
         using var stream = new MemoryStream();
-        await xlsxFile.CopyToAsync(stream);
+        await file.CopyToAsync(stream);
         // 这一步非常重要
         stream.Position = 0;
         var projects = _readExcelService.ReadProjectsFromExcel(stream);
@@ -74,7 +73,7 @@ public class ProjectImportController : ApiController
         var isChange = auditId.IsNotNullAndWhiteSpace() && await _db.GetConnection("Default").ExecuteScalarAsync<bool>(
             "select exists(select id from audit_info where id=@AuditId and audit_type=@ChangeType)",
             new { AuditId = auditId, ChangeType = AuditType.ProjectChange });
-        var result = await _sender.Send(new CheckImportCommand()
+        var errors = await _sender.Send(new CheckImportCommand()
         {
             Projects = importResult.Projects,
             AuditId = auditId,
@@ -82,7 +81,6 @@ public class ProjectImportController : ApiController
             Puid = puid,
             IsChange = isChange,
         });
-        var errors = result;
         var filteredProjects = errors.FilterAppendProjects(importResult.Projects).ToList();
         if (errors.CannotImport)
         {

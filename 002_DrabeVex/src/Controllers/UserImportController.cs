@@ -40,15 +40,14 @@ public class UserImportController : ApiController
             return BadRequest();
         }
 
-        var xlsxFile = file;
-        var extension = Path.GetExtension(xlsxFile.FileName);
+        var extension = Path.GetExtension(file.FileName);
         if (extension != ".xlsx")
         {
             return BadRequest(JsonConvert.SerializeObject(new { message = "请选择 Excel 文件", error = true }));
         }
 
         using var stream = new MemoryStream();
-        await xlsxFile.CopyToAsync(stream);
+        await file.CopyToAsync(stream);
         // 这一步非常重要
         stream.Position = 0;
 

@@ -237,9 +237,7 @@ public class ProjectImportService : IProjectImportService
             CheckEmpty(item.ManagerAccount, item.No, "管理员不能为空");
         }
 
-        var excelModelsList = excelModels;
-
-        foreach (var item in excelModelsList)
+        foreach (var item in excelModels)
         {
             if (item.NumberLevel > 5)
             {
@@ -265,8 +263,8 @@ public class ProjectImportService : IProjectImportService
         for (var j = 0; j < 5; j++)
         {
             var currentNumber = j + 1;
-            var parents = excelModelsList.Where(n => n.NumberLevel == currentNumber);
-            var children = excelModelsList.Where(n => n.NumberLevel == currentNumber + 1);
+            var parents = excelModels.Where(n => n.NumberLevel == currentNumber);
+            var children = excelModels.Where(n => n.NumberLevel == currentNumber + 1);
             foreach (var item in children)
             {
                 if (!parents.Any(n => item.RowNumber.StartsWith(n.RowNumber + ".")))

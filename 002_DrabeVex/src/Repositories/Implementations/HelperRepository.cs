@@ -166,8 +166,7 @@ public class HelperRepository : IHelperRepository
         }
         // Direct users and viewers are checked first; the organization-manager join below runs
         // only when this finds no match.
-        var s1 = await conn.ExecuteScalarAsync<bool>(@"SELECT EXISTS(SELECT ps.id FROM project_stakeholders ps WHERE ps.id = @id AND(ps.users @@ @userId::tsquery OR ps.viewers @@ @userId::tsquery))", new { id, userId });
-        var isStakeholder = s1;
+        var isStakeholder = await conn.ExecuteScalarAsync<bool>(@"SELECT EXISTS(SELECT ps.id FROM project_stakeholders ps WHERE ps.id = @id AND(ps.users @@ @userId::tsquery OR ps.viewers @@ @userId::tsquery))", new { id, userId });
         if (!isStakeholder)
         {
             var isOrgStakeholder = await conn.ExecuteScalarAsync<bool>(@"SELECT EXISTS(SELECT ps.id FROM project_stakeholders ps INNER JOIN organization_manager om ON ps.orgs @@ om.org_number::tsquery WHERE ps.id = @id AND om.user_id = @userId)", new { id, userId });

@@ -32,8 +32,7 @@ public class PageContentController : ApiController
     {
         var sr = new StreamReader(Request.Body);
         var body = await sr.ReadToEndAsync();
-        var content = body;
-        var cmd = JsonConvert.DeserializeObject<UpdatePageContentCommand>(content);
+        var cmd = JsonConvert.DeserializeObject<UpdatePageContentCommand>(body);
         await Mediator.Send(cmd);
     }
 

@@ -25,8 +25,7 @@ public class CreateNewProjectHandler : IRequestHandler<CreateNewProjectCommand, 
 
 	public async Task<(long? ProjectId, string? Message)> Handle(CreateNewProjectCommand request, CancellationToken cancellationToken)
 	{
-		var rlt = await CreateProjectAsync(request.Project, request.UserId);
-		return rlt;
+		return await CreateProjectAsync(request.Project, request.UserId);
 	}
 
 	private async Task<(long? ProjectId, string? Message)> CreateProjectAsync(IProject project, string userId)

@@ -45,8 +45,7 @@ public class RecallCommandHandler : IRequestHandler<RecallCommand>
             Id = request.Id, UserId = request.UserId, Action = WorkflowActionType.Recall
         }, cancellationToken);
 
-        var account = userId;
-        if (account != entity.ResponsiblePerson)
+        if (userId != entity.ResponsiblePerson)
         {
             throw new PreconditionException($"非流程创建人禁止撤回");
         }

@@ -76,8 +76,7 @@ public class SendProjectUserEmailHandler : IRequestHandler<SendProjectViewerEmai
             return;
         }
 
-        var userInfo = user;
         var subject = $"您收到『{issueUserName}』授权查看的项目";
-        await _sender.Send(new SendEmailCommand(userInfo.UserId, string.Empty, subject, body, ""));
+        await _sender.Send(new SendEmailCommand(user.UserId, string.Empty, subject, body, ""));
     }
 }

@@ -42,9 +42,7 @@ public class WorkflowUserRecallCommandHandler : IRequestHandler<WorkflowUserReca
         var remark = request.Remark;
         var flow = audit.Flow;
         var current = flow.Current;
-        var userId2 = userId;
-        var name = await _identityService.GetUserNameAsync(userId2);
-        var opUserName = name;
+        var opUserName = await _identityService.GetUserNameAsync(userId);
         var workflowRecalled =
             flow.Steps.ElementAt(current);
 

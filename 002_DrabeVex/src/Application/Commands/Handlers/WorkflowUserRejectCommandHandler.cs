@@ -75,9 +75,7 @@ public class WorkflowUserRejectCommandHandler : IRequestHandler<WorkflowUserReje
         var remark = request.Remark;
         var flow = audit.Flow;
         var current = flow.Current;
-        var userId2 = userId;
-        var name = await _identityService.GetUserNameAsync(userId2);
-        var opUserName = name;
+        var opUserName = await _identityService.GetUserNameAsync(userId);
         var workflowRejected =
             flow.Steps.ElementAt(current);
 

@@ -62,21 +62,20 @@ namespace DrabeVex.Application.Queries.Handlers
                 return Enumerable.Empty<IProject>();
             }
 
-            var fatherId = pid;
-            var nextId = _tree.NextOf(fatherId);
+            var nextId = _tree.NextOf(pid);
             var nextLevel = thisProject.IdLevel + 1;
             // For all descendants the id range is further limited to the same ancestor and every
             // deeper level.
             if (allSubs)
             {
                 return await _db.GetConnection().Where<Project>(p =>
-                    p.AncestorId == thisProject.AncestorId && p.IsDeleted == false && p.Id > fatherId && p.Id < nextId && p.IdLevel >= nextLevel).QueryAsync();
+                    p.AncestorId == thisProject.AncestorId && p.IsDeleted == false && p.Id > pid && p.Id < nextId && p.IdLevel >= nextLevel).QueryAsync();
             }
 
             // The lower bound here is inclusive, but the level filter excludes the parent because
             // its level is one less than nextLevel.
             return await _db.GetConnection().Where<Project>(p =>
-                    p.Id >= fatherId && p.Id < nextId && p.IsDeleted == false &&
+                    p.Id >= pid && p.Id < nextId && p.IsDeleted == false &&
                     p.IdLevel == nextLevel)
                 .QueryAsync();
         }

@@ -42,8 +42,7 @@ public class SearchProjectsHandler : IRequestHandler<SearchProjectsQuery, IEnume
 
         _logger.LogInformation($"search count sql: {sql}");
         using var conn = _db.GetConnection("Default");
-        var num = await conn.ExecuteScalarAsync<int>(sql, request);
-        return num;
+        return await conn.ExecuteScalarAsync<int>(sql, request);
     }
 
     public async Task<IEnumerable<long>> Handle(SearchProjectsQuery request, CancellationToken cancellationToken)
