@@ -80,7 +80,7 @@ public class GetIsCanReceiptDoneHandler: IRequestHandler<CheckIsCanReceiptDoneQu
         var subProjects = await _sender.Send(new GetSubProjectsQuery(projectId));
         _logger.LogInformation("项目子项目: {puids}", subProjects.Select(p=>p.Puid));
             
-        var project = subProjects.Where(p => p.IsNeedReceipt && p.Status != 0 && p.Status != ProjectStatus.Completed && !escapeIds.Contains(p.Id));
+        var project = subProjects.Where(p => p.IsNeedReceipt && p.Status != ProjectStatus.Canceled && p.Status != ProjectStatus.Completed && !escapeIds.Contains(p.Id));
 
         return project.Any() ? $"项目『{project.First().Title}』尚未完成，父项目『{title}』不能申请完成" : string.Empty;
     }
