@@ -43,8 +43,7 @@ public class CheckWorkflowDiffsHandler : IRequestHandler<CheckWorkflowDiffsComma
 
         if (type == AuditType.ProjectChange)
         {
-            var d = await CheckProjectUpdateData(data);
-            return d;
+            return await CheckProjectUpdateData(data);
         }
         return data;
     }

@@ -202,7 +202,7 @@ namespace DrabeVex.Application.Commands.Handlers
         {
             var approver = await _identityService.GetUserAsync(userId);
 
-            var evnt = await _mediator.Send(new CreateTodoInfoCommand()
+            return await _mediator.Send(new CreateTodoInfoCommand()
             {
                 ResponsiblePersonId = approver.UserId,
                 ResponsiblePersonName = approver.Name,
@@ -214,7 +214,6 @@ namespace DrabeVex.Application.Commands.Handlers
                 Type = auditType,
                 Url = PageUrl.GetTaskTodoUrl(auditType, workflowId)
             });
-            return evnt;
         }
     }
 }
