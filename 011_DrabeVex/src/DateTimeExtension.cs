@@ -122,13 +122,13 @@ namespace DrabeVex
             if (matchCollection.Count == 0)
                 throw new ArgumentException("Invalid duration", value);
             // Accumulates milliseconds: "1h30m" gives 3600000 + 1800000 = 5400000 ms.
-            var num = 0.0;
+            var milliseconds = 0.0;
             foreach (Match match in matchCollection)
             {
                 if (double.TryParse(match.Groups[1].Value, out var number))
                 {
                     if (UnitMap.ContainsKey(match.Groups[2].Value))
-                        num += number * UnitMap[match.Groups[2].Value];
+                        milliseconds += number * UnitMap[match.Groups[2].Value];
                     else
                         throw new ArgumentException("Invalid duration unit", value);
                 }
@@ -136,7 +136,7 @@ namespace DrabeVex
                     throw new ArgumentException("Invalid duration number", value);
             }
 
-            var timeSpan = TimeSpan.FromMilliseconds(num);
+            var timeSpan = TimeSpan.FromMilliseconds(milliseconds);
             // Any value starting with '-' negates the whole total, not just the first component.
             return value[0] == '-' ? timeSpan.Negate() : timeSpan;
         }

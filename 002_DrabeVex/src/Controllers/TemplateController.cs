@@ -128,12 +128,12 @@ public class TemplateController : ApiController
         int i = 0;
         foreach (var val in vals)
             firstrow.CreateCell(i++).SetCellValue(val);
-        var flag2 = sheet.Workbook.CreateName();
-        flag2.NameName = category;
-        flag2.RefersToFormula = "validate_sheet!$A$" + (colIndex + 1) + ":$" + GetColumnName(i) + "$" + (colIndex + 1);
+        var listName = sheet.Workbook.CreateName();
+        listName.NameName = category;
+        listName.RefersToFormula = "validate_sheet!$A$" + (colIndex + 1) + ":$" + GetColumnName(i) + "$" + (colIndex + 1);
         var resultDataValidationHelper = sheet.GetDataValidationHelper();
         // 设置数据验证使用名称定义 set validation as named formula
-        var dvConstraint = resultDataValidationHelper.CreateFormulaListConstraint(flag2.NameName);
+        var dvConstraint = resultDataValidationHelper.CreateFormulaListConstraint(listName.NameName);
         var addressList2 = new CellRangeAddressList(validateRow, 65535, colIndex, colIndex);
         var validation2 = resultDataValidationHelper.CreateValidation(dvConstraint, addressList2);
         validation2.CreateErrorBox("值错误", "请按右侧下拉箭头选择!");

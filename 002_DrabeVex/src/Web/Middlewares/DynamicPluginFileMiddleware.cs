@@ -50,8 +50,8 @@ public class DynamicPluginFileMiddleware(RequestDelegate next, IWebHostEnvironme
             var plugins = _serverProvider.GetServices<IPlugins>();
             // Plugin route keys are lower-cased so matching ignores case.
             var startPaths = plugins.Select(p => $"/_content/{p.RouteKey}".ToLower()).ToHashSet();
-            var val = startPaths.Any(p => path.ToLower().StartsWith(p));
-            if (!val)
+            var isPluginPath = startPaths.Any(p => path.ToLower().StartsWith(p));
+            if (!isPluginPath)
             {
                 await _next(context);
                 return;

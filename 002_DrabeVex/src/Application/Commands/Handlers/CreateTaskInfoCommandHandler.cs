@@ -180,8 +180,8 @@ public class CreateTaskInfoCommandHandler : IRequestHandler<CreateTaskInfoComman
     }
 }
 
-internal struct TargetEndTimeModel(NodaTime.LocalDate? item1, string item2)
+internal struct TargetEndTimeModel(NodaTime.LocalDate? targetEndTime, string targetRequirements)
 {
-    public NodaTime.LocalDate? TargetEndTime = item1;
-    public string TargetRequirements = item2;
+    public NodaTime.LocalDate? TargetEndTime = targetEndTime;
+    public string TargetRequirements = targetRequirements;
 }
