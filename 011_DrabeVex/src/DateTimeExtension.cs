@@ -82,7 +82,7 @@ namespace DrabeVex
             if (ts == TimeSpan.Zero)
                 return "0";
             // Sub-second spans are rendered as whole milliseconds only, for example 250ms.
-            if (ts.TotalSeconds < (double)1)
+            if (ts.TotalSeconds < 1)
                 return ts.TotalMilliseconds.ToString("#ms");
             var stringBuilder = new StringBuilder();
             // Uses total hours so spans over a day stay in hours, for example 26h rather than
@@ -122,13 +122,13 @@ namespace DrabeVex
             if (matchCollection.Count == 0)
                 throw new ArgumentException("Invalid duration", value);
             // Accumulates milliseconds: "1h30m" gives 3600000 + 1800000 = 5400000 ms.
-            var num = 0.0;
+            var milliseconds = 0.0;
             foreach (Match match in matchCollection)
             {
                 if (double.TryParse(match.Groups[1].Value, out var number))
                 {
                     if (UnitMap.ContainsKey(match.Groups[2].Value))
-                        num += number * UnitMap[match.Groups[2].Value];
+                        milliseconds += number * UnitMap[match.Groups[2].Value];
                     else
                         throw new ArgumentException("Invalid duration unit", value);
                 }
@@ -136,7 +136,7 @@ namespace DrabeVex
                     throw new ArgumentException("Invalid duration number", value);
             }
 
-            var timeSpan = TimeSpan.FromMilliseconds(num);
+            var timeSpan = TimeSpan.FromMilliseconds(milliseconds);
             // Any value starting with '-' negates the whole total, not just the first component.
             return value[0] == '-' ? timeSpan.Negate() : timeSpan;
         }
