@@ -115,8 +115,7 @@ public class OrgImportService : IOrgImportService
         excelModels.CheckDuplicatedRows(x => x.RowNumber, "序号", err_info);
         excelModels.CheckDuplicatedRows(x => x.OrgNumber, "部门编码", err_info);
 
-        var numberedScreems = excelModels;
-        foreach (var numberedScreem in numberedScreems)
+        foreach (var numberedScreem in excelModels)
         {
             if (numberedScreem.RowNumber.IsNotNullAndWhiteSpace())
             {
@@ -133,13 +132,13 @@ public class OrgImportService : IOrgImportService
         }
 
         //获取最低级
-        var maxLevel = numberedScreems.Select(x => x.NumberLevel).DefaultIfEmpty().Max();
+        var maxLevel = excelModels.Select(x => x.NumberLevel).DefaultIfEmpty().Max();
         // Pairs each level with the next: a row at level n+1 must have a level-n row whose
         // sequence plus "." prefixes its own, e.g. "2.1" under "2".
         for (var lev = 1; lev <= maxLevel + 1; lev++)
         {
-            var preNumberSchemes = numberedScreems.Where(n => n.NumberLevel == lev);
-            var numberSchemes = numberedScreems.Where(n => n.NumberLevel == lev + 1);
+            var preNumberSchemes = excelModels.Where(n => n.NumberLevel == lev);
+            var numberSchemes = excelModels.Where(n => n.NumberLevel == lev + 1);
             foreach (OrgImportModel item in numberSchemes)
             {
                 // The trailing "." keeps "2.10" from matching parent "21" or "2.1" matching
