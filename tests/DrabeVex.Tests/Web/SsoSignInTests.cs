@@ -44,7 +44,7 @@ public sealed class SsoSignInTests : IAsyncLifetime
         // The program's own build (with its plug-ins beside it), not the copy beside the tests, where
         // it would load the tests' assembly too.
         var bin = new DirectoryInfo(AppContext.BaseDirectory);
-        var dll = Path.Combine(bin.FullName, "../../../../../002_DrabeVex/src/bin", bin.Parent!.Name, bin.Name, "DrabeVex.dll");
+        var dll = Path.Combine(bin.FullName, "../../../../../src/DrabeVex/bin", bin.Parent!.Name, bin.Name, "DrabeVex.dll");
         var start = new ProcessStartInfo("dotnet", $"{dll} --urls {_url}")
         {
             RedirectStandardOutput = true,
