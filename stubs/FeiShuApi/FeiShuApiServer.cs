@@ -1,5 +1,5 @@
 // Stand-in for the FeiShu open API server (and its sign-in service), which can't be reached here:
-// just the calls the FeiShu plug-in makes (007_DrabeVex/src/FeiShu/Services/FeiShuService.cs),
+// just the calls the FeiShu plug-in makes (src/DrabeVex.FeiShu/FeiShu/Services/FeiShuService.cs),
 // answered from the data it is given (seed.json, or --seed FILE) in the snake_case names the
 // plug-in reads. It checks what it is sent (the app id and secret, the app and tenant tokens, the
 // sign-in code, the receivers and the card JSON) and keeps the messages it is sent and their

@@ -1,5 +1,5 @@
 // Stand-in for the IDM server (identity management), which can't be reached here: just what the
-// program's sync jobs call (002_DrabeVex/src/Jobs/RefreshUsersJob.cs, RefreshOrgsJob.cs). A job
+// program's sync jobs call (src/DrabeVex/Jobs/RefreshUsersJob.cs, RefreshOrgsJob.cs). A job
 // sends GET {IDM:UserSyncUrl} (here /users) or GET {IDM:OrgSyncUrl} (here /organizations) with the
 // program's trusted headers X-UserId and X-Less; the stand-in checks that both are there, sends each
 // of its users or organisations (seed.json, or --seed FILE; in the program's snake_case names) to

@@ -1,5 +1,5 @@
 // Stand-in for the WeWork open API server (and its sign-in service), which can't be reached here:
-// just the calls the WeWork plug-in makes (006_DrabeVex/src/WeWork/Services/WeWorkService.cs),
+// just the calls the WeWork plug-in makes (src/DrabeVex.WeWork/WeWork/Services/WeWorkService.cs),
 // answered from the data it is given (seed.json, or --seed FILE) in the snake_case names the
 // plug-in reads. It checks what it is sent (the corp id and secret, the access token, the agent id,
 // the sign-in code and ticket, the receivers) and keeps the messages, for tests and tries to check
