@@ -28,17 +28,10 @@ public static class WebExtensions
 
     public static async Task<string> WithHttpRetry(this Func<Task<string>> task, int retryCount = 3)
     {
-        try
-        {
-            AsyncRetryPolicy policy = Policy.Handle<FlurlHttpTimeoutException>().Or<FlurlHttpException>()
-                .WaitAndRetryAsync(retryCount, retryAttempt => TimeSpan.FromSeconds(retryAttempt * 10),
-                    (ex, time, retryAttempt) => { });
-            return await policy.ExecuteAsync(task);
-        }
-        catch (Exception ex)
-        {
-            throw;
-        }
+        AsyncRetryPolicy policy = Policy.Handle<FlurlHttpTimeoutException>().Or<FlurlHttpException>()
+            .WaitAndRetryAsync(retryCount, retryAttempt => TimeSpan.FromSeconds(retryAttempt * 10),
+                (ex, time, retryAttempt) => { });
+        return await policy.ExecuteAsync(task);
     }
 
     public static string GetJumpUrl(this string todoId)

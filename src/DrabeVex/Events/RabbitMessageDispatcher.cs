@@ -49,14 +49,17 @@ namespace DrabeVex.Events
             catch (Exception ex)
             {
                 //发送异常通知
-                if (!(message is EventConsumeErrorEvent))
-                _bus.PublishAsync(new EventConsumeErrorEvent()
+                // An error while consuming an error event is only logged, not published again.
+                if (message is not EventConsumeErrorEvent)
                 {
-                    Consumer = consumerName,
-                    Type = "rabbitmq",
-                    Message = message,
-                    Details = ex
-                }, cancellationToken).Wait();
+                    _bus.PublishAsync(new EventConsumeErrorEvent()
+                    {
+                        Consumer = consumerName,
+                        Type = "rabbitmq",
+                        Message = message,
+                        Details = ex
+                    }, cancellationToken).Wait();
+                }
 
                 _logger.LogError("RabbitMQ事件消费异常: {@ex}", ex);
             }
@@ -79,15 +82,18 @@ namespace DrabeVex.Events
             catch (Exception ex)
             {
                 // Under the RabbitMQ bus this error event goes out through the broker and reaches
-                // error consumers through this same dispatcher.
-                if (!(message is EventConsumeErrorEvent))
-                await _bus.PublishAsync(new EventConsumeErrorEvent()
+                // error consumers through this same dispatcher; an error while consuming an error
+                // event is only logged.
+                if (message is not EventConsumeErrorEvent)
                 {
-                    Consumer = consumerName,
-                    Type = "rabbitmq",
-                    Message = message,
-                    Details = ex
-                }, cancellationToken);
+                    await _bus.PublishAsync(new EventConsumeErrorEvent()
+                    {
+                        Consumer = consumerName,
+                        Type = "rabbitmq",
+                        Message = message,
+                        Details = ex
+                    }, cancellationToken);
+                }
 
                 _logger.LogError("RabbitMQ事件消费异常: {@ex}", ex);
             }

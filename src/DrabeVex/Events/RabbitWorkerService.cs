@@ -28,8 +28,7 @@ namespace DrabeVex.Events
 
         public Task StartAsync(CancellationToken cancellationToken = default)
         {
-            RegisterEventConsumbers(cancellationToken);
-            return Task.CompletedTask;
+            return RegisterEventConsumbers(cancellationToken);
         }
 
         /// <summary>
@@ -38,7 +37,7 @@ namespace DrabeVex.Events
         ///  字段subscriptionId取[应用程序名]-[消费者名称]
         /// </summary>
         /// <param name="cancellationToken"></param>
-        private void RegisterEventConsumbers(CancellationToken cancellationToken)
+        private Task RegisterEventConsumbers(CancellationToken cancellationToken)
         {
             // The application's friendly name becomes the subscription id prefix, so two processes
             // with the same name share queues and split messages.
@@ -48,9 +47,9 @@ namespace DrabeVex.Events
             };
             subscriber.AutoSubscriberMessageDispatcher = new RabbitMessageDispatcher(_provider);
             _logger.LogInformation("rabbit register: {app}", AppDomain.CurrentDomain.FriendlyName);
-            // The returned task is waited on, so StartAsync completes after the subscriptions
-            // exist and subscription errors are raised here.
-            subscriber.SubscribeAsync(_assemblies.Assemblies, cancellationToken).GetAwaiter().GetResult();
+            // StartAsync returns this task, so the host starts once the subscriptions exist and
+            // subscription errors are raised there.
+            return subscriber.SubscribeAsync(_assemblies.Assemblies, cancellationToken);
         }
 
 

@@ -77,8 +77,6 @@ public class PostgresActorProvider : IActorProvider, IEventStore
             _logger.LogError("恢复数据异常: {@ex}", ex);
             throw;
         }
-
-        return -1;
     }
 
     private static object GetTypeData(string data, string typeName)
