@@ -364,17 +364,15 @@ public class ProjectIndexWriteActor : PersistActor
         var titles = _segmenter.CutForSearchInParallel(text, true);
         var vecKeywords = GetTsVector(titles);
         
-        // These three queries filter on ancestor_id rather than p.id, so their terms come from
-        // projects whose ancestor_id equals this project's id.
-        var leaders = await conn.QueryAsync<string>("select distinct p.leader_id from project p where p.is_deleted=false and p.ancestor_id=@id",
+        var leaders = await conn.QueryAsync<string>("select distinct p.leader_id from project p where p.is_deleted=false and p.id=@id",
             new { id = id});
         var vecLeaders = GetTsVector(leaders);
 
-        var fromsources = await conn.QueryAsync<string>("select distinct p.from_source_code from project p where p.is_deleted=false and p.ancestor_id=@id",
+        var fromsources = await conn.QueryAsync<string>("select distinct p.from_source_code from project p where p.is_deleted=false and p.id=@id",
             new { id = id});
         var vecFromsources = GetTsVector(fromsources);
 
-        var targets = await conn.QueryAsync<string>("select distinct p.target from project p where p.is_deleted=false and p.ancestor_id=@id",
+        var targets = await conn.QueryAsync<string>("select distinct p.target from project p where p.is_deleted=false and p.id=@id",
             new { id = id});
         var vecTargets = GetTsVector(targets.SelectMany(target => _segmenter.CutForSearchInParallel(target, true)));
 

@@ -15,7 +15,7 @@ public class ProjectSearchTests(AppFixture<ProjectSearchTests> app) : IClassFixt
     public async Task InitializeAsync()
     {
         await using var db = app.Db();
-        if (await db.ExecuteScalarAsync<int>("select count(*) from project") > 0) return;
+        if (await db.ExecuteScalarAsync<int>("select count(*) from project where id = 1") > 0) return;
         var rows = new[]
         {
             new { Id = 1L, Created = new DateTime(2024, 1, 1), EndOn = new DateTime(2024, 9, 1), Type = "t1", Status = "in-flowing", Words = "alpha budget", Stakeholders = "alice", Issuers = "bob" },
@@ -73,6 +73,24 @@ public class ProjectSearchTests(AppFixture<ProjectSearchTests> app) : IClassFixt
         // By end date, each project followed by its schedules.
         Assert.Equal(new[] { ("1", "alpha"), ("2", "alpha budget"), ("2#1", "weekly check") }, report.Select(p => (p.No, p.Title)));
         Assert.True(ReportHelper.GetReportExcelStream(report, "alice").Length > 0);
+    }
+
+    [Fact]
+    public async Task The_report_search_row_of_a_sub_project_holds_its_own_leader_source_and_target()
+    {
+        var tree = new ProjectIdTree();
+        var top = 7 * tree.MinSonOf(0);
+        var sub = tree.MinSonOf(top);
+        await using (var db = app.Db())
+        {
+            await db.ExecuteAsync(@"insert into project (id, puid, ancestor_id, id_level, title, type_code, status, show_status, leader_id, from_source_code, target)
+                values (@top, 'top7', @top, 1, 'plan', 't7', 0, 0, 'lena', 'src-a', 'scale'), (@sub, 'sub7', @top, 2, 'step', 't7', 0, 0, 'omar', 'src-b', 'growth')", new { top, sub });
+        }
+
+        await app.Sender.Send(new WriteProjectIndexCommand { Id = sub });
+
+        Assert.Equal("'omar'|'src-b'|'growth'", await app.Until<string>(
+            "select concat_ws('|', leaders, from_sources, targets) from project_report_search where id = @sub", new { sub }, r => r != null));
     }
 
     [Fact]
