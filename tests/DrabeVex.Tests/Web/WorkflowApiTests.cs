@@ -34,4 +34,22 @@ public class WorkflowApiTests(ProgramFixture program)
         Assert.Equal(HttpStatusCode.PreconditionFailed, noIds.StatusCode);
         Assert.Contains("数量不正确", await noIds.Content.ReadAsStringAsync());
     }
+
+    [Fact]
+    public async Task The_workflow_templates_are_listed_a_page_at_a_time_by_the_text_asked_for()
+    {
+        await using (var db = program.Db())
+        {
+            await db.ExecuteAsync("insert into workflow_template (code, name, type) values ('pg-t1', '分页模板甲', 10), ('pg-t2', '分页模板乙', 10), ('pg-t3', '分页模板丙', 10), ('pg-t4', '另一个', 10)");
+        }
+        var client = program.TrustedClient("wf-tom");
+        var list = (string query) => client.GetFromJsonAsync<System.Text.Json.JsonElement[]>("/api/audits/template/flows?type=10&" + query);
+
+        var first = await list("q=分页模板&page=1&limit=2");
+        var second = await list("q=分页模板&page=2&limit=2");
+
+        Assert.Equal(2, first.Length);
+        Assert.Equal(["pg-t1", "pg-t2", "pg-t3"], first.Concat(second).Select(t => t.GetProperty("code").GetString()).Order());
+        Assert.Equal(3, await client.GetFromJsonAsync<int>("/api/audits/template/flows-count?type=10&q=分页模板"));
+    }
 }

@@ -19,7 +19,9 @@ public class WorkflowTemplatesQueryHandler(IDbContext db) : IRequestHandler<Work
 
     public async Task<IEnumerable<WorkflowTemplate>> Handle(WorkflowTemplatesQuery request, CancellationToken cancellationToken)
     {
-        var audits = await _db.GetConnection("Default").DbSet<WorkflowTemplate>().Search(request).QueryAsync();
+        var templates = _db.GetConnection("Default").DbSet<WorkflowTemplate>().Search(request);
+        // Without a Limit the request asks for no page, and every template found is listed.
+        var audits = await (request.Limit > 0 ? templates.Paged(request) : templates).QueryAsync();
 
         return audits;
     }
@@ -51,6 +53,11 @@ public static class ProjectWorkflowsExtensions
         if (request.Type.HasValue)
         {
             dbSet = dbSet.And(item => item.Type == request.Type.Value);
+        }
+
+        if (request.Q.IsNotNullAndWhiteSpace())
+        {
+            dbSet = dbSet.And(item => item.Name.Contains(request.Q));
         }
 
         return dbSet;
