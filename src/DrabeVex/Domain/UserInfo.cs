@@ -142,7 +142,8 @@ namespace DrabeVex.Domain
         public string ThridPartyId { get; set; }
 
         /// <summary>
-        /// ThridPartySource the account was written to when a third-party sync created it.
+        /// Where ThridPartyId comes from (the sync's FromSource, e.g. "feishu") when a third-party
+        /// sync created the account.
         /// </summary>
         public string ThirdPartySource { get; set; }
     }

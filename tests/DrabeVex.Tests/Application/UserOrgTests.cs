@@ -71,6 +71,27 @@ public class UserOrgTests(AppFixture<UserOrgTests> app) : IClassFixture<AppFixtu
     }
 
     [Fact]
+    public async Task A_renamed_user_is_renamed_as_the_manager_of_the_organisation_they_manage()
+    {
+        await app.Users("mona");
+        await app.Sender.Send(new AddOrgCommand { OrgNumber = "legal", OrgName = "Legal", ManagerUserId = "mona", ManagerUserName = "MONA" });
+
+        await app.Sender.Send(new UpdateUserCommand { UserId = "mona", Name = "Mona Lee", OrgNumber = "root", OrgName = "Root", UserStatus = UserStatus.Normal });
+
+        await using var db = app.Db();
+        Assert.Equal("Mona Lee", await db.ExecuteScalarAsync<string>("select manager_user_name from organization_info where org_number = 'legal'"));
+    }
+
+    [Fact]
+    public async Task An_account_made_by_a_third_party_sync_records_where_its_third_party_id_comes_from()
+    {
+        await app.Sender.Send(new SyncThridPartyUserCommand { User = new ThridPartyUser { Id = "fs-nina", UserId = "nina", Name = "Nina", FromSource = "feishu" } });
+
+        await using var db = app.Db();
+        Assert.Equal(("fs-nina", "feishu"), await db.QuerySingleAsync<(string, string)>("select thrid_party_id, third_party_source from user_info where user_id = 'nina'"));
+    }
+
+    [Fact]
     public async Task An_active_user_is_not_added_while_the_licence_is_refused()
     {
         await app.Sender.Send(new AddOrgCommand { OrgNumber = "ops", OrgName = "Ops" });

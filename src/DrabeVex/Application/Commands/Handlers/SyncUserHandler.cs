@@ -66,8 +66,8 @@ namespace DrabeVex.Application.Commands.Handlers
             using var conn = _db.GetConnection("Default");
             conn.Open();
             using var tran = conn.BeginTransaction();
-            UserInfoEntity user;
-            bool isCached = false;
+            UserInfoEntity user = null;
+            bool isCached = false, isCommitted = false;
             try
             {
                 user = await conn.Where<UserInfoEntity>(w => w.UserId == request.UserId)
@@ -105,17 +105,24 @@ namespace DrabeVex.Application.Commands.Handlers
 
                 // Events are published after the commit, so consumers can read the saved row.
                 tran.Commit();
+                isCommitted = true;
 
                 if (resignedChange)
                     await SendUserResignedNotify(request.UserId);
 
                 await _bus.PublishAsync(new UserInfoSyncedEvent { User = user }, cancellationToken);
             }
-            catch(Exception ex)
+            catch(Exception ex) when (!isCommitted)
             {
                 tran.Rollback();
                 _logger.LogError(ex, "同步用户数据失败");
                 return new CommandResult("同步用户数据失败");
+            }
+            catch(Exception ex)
+            {
+                // The transaction is committed: the user is saved, and only the events did not go
+                // out.
+                _logger.LogError(ex, "同步用户事件发布失败");
             }
 
             // The cache is refreshed only for updates, and only when the key is already present.

@@ -243,7 +243,7 @@ public partial class SyncThridPartyUserHandler : IRequestHandler<SyncThridPartyU
                 Title = remote.Title,
                 AltName = null,
                 ThridPartyId = remote.Id,
-                ThirdPartySource = request.ToSource,
+                ThirdPartySource = request.FromSource,
             };
 
              await conn.InsertAsync(user, true);

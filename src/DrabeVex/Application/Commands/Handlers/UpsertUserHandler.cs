@@ -75,8 +75,8 @@ public class UpsertUserHandler : IRequestHandler<UpsertUserCommand>,
 		return pass;
 	}
 	/// <summary>
-	/// Every failure inside is logged and swallowed, so callers such as the resign loop continue
-	/// with the next user and never see an exception.
+	/// A failure inside is logged and rethrown, so the caller is not told that a user was stored
+	/// when it was not.
 	/// </summary>
 	public async Task UpsertUserAsync(UpsertUserModel request,bool? shouldChangePassword = null)
 	{
@@ -122,20 +122,20 @@ public class UpsertUserHandler : IRequestHandler<UpsertUserCommand>,
 				//更新相关外键名字
 				if(oldName != request.Name)
 				{
-					// Name changes are copied onto denormalized manager_user_name columns, but
-					// only when this user manages at least one other user.
+					// Name changes are copied onto denormalized manager_user_name columns: the
+					// organisations this user manages, and the users, when there are any.
 					var userIds = await conn.Where<UserInfoEntity>(u => u.ManagerUserId == userInfo.UserId)
 							.QueryAsync<string>(u => u.UserId);
+
+					await conn.ExecuteAsync("update organization_info set manager_user_name=@Name where manager_user_id=@UserId", new
+					{
+						Name = request.Name,
+						userInfo.UserId
+					});
 
 					if (userIds.Any())
 					{
 						await conn.ExecuteAsync("update user_info set manager_user_name=@Name where manager_user_id=@UserId", new
-						{
-							Name = request.Name,
-							userInfo.UserId
-						});
-
-						await conn.ExecuteAsync("update organization_info set manager_user_name=@Name where manager_user_id=@UserId", new
 						{
 							Name = request.Name,
 							userInfo.UserId
@@ -197,6 +197,7 @@ public class UpsertUserHandler : IRequestHandler<UpsertUserCommand>,
 		catch (Exception ex)
 		{
 			_logger.LogError("同步用户数据失败: {@ex}", ex);
+			throw;
 		}
 	}
 	private async Task SendUserResignedNotify(string userId)

@@ -47,7 +47,7 @@ namespace DrabeVex.Application.Queries.Validators
             RuleLevelCascadeMode = CascadeMode.Stop;
             RuleFor(x => x.OrgNumbers).NotNull().WithMessage("部门编码不能为空");
             // At least one department number is needed to expand into child departments.
-            RuleFor(x => x.OrgNumbers).Must(orgNumbers => orgNumbers.Length>0).WithMessage("部门编码不能为空");
+            RuleFor(x => x.OrgNumbers).Must(orgNumbers => orgNumbers?.Length > 0).WithMessage("部门编码不能为空");
         }
     }
 
