@@ -124,6 +124,7 @@ public class StartAndSetupTests(ProgramFixture program)
             var user = program.Client();
             var form = (string password) => new FormUrlEncodedContent(new Dictionary<string, string> { ["account"] = "signin", ["password"] = password });
 
+            var setupPage = await user.GetAsync("/setup");
             var wrong = await user.PostAsync("/login", form("nope"));
             var anonymous = await user.GetAsync("/api/auth/claims");
             var signedIn = await user.PostAsync("/login", form("Passw0rd!"));
@@ -132,6 +133,8 @@ public class StartAndSetupTests(ProgramFixture program)
             await user.GetAsync("/logout");
             var signedOut = await user.GetAsync("/api/auth/claims");
 
+            Assert.Equal("/", setupPage.Headers.Location?.OriginalString);
+            Assert.Empty(await setupPage.Content.ReadAsStringAsync());
             Assert.Contains("账号或密码不正确", await wrong.Content.ReadAsStringAsync());
             Assert.Equal(HttpStatusCode.Unauthorized, anonymous.StatusCode);
             Assert.Equal(HttpStatusCode.Redirect, signedIn.StatusCode);

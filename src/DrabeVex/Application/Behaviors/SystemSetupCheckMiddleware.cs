@@ -44,6 +44,7 @@ public class SystemSetupCheckMiddleware
             if (path == "/setup" || path == "/setup-error")
             {
                 context.Response.Redirect("/");
+                return;
             }
         }
 
