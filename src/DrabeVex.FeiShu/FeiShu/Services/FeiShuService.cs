@@ -129,6 +129,12 @@ namespace DrabeVex.FeiShu.Services
                 return _userAccessToken.Token;
             }
 
+            // Only a user who has signed in (GetUserInfoAsync) leaves a refresh token.
+            if (_refreshAccessToken == null)
+            {
+                return string.Empty;
+            }
+
             // The app token is fetched before the retry delegate is built. Every retry therefore
             // sends the same app token.
             var appAccessToken = await GetAppAccessTokenAsync();
@@ -138,13 +144,14 @@ namespace DrabeVex.FeiShu.Services
                         $"{_options.ApiUrl}/open-apis/authen/v1/refresh_access_token"
                        .WithHeader("Authorization", $"Bearer {appAccessToken}")
                        .PostJsonAsync(new { grant_type = "refresh_token", refresh_token = _refreshAccessToken.Token })
-                       .ReceiveJson<FeiShuAppAccessTokenResult>()
+                       .ReceiveJson<FeiShuResult<FeiShuUserModel>>()
                     ;
 
                 if (accessTokenResult.IsSuccessful())
                 {
-                    _appAccessToken = new AccessTokenModel(DateTime.Now.AddSeconds(accessTokenResult.Expire), accessTokenResult.AppAccessToken);
-                    return accessTokenResult.AppAccessToken;
+                    _userAccessToken = new AccessTokenModel(DateTime.Now.AddSeconds(accessTokenResult.Data.ExpiresIn), accessTokenResult.Data.AccessToken);
+                    _refreshAccessToken = new AccessTokenModel(DateTime.Now.AddSeconds(accessTokenResult.Data.RefreshExpiresIn), accessTokenResult.Data.RefreshToken);
+                    return accessTokenResult.Data.AccessToken;
                 }
 
                 _logger.LogWarning("AccessToken 获取异常: {@resp}", accessTokenResult);
@@ -174,7 +181,7 @@ namespace DrabeVex.FeiShu.Services
             // data holds an exception message.
             var result = data.To<FeiShuResult<FeiShuUserModel>>();
             _logger.LogInformation("获取授权用户信息: {code} {msg}", result?.Code, result?.Msg);
-            if (result.IsSuccessful())
+            if (result?.IsSuccessful() == true)
             {
                 // Both lifetimes are counted from the moment the response is handled. For example,
                 // ExpiresIn 7200 and RefreshExpiresIn 2592000 give two hours and thirty days.
@@ -183,7 +190,7 @@ namespace DrabeVex.FeiShu.Services
             }
             else
             {
-                _logger.LogWarning("飞书用户授权信息获取失败: {msg}", result.Msg);
+                _logger.LogWarning("飞书用户授权信息获取失败: {msg}", result?.Msg);
             }
 
             // Returns null when the response could not be parsed.
@@ -379,8 +386,8 @@ namespace DrabeVex.FeiShu.Services
                                                  .GetStringAsync()
             );
             _logger.LogInformation("飞书通讯录组织列表获取结果: {result}", result);
-            // On a failed request, result holds an exception message. The parsed page then does
-            // not report success.
+            // On a failed request, result holds an exception message, which parses to no page
+            // (null).
             var ret = result.To<FeiShuPageResult<FeiShuOrgModel>>();
             return ret;
         }
@@ -462,9 +469,9 @@ namespace DrabeVex.FeiShu.Services
             // Every page passes cascade through (fetch_child), the first one too: with a single page
             // it is the only one asked for.
             var data = await GetPagedSubOrgsAsync(orgNumber, "", cascade);
-            if (!data.IsSuccessful())
+            if (data?.IsSuccessful() != true)
             {
-                _logger.LogWarning("通讯录部门列表接口访问异常: {result}", data.Msg);
+                _logger.LogWarning("通讯录部门列表接口访问异常: {result}", data?.Msg);
                 return Enumerable.Empty<FeiShuOrgModel>();
             }
 
@@ -475,10 +482,10 @@ namespace DrabeVex.FeiShu.Services
             while (hasMore)
             {
                 var pageResult = await GetPagedSubOrgsAsync(orgNumber, pageToken, cascade);
-                hasMore = pageResult.IsSuccessful() && pageResult.Data.HasMore;
-                pageToken = pageResult.Data?.PageToken;
+                hasMore = pageResult?.IsSuccessful() == true && pageResult.Data.HasMore;
+                pageToken = pageResult?.Data?.PageToken;
                 // Concat is lazy. The pages are joined only when the caller enumerates the result.
-                result = result.Concat(pageResult.Data.Items);
+                result = result.Concat(pageResult?.Data?.Items ?? Enumerable.Empty<FeiShuOrgModel>());
             }
 
             // "0" is the root department id. The root has no department record of its own, so one
@@ -545,9 +552,9 @@ namespace DrabeVex.FeiShu.Services
             // The same paging rule as for departments applies. The first failure before any data
             // gives an empty list, and a later failed page ends the loop.
             var data = await GetOrgUsersAsync(orgNumber);
-            if (!data.IsSuccessful())
+            if (data?.IsSuccessful() != true)
             {
-                _logger.LogWarning("通讯录部门列表接口访问异常: {result}", data.Msg);
+                _logger.LogWarning("通讯录部门列表接口访问异常: {result}", data?.Msg);
                 return Enumerable.Empty<FeiShuUserModel>();
             }
 
@@ -557,9 +564,9 @@ namespace DrabeVex.FeiShu.Services
             while (hasMore)
             {
                 var pageResult = await GetOrgUsersAsync(orgNumber, pageToken);
-                hasMore = pageResult.IsSuccessful() && pageResult.Data.HasMore;
-                pageToken = pageResult.Data?.PageToken;
-                result = result.Concat(pageResult.Data.Items);
+                hasMore = pageResult?.IsSuccessful() == true && pageResult.Data.HasMore;
+                pageToken = pageResult?.Data?.PageToken;
+                result = result.Concat(pageResult?.Data?.Items ?? Enumerable.Empty<FeiShuUserModel>());
             }
 
             return result;
