@@ -118,9 +118,9 @@ public class UpdateUserAvatarCommandValidator : AbstractValidator<UpdateUserAvat
     {
         RuleFor(x => x.UserId).NotEmpty().WithMessage("用户账号不能为空");
         RuleFor(x => x.Avatar).NotEmpty().WithMessage("用户头像不能为空");
-        // An admin check is needed only when someone changes another user's avatar. It waits for
-        // the current user: the controller sets it after MVC has validated the bound command, and
-        // the mediator then validates it again with it.
+        // An admin check is needed only when someone changes another user's avatar. It is skipped
+        // while the current user is blank: MVC validates the bound command before the controller
+        // sets it, and the mediator validates the command again with it set.
         RuleFor(x => x).MustAsync(async (cmd, ctx, token) =>
         {
             var userInfo = await identityService.GetUserAsync(cmd.CurrentUserId);
